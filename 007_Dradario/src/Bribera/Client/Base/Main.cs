@@ -1,0 +1,1392 @@
+using Dradario.Bribera.CentralAPI;
+using Dradario.Bribera.CentralAPI.Model;
+using Dradario.Bribera.Client.Base.Data.Central;
+using Dradario.Bribera.Client.Base.Data.Control;
+using Dradario.Bribera.Client.Base.Data.User;
+using Dradario.Bribera.Client.Base.LicenseHandler;
+using Dradario.Bribera.Client.Base.Modules;
+using Dradario.Bribera.Client.Base.Modules.ArticleUpdater;
+using Dradario.Bribera.Client.Base.Modules.DataBackup;
+using Dradario.Bribera.Client.Base.Modules.MessageCenter;
+using Dradario.Bribera.Client.Base.Modules.ReceiptSender;
+using Dradario.Bribera.Client.ControlBox;
+using Dradario.Bribera.Client.Resources;
+using Dradario.Bribera.Client.ReceiptPrinting;
+using Dradario.Bribera.Data;
+using Dradario.Bribera.Data.Datastore;
+using Dradario.Bribera.PayworksLib;
+using Dradario.Bribera.Translation;
+using Dradario.Bribera.UiManager;
+using Dradario.Bribera.UiManager.Factories;
+using FenviFen.Cashier;
+using FenviFen.WebAPI;
+using log4net;
+using LorbeDor.Client.AutoRecovery;
+using LorbeDor.Integration.Baxi.Lib;
+using LorbeDor.Signing;
+using LorbeDor.StarPrint.DeviceInformation;
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Security;
+using System.Reflection;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using BriberaMain = Dradario.Bribera.Client.Base.Main;
+
+namespace Dradario.Bribera.Client.Base
+{
+  public class Main
+  {
+    protected IControlBox _controlBox;
+    protected System.Windows.Forms.Timer sendCacheTimer;
+    protected Cashier _cashier = new Cashier();
+    protected Datastore _datastore = new Datastore();
+    private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+
+    public void SetAssembly(ModuleTypeEnum type, object obj)
+    {
+      switch (type)
+      {
+        case ModuleTypeEnum.CashUI:
+          Cashier.UI = (CashUI) obj;
+          break;
+        case ModuleTypeEnum.Datastore:
+          this._datastore = (Datastore) obj;
+          break;
+      }
+    }
+
+    public void SetBootstrapVersion(string ver, string rev, string verNum, string majorVerNum)
+    {
+      Cashier.BootstrapVersion = ver;
+      Cashier.BootstrapRevision = rev;
+      Cashier.BootstrapVersionNumber = verNum;
+      Cashier.BootstrapMajorVersion = majorVerNum;
+    }
+
+    public void StartCLI()
+    {
+        Initialize();
+        var cash = new CashCLI();
+        cash.Start();
+    }
+
+    public void StartWhoAmI()
+    {
+        Initialize();
+        var cashCli = new CashCLI();
+        cashCli.WhoAmI();
+    }
+
+    public void StartDbExport(string path, bool asJsonZip)
+    {
+      this.Initialize();
+
+      try
+      {
+        RSASiging.Sign("I'm so lonley!");
+      }
+      catch
+      {
+        BriberaMain.log.Fatal((object) "The program installation is corrupt. Please reinstall the program.");
+        int num = (int) MessageBox.Show("The program installation is corrupt. Please reinstall the program.", "Fatal error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+        return;
+      }
+      Cashier.ConnectToDatabase();
+      Cashier.SetVatAndAccounts();
+      try
+      {
+        BackupManager backupManager = new BackupManager();
+        backupManager.ExportPath = path;
+        backupManager.AsJsonZip = asJsonZip;
+        string str = backupManager.Export();
+        BriberaMain.log.Info((object) str);
+        Console.WriteLine(str);
+      }
+      catch (Exception ex)
+      {
+        Console.WriteLine(ex.Message);
+      }
+      Cashier.DisconnectFromDatabase();
+    }
+
+    public void DisconnectFromDatabase()
+    {
+        Cashier.DisconnectFromDatabase();
+    }
+
+    public void StartDbImport(string filename)
+    {
+      this.Initialize();
+
+      try
+      {
+        RSASiging.Sign("I'm so lonley!");
+      }
+      catch
+      {
+        BriberaMain.log.Fatal((object) "The program installation is corrupt. Please reinstall the program.");
+        int num = (int) MessageBox.Show("The program installation is corrupt. Please reinstall the program.", "Fatal error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+        return;
+      }
+      Cashier.ConnectToDatabase();
+      try
+      {
+        string str = new BackupManager().Import(filename);
+        BriberaMain.log.Info((object) str);
+        Console.WriteLine(str);
+      }
+      catch (Exception ex)
+      {
+        Console.WriteLine(ex.Message);
+      }
+      Cashier.DisconnectFromDatabase();
+    }
+
+    public void SetAppDataPath(string appDataPath) => Cashier.CommonAppDataPath = appDataPath;
+
+    public static void EnsureApplicationResources()
+    {
+      if (System.Windows.Application.Current != null)
+        return;
+
+      System.Windows.Application application = new System.Windows.Application();
+      application.ShutdownMode = System.Windows.ShutdownMode.OnExplicitShutdown;
+      System.Windows.Application.Current.Resources.MergedDictionaries.Add(System.Windows.Application.LoadComponent(new Uri("/Bribera.CashierUI;component/ResourceDictionaries/ButtonDictionary.xaml", UriKind.Relative)) as System.Windows.ResourceDictionary);
+    }
+
+    public static void RemoveApplicationResources()
+    {
+      if (System.Windows.Application.Current == null)
+        return;
+      System.Windows.Application.Current.Shutdown();
+    }
+
+    public void StartUI()
+    {
+      EnsureApplicationResources();
+      Initialize();
+
+      if (!TrySign()) return;
+
+      if (!AttachDatabase())
+      {
+        log.Info((object) "All closed down!");
+        return;
+      }
+
+      ReportDocument.Legal = LocaleManager.Legal;
+
+      ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.SystemDefault;
+      ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback((sender, certificate, chain, errors) => { return errors == SslPolicyErrors.None; });
+
+      Dradario.Bribera.Client.Base.Data.Article.ArticleEntry.Resolve = s => Cashier.DS.ArticleDatastore.GetArticleEntry(s);
+      EventManager.Log.ApplicationStart("");
+      Cashier.VismaWcf = new VismaServiceIntegration();
+      Cashier.CentralWcf = new CentralServiceIntegration();
+      if (Cashier.UI == null)
+        Cashier.UI = new CashUI();
+
+      PresetSettings();
+
+      Dradario.Bribera.Client.Base.Data.Receipt.ReceiptEntry.RoundingType = LocaleManager.RoundingType;
+
+      MigrateCentralServiceUrl();
+      MigrateSelectedTheme();
+      SetUseAccountCodesOnArticles();
+      SetLcdType();
+      Dradario.Bribera.UiManager.Themes.Manager.DesiredThemeName = Cashier.GetSettingString("SelectedThemeName");
+      Cashier.UI.ReApplyTheme();
+      Dradario.Bribera.Client.Base.Data.Article.ArticleEntry.DefaultPriceListId = Cashier.GetSettingString("DefaultPriceList");
+      Dradario.Bribera.Client.Base.Data.Article.ArticleEntry.CurrentPriceListId = "";
+      Main.PresetAccountSettings();
+      Cashier.SetVatAndAccounts();
+      Main.SetDatabaseCreatedDate();
+      Cashier.LIC = new ISULicense((string) Cashier.GetSetting("LicenseKey"), this.GetCompanyOrgNumber());
+      Cashier.DS.RunDataMigration();
+      this.sendCacheTimer = new System.Windows.Forms.Timer();
+      this.sendCacheTimer.Tick += new EventHandler(this.sendCacheTimer_Tick);
+      this.sendCacheTimer.Interval = 30000;
+      this.sendCacheTimer.Start();
+      Cashier.CB = this.CreateAndInitControlBox();
+      Cashier.CTerm = new Dradario.Bribera.Client.Base.Modules.BabsCreditCardPayment.BabsPaymentForm();
+      Cashier.WestTerminal = new Dradario.Bribera.Client.Base.Modules.WestInt();
+      Cashier.PaypointTerminal = new PayPoint();
+      Cashier.PayworksTerminal = new PayworksTerminal();
+      Cashier.BelrirexTerminal = new BelrirexTerminal();
+      Cashier.BaxiTerminal = new BaxiTerminal();
+      Cashier.IsUpdatingFromVisma = false;
+      Cashier.IsExitingApplication = false;
+      Cashier.CashDrawerWatchdog = new Dradario.Bribera.Client.Base.Modules.DrawerWatchdog.DrawerHandler();
+      Cashier.CashDrawerWatchdog.DrawerClosed += (EventHandler<EventArgs>) ((sender, e) => EventManager.Log.CloseDrawer(""));
+      Cashier.CashDrawerWatchdog.DrawerOpened += (EventHandler<EventArgs>) ((sender, e) =>
+      {
+        EventManager.Log.OpenDrawer("");
+        decimal setting = Cashier.GetSetting<decimal>("__drawer_open_count_total", 0M);
+        ++setting;
+        Cashier.SetSetting("__drawer_open_count_total", (object) setting);
+      });
+      Cashier.CampaignManager = new Dradario.Bribera.Client.Base.Modules.Discount.CampaignManager();
+      Cashier.DiscountManager = new Dradario.Bribera.Client.Base.Modules.Discount.DiscountManager();
+      Cashier.StartCentralAPI();
+      this.LoadCentralUsers();
+      Dradario.Bribera.Client.Base.Modules.VoucherExport.Export.ResendCache();
+      Cashier.ArticleSetManager = new Dradario.Bribera.Client.Base.Modules.ArticleSet.ArticleSetManager();
+      Cashier.ArticleSetManager.Enable();
+      Dradario.Bribera.Client.Base.Modules.QuickButtons.QuickButtonManager.Init();
+      Dradario.Bribera.Client.Base.Modules.Orders.OrderManager.StartResender();
+      Dradario.Bribera.Client.Base.Modules.AggregatedOrder.AggregatedOrderManager.Start();
+      log.Info((object) "Starting CashUI");
+      if (Cashier.LIC.LicenseKey == "")
+      {
+        Application.Run((Form) Cashier.UI.RegisterForm());
+      }
+      else
+      {
+        if (Cashier.LIC.IsDemoLicense)
+          Cashier.UI.Text = "LorbeDor Kassa  DEMO";
+        if (this.ShouldStartInFullScreen())
+        {
+          ((Form) Cashier.UI).FormBorderStyle = FormBorderStyle.None;
+          ((Form) Cashier.UI).WindowState = FormWindowState.Maximized;
+        }
+        else
+        {
+          ((Form) Cashier.UI).FormBorderStyle = FormBorderStyle.Sizable;
+          ((Form) Cashier.UI).WindowState = FormWindowState.Normal;
+        }
+        Cashier.LCD.On();
+        Cashier.InitalizeVGADisplay();
+        Cashier.LoadWarningSound();
+        Cashier.CashDrawerWatchdog.StarWatchdog();
+        Dradario.Bribera.CentralAPI.Central central = this.RegisterClient();
+        Service.Start(central);
+        ReceiptSenderManager.Start();
+        Dradario.Bribera.Client.Base.Modules.ExternalPayments.ThirdPartyInvoice.InvoiceSender.SenderManager.Start();
+        if (Cashier.GetSetting<bool>("BaxiActive", false))
+          Cashier.BaxiTerminal.Connect();
+        if ((bool) Cashier.GetSetting("__isLockedDown"))
+        {
+          Thread.Sleep(10000);
+          if ((bool) Cashier.GetSetting("__isLockedDown"))
+          {
+            int num = (int) MessageBox.Show(Manager.Tr("Denna kassa har spärrats och kan ej användas.") + Environment.NewLine + Environment.NewLine + Manager.Tr("Upplåsning kan göras av Soldatix. ") + Environment.NewLine + Environment.NewLine + Manager.Tr("") + Environment.NewLine + Manager.Tr("E-post: support@vendor.example"), Manager.Tr("Spärrad kassa"), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+          }
+          else
+          {
+            Cashier.UI.PostInitializer();
+            Application.Run((Form) Cashier.UI);
+          }
+        }
+        else
+        {
+          try
+          {
+            Dradario.Bribera.Client.Base.Modules.AutomaticEOD.AutomaticEodSettings.GraceTime = DateTime.Now.AddSeconds(60.0);
+            Dradario.Bribera.Client.Base.Modules.AutomaticEOD.AutomaticEODManager.Instance.Initialize();
+            Cashier.UI.PostInitializer();
+
+            Application.Run(Cashier.UI);
+          }
+          catch (Exception ex)
+          {
+            Main.log.Fatal((object) ex);
+          }
+        }
+
+        if (Cashier.GetSetting<bool>("BaxiActive", false))
+          Cashier.BaxiTerminal.Disconnect();
+        Service.Stop(central);
+      }
+      bool flag = false;
+      object setting1 = Cashier.GetSetting("__factoryReset_lvl_1__");
+      if (setting1 != null && (bool) setting1 && Cashier.LIC.IsDemoLicense)
+      {
+        flag = true;
+        Cashier.SetSetting("__factoryReset_lvl_1__", (object) null);
+        Cashier.SetSetting("__currentCash", (object) 0M);
+        Cashier.SetSetting("__float", (object) 0M);
+        Cashier.SetSetting("__forceRegisterCash", (object) true);
+        Cashier.SetSetting("__drawerOpened", (object) 0M);
+        Cashier.SetSetting("__receiptCancel", (object) 0M);
+        Cashier.SetSetting("__grandSales", (object) 0M);
+        Cashier.SetSetting("__grandReturn", (object) 0M);
+        Cashier.SetSetting("__ZReportLastReceipt", (object) 0);
+        Cashier.SetSetting("__drawer_open_count_total", (object) 0M);
+        Cashier.SetSetting("__proforma_count", (object) 0M);
+        Cashier.SetSetting("__proforma_sum", (object) 0M);
+        Cashier.SetSetting("__canceled_receipt_sum", (object) 0M);
+        Cashier.SetSetting("__pay_in_count", (object) 0M);
+        Cashier.SetSetting("__pay_in_sum", (object) 0M);
+        Cashier.SetSetting("__pay_out_count", (object) 0M);
+        Cashier.SetSetting("__pay_out_sum", (object) 0M);
+        Cashier.SetSetting("__floatChange", (object) 0M);
+        ArticleSynchronizer.ResetLastUpdateTime();
+      }
+
+      ArticleSynchronizer.Stop();
+      Dradario.Bribera.Client.Base.Modules.AggregatedOrder.AggregatedOrderManager.Stop();
+      Dradario.Bribera.Client.Base.Modules.Orders.OrderManager.StopResender();
+      Cashier.CTerm.Cleanup();
+      Cashier.Central.ClearQueue();
+      Cashier.Central.Stop();
+      Cashier.CampaignManager.Disable();
+      Cashier.ArticleSetManager.Disable();
+      this.sendCacheTimer.Stop();
+      Cashier.LCD.Off();
+      Cashier.CashDrawerWatchdog.StopWatchdog();
+      EventManager.Log.ApplicationEnd("");
+      Thread.Sleep(500);
+      Cashier.DisconnectFromDatabase();
+      RemoveApplicationResources();
+      if (flag)
+      {
+        string currentDirectory = Directory.GetCurrentDirectory();
+        string path1 = string.Format("{0}\\Data\\Receipt", (object) currentDirectory);
+        string path2 = string.Format("{0}\\Data\\Reports", (object) currentDirectory);
+        try
+        {
+          Directory.Delete(path1, true);
+          Directory.Delete(path2, true);
+        }
+        catch (Exception ex)
+        {
+          Main.log.Error((object) "Error while purging demo data.", ex);
+        }
+      }
+      log.Info((object) "All closed down!");
+    }
+
+    private static bool TrySign()
+    {
+      try
+      {
+        RSASiging.Sign("I'm so lonley!");
+      }
+      catch
+      {
+        log.Fatal((object) "The program installation is corrupt. Please reinstall the program.");
+        int num = (int) MessageBox.Show("The program installation is corrupt. Please reinstall the program.", "Fatal error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+        return false;
+      }
+
+      return true;
+    }
+
+    private IControlBox CreateAndInitControlBox()
+    {
+      IControlBox obj;
+      if (((string) Cashier.GetSetting("ControlBoxType")).ToLower() == "posplus")
+      {
+        obj = new PosPlusControlBox();
+
+        obj.ShowWaitDialog += new EventHandler<EventArgs>(this._controlBox_OnShowDialogs);
+        obj.HideWaitDialog += new EventHandler<EventArgs>(this._controlBox_OnHideDialogs);
+        obj.ShowHeartBeatErrorDialog += new EventHandler<EventArgs>(this._controlBox_OnShowDialogs);
+        obj.HideHeartBeatErrorDialog += new EventHandler<EventArgs>(this._controlBox_OnHideDialogs);
+        obj.RequestingApplicationCloseDown += new EventHandler<EventArgs>(this._controlBox_RequestingApplicationCloseDown);
+      }
+      else
+      {
+        obj = (IControlBox) new CleanCashControlBoxHub();
+        List<HubConnectionInformation> sublegalCC = new List<HubConnectionInformation>();
+        SubLegal.Manager.GetList(false).Where<Dradario.Bribera.Client.Base.Data.SubLegalEntity>((Func<Dradario.Bribera.Client.Base.Data.SubLegalEntity, bool>) (e => !string.IsNullOrWhiteSpace(e.CleanCashConnectionString))).ToList<Dradario.Bribera.Client.Base.Data.SubLegalEntity>().ForEach((Action<Dradario.Bribera.Client.Base.Data.SubLegalEntity>) (e => sublegalCC.Add(new HubConnectionInformation()
+        {
+          ConnectionString = e.CleanCashConnectionString,
+          OrgNumber = e.CompanyOrgNr
+        })));
+        bool setting = Cashier.GetSetting<bool>("ControlBox.ExternCCU", false);
+        ((CleanCashControlBoxHub) obj).SetupHub(Cashier.GetSettingString("CompanyOrgNr"), sublegalCC, setting);
+      }
+      obj.RegisterReportAction(new Action<string, ControlUnitInformation>(ControlUnitInformationReporter.Instance.Report));
+      if (LocaleManager.UseSwedishFunctions)
+        obj.DisableControlBox = (bool) Cashier.GetSetting("DisableCC");
+      else
+        obj.DisableControlBox = true;
+      return obj;
+    }
+
+    private static void SetDatabaseCreatedDate()
+    {
+      if (Cashier.GetSetting("__DatabaseCreatedDate") != null)
+        return;
+      Dradario.Bribera.Client.Base.Data.Receipt.ReceiptEntry receiptEntry = Cashier.DS.ReceiptDatastore.GetReceiptEntry(1, "");
+      if (receiptEntry == null)
+      {
+        Cashier.SetSetting("__DatabaseCreatedDate", (object) DateTime.Now);
+      }
+      else
+      {
+        if (!receiptEntry.TransactionCompletedTime.HasValue)
+          return;
+        Cashier.SetSetting("__DatabaseCreatedDate", (object) receiptEntry.TransactionCompletedTime.Value);
+      }
+    }
+
+    private static void PresetAccountSettings()
+    {
+      object setting1 = Cashier.GetSetting("AccountSaleServiceVat0");
+      if (setting1 == null)
+      {
+        Cashier.SetSetting("AccountSaleServiceVat0", (object) 3044);
+        Cashier.SetSetting("AccountSaleServiceVat0_Label", (object) Manager.Tr("Tjänster"));
+      }
+
+      object setting2 = Cashier.GetSetting("AccountSaleServiceVat1");
+      if (setting2 == null)
+      {
+        Cashier.SetSetting("AccountSaleServiceVat1", (object) 3043);
+        Cashier.SetSetting("AccountSaleServiceVat1_Label", (object) Manager.Tr("Tjänster"));
+      }
+
+      object setting3 = Cashier.GetSetting("AccountSaleServiceVat2");
+      if (setting3 == null)
+      {
+        Cashier.SetSetting("AccountSaleServiceVat2", (object) 3042);
+        Cashier.SetSetting("AccountSaleServiceVat2_Label", (object) Manager.Tr("Tjänster"));
+      }
+
+      object setting4 = Cashier.GetSetting("AccountSaleServiceVat3");
+      if (setting4 == null)
+      {
+        Cashier.SetSetting("AccountSaleServiceVat3", (object) 3041);
+        Cashier.SetSetting("AccountSaleServiceVat3_Label", (object) Manager.Tr("Tjänster"));
+      }
+
+      object setting5 = Cashier.GetSetting("AccountSaleServiceVat4");
+      if (setting5 == null)
+      {
+        Cashier.SetSetting("AccountSaleServiceVat4", (object) 0);
+        Cashier.SetSetting("AccountSaleServiceVat4_Label", (object) Manager.Tr("Tjänster"));
+      }
+
+      object setting6 = Cashier.GetSetting("AccountSaleServiceVat5");
+      if (setting6 == null)
+      {
+        Cashier.SetSetting("AccountSaleServiceVat5", (object) 0);
+        Cashier.SetSetting("AccountSaleServiceVat5_Label", (object) Manager.Tr("Tjänster"));
+      }
+
+      object setting7 = Cashier.GetSetting("AccountSaleServiceVat6");
+      if (setting7 == null)
+      {
+        Cashier.SetSetting("AccountSaleServiceVat6", (object) 0);
+        Cashier.SetSetting("AccountSaleServiceVat6_Label", (object) Manager.Tr("Tjänster"));
+      }
+
+      object setting8 = Cashier.GetSetting("AccountSaleGoodsVat0");
+      if (setting8 == null)
+      {
+        Cashier.SetSetting("AccountSaleGoodsVat0", (object) 3054);
+        Cashier.SetSetting("AccountSaleGoodsVat0_Label", (object) Manager.Tr("Varor"));
+      }
+
+      object setting9 = Cashier.GetSetting("AccountSaleGoodsVat1");
+      if (setting9 == null)
+      {
+        Cashier.SetSetting("AccountSaleGoodsVat1", (object) 3053);
+        Cashier.SetSetting("AccountSaleGoodsVat1_Label", (object) Manager.Tr("Varor"));
+      }
+
+      object setting10 = Cashier.GetSetting("AccountSaleGoodsVat2");
+      if (setting10 == null)
+      {
+        Cashier.SetSetting("AccountSaleGoodsVat2", (object) 3052);
+        Cashier.SetSetting("AccountSaleGoodsVat2_Label", (object) Manager.Tr("Varor"));
+      }
+
+      object setting11 = Cashier.GetSetting("AccountSaleGoodsVat3");
+      if (setting11 == null)
+      {
+        Cashier.SetSetting("AccountSaleGoodsVat3", (object) 3051);
+        Cashier.SetSetting("AccountSaleGoodsVat3_Label", (object) Manager.Tr("Varor"));
+      }
+
+      object setting12 = Cashier.GetSetting("AccountSaleGoodsVat4");
+      if (setting12 == null)
+      {
+        Cashier.SetSetting("AccountSaleGoodsVat4", (object) 0);
+        Cashier.SetSetting("AccountSaleGoodsVat4_Label", (object) Manager.Tr("Varor"));
+      }
+
+      object setting13 = Cashier.GetSetting("AccountSaleGoodsVat5");
+      if (setting13 == null)
+      {
+        Cashier.SetSetting("AccountSaleGoodsVat5", (object) 0);
+        Cashier.SetSetting("AccountSaleGoodsVat5_Label", (object) Manager.Tr("Varor"));
+      }
+
+      object setting14 = Cashier.GetSetting("AccountSaleGoodsVat6");
+      if (setting14 == null)
+      {
+        Cashier.SetSetting("AccountSaleGoodsVat6", (object) 0);
+        Cashier.SetSetting("AccountSaleGoodsVat6_Label", (object) Manager.Tr("Varor"));
+      }
+
+      object setting15 = Cashier.GetSetting("AccountSaleGiftcardVat0");
+      if (setting15 == null)
+      {
+        Cashier.SetSetting("AccountSaleGiftcardVat0", (object) 2421);
+        Cashier.SetSetting("AccountSaleGiftcardVat0_Label", (object) Manager.Tr("Presentkort"));
+      }
+
+      object setting16 = Cashier.GetSetting("AccountSaleCouponVat0");
+      if (setting16 == null)
+      {
+        Cashier.SetSetting("AccountSaleCouponVat0", (object) 2420);
+        Cashier.SetSetting("AccountSaleCouponVat0_Label", (object) Manager.Tr("Övrigt"));
+      }
+
+      object setting17 = Cashier.GetSetting("AccountSalePrepayVat0");
+      if (setting17 == null)
+      {
+        Cashier.SetSetting("AccountSalePrepayVat0", (object) 2420);
+        Cashier.SetSetting("AccountSalePrepayVat0_Label", (object) Manager.Tr("Övrigt"));
+      }
+
+      object setting18 = Cashier.GetSetting("AccountSaleCashRefundSlipVat0");
+      if (setting18 == null)
+      {
+        Cashier.SetSetting("AccountSaleCashRefundSlipVat0", (object) 2420);
+        Cashier.SetSetting("AccountSaleCashRefundSlipVat0_Label", (object) Manager.Tr("Tillgodokvitto"));
+      }
+
+      object setting19 = Cashier.GetSetting("AccountSaleDebitVat0");
+      if (setting19 == null)
+      {
+        Cashier.SetSetting("AccountSaleDebitVat0", (object) 2420);
+        Cashier.SetSetting("AccountSaleDebitVat0_Label", (object) Manager.Tr("Övrigt"));
+      }
+
+      object setting20 = Cashier.GetSetting("AccountSaleValueCardVat0");
+      if (setting20 == null)
+      {
+        Cashier.SetSetting("AccountSaleValueCardVat0", (object) 2420);
+        Cashier.SetSetting("AccountSaleValueCardVat0_Label", (object) Manager.Tr("Värdekort"));
+      }
+
+      object setting21 = Cashier.GetSetting("AccountPaymentCard");
+      if (setting21 == null)
+      {
+        Cashier.SetSetting("AccountPaymentCard", (object) 1920);
+        Cashier.SetSetting("AccountPaymentCard_Label", (object) Manager.Tr("Kortbetalning"));
+      }
+
+      object setting22 = Cashier.GetSetting("AccountPaymentCash");
+      if (setting22 == null)
+      {
+        Cashier.SetSetting("AccountPaymentCash", (object) 1910);
+        Cashier.SetSetting("AccountPaymentCash_Label", (object) Manager.Tr("Kassa"));
+      }
+
+      object setting23 = Cashier.GetSetting("AccountPaymentCheckAlias");
+      if (setting23 == null)
+        Cashier.SetSetting("AccountPaymentCheckAlias", (object) "Swish");
+
+      object setting24 = Cashier.GetSetting("AccountPaymentCheck");
+      if (setting24 == null)
+      {
+        Cashier.SetSetting("AccountPaymentCheck", (object) 1930);
+        Cashier.SetSetting("AccountPaymentCheck_Label", (object) Manager.Tr("Vipps"));
+        Cashier.SetSetting("AccountPaymentCheckAlias", (object) "Vipps");
+      }
+
+      object setting25 = Cashier.GetSetting("AccountPaymentInternalGiftcard");
+      if (setting25 == null)
+      {
+        Cashier.SetSetting("AccountPaymentInternalGiftcard", (object) 1910);
+        Cashier.SetSetting("AccountPaymentInternalGiftcard_Label", (object) Manager.Tr("Kassa"));
+      }
+
+      object setting26 = Cashier.GetSetting("AccountPaymentExternalGiftcard");
+      if (setting26 == null)
+      {
+        Cashier.SetSetting("AccountPaymentExternalGiftcard", (object) 1910);
+        Cashier.SetSetting("AccountPaymentExternalGiftcard_Label", (object) Manager.Tr("Kassa"));
+      }
+
+      object setting27 = Cashier.GetSetting("AccountPaymentCoupon");
+      if (setting27 == null)
+      {
+        Cashier.SetSetting("AccountPaymentCoupon", (object) 1910);
+        Cashier.SetSetting("AccountPaymentCoupon_Label", (object) Manager.Tr("Kassa"));
+      }
+
+      object setting28 = Cashier.GetSetting("AccountPaymentPrepay");
+      if (setting28 == null)
+      {
+        Cashier.SetSetting("AccountPaymentPrepay", (object) 1910);
+        Cashier.SetSetting("AccountPaymentPrepay_Label", (object) Manager.Tr("Kassa"));
+      }
+
+      object setting29 = Cashier.GetSetting("AccountPaymentDebit");
+      if (setting29 == null)
+      {
+        Cashier.SetSetting("AccountPaymentDebit", (object) 1910);
+        Cashier.SetSetting("AccountPaymentDebit_Label", (object) Manager.Tr("Kassa"));
+      }
+
+      object setting30 = Cashier.GetSetting("AccountPaymentValueCard");
+      if (setting30 == null)
+      {
+        Cashier.SetSetting("AccountPaymentValueCard", (object) 1910);
+        Cashier.SetSetting("AccountPaymentValueCard_Label", (object) Manager.Tr("Värdekort"));
+      }
+
+      object setting31 = Cashier.GetSetting("AccountPaymentOwn0");
+      if (setting31 == null)
+      {
+        Cashier.SetSetting("AccountPaymentOwn0", (object) 0);
+        Cashier.SetSetting("AccountPaymentOwn0_Label", (object) "");
+      }
+
+      object setting32 = Cashier.GetSetting("AccountPaymentOwn1");
+      if (setting32 == null)
+      {
+        Cashier.SetSetting("AccountPaymentOwn1", (object) 0);
+        Cashier.SetSetting("AccountPaymentOwn1_Label", (object) "");
+      }
+
+      object setting33 = Cashier.GetSetting("AccountPaymentOwn2");
+      if (setting33 == null)
+      {
+        Cashier.SetSetting("AccountPaymentOwn2", (object) 0);
+        Cashier.SetSetting("AccountPaymentOwn2_Label", (object) "");
+      }
+
+      object setting34 = Cashier.GetSetting("AccountPaymentOwn3");
+      if (setting34 == null)
+      {
+        Cashier.SetSetting("AccountPaymentOwn3", (object) 0);
+        Cashier.SetSetting("AccountPaymentOwn3_Label", (object) "");
+      }
+
+      object setting35 = Cashier.GetSetting("AccountPaymentKlarna");
+      if (setting35 == null)
+      {
+        Cashier.SetSetting("AccountPaymentKlarna", (object) 1950);
+        Cashier.SetSetting("AccountPaymentKlarna_Label", (object) "Klarna");
+      }
+
+      object setting36 = Cashier.GetSetting("AccountPaymentCashRefundSlip");
+      if (setting36 == null)
+      {
+        Cashier.SetSetting("AccountPaymentCashRefundSlip", (object) 1955);
+        Cashier.SetSetting("AccountPaymentCashRefundSlip_Label", (object) Manager.Tr("Tillgodokvitto"));
+      }
+
+      object setting37 = Cashier.GetSetting("AccountOutputVat0");
+      if (setting37 == null)
+      {
+        Cashier.SetSetting("AccountOutputVat0", (object) 0);
+        Cashier.SetSetting("AccountOutputVat0_Label", (object) "");
+      }
+
+      object setting38 = Cashier.GetSetting("AccountOutputVat1");
+      if (setting38 == null)
+      {
+        Cashier.SetSetting("AccountOutputVat1", (object) 2630);
+        Cashier.SetSetting("AccountOutputVat1_Label", (object) Manager.Tr("Utgående mva 10%"));
+      }
+
+      object setting39 = Cashier.GetSetting("AccountOutputVat2");
+      if (setting39 == null)
+      {
+        Cashier.SetSetting("AccountOutputVat2", (object) 2620);
+        Cashier.SetSetting("AccountOutputVat2_Label", (object) Manager.Tr("Utgående mva 15%"));
+      }
+
+      object setting40 = Cashier.GetSetting("AccountOutputVat3");
+      if (setting40 == null)
+      {
+        Cashier.SetSetting("AccountOutputVat3", (object) 2610);
+        Cashier.SetSetting("AccountOutputVat3_Label", (object) Manager.Tr("Utgående mva 25%"));
+      }
+
+      object setting41 = Cashier.GetSetting("AccountOutputVat4");
+      if (setting41 == null)
+      {
+        Cashier.SetSetting("AccountOutputVat4", (object) 0);
+        Cashier.SetSetting("AccountOutputVat4_Label", (object) "");
+      }
+
+      object setting42 = Cashier.GetSetting("AccountOutputVat5");
+      if (setting42 == null)
+      {
+        Cashier.SetSetting("AccountOutputVat5", (object) 0);
+        Cashier.SetSetting("AccountOutputVat5_Label", (object) "");
+      }
+
+      object setting43 = Cashier.GetSetting("AccountOutputVat6");
+      if (setting43 == null)
+      {
+        Cashier.SetSetting("AccountOutputVat6", (object) 0);
+        Cashier.SetSetting("AccountOutputVat6_Label", (object) "");
+      }
+
+      object setting44 = Cashier.GetSetting("AccountRounding");
+      if (setting44 == null)
+      {
+        Cashier.SetSetting("AccountRounding", (object) 3740);
+        Cashier.SetSetting("AccountRounding_Label", (object) Manager.Tr("Öresutjämning"));
+      }
+
+      object setting45 = Cashier.GetSetting("AccountOtherAllowances");
+      if (setting45 == null)
+      {
+        Cashier.SetSetting("AccountOtherAllowances", (object) 3999);
+        Cashier.SetSetting("AccountOtherAllowances_Label", (object) Manager.Tr("Övriga ersättningar och intäkter"));
+      }
+
+      Cashier.SetSettingIfNotExists("AccountPrepaymentBalanceExVat", (object) 2421);
+      Cashier.SetSettingIfNotExists("AccountPrepaymentBalanceVat", (object) 2422);
+      Cashier.SetSettingIfNotExists("AccountFortnoxOrderSales", (object) 0);
+      object setting46 = Cashier.GetSetting("Vat0");
+      if (setting46 == null)
+        Cashier.SetSetting("Vat0", (object) 0M);
+      if (setting46 is int)
+      {
+        int setting47 = (int) setting46;
+        Cashier.SetSetting("Vat0", (object) (decimal) setting47);
+      }
+
+      object setting48 = Cashier.GetSetting("Vat1");
+      if (setting48 == null)
+        Cashier.SetSetting("Vat1", (object) 10M);
+      if (setting48 is int)
+      {
+        int setting49 = (int) setting48;
+        Cashier.SetSetting("Vat1", (object) (decimal) setting49);
+      }
+
+      object setting50 = Cashier.GetSetting("Vat2");
+      if (setting50 == null)
+        Cashier.SetSetting("Vat2", (object) 15M);
+      if (setting50 is int)
+      {
+        int setting51 = (int) setting50;
+        Cashier.SetSetting("Vat2", (object) (decimal) setting51);
+      }
+
+      object setting52 = Cashier.GetSetting("Vat3");
+      if (setting52 == null)
+        Cashier.SetSetting("Vat3", (object) 25M);
+      if (setting52 is int)
+      {
+        int setting53 = (int) setting52;
+        Cashier.SetSetting("Vat3", (object) (decimal) setting53);
+      }
+
+      object setting54 = Cashier.GetSetting("Vat4");
+      if (setting54 == null)
+        Cashier.SetSetting("Vat4", (object) 0M);
+      if (setting54 is int)
+      {
+        int setting55 = (int) setting54;
+        Cashier.SetSetting("Vat4", (object) (decimal) setting55);
+      }
+
+      object setting56 = Cashier.GetSetting("Vat5");
+      if (setting56 == null)
+        Cashier.SetSetting("Vat5", (object) 0M);
+      if (setting56 is int)
+      {
+        int setting57 = (int) setting56;
+        Cashier.SetSetting("Vat5", (object) (decimal) setting57);
+      }
+
+      object setting58 = Cashier.GetSetting("Vat6");
+      if (setting58 == null)
+        Cashier.SetSetting("Vat6", (object) 0M);
+      if (setting58 is int)
+      {
+        int setting59 = (int) setting58;
+        Cashier.SetSetting("Vat6", (object) (decimal) setting59);
+      }
+
+      Cashier.SetSettingIfNotExists("DefaultVatType", (object) 3);
+      Cashier.SetSettingIfNotExists("DefaultArticleType", (object) 0);
+      object setting60 = Cashier.GetSetting("AccountSaleGoodsMarginProfit");
+      if (setting60 == null)
+      {
+        Cashier.SetSetting("AccountSaleGoodsMarginProfit", (object) 3220);
+        Cashier.SetSetting("AccountSaleGoodsMarginProfit_Label", (object) Manager.Tr("Vinstmarginalvaror"));
+      }
+
+      object setting61 = Cashier.GetSetting("AccountBuyGoodsMarginProfit");
+      if (setting61 == null)
+      {
+        Cashier.SetSetting("AccountBuyGoodsMarginProfit", (object) 4220);
+        Cashier.SetSetting("AccountBuyGoodsMarginProfit_Label", (object) Manager.Tr("Inköp Vinstmarginalvaror"));
+      }
+
+      object setting62 = Cashier.GetSetting("AccountOutputVatMarginProfit");
+      if (setting62 == null)
+      {
+        Cashier.SetSetting("AccountOutputVatMarginProfit", (object) 2616);
+        Cashier.SetSetting("AccountOutputVatMarginProfit_Label", (object) Manager.Tr("Utgående moms Vinstmarginalvaror"));
+      }
+
+      object setting63 = Cashier.GetSetting("VatMarginProfit");
+      if (setting63 == null)
+        Cashier.SetSetting("VatMarginProfit", (object) 25M);
+      if (setting63 is int)
+      {
+        int setting64 = (int) setting63;
+        Cashier.SetSetting("VatMarginProfit", (object) (decimal) setting64);
+      }
+
+      object setting65 = Cashier.GetSetting("VatMarginProfit_Update");
+      if (setting65 == null)
+      {
+        Cashier.SetSetting("VatMarginProfit", (object) 25M);
+        Cashier.SetSetting("VatMarginProfit_Update", (object) DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+      }
+
+      Cashier.SetSettingIfNotExists("__NO_SALE_DONE_SINCE_LAST_CLOSURE", (object) true);
+      Cashier.SetSettingIfNotExists("ReceiptImageFile", (object) "");
+      Cashier.SetSettingIfNotExists("ReceiptImageMaxHeight", (object) 30f);
+      Cashier.SetSettingIfNotExists("ReceiptImageMaxWidth", (object) 72f);
+      Cashier.SetSettingIfNotExists("OrderButtonName", (object) "Order");
+      Cashier.SetSettingIfNotExists("CentralServiceNameSetting", (object) 1);
+      Cashier.SetSettingIfNotExists("ControlUnit.Overall.Information", (object) new ControlUnitInformationCollection().ToJson());
+      try
+      {
+        string setting66 = Cashier.GetSetting<string>("AccountPaymentCheckAlias", "");
+        string setting67 = Cashier.GetSetting<string>("AccountPaymentCheck_Label", "");
+        if (setting66 != setting67)
+        {
+          Cashier.SetSetting("AccountPaymentCheck_Label", (object) setting66);
+        }
+      }
+      catch (Exception ex)
+      {
+        log.Fatal((object) "Unable to handle FPT-388 bugfix!", ex);
+      }
+    }
+
+    private bool ShouldStartInFullScreen()
+    {
+      object setting = Cashier.GetSetting("StartInFullScreen");
+      return setting == null || (bool) setting;
+    }
+
+    private static void PresetSettings()
+    {
+      Cashier.SetSettingIfNotExists("LicenseKey", (object) "");
+      Cashier.SetSettingIfNotExists("__currentCash", (object) 0M);
+      Cashier.SetSettingIfNotExists("__float", (object) 0M);
+      Cashier.SetSettingIfNotExists("__floatChange", (object) 0M);
+      Cashier.SetSettingIfNotExists("__floatChangeCount", (object) 0M);
+      Cashier.SetSettingIfNotExists("__forceRegisterCash", (object) true);
+      Cashier.SetSettingIfNotExists("__drawerOpened", (object) 0M);
+      Cashier.SetSettingIfNotExists("__receiptCancel", (object) 0M);
+      Cashier.SetSettingIfNotExists("CashierNumber", (object) 1);
+      Cashier.SetSettingIfNotExists("__grandSales", (object) 0M);
+      Cashier.SetSettingIfNotExists("__grandReturn", (object) 0M);
+      Cashier.SetSettingIfNotExists("__ZReportLastReceipt", (object) 0);
+      Cashier.SetSettingIfNotExists("__isLockedDown", (object) false);
+      Cashier.SetSettingIfNotExists("PosSerialNumber", (object) "DEMO");
+      Cashier.SetSettingIfNotExists("BabsLanAddress", (object) "");
+      Cashier.SetSettingIfNotExists("BabsLanPort", (object) 2000);
+      Cashier.SetSettingIfNotExists("BabsComPort", (object) 1);
+      Cashier.SetSettingIfNotExists("BabsRs232Config", (object) "");
+      Cashier.SetSettingIfNotExists("BabsUseLan", (object) true);
+      Cashier.SetSettingIfNotExists("BabsActive", (object) false);
+      Cashier.SetSettingIfNotExists("WestActive", (object) false);
+      Cashier.SetSettingIfNotExists("WestTxnAddress", (object) "203.0.113.42:55002");
+      Cashier.SetSettingIfNotExists("WestConfigAddress", (object) "203.0.113.42:55001");
+      Cashier.SetSettingIfNotExists("WestTerminalPort", (object) "3000");
+      Cashier.SetSettingIfNotExists("VismaActive", (object) false);
+      Cashier.SetSettingIfNotExists("VismaUrl", (object) "");
+      Cashier.SetSettingIfNotExists("VismaUser", (object) "");
+      Cashier.SetSettingIfNotExists("VismaPass", (object) "");
+      Cashier.SetSettingIfNotExists("VismaDefaultCustomer", (object) "");
+      Cashier.SetSettingIfNotExists("VismaNotePerClosure", (object) false);
+      Cashier.SetSettingIfNotExists("StartInFullScreen", (object) true);
+      Cashier.SetSettingIfNotExists("ShowConsole", (object) false);
+      Cashier.SetSettingIfNotExists("DisableCC", (object) false);
+      Cashier.SetSettingIfNotExists("ControlBoxType", (object) "CleanCash");
+      Cashier.SetSettingIfNotExists("VismaServiceActive", (object) false);
+      Cashier.SetSettingIfNotExists("VismaServicePort", (object) "");
+      Cashier.SetSettingIfNotExists("VismaSericeHost", (object) "");
+      Cashier.SetSettingIfNotExists("CentralServiceActive", (object) false);
+      Cashier.SetSettingIfNotExists("CentralServiceUrl", (object) "https://internal.vendor.example");
+      Cashier.SetSettingIfNotExists("CentralServiceUsername", (object) "");
+      Cashier.SetSettingIfNotExists("CentralServicePassword", (object) "");
+      Cashier.SetSettingIfNotExists("CentralServiceLastArticleSync", (object) new DateTime(1970, 1, 1));
+      Cashier.SetSettingIfNotExists("CentralServiceSynkOnLogin", (object) false);
+      Cashier.SetSettingIfNotExists("CentralServiceSyncAfterReceipt", (object) false);
+      Cashier.SetSettingIfNotExists("CentralParkedReceiptWarehousing", (object) false);
+      Cashier.SetSettingIfNotExists("CentralServiceUseCampaigns", (object) true);
+      Cashier.SetSettingIfNotExists("CentralWarnForUnupdatedArticles", (object) true);
+      Cashier.SetSettingIfNotExists("EnableCentralMemberCard", (object) false);
+      Cashier.SetSettingIfNotExists("EnableCentralCustomers", (object) false);
+      Cashier.SetSettingIfNotExists("CentralOrderV2Enable", (object) false);
+      Cashier.SetSettingIfNotExists("SerialLCDPort", (object) "");
+      Cashier.SetSettingIfNotExists("TableMarkerActive", (object) false);
+      Cashier.SetSettingIfNotExists("TableMarkerRequired", (object) false);
+      Cashier.SetSettingIfNotExists("UseAccountCodesOnArticles", (object) false);
+      if ((string) Cashier.GetSetting("LCDType") == null)
+      {
+        Cashier.SetSetting("LCDType", (object) "NONE");
+        Cashier.SetSetting("SerialLCDPort", (object) "");
+      }
+      Cashier.SetSettingIfNotExists("DefaultPriceList", (object) "");
+      Cashier.SetSettingIfNotExists("GiftCardScanSuffix", (object) "");
+      Cashier.SetSettingIfNotExists("PrepayScanPrefix", (object) "");
+      Cashier.SetSettingIfNotExists("PrepayScanSuffix", (object) "");
+      Cashier.SetSettingIfNotExists("NewGiftCardValidDays", (object) 730);
+      Cashier.SetSettingIfNotExists("NewValueCardValidDays", (object) 360);
+      Cashier.SetSettingIfNotExists("NewPrepayValidDays", (object) 30);
+      Cashier.SetSettingIfNotExists("VoucherPrinterName1", (object) "");
+      Cashier.SetSettingIfNotExists("VoucherPrinterName2", (object) "");
+      Cashier.SetSettingIfNotExists("VoucherPrinterName3", (object) "");
+      Cashier.SetSettingIfNotExists("VoucherPrinterName4", (object) "");
+      Cashier.SetSettingIfNotExists("VoucherPrinterName5", (object) "");
+      Cashier.SetSettingIfNotExists("ParkedReceiptSortOrder", (object) 0);
+      Cashier.SetSettingIfNotExists("PrintVoucher", (object) 2);
+      if (Cashier.GetSetting("VoucherNumber") == null)
+      {
+        Cashier.SetSetting("VoucherNumber", (object) 0);
+        Cashier.SetSetting("VoucherNumberLastReset", (object) DateTime.Today);
+      }
+      Cashier.SetSettingIfNotExists("AutomaticDiscountForValueCard", (object) false);
+      Cashier.SetSettingIfNotExists("AutomaticDiscountForValueCardPercent", (object) 0M);
+      if (Cashier.GetSetting("EnableCashGuard") == null)
+      {
+        Cashier.SetSetting("EnableCashGuard", (object) false);
+        Cashier.SetSetting("CashGuardPort", (object) "");
+      }
+      Cashier.SetSettingIfNotExists("SIEExportAutomatic", (object) false);
+      Cashier.SetSettingIfNotExists("SIEExportPath", (object) "C:\\");
+      Cashier.SetSettingIfNotExists("SIEExportFilename", (object) "ZDagrapport_{0}_{1}");
+      Cashier.SetSettingIfNotExists("ReceiptPrinter80mm", (object) true);
+      Cashier.SetSettingIfNotExists("UseSecondaryMonitor", (object) false);
+      Cashier.SetSettingIfNotExists("SecondaryMonitorNumber", (object) 1);
+      Cashier.SetSettingIfNotExists("SecondaryMonitorRotatePictureTimeout", (object) 30);
+      Cashier.SetSettingIfNotExists("SecondaryMonitorImageDirectory", (object) "");
+      Cashier.SetSettingIfNotExists("SecondaryMonitorImageFilnamePattern", (object) "");
+      Cashier.SetSettingIfNotExists("SecondaryMonitorReceiptOrientation", (object) 2);
+      Cashier.SetSettingIfNotExists("FortnoxExportEODActive", (object) false);
+      Cashier.SetSettingIfNotExists("FortnoxEODVoucherSeries", (object) "A");
+      Cashier.SetSettingIfNotExists("FortnoxAccessToken", (object) "");
+      Cashier.SetSettingIfNotExists("FortnoxEODCostCenter", (object) "");
+      Cashier.SetSettingIfNotExists("FortnoxEODProject", (object) "");
+      Cashier.SetSettingIfNotExists("__clientID", (object) Guid.NewGuid().ToString());
+      Cashier.SetSettingIfNotExists("EnableCentralServiceOrder", (object) false);
+      Cashier.SetSettingIfNotExists("EnableCentralOrder", (object) false);
+      Cashier.SetSettingIfNotExists("PaypointActive", (object) false);
+      Cashier.SetSettingIfNotExists("PaypointPort", (object) "");
+      Cashier.SetSettingIfNotExists("PaypointBAX", (object) "");
+      Cashier.SetSettingIfNotExists("SelectedThemeName", (object) "Light");
+      Cashier.SetSettingIfNotExists("PayworksActive", (object) false);
+      Cashier.SetSettingIfNotExists("PayworksTestEnvironment", (object) false);
+      Cashier.SetSettingIfNotExists("PayworksCardReaderID", (object) "");
+      Cashier.SetSettingIfNotExists("PayworksMerchantID", (object) "");
+      Cashier.SetSettingIfNotExists("PayworksMerchantKey", (object) "");
+      Cashier.SetSettingIfNotExists("PayworksServerHost", (object) "127.0.0.1");
+      Cashier.SetSettingIfNotExists("PayworksServerPort", (object) 8080);
+      Cashier.SetSettingIfNotExists("PayworksRefundPin", (object) "0000");
+      Cashier.SetSettingIfNotExists("PayworksAutoBindTerminal", (object) false);
+      Cashier.SetSettingIfNotExists("PayworksBindTerminalId", (object) "");
+      Cashier.SetSettingIfNotExists("AskToPrintReceipt", (object) false);
+      Cashier.SetSettingIfNotExists("BelrirexActive", (object) false);
+      Cashier.SetSettingIfNotExists("BelrirexIP", (object) "");
+      Cashier.SetSettingIfNotExists("BelrirexPort", (object) 1337);
+      Cashier.SetSettingIfNotExists("BelrirexComPort", (object) 0);
+      Cashier.SetSettingIfNotExists("BelrirexBaudRate", (object) 115200);
+      Cashier.SetSettingIfNotExists("BelrirexUseSerial", (object) false);
+      Cashier.SetSettingIfNotExists("KlarnaEnable", (object) false);
+      Cashier.SetSettingIfNotExists("KlarnaCustomerLocale", (object) "sv-SE");
+      Cashier.SetSettingIfNotExists("KlarnaMerchantID", (object) "");
+      Cashier.SetSettingIfNotExists("KlarnaTestEnvironment", (object) false);
+      Cashier.SetSettingIfNotExists("KlarnaSharedSecret", (object) "");
+      Cashier.SetSettingIfNotExists("KlarnaSmsSenderID", (object) "");
+      Cashier.SetSettingIfNotExists("KlarnaPurchaseCountry", (object) "SE");
+      Cashier.SetSettingIfNotExists("KlarnaCurrency", (object) "SEK");
+      Cashier.SetSettingIfNotExists("KlarnaSmsText", (object) "Gå till länken {url} för att slutföra ditt köp.");
+      Cashier.SetSettingIfNotExists("CustomerDatasource", (object) Dradario.Bribera.Client.Base.Data.Customer.CustomerDatasourceEnum.Local);
+      Cashier.SetSettingIfNotExists("CentralStoreType", (object) StoreTypeEnum.None);
+      Cashier.SetSettingIfNotExists("CashPaymentDisabled", (object) false);
+      if (Cashier.GetSetting("BaxiActive") == null)
+      {
+        Cashier.SetSetting("BaxiActive", (object) false);
+        Cashier.SetSetting("BaxiUseIniFile", (object) false);
+        Cashier.SetSetting("BaxiConnectionType", (object) ConnectionTypeEnum.Serial);
+        Cashier.SetSetting("BaxiComPort", (object) 0);
+        Cashier.SetSetting("BaxiOperationalCountry", (object) CountryEnum.Sweden);
+      }
+
+      if (Cashier.GetSetting<bool>("FortnoxExportEODActive", false))
+        Cashier.SetSetting("Fortnox.EOD.WasOnceActive", (object) true);
+      Cashier.SetSetting("FortnoxExportEODActive", (object) false);
+      Cashier.SetSettingIfNotExists("ArticleAccessRights.UserType.SelfService", (object) new ArticleAccessRights(true, false)
+      {
+        AllowOpenArticles = new bool?(false),
+        AllowGambling = new bool?(),
+        AllowTobacco = new bool?(),
+        AllowAlcohol = new bool?(),
+        AllowBuyGoodsMarginProfit = new bool?(false),
+        AllowCashRefundSlip = new bool?(false),
+        AllowPrepay = new bool?(),
+        AllowValueCard = new bool?(),
+        AllowGiftCard = new bool?(),
+        AllowCoupon = new bool?(),
+        AllowGoodsMarginProfit = new bool?(),
+        AllowCommissionSale = new bool?(),
+        AllowArticleSet = new bool?(),
+        AllowService = new bool?(),
+        AllowGoods = new bool?(),
+        AllowHazardous = new bool?()
+      });
+      new Dradario.Bribera.Client.Base.SettingsMigrations.MigrationManager().DoMigrations();
+    }
+
+    private void MigrateSelectedTheme()
+    {
+      object setting = Cashier.GetSetting("SelectedThemeName");
+      if (setting == null)
+        Cashier.SetSetting("SelectedThemeName", (object) "Light");
+      else if ((string) setting == "Purple")
+        Cashier.SetSetting("SelectedThemeName", (object) "Light");
+      else if ((string) setting == "Classic")
+        Cashier.SetSetting("SelectedThemeName", (object) "Light");
+    }
+
+    private string GetCompanyOrgNumber() => (string) Cashier.GetSetting("CompanyOrgNr") ?? "";
+
+    private void SetLcdType() => Cashier.SetLCDType((string) Cashier.GetSetting("LCDType") ?? "STAR");
+
+    private void SetUseAccountCodesOnArticles()
+    {
+      bool setting = Cashier.GetSetting<bool>("UseAccountCodesOnArticles", false);
+      Cashier.UseAccountCodesOnArticles = setting;
+      Dradario.Bribera.Client.Base.Data.Article.ArticleEntry.UseAccountCodesOnArticles = setting;
+    }
+
+    private static void MigrateCentralServiceUrl()
+    {
+      if (!(Cashier.GetSetting("CentralServiceUrl") is string setting))
+        return;
+      string str = setting.ToLower().Trim();
+      if(str == "https://central.legacy.example" || str == "http://central.legacy.example" ||
+            str == "http://stock.legacy.example" || str == "https://apps.vendor.example" ||
+            str == "https://internal.vendor.example/")
+            Cashier.SetSetting("CentralServiceUrl", (object) "https://internal.vendor.example");
+    }
+
+    private bool AttachDatabase()
+    {
+      Main.log.Info((object) "Attaching databases...");
+            Cashier.ConnectToDatabase();
+            string setting = null;
+      bool flag = false;
+      string empty = string.Empty;
+      try
+      {
+        setting = Cashier.GetSettingString("__db_language_id");
+      }
+      catch (Exception ex)
+      {
+        Main.log.Fatal((object) "Unable to read data from database.", ex);
+        empty = ex.Message;
+        flag = true;
+        Cashier.DisconnectFromDatabase();
+      }
+      if (flag)
+      {
+        try
+        {
+          Main.log.Debug((object) "Spawning auto-recovery tool MfEseAutoRecTool");
+          RecoveryManager.RunTool(Cashier.CommonAppDataPath, empty, AppContext.BaseDirectory);
+          return false;
+        }
+        catch (Exception ex)
+        {
+          Main.log.ErrorFormat("Couldn't start Auto recovert tool. Reason: {0}", (object) ex.Message);
+          int num2 = (int) MessageBox.Show("Unable to read database.\n\nError message: " + empty + "\n\nPlease contact support.", "LorbeDor 3 - Fatal error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+          return false;
+        }
+      }
+      else
+      {
+        if (string.IsNullOrEmpty(setting))
+          Cashier.SetSetting("__db_language_id", (object) LocaleManager.ExpectedDatabaseLanguageID);
+        else if (setting != LocaleManager.ExpectedDatabaseLanguageID)
+        {
+          BriberaMain.log.Fatal((object) "The database has been created with a different language version of this program and does not match. Please install the correct language version.");
+          int num1 = (int) MessageBox.Show("The database has been created with a different language version if this program and does not match.\n\nPlease install the correct language version.", "Fatal error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+          Cashier.DisconnectFromDatabase();
+          return false;
+        }
+        RecoveryManager.CleanUp(Cashier.CommonAppDataPath);
+        return true;
+      }
+    }
+
+    private void _controlBox_RequestingApplicationCloseDown(object sender, EventArgs e) => Cashier.AbortAndTerminate();
+
+    private void _controlBox_OnHideDialogs(object sender, EventArgs e) => Cashier.Unlock(0);
+
+    private void _controlBox_OnShowDialogs(object sender, EventArgs e) => Cashier.Lock(0);
+
+    private void sendCacheTimer_Tick(object sender, EventArgs e)
+    {
+      try
+      {
+        if (!Cashier.IsCentralServiceActive)
+          return;
+        Cashier.SendCacheToCentral();
+      }
+      catch
+      {
+      }
+    }
+
+    protected void Initialize()
+    {
+      MfrsLocal.Update("00000000-0000-0000-0000-000000000000");
+      DataMigrationDialog dataMigDialog = new DataMigrationDialog();
+      this._datastore.DataMigrationStart = (Action) (() =>
+      {
+        Main.log.Debug((object) "DataMigration signal START");
+        Thread thread1 = new Thread((ThreadStart) (() => dataMigDialog.ShowDialog()));
+        thread1.IsBackground = true;
+        Thread thread2 = thread1;
+        thread2.Start();
+      });
+      this._datastore.DataMigrationDone = (Action) (() =>
+      {
+        Main.log.Debug((object) "DataMigration signal DONE");
+        dataMigDialog.WeAreDoneHere();
+        dataMigDialog = (DataMigrationDialog) null;
+      });
+
+      _datastore.Init();
+
+      var culture = new CultureInfo("sv-SE");
+
+      try
+      {
+        var localeCulture = new CultureInfo(LocaleManager.Language);
+
+        culture.NumberFormat.CurrencyDecimalDigits = localeCulture.NumberFormat.CurrencyDecimalDigits;
+        culture.NumberFormat.CurrencyDecimalSeparator = localeCulture.NumberFormat.CurrencyDecimalSeparator;
+        culture.NumberFormat.CurrencyGroupSeparator = localeCulture.NumberFormat.CurrencyGroupSeparator;
+        culture.NumberFormat.CurrencyGroupSizes = localeCulture.NumberFormat.CurrencyGroupSizes;
+        culture.NumberFormat.CurrencyNegativePattern = localeCulture.NumberFormat.CurrencyNegativePattern;
+        culture.NumberFormat.CurrencyPositivePattern = localeCulture.NumberFormat.CurrencyPositivePattern;
+        culture.NumberFormat.CurrencySymbol = localeCulture.NumberFormat.CurrencySymbol;
+
+        PayworksLib.Terminal.SetCurrency(LocaleManager.CurrencyCode);
+      }
+      catch (Exception ex)
+      {
+        Main.log.Error(ex.Message, ex);
+      }
+
+      Dradario.Bribera.Client.Resources.Base.Culture = culture;
+      Thread.CurrentThread.CurrentCulture = culture;
+
+      Util.Language = LocaleManager.Language;
+      Cashier.DS = this._datastore;
+      Cashier.CB = this._controlBox;
+    }
+
+    private Dradario.Bribera.CentralAPI.Central RegisterClient()
+    {
+      bool useAuth = false;
+
+      Dradario.Bribera.CentralAPI.Central centralApi;
+
+      if (Cashier.IsCentralServiceActive)
+      {
+        centralApi = new Dradario.Bribera.CentralAPI.Central(Cashier.GetSettingString("CentralServiceUrl"), Cashier.GetSettingString("CentralServiceUsername"), Cashier.GetSettingString("CentralServicePassword"));
+        useAuth = true;
+      } 
+      else
+        centralApi = new Dradario.Bribera.CentralAPI.Central(Cashier.GetSettingString("CentralServiceUrl"), "", "");
+
+      ClientInfo clientInfo = new ClientInfo()
+      {
+        CashierNumber = Cashier.GetSettingString("CashierNumber"),
+        ClientID = Cashier.GetSettingString("__clientID"),
+        ClientVersion = Cashier.BootstrapVersionNumber + "." + Cashier.BootstrapRevision,
+        CompanyName = Cashier.GetSettingString("CompanyName"),
+        CompanyOrgNr = Cashier.LIC.OrgNum,
+        LicenseKey = Cashier.GetSettingString("LicenseKey"),
+        PosSerialNumber = Cashier.LIC.SerialNumber,
+        IsDemo = Cashier.LIC.IsDemoLicense
+      };
+
+      centralApi.Start();
+
+      centralApi.AddTask(new Dradario.Bribera.CentralAPI.Model.
+            CentralTask<string>()
+      {
+        RequestURI = "api/authority",
+        ExecuteAfter = DateTime.Now,
+        IsRecurring = true,
+        RecurringInterval = 3600,
+        ClientInfoHeader = clientInfo.ToBase64String(),
+        OnOKAfterExecution = (CentralTaskDelegate) (x =>
+        {
+          var kvp = (x.TaskResult.Headers.Where((KeyValuePair<string,string> e) => {
+            return e.Key.ToLower() == "condition";
+          })).FirstOrDefault();
+          if (kvp.Key != null)
+          {
+            try
+            {
+              var newCondition = (ClientConditionEnum) Enum.Parse(typeof(ClientConditionEnum), Encoding.UTF8.GetString(Convert.FromBase64String(kvp.Value)));
+              if (newCondition != ClientConditionEnum.AllGood)
+              {
+                BriberaMain.log.Warn((object) "Client must be locked down!");
+                Cashier.SetSetting("__isLockedDown", (object) true);
+
+                if (Cashier.UI != null)
+                {
+                  ((Control) Cashier.UI).Invoke((Delegate) new MethodInvoker(() => MessageBox.Show((IWin32Window) Cashier.UI, Manager.Tr("Kassan är låst och kan inte användas. Kontakta supporten för att åtgärda problemet."), Manager.Tr("Kassan är låst!"), MessageBoxButtons.OK, MessageBoxIcon.Hand)));
+                }
+                else
+                {
+                  int num3 = (int) MessageBox.Show((IWin32Window)Cashier.UI, Manager.Tr("Kassan är låst och kan inte användas. Kontakta supporten för att åtgärda problemet."), Manager.Tr("Kassan är låst!"), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                }
+
+                Cashier.DisconnectFromDatabase();
+                Application.Exit();
+              }
+              else
+              {
+                if (newCondition != ClientConditionEnum.AllGood)
+                  return;
+
+                BriberaMain.log.Debug((object)"Client must NOT be locked down!");
+
+                Cashier.SetSetting("__isLockedDown", (object) false);
+              }
+            }
+            catch
+            {
+            }
+          }
+        }),
+        OnErrorAfterExecution = (CentralTaskDelegate) (y => {})
+      });
+
+      if (useAuth)
+      {
+        centralApi.AddTask(new CentralTask<string>()
+        {
+          RequestURI = "api/authority/fortnox",
+          ExecuteAfter = DateTime.Now,
+          IsRecurring = false,
+          RecurringInterval = 3600,
+          ClientInfoHeader = clientInfo.ToBase64String(),
+          LogExceptions = false,
+          OnExecution = (CentralTaskDelegate) (x => {}),
+          OnOKAfterExecution = (CentralTaskDelegate) (x =>
+          {
+            BriberaMain.log.Debug((object) "This register has Fortnox Order integration activated.");
+            Cashier.SetSetting("EnableFortnoxOrder", (object) true);
+          }),
+          OnErrorAfterExecution = (CentralTaskDelegate) (x =>
+          {
+            BriberaMain.log.Debug((object) "This register has Fortnox Order integration inactivated.");
+                        Cashier.SetSetting("EnableFortnoxOrder", (object) false);
+          })
+        });
+      }
+
+      return centralApi;
+    }
+
+    private void LoadCentralUsers()
+    {
+      if (Cashier.Central == null)
+        return;
+      Cashier.Central.AddTask((CentralTask) new CentralTask<Dradario.Bribera.Client.Base.Data.WebAPI.CashierUsers.CashierUsersResult>()
+      {
+        RequestURI = "api/v2/cashierusers",
+        ExecuteAfter = DateTime.Now,
+        IsRecurring = false,
+        RecurringInterval = 0,
+        OnExecution = (CentralTaskDelegate) (x => Main.log.Debug((object) "CentralUsers population start.")),
+        OnOKAfterExecution = (CentralTaskDelegate) (x =>
+        {
+          Dradario.Bribera.Client.Base.Data.WebAPI.CashierUsers.CashierUsersResult result = (Dradario.Bribera.Client.Base.Data.WebAPI.CashierUsers.CashierUsersResult) x.TaskResult.Result;
+          foreach (UserEntry userToClear in (IEnumerable<UserEntry>) ((IEnumerable<UserEntry>) Cashier.DS.UserDatastore.GetUserEntryList()).Where<UserEntry>((Func<UserEntry, bool>) (user => user.CentralAccount)).ToList<UserEntry>())
+          {
+            if (result.list.FirstOrDefault<Dradario.Bribera.Client.Base.Data.WebAPI.CashierUsers.CashierUserResult>((Func<Dradario.Bribera.Client.Base.Data.WebAPI.CashierUsers.CashierUserResult, bool>) (onlineUser => onlineUser.CashierUser.UserName.ToLower() == userToClear.Username.ToLower())) == null)
+            {
+              Main.log.DebugFormat("Disabeling non used Central online user account: {0}", (object) "******");
+              userToClear.IsActive = false;
+              Cashier.DS.UserDatastore.Store(userToClear);
+            }
+          }
+          foreach (Dradario.Bribera.Client.Base.Data.WebAPI.CashierUsers.CashierUserResult cashierUserResult in result.list)
+          {
+            UserEntry userEntry = Cashier.DS.UserDatastore.GetUserEntry(cashierUserResult.CashierUser.UserName);
+            if (userEntry == null)
+            {
+              Main.log.DebugFormat("Creating Cashier login for user {0} from Central.", (object) "******");
+              try
+              {
+                UserEntry userEntry1 = new UserEntry(cashierUserResult.CashierUser.UserName);
+                int num = (int) cashierUserResult.CashierUser.AccessRight.Value;
+                userEntry1.AccessRight = (UserAccessRightsEnum) num;
+                userEntry1.CentralAccount = true;
+                userEntry1.Firstname = cashierUserResult.CashierUser.FirstName;
+                userEntry1.Lastname = cashierUserResult.CashierUser.LastName;
+                userEntry1.Guid = cashierUserResult.CashierUser.Id;
+                userEntry1.HideOnAutomaticLogout = cashierUserResult.CashierUser.HideOnAutomaticLogout.Value;
+                userEntry1.IsActive = true;
+                userEntry1.LogoutOnCloseReceipt = cashierUserResult.CashierUser.LogoutOnCloseReceipt.Value;
+                userEntry1.Password = cashierUserResult.CashierUser.Password;
+                userEntry1.Legal = "";
+                Cashier.DS.UserDatastore.Store(userEntry1);
+              }
+              catch (Exception ex)
+              {
+                Main.log.Error((object) "Unable to create Cashier login.", ex);
+              }
+            }
+            else if (userEntry.CentralAccount)
+            {
+              Main.log.DebugFormat("Updating Cashier login for user {0} from Central.", (object) "******");
+              try
+              {
+                int num = (int) cashierUserResult.CashierUser.AccessRight.Value;
+                userEntry.AccessRight = (UserAccessRightsEnum) num;
+                userEntry.Firstname = cashierUserResult.CashierUser.FirstName;
+                userEntry.Lastname = cashierUserResult.CashierUser.LastName;
+                userEntry.Guid = cashierUserResult.CashierUser.Id;
+                userEntry.HideOnAutomaticLogout = cashierUserResult.CashierUser.HideOnAutomaticLogout.Value;
+                userEntry.IsActive = true;
+                userEntry.LogoutOnCloseReceipt = cashierUserResult.CashierUser.LogoutOnCloseReceipt.Value;
+                userEntry.Password = cashierUserResult.CashierUser.Password;
+                userEntry.Legal = "";
+                Cashier.DS.UserDatastore.Store(userEntry);
+              }
+              catch (Exception ex)
+              {
+                Main.log.Error((object) "Unable to create Cashier login.", ex);
+              }
+            }
+            else
+              Main.log.DebugFormat("User {0} is a local account and therefor won't be updated from Central.", (object) "******");
+          }
+          Main.log.Debug((object) "CentralUsers population executed.");
+        }),
+        OnErrorAfterExecution = (CentralTaskDelegate) (x => Main.log.Debug((object) "CentralUsers population failed."))
+      });
+    }
+  }
+}

@@ -1,0 +1,13 @@
+namespace Dradario.Bribera.Client.Base.Modules.BabsCreditCardPayment.Protocol
+{
+    /// <summary>
+    /// Customer is zero; Other covers any receipt not listed.
+    /// </summary>
+    public enum ReceiptType
+    {
+        Customer,
+        Merchant,
+        Batch,
+        Other
+    }
+}

@@ -1,0 +1,12 @@
+namespace Dradario.Bribera.Client.Base.Modules.ExternalPayments
+{
+    /// <summary>
+    /// QrCode is zero and thus the default method.
+    /// </summary>
+    public enum PreferedIdMethodType
+    {
+        QrCode,
+        PhoneNumber,
+        Ask
+    }
+}

@@ -1,0 +1,13 @@
+namespace Dradario.Bribera.Client.Base.Modules.ExternalPayments.Vipps
+{
+    /// <summary>
+    /// None is zero, so an unset reason means no cancellation.
+    /// </summary>
+    public enum CancelationReason
+    {
+        None,
+        Canceled,
+        ChangeToPhoneNumber,
+        ChangeToQrCode
+    }
+}

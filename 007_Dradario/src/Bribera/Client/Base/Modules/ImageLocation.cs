@@ -1,0 +1,11 @@
+namespace Dradario.Bribera.Client.Base.Modules
+{
+    /// <summary>
+    /// Background is zero and thus the default placement.
+    /// </summary>
+    public enum ImageLocation
+    {
+        Background,
+        Beside
+    }
+}

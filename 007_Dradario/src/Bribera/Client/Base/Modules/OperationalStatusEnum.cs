@@ -1,0 +1,15 @@
+namespace Dradario.Bribera.Client.Base.Modules
+{
+    /// <summary>
+    /// Disconnected is zero, so a fresh status starts disconnected.
+    /// </summary>
+    public enum OperationalStatusEnum
+    {
+        Disconnected,
+        Connected,
+        Ready,
+        OngoingTransaction,
+        Reconciliation
+
+    }
+}

@@ -1,0 +1,13 @@
+namespace Dradario.Bribera.Client.Base.Modules
+{
+    /// <summary>
+    /// Closed is zero, so an unset status reads as closed.
+    /// </summary>
+    public enum StatusEnum
+    {
+        Closed,
+        Pending,
+        Working,
+        Finish
+    }
+}

@@ -1,0 +1,11 @@
+namespace Dradario.Bribera.Client.Base
+{
+    public enum OrganisationNumberFormatEnum
+    {
+        /// <summary>
+        /// Swedish is zero and therefore the default when no format is set.
+        /// </summary>
+        Swedish,//0
+        Generic,//1
+    };
+}

@@ -1,0 +1,3 @@
+namespace Dradario.Isupos.Client.CashierUI.Controls
+{
+}

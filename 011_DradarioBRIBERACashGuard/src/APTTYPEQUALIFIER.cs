@@ -1,0 +1,172 @@
+using PInvoker.Marshal;
+using System;
+using System.Runtime.InteropServices;
+
+namespace Dradario.BRIBERA.CashGuard
+{
+    /// <summary>Representation of tag _APTTYPEQUALIFIER</summary>
+    [StructLayout(LayoutKind.Sequential, Size = 4)]
+    
+    public struct APTTYPEQUALIFIER : ITypedef<_APTTYPEQUALIFIER>, IConvertible, IComparable
+    {
+		/// <summary>
+		/// The only field, so the wrapper's four-byte layout is exactly the layout of the wrapped
+		/// enumeration value.
+		/// </summary>
+		private _APTTYPEQUALIFIER _value;
+		
+		public APTTYPEQUALIFIER(_APTTYPEQUALIFIER value) { _value = value; }
+		
+		public _APTTYPEQUALIFIER Value { get { return _value; } }
+		
+		public static implicit operator APTTYPEQUALIFIER(_APTTYPEQUALIFIER q) { return new APTTYPEQUALIFIER(q); }
+		
+		public static implicit operator _APTTYPEQUALIFIER(APTTYPEQUALIFIER q) { return q.Value; }
+		
+		/// <summary>
+		/// A null typedef yields the default enumeration value, the one whose underlying number is
+		/// zero, rather than throwing.
+		/// </summary>
+		public static implicit operator APTTYPEQUALIFIER(ITypedef<_APTTYPEQUALIFIER> q) { return new APTTYPEQUALIFIER(q==null ? new _APTTYPEQUALIFIER() : q.Value ); }
+        
+        /// <summary>
+        /// These six fields are static, so they take no space in the four-byte marshalled layout;
+        /// they only copy the enumeration members for convenient access through the wrapper type.
+        /// </summary>
+        public static readonly _APTTYPEQUALIFIER APTTYPEQUALIFIER_NONE = _APTTYPEQUALIFIER.APTTYPEQUALIFIER_NONE;
+        public static readonly _APTTYPEQUALIFIER APTTYPEQUALIFIER_IMPLICIT_MTA = _APTTYPEQUALIFIER.APTTYPEQUALIFIER_IMPLICIT_MTA;
+        public static readonly _APTTYPEQUALIFIER APTTYPEQUALIFIER_NA_ON_MTA = _APTTYPEQUALIFIER.APTTYPEQUALIFIER_NA_ON_MTA;
+        public static readonly _APTTYPEQUALIFIER APTTYPEQUALIFIER_NA_ON_STA = _APTTYPEQUALIFIER.APTTYPEQUALIFIER_NA_ON_STA;
+        public static readonly _APTTYPEQUALIFIER APTTYPEQUALIFIER_NA_ON_IMPLICIT_MTA = _APTTYPEQUALIFIER.APTTYPEQUALIFIER_NA_ON_IMPLICIT_MTA;
+        public static readonly _APTTYPEQUALIFIER APTTYPEQUALIFIER_NA_ON_MAINSTA = _APTTYPEQUALIFIER.APTTYPEQUALIFIER_NA_ON_MAINSTA;
+        
+
+		/// <summary>Returns the hash code of this typed data.</summary>
+		/// <returns>A hash code for the current typed data.</returns>
+		public override int GetHashCode()
+		{
+			return _value.GetHashCode();
+		}
+
+		/// <summary>Returns a value that indicates whether this instance is equal to a specified object</summary>
+		/// <param name="value">Object to test for equality.</param>
+		/// <returns>Boolean value indicating the equality test result.</returns>
+		public override bool Equals(object value)
+		{
+			if (value == null) return false;
+			// Equality holds against another APTTYPEQUALIFIER or a boxed _APTTYPEQUALIFIER only; a
+			// plain integer with the same number compares unequal.
+			return value.GetType()==typeof(APTTYPEQUALIFIER) ? _value == ((APTTYPEQUALIFIER)value)._value : value.GetType()==typeof(_APTTYPEQUALIFIER) ? _value.Equals(value) : false;
+		}
+
+		/// <summary>Coverts the value of this instance to its equivalent string representation.</summary>
+		/// <returns>The string representation of the current typed data instance.</returns>
+		public override string ToString()
+		{
+			return _value.ToString();
+		}
+		#region IConvertible Members
+
+		TypeCode IConvertible.GetTypeCode()
+		{
+			// Reports the type code of the enumeration's underlying integer type, so Convert
+			// treats this wrapper like that number.
+			return ((IConvertible)_value).GetTypeCode();
+		}
+
+		bool IConvertible.ToBoolean(IFormatProvider value1)
+		{
+			return ((IConvertible)_value).ToBoolean(value1);
+		}
+
+		char IConvertible.ToChar(IFormatProvider value1)
+		{
+			return ((IConvertible)_value).ToChar(value1);
+		}
+
+		sbyte IConvertible.ToSByte(IFormatProvider value1)
+		{
+			return ((IConvertible)_value).ToSByte(value1);
+		}
+
+		byte IConvertible.ToByte(IFormatProvider value1)
+		{
+			return ((IConvertible)_value).ToByte(value1);
+		}
+
+		short IConvertible.ToInt16(IFormatProvider value1)
+		{
+			return ((IConvertible)_value).ToInt16(value1);
+		}
+
+		ushort IConvertible.ToUInt16(IFormatProvider value1)
+		{
+			return ((IConvertible)_value).ToUInt16(value1);
+		}
+
+		int IConvertible.ToInt32(IFormatProvider value1)
+		{
+			return ((IConvertible)_value).ToInt32(value1);
+		}
+
+		uint IConvertible.ToUInt32(IFormatProvider value1)
+		{
+			return ((IConvertible)_value).ToUInt32(value1);
+		}
+
+		long IConvertible.ToInt64(IFormatProvider value1)
+		{
+			return ((IConvertible)_value).ToInt64(value1);
+		}
+
+		ulong IConvertible.ToUInt64(IFormatProvider value1)
+		{
+			return ((IConvertible)_value).ToUInt64(value1);
+		}
+
+		float IConvertible.ToSingle(IFormatProvider value1)
+		{
+			return ((IConvertible)_value).ToSingle(value1);
+		}
+
+		double IConvertible.ToDouble(IFormatProvider value1)
+		{
+			return ((IConvertible)_value).ToDouble(value1);
+		}
+
+		decimal IConvertible.ToDecimal(IFormatProvider value1)
+		{
+			return ((IConvertible)_value).ToDecimal(value1);
+		}
+
+		DateTime IConvertible.ToDateTime(IFormatProvider value1)
+		{
+			return ((IConvertible)_value).ToDateTime(value1);
+		}
+
+		string IConvertible.ToString(IFormatProvider value1)
+		{
+			return ((IConvertible)_value).ToString(value1);
+		}
+
+		object IConvertible.ToType(Type value1, IFormatProvider value2)
+		{
+			return ((IConvertible)_value).ToType(value1, value2);
+		}
+
+		#endregion
+		
+	    #region IComparable Members
+
+		int IComparable.CompareTo(object value1)
+		{
+			// Delegates to the enumeration, which throws ArgumentException when given a wrapper
+			// rather than an _APTTYPEQUALIFIER, so sorting a collection of wrappers through this
+			// interface fails.
+			return ((IComparable)_value).CompareTo(value1);
+		}
+
+		#endregion
+
+    }
+}

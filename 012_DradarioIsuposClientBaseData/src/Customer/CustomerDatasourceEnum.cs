@@ -1,0 +1,13 @@
+namespace Dradario.Isupos.Client.Base.Data.Customer
+{
+
+    /// <summary>
+    /// NotSet is 0 and is the default.
+    /// </summary>
+    public enum CustomerDatasourceEnum
+    {
+        NotSet,
+        OfflineWithCentral,
+        Online
+    }
+}

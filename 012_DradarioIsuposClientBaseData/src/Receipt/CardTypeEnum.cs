@@ -1,0 +1,14 @@
+namespace Dradario.Isupos.Client.Base.Data.Receipt
+{
+    /// <summary>
+    /// The order differs from MemberCardTypeEnum, so the numeric values do not map between them.
+    /// </summary>
+    public enum CardTypeEnum : int
+    {
+        Debit,
+        Gift,
+        Prepay,
+        None,
+        CashRefundSlip
+    }
+}

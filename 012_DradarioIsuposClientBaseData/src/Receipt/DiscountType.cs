@@ -1,0 +1,18 @@
+namespace Dradario.Isupos.Client.Base.Data.Receipt
+{
+    /// <summary>
+    /// The order is the reverse of DiscountTypeEnum, where Percent is 1, so do not cast between
+    /// them.
+    /// </summary>
+    public enum DiscountType
+    {
+        Percent,
+        Amount
+    }
+
+    public enum DiscountTypeEnum
+    {
+        Currency,
+        Percent
+    }
+}

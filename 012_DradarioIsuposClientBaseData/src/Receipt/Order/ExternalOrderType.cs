@@ -1,0 +1,17 @@
+namespace Dradario.Isupos.Client.Base.Data.Receipt.Order
+{
+    /// <summary>
+    /// Implicit values starting at None = 0, so append new sources at the end.
+    /// </summary>
+    public enum ExternalOrderType {
+        None,
+        VismaAdmin,
+        ServerIT,
+        BookingOrder,
+        TicketOrder,
+        HubOrder,
+        ServiceOrder,
+        Nortic,
+        Fortnox
+    }
+}

@@ -1,0 +1,18 @@
+using Dradario.Isupos.Client.Base.Data.Common;
+using Dradario.Isupos.Client.Base.Data.Receipt.Order;
+using Dradario.Isupos.Client.Base.Data.Translations;
+
+
+namespace Dradario.Isupos.Client.Base.Data.Receipt
+{
+    /// <summary>
+    /// New is 0 and is the default. Values are implicit.
+    /// </summary>
+    public enum ReceiptEntryStatus {
+        New,
+        Working,
+        TransactionComplete,
+        Hold,
+        TransactionFailure
+    }
+}

@@ -1,0 +1,11 @@
+namespace Dradario.Isupos.Client.Base.Data.SQLTools
+{
+    /// <summary>
+    /// Selects the lookup key for article searches.
+    /// </summary>
+    public enum FindBy
+    {
+        ArticleNumber,
+        Barcode
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using System.Windows.Forms;
+
+// ReSharper disable once CheckNamespace
+namespace Dradario.Bribera.PaypointIntegration.Forms
+{
+    public static class ControlExtensions
+    {
+        public static void RunOnUiThread(this Control @this, Action code)
+        {
+            // Off the UI thread, the code is queued and this returns before it runs.
+            if (@this.InvokeRequired)
+                @this.BeginInvoke((Delegate)code);
+            else
+                code();
+        }
+    }
+}

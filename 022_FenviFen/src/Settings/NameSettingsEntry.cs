@@ -1,0 +1,7 @@
+namespace FenviFen.Settings
+{
+    public class NameSettingsEntry
+    {
+        public ServiceNameOptions ServiceName { get; set; }          
+    }
+}

@@ -1,0 +1,9 @@
+namespace FenviFen.Settings
+{
+    public class SubscriberOptions
+    {
+        public SubscriberOptions()
+        {
+        }
+    }
+}

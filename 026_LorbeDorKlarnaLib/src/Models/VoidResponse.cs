@@ -1,0 +1,9 @@
+namespace LorbeDor.Klarna.Lib.Models
+{
+    /// <summary>
+    /// Server response to VoidRequest.
+    /// </summary>
+    public class VoidResponse
+    {
+    }
+}

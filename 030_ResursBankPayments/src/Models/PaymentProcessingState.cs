@@ -1,0 +1,12 @@
+namespace ResursBankPayments.Models
+{
+    /// <summary>
+    /// NotSupportedState is the default value.
+    /// </summary>
+    public enum PaymentProcessingState
+    {
+        NotSupportedState,
+        Processing,
+        WaitingOnCustomer,
+    }
+}

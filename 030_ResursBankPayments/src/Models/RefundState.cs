@@ -1,0 +1,11 @@
+namespace ResursBankPayments.Models
+{
+    /// <summary>
+    /// Done is the default value.
+    /// </summary>
+    public enum RefundState
+    {
+        Done,
+        Failed
+    }
+}

@@ -1,0 +1,13 @@
+namespace ResursBankPayments
+{
+    /// <summary>
+    /// NotActive is the default value.
+    /// </summary>
+    public enum PaymentFormAction
+    {
+        NotActive,
+        AbortPayment,
+        NewCustomer,
+        ContinueWithPayment,
+    }
+}

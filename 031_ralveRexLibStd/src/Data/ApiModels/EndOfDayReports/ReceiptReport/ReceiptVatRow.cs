@@ -1,0 +1,16 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ralveRex.Lib.Std.Data.ApiModels.EndOfDayReports.ReceiptReport
+{
+    /// <summary>
+    /// Receipt totals for one VAT rate. Title is limited to 64 characters.
+    /// </summary>
+    public class ReceiptVatRow
+    {
+        [StringLength(64)]
+        public string Title { get; set; }
+        public decimal TotalIncVat { get; set; }
+        public decimal TotalExlVat { get; set; }
+        public decimal TotalVat { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+namespace ralveRex.Lib.Std.Data.Common
+{
+    namespace Country
+    {
+        /// <summary>
+        /// No explicit values, so Sweden is 0 and Norway is 1. Keep the order if the numbers are
+        /// stored.
+        /// </summary>
+        public enum LegalCountry
+        {
+            Sweden,
+            Norway
+        }
+    }
+}

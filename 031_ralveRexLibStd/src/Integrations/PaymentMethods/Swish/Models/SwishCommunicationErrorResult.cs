@@ -1,0 +1,111 @@
+using System.Collections.Generic;
+
+namespace ralveRex.Lib.Std.Integrations.PaymentMethods.Swish.Models
+{
+    /// <summary>
+    /// An internal result type used to map a CommunicatonError-payment.
+    /// </summary>
+    public class SwishCommunicationErrorResult : ISwishStatusResult
+    {
+
+        #region Properties
+
+        /// <summary>
+        /// Not used by Swish.
+        /// </summary>
+        public string OrderId { get; set; }
+
+        /// <summary>
+        /// CashierTag set in the payment request.
+        /// </summary>
+        public string CashierTag { get; set; }
+
+        /// <summary>
+        /// PaymentReference set in the payment request. 
+        /// </summary>
+        #region Examples
+
+        /// <example>
+        /// The following example extracts the PaymentReference in response to a payment request.
+        /// <code>
+        ///     string swishPaymentReference = result.PaymentReference;
+        /// </code>
+        /// </example>        
+
+        #endregion // Examples 
+        public string PaymentReference { get; set; }
+        /// <summary>
+        /// Only SwishErrorMessage is set by the constructor; Amount, Currency, Message and the
+        /// other fields keep their defaults until a caller assigns them.
+        /// </summary>
+        public decimal Amount { get; set; }
+        public string Currency { get; set; }
+        public string Message { get; set; }
+
+        /// <summary>
+        /// Contains settlement status. See <see cref="ResultStatus"/>
+        /// </summary>
+        public ResultStatus ResultStatus => ResultStatus.CommunicationError;
+        /// <summary>
+        /// Stays null here unless it is assigned afterwards.
+        /// </summary>
+        public System.DateTime? DatePaid { get; set; }
+
+        /// <summary>
+        /// Never used by Swish. For future use. Check SwishErrorCode instead.
+        /// </summary>
+        public int ErrorCode { get; set; }
+
+        /// <summary>
+        /// Swish error code indicating the error.
+        /// </summary>
+        public string SwishErrorCode { get; set; }
+
+        /// <summary>
+        /// A messagetext
+        /// </summary>
+        public string SwishErrorMessage { get; set; }
+
+        /// <summary>
+        /// Identifies the Merchant swishnumber. See the swish spec for details.
+        /// </summary>
+        public string SwishPayeeAlias { get; set; }
+
+        /// <summary>
+        /// Buyer swishnumber to the Merchant. See the swish spec for details.
+        /// </summary>
+        public string SwishPayerAlias { get; set; }
+
+        /// <summary>
+        /// The swishgenerated unique id to the QRCode/mobile payment.
+        /// </summary>
+        public string SwishPaymentId { get; set; }
+
+        /// <summary>
+        /// Use this and not PaymentReference. For future use. See the specification for details.
+        /// </summary>
+        public string SwishPaymentReference { get; set; }
+        #endregion // Properties
+
+        #region Constructors
+        /// <summary>
+        /// The parameter is typically the ExtraInformation list from a PagedResult. Entries are
+        /// joined with "\n\r", so ["a","b"] gives "a\n\rb". A null or empty list falls back to the
+        /// fixed text "Okänt fel".
+        /// </summary>
+        public SwishCommunicationErrorResult(List<string> ExtraInformation)
+        {
+            // Null has to be tested before Count, because short-circuit evaluation is the only
+            // thing that prevents a NullReferenceException.
+            if (ExtraInformation!=null && ExtraInformation.Count > 0)
+            {
+                this.SwishErrorMessage = string.Join("\n\r", ExtraInformation);
+            }
+            else
+            {
+                this.SwishErrorMessage = "Okänt fel";
+            }
+        }
+        #endregion // Constructors
+    }
+}
