@@ -93,7 +93,7 @@ namespace Dradario.Isupos.Client.ControlBox
             if (connectionString == "")
             {
                 // Blocks on a modal dialog, so this must run on the UI thread.
-                System.Windows.Forms.MessageBox.Show(Dradario.Isupos.Translation.Manager.Tr("Du har ingen aktiverad kontrollbox!"), Dradario.Isupos.Translation.Manager.Tr("OBSERVERA"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                System.Windows.Forms.MessageBox.Show(Dradario.Bribera.Translation.Manager.Tr("Du har ingen aktiverad kontrollbox!"), Dradario.Bribera.Translation.Manager.Tr("OBSERVERA"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
             }
             _shallHaveBox = true;
@@ -313,7 +313,7 @@ namespace Dradario.Isupos.Client.ControlBox
                         break;
                     case CommunicationStatus.COMMUNICATIONFAILURE:
 
-                        if (MessageBox.Show(Dradario.Isupos.Translation.Manager.Tr("Kontrollenheten är upptagen, vill du försöka igen?"), "CLEAN CASH", MessageBoxButtons.RetryCancel) == DialogResult.Retry)
+                        if (MessageBox.Show(Dradario.Bribera.Translation.Manager.Tr("Kontrollenheten är upptagen, vill du försöka igen?"), "CLEAN CASH", MessageBoxButtons.RetryCancel) == DialogResult.Retry)
                         {
                             i = 2;
                         }
@@ -398,7 +398,7 @@ namespace Dradario.Isupos.Client.ControlBox
                     case CommunicationStatus.NOPOSNUMBER:
                         break;
                     case CommunicationStatus.COMMUNICATIONFAILURE:
-                        if (MessageBox.Show(Dradario.Isupos.Translation.Manager.Tr("Kontrollenheten är upptagen, vill du försöka igen?"), "CLEAN CASH", MessageBoxButtons.RetryCancel) == DialogResult.Retry)
+                        if (MessageBox.Show(Dradario.Bribera.Translation.Manager.Tr("Kontrollenheten är upptagen, vill du försöka igen?"), "CLEAN CASH", MessageBoxButtons.RetryCancel) == DialogResult.Retry)
                         {
                             i = 2;
                         }
@@ -411,7 +411,7 @@ namespace Dradario.Isupos.Client.ControlBox
                     case CommunicationStatus.UNITOUTOFORDER:
                         Disconnect();
                         // Shows the unit's status code list so the user sees why signing stopped.
-                        MessageBox.Show(Dradario.Isupos.Translation.Manager.Tr("CleanCash felmeddelande") + ":\n" + StatusCodeList, Dradario.Isupos.Translation.Manager.Tr("FATALT CLEAN CASH FEL"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        MessageBox.Show(Dradario.Bribera.Translation.Manager.Tr("CleanCash felmeddelande") + ":\n" + StatusCodeList, Dradario.Bribera.Translation.Manager.Tr("FATALT CLEAN CASH FEL"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return null;
                     default:
                         Disconnect();
@@ -480,7 +480,7 @@ namespace Dradario.Isupos.Client.ControlBox
                     case CommunicationStatus.NOPOSNUMBER:
                         break;
                     case CommunicationStatus.COMMUNICATIONFAILURE:
-                        if (MessageBox.Show(Dradario.Isupos.Translation.Manager.Tr("Kontrollenheten är upptagen, vill du försöka igen?"), Dradario.Isupos.Translation.Manager.Tr("CLEAN CASH"), MessageBoxButtons.RetryCancel) == DialogResult.Retry)
+                        if (MessageBox.Show(Dradario.Bribera.Translation.Manager.Tr("Kontrollenheten är upptagen, vill du försöka igen?"), Dradario.Bribera.Translation.Manager.Tr("CLEAN CASH"), MessageBoxButtons.RetryCancel) == DialogResult.Retry)
                         {
                             i = 2;
                         }
@@ -492,7 +492,7 @@ namespace Dradario.Isupos.Client.ControlBox
                         break;
                     case CommunicationStatus.UNITOUTOFORDER:
                         Disconnect();
-                        MessageBox.Show(Dradario.Isupos.Translation.Manager.Tr("CleanCash felmeddelande") + ":\n" + StatusCodeList, Dradario.Isupos.Translation.Manager.Tr("FATALT CLEAN CASH FEL"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        MessageBox.Show(Dradario.Bribera.Translation.Manager.Tr("CleanCash felmeddelande") + ":\n" + StatusCodeList, Dradario.Bribera.Translation.Manager.Tr("FATALT CLEAN CASH FEL"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return null;
                     default:
                         Disconnect();

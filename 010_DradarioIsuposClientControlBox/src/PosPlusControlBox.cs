@@ -7,7 +7,7 @@ namespace Dradario.Isupos.Client.ControlBox
     using System.Threading;
     using System.Timers;
     using Dradario.Isupos.Client.Base.Data.Common;
-    using Dradario.Isupos.Translation;
+    using Dradario.Bribera.Translation;
     using FenviFen.Cashier;
     using log4net;
     using System.IO.Ports;

@@ -1,3 +1,4 @@
+using Translation = Dradario.Bribera.Translation;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -42,7 +43,7 @@ namespace Dradario.Isupos.Client.ReceiptPrinting
         private int _printedCopies;
 
 
-        private string receiptHeaderText = Isupos.Translation.Manager.Tr("KVITTO");
+        private string receiptHeaderText = Translation.Manager.Tr("KVITTO");
         private string lastArtPostText = "";
 
         public ReceiptDocument(string printerName, XmlDocument template, string documentName)
@@ -904,7 +905,7 @@ namespace Dradario.Isupos.Client.ReceiptPrinting
             float printHeight = currentFont.GetHeight(e.Graphics);
             RectangleF printArea = new RectangleF(
                 0f, cursorPos, this._printWidth, printHeight);
-            e.Graphics.DrawString(Isupos.Translation.Manager.Tr(""), currentFont, _brush, printArea, _centerAlign);
+            e.Graphics.DrawString(Translation.Manager.Tr(""), currentFont, _brush, printArea, _centerAlign);
             return (cursorPos + printHeight + 2f);
         }
         protected bool ValidateField(string field, string operation, string value)

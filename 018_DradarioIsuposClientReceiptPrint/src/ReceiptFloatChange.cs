@@ -1,3 +1,4 @@
+using Translation = Dradario.Bribera.Translation;
 using System;
 using System.Drawing;
 using System.Drawing.Printing;
@@ -95,7 +96,7 @@ namespace Dradario.Isupos.Client.ReceiptPrinting
             // Graphics, spaces all rows evenly.
             float lineHeightMm = font.GetHeight(e.Graphics);
             
-            e.Graphics.DrawString(Isupos.Translation.Manager.Tr("--- INGET KVITTO ---"), font, _brush, 0, yPos);
+            e.Graphics.DrawString(Translation.Manager.Tr("--- INGET KVITTO ---"), font, _brush, 0, yPos);
             yPos += lineHeightMm;
             // The timestamp is taken at print time, not when Change or Total were set.
             e.Graphics.DrawString(String.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now), font, _brush, 0, yPos);
@@ -104,17 +105,17 @@ namespace Dradario.Isupos.Client.ReceiptPrinting
             yPos += lineHeightMm;
             e.Graphics.DrawString(String.Format("Kassanr: {0}", CashierId), font, _brush, 0, yPos);
             yPos += lineHeightMm;
-            e.Graphics.DrawString(Isupos.Translation.Manager.Tr("Växelkassan ändras."), font, _brush, 0, yPos);
+            e.Graphics.DrawString(Translation.Manager.Tr("Växelkassan ändras."), font, _brush, 0, yPos);
             yPos += lineHeightMm;
             // {0:C} formats as currency in the thread's current culture, so the symbol and decimal
             // separator follow the machine's settings.
-            e.Graphics.DrawString(String.Format(Isupos.Translation.Manager.Tr("Ändras med {0:C}."), Change), font, _brush, 0, yPos);
+            e.Graphics.DrawString(String.Format(Translation.Manager.Tr("Ändras med {0:C}."), Change), font, _brush, 0, yPos);
             yPos += lineHeightMm;
             // Total is the float amount after the change, printed as stated and not computed from
             // Change.
-            e.Graphics.DrawString(String.Format(Isupos.Translation.Manager.Tr("Växelkassan skall vara {0:C}."), Total), font, _brush, 0, yPos);
+            e.Graphics.DrawString(String.Format(Translation.Manager.Tr("Växelkassan skall vara {0:C}."), Total), font, _brush, 0, yPos);
             yPos += lineHeightMm;
-            e.Graphics.DrawString(Isupos.Translation.Manager.Tr("--- INGET KVITTO ---"), font, _brush, 0, yPos);
+            e.Graphics.DrawString(Translation.Manager.Tr("--- INGET KVITTO ---"), font, _brush, 0, yPos);
             yPos += lineHeightMm;
 
             // The slip always fits on one page, so printing stops after this handler.

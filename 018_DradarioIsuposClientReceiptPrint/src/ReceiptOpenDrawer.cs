@@ -1,3 +1,4 @@
+using Translation = Dradario.Bribera.Translation;
 using System.Drawing;
 using System.Drawing.Printing;
 
@@ -92,7 +93,7 @@ namespace Dradario.Isupos.Client.ReceiptPrinting
             yPos += lineHeightMm;
             e.Graphics.DrawString(" ", font, _brush, 0, yPos);
             yPos += lineHeightMm;
-            e.Graphics.DrawString(Isupos.Translation.Manager.Tr("--- LÅDÖPPNING ---"), font, _brush, 0, yPos);
+            e.Graphics.DrawString(Translation.Manager.Tr("--- LÅDÖPPNING ---"), font, _brush, 0, yPos);
             yPos += lineHeightMm;
 			
             // The slip is a single page.

@@ -1,3 +1,4 @@
+using Translation = Dradario.Bribera.Translation;
 using System.Drawing;
 using System.Drawing.Printing;
 
@@ -88,7 +89,7 @@ namespace Dradario.Isupos.Client.ReceiptPrinting
             // uses the larger bold font.
             float lineHeightMm = font.GetHeight(e.Graphics);
             
-            e.Graphics.DrawString(Isupos.Translation.Manager.Tr("Testutskrift"), font, _brush, 0, yPos);
+            e.Graphics.DrawString(Translation.Manager.Tr("Testutskrift"), font, _brush, 0, yPos);
             yPos += lineHeightMm;
             
             // The line height is measured again for the smaller font, otherwise the next lines
@@ -96,11 +97,11 @@ namespace Dradario.Isupos.Client.ReceiptPrinting
             font = new Font("Arial", 12f, FontStyle.Regular);
             lineHeightMm = font.GetHeight(e.Graphics);
             
-            e.Graphics.DrawString(Isupos.Translation.Manager.Tr("till kvittoskrivare"), font, _brush, 0, yPos);
+            e.Graphics.DrawString(Translation.Manager.Tr("till kvittoskrivare"), font, _brush, 0, yPos);
             yPos += lineHeightMm;
             // The last line needs no yPos advance, since nothing is drawn after it; HasMorePages
             // keeps its default false, so one page prints.
-            e.Graphics.DrawString(Isupos.Translation.Manager.Tr("från LorbeDor"), font, _brush, 0, yPos);
+            e.Graphics.DrawString(Translation.Manager.Tr("från LorbeDor"), font, _brush, 0, yPos);
         }
         
         

@@ -122,8 +122,8 @@ namespace Dradario.Isupos.Client.Bootstrap
 			    Directory.CreateDirectory(path + @"\images\Hotkeys");
 		    }
 
-		    Dradario.Isupos.Translation.Manager.LanguageName = Dradario.Isupos.Client.Base.LocaleManager.DefaultDisplayLanguage;
-			Dradario.Isupos.Translation.Manager.Load();
+		    Dradario.Bribera.Translation.Manager.LanguageName = Dradario.Isupos.Client.Base.LocaleManager.DefaultDisplayLanguage;
+			Dradario.Bribera.Translation.Manager.Load();
 			
 		    //Start program
 		    main = new Dradario.Isupos.Client.Base.Main();

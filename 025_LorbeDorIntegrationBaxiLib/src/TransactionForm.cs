@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
-using Dradario.Isupos.Translation;
+using Dradario.Bribera.Translation;
 using log4net;
 
 namespace LorbeDor.Integration.Baxi.Lib

@@ -7,10 +7,10 @@ using System.Net.Http;
 using System.Reflection;
 using System.Text;
 using System.Threading;
-using Isupos.OrderVoucher;
+using Dradario.Isupos.OrderVoucher;
 using FenviFen;
 using LorbeDor.Apps;
-using Isupos.OrderVoucher.VoucherPrinting;
+using Dradario.Isupos.OrderVoucher.VoucherPrinting;
 
 namespace LorbeDor.Apps.Vouhcer.Printing
 {

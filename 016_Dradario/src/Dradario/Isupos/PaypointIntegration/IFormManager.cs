@@ -1,4 +1,4 @@
-namespace Dradario.Isupos.PaypointIntegration
+namespace Dradario.Bribera.PaypointIntegration
 {
     using System;
 

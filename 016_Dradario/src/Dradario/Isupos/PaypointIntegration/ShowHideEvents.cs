@@ -1,4 +1,4 @@
-namespace Dradario.Isupos.PaypointIntegration
+namespace Dradario.Bribera.PaypointIntegration
 {
     /// <summary>
     /// Shoe-horned these as paramaters to the IFormManager.ShowTransactionForm method

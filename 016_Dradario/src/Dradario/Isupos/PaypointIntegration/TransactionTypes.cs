@@ -1,4 +1,4 @@
-namespace Dradario.Isupos.PaypointIntegration
+namespace Dradario.Bribera.PaypointIntegration
 {
     /// <summary>
     /// Overkill, but finally got IntegrationSettings into a separate dll without using shared linked files :)

@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.WestIntLib
+namespace Dradario.Bribera.BelnoBexLib
 {
     partial class ControlPanelForm
     {

@@ -1,4 +1,4 @@
-using Dradario.Bribera.WestIntLib.DataModel;
+using Dradario.Bribera.BelnoBexLib.DataModel;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -6,7 +6,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 
-namespace Dradario.Bribera.WestIntLib
+namespace Dradario.Bribera.BelnoBexLib
 {
     public partial class ControlPanelForm : Form
     {

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using Dradario.Bribera.PaypointIntegration.Log;
 using Dradario.Bribera.PaypointIntegration.ViewModels;
-using Dradario.Bribera.UiManager.Gui;
+using Dradario.Isupos.UiManager.Gui;
 
 using log4net;
 

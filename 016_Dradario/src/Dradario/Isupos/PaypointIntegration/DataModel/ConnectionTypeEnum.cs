@@ -1,4 +1,4 @@
-namespace Dradario.Isupos.PaypointIntegration.DataModel
+namespace Dradario.Bribera.PaypointIntegration.DataModel
 {
     /// <summary>
     /// StartLoggin connection types

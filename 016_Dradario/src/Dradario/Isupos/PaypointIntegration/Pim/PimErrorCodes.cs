@@ -1,4 +1,4 @@
-namespace Dradario.Isupos.PaypointIntegration.Pim
+namespace Dradario.Bribera.PaypointIntegration.Pim
 {
     /// <summary>
     /// Values are explicit: 0 is success, 100 to 156 are interface and communication errors, and

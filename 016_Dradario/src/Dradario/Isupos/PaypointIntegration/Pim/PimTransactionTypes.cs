@@ -1,4 +1,4 @@
-namespace Dradario.Isupos.PaypointIntegration.Pim
+namespace Dradario.Bribera.PaypointIntegration.Pim
 {
     /// <summary>
     /// Pim transactions types
