@@ -10,7 +10,7 @@ namespace ResursBankPayments.Interfaces
     /// </summary>
     internal interface IResursPaymentTransactionService
     {
-        Task<(PaymentFormAction action, Guid? transactionId)> StartPayment(
+        Task<(PaymentFormAction Action, Guid? TransactionId)> StartPayment(
             PaymentOrder paymentOrder,            
             bool showGovernmentId,
             string creator,

@@ -15,11 +15,11 @@ namespace ResursBankPayments.Internal.Interfaces
         event EventHandler<(PaymentProcessingState state, string url, DateTime? autoCancelDate)> ProcessingStatus;
 
         /// <summary>
-        /// The chooser gets the available methods and returns whether one was picked and its id;
+        /// The chooser gets the available methods and returns whether one was picked and its name;
         /// cancellationFailed is invoked when cancelling does not succeed.
         /// </summary>
-        Task<(PaymentState paymentState, Guid? paymentId)> StartPayment(
-            Func<List<(string methodId, string methodName, string minAmount)>, (bool success, string selectedMethodId)> choosePaymentMethod,
+        Task<(PaymentState State, Guid? Id)> StartPayment(
+            Func<List<(string MethodName, string CreditLimit, string AvailableAmount)>, (bool Success, string MethodName)> choosePaymentMethod,
             PaymentOrder order,
             Guid newRequestId,
             Action cancellationFailed,

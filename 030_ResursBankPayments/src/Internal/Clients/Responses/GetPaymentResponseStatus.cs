@@ -16,6 +16,8 @@ namespace ResursBankPayments.Internal.Clients.Responses
         [EnumMember(Value = "ACCEPTED")]
         ACCEPTED,
         [EnumMember(Value = "REJECTED")]
-        REJECTED
+        REJECTED,
+        [EnumMember(Value = "IN_PROGRESS")]
+        IN_PROGRESS
     }
 }
