@@ -47,6 +47,11 @@ namespace LorbeDor.Klarna.Lib.Models
         public string ProtocolVersion { get; set; } 
 
         /// <summary>
+        /// Klarna server address used in place of the live or test host when set.
+        /// </summary>
+        public string ServerAddress { get; set; }
+
+        /// <summary>
         /// Creates the authentification header.
         /// </summary>
         /// <returns></returns>
@@ -84,7 +89,11 @@ namespace LorbeDor.Klarna.Lib.Models
             {
                 // Selects the host for every request built afterwards, since BaseURL reads this on
                 // each call.
-                if (this.TestEnvironment)
+                if (!String.IsNullOrWhiteSpace(this.ServerAddress))
+                {
+                    return this.ServerAddress.TrimEnd('/');
+                }
+                else if (this.TestEnvironment)
                 {
                     return TEST_BASE_URL;
                 }
