@@ -4,7 +4,7 @@ using System.Runtime.Serialization;
 using System.Linq;
 using Dradario.Isupos.Client.Base.Data.Common;
 using Dradario.Isupos.Client.Base.Data.WebAPI;
-using ReceiptPrinting.Commands;
+using Dradario.Isupos.Client.ReceiptPrinting.Commands;
 
 namespace Dradario.Isupos.Client.Base.Data.Article
 {

@@ -1,7 +1,7 @@
 using Dradario.Isupos.Base.Common.ModelExtensions;
 using Dradario.Isupos.Client.Base.Data.Product;
 using Dradario.Isupos.Client.Base.Data.WebAPI;
-using Dradario.Isupos.Translation;
+using Dradario.Bribera.Translation;
 using FenviFen;
 using FenviFen.Order;
 using FenviFen.OrderPayment;

@@ -8,7 +8,7 @@ using FenviFen;
 using FenviFen.OrderPayment;
 using Newtonsoft.Json.Converters;
 using Dradario.Isupos.Base.Common.ModelExtensions;
-using Dradario.Isupos.Translation;
+using Dradario.Bribera.Translation;
 using Newtonsoft.Json;
 using Formatting = Newtonsoft.Json.Formatting;
 

@@ -5,7 +5,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using FenviFen.OrderPayment;
 using FenviFen.BookingOrder;
-using Dradario.Isupos.Translation;
+using Dradario.Bribera.Translation;
 
 namespace Dradario.Isupos.Client.Base.Data.WebAPI
 {

@@ -1,5 +1,5 @@
 using Dradario.Isupos.Client.Base.Data.Extensions;
-using Dradario.Isupos.Translation;
+using Dradario.Bribera.Translation;
 using FenviFen;
 using FenviFen.AggregatedOrders;
 using FenviFen.Order;

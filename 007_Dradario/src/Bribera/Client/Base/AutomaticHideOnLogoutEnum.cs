@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.Base
+namespace Dradario.Isupos.Client.Base
 {
     /// <summary>
     /// Members take implicit values from zero in order, so reordering changes any stored number.

@@ -2,10 +2,10 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 
-using Dradario.Bribera.Client.ReceiptPrinting.v2.Model;
-using Dradario.Bribera.Client.Base.Data.User;
+using Dradario.Isupos.Client.ReceiptPrinting.v2.Model;
+using Dradario.Isupos.Client.Base.Data.User;
 
-namespace Dradario.Bribera.Client.Base
+namespace Dradario.Isupos.Client.Base
 {
 	internal class FloatInfo
 	{

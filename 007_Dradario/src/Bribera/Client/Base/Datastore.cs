@@ -1,12 +1,12 @@
-using Dradario.Bribera.Client.Base.Data.CashExchange;
-using Dradario.Bribera.Client.Base.Data.Settings;
+using Dradario.Isupos.Client.Base.Data.CashExchange;
+using Dradario.Isupos.Client.Base.Data.Settings;
 using System;
-using Dradario.Bribera.Client.Base.Data.User;
-using Dradario.Bribera.Client.Base.Data.Reports;
-using Dradario.Bribera.Client.Base.Data.Receipt;
-using Dradario.Bribera.Client.Base.Data.Article;
+using Dradario.Isupos.Client.Base.Data.User;
+using Dradario.Isupos.Client.Base.Data.Reports;
+using Dradario.Isupos.Client.Base.Data.Receipt;
+using Dradario.Isupos.Client.Base.Data.Article;
 
-namespace Dradario.Bribera.Client.Base {
+namespace Dradario.Isupos.Client.Base {
 
   /// <summary>
   /// Holds the datastores and the receipt and user in use; the datastore fields stay null until

@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.Base
+namespace Dradario.Isupos.Client.Base
 {
     /// <summary>
     /// This fields values are stored in JOURNAL field: Difference types.

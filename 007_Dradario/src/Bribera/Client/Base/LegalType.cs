@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.Base
+namespace Dradario.Isupos.Client.Base
 {
     /// <summary>
     /// LegalTypeEnum (Related to a customer): Swedish interpretation of the person (f.eks. Natural & legal).

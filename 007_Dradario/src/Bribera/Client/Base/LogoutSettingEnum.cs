@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.Base
+namespace Dradario.Isupos.Client.Base
 {
     /// <summary>
     /// Implicit values start at zero; Usersetting is the default for an unset field.

@@ -1,23 +1,23 @@
-using Dradario.Bribera.CentralAPI;
-using Dradario.Bribera.CentralAPI.Model;
-using Dradario.Bribera.Client.Base.Data.Central;
-using Dradario.Bribera.Client.Base.Data.Control;
-using Dradario.Bribera.Client.Base.Data.User;
-using Dradario.Bribera.Client.Base.LicenseHandler;
-using Dradario.Bribera.Client.Base.Modules;
-using Dradario.Bribera.Client.Base.Modules.ArticleUpdater;
-using Dradario.Bribera.Client.Base.Modules.DataBackup;
-using Dradario.Bribera.Client.Base.Modules.MessageCenter;
-using Dradario.Bribera.Client.Base.Modules.ReceiptSender;
-using Dradario.Bribera.Client.ControlBox;
-using Dradario.Bribera.Client.Resources;
-using Dradario.Bribera.Client.ReceiptPrinting;
-using Dradario.Bribera.Data;
-using Dradario.Bribera.Data.Datastore;
-using Dradario.Bribera.PayworksLib;
+using Dradario.Isupos.CentralAPI;
+using Dradario.Isupos.CentralAPI.Model;
+using Dradario.Isupos.Client.Base.Data.Central;
+using Dradario.Isupos.Client.Base.Data.Control;
+using Dradario.Isupos.Client.Base.Data.User;
+using Dradario.Isupos.Client.Base.LicenseHandler;
+using Dradario.Isupos.Client.Base.Modules;
+using Dradario.Isupos.Client.Base.Modules.ArticleUpdater;
+using Dradario.Isupos.Client.Base.Modules.DataBackup;
+using Dradario.Isupos.Client.Base.Modules.MessageCenter;
+using Dradario.Isupos.Client.Base.Modules.ReceiptSender;
+using Dradario.Isupos.Client.ControlBox;
+using Dradario.Isupos.Client.Resources;
+using Dradario.Isupos.Client.ReceiptPrinting;
+using Dradario.Isupos.Data;
+using Dradario.Isupos.Data.Datastore;
+using Dradario.Isupos.PayworksLib;
 using Dradario.Bribera.Translation;
-using Dradario.Bribera.UiManager;
-using Dradario.Bribera.UiManager.Factories;
+using Dradario.Isupos.UiManager;
+using Dradario.Isupos.UiManager.Factories;
 using FenviFen.Cashier;
 using FenviFen.WebAPI;
 using log4net;
@@ -37,9 +37,9 @@ using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using BriberaMain = Dradario.Bribera.Client.Base.Main;
+using BriberaMain = Dradario.Isupos.Client.Base.Main;
 
-namespace Dradario.Bribera.Client.Base
+namespace Dradario.Isupos.Client.Base
 {
   public class Main
   {
@@ -158,7 +158,7 @@ namespace Dradario.Bribera.Client.Base
 
       System.Windows.Application application = new System.Windows.Application();
       application.ShutdownMode = System.Windows.ShutdownMode.OnExplicitShutdown;
-      System.Windows.Application.Current.Resources.MergedDictionaries.Add(System.Windows.Application.LoadComponent(new Uri("/Bribera.CashierUI;component/ResourceDictionaries/ButtonDictionary.xaml", UriKind.Relative)) as System.Windows.ResourceDictionary);
+      System.Windows.Application.Current.Resources.MergedDictionaries.Add(System.Windows.Application.LoadComponent(new Uri("/Dradario.Isupos.Client.CashierUI;component/ResourceDictionaries/ButtonDictionary.xaml", UriKind.Relative)) as System.Windows.ResourceDictionary);
     }
 
     public static void RemoveApplicationResources()
@@ -186,7 +186,7 @@ namespace Dradario.Bribera.Client.Base
       ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.SystemDefault;
       ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback((sender, certificate, chain, errors) => { return errors == SslPolicyErrors.None; });
 
-      Dradario.Bribera.Client.Base.Data.Article.ArticleEntry.Resolve = s => Cashier.DS.ArticleDatastore.GetArticleEntry(s);
+      Dradario.Isupos.Client.Base.Data.Article.ArticleEntry.Resolve = s => Cashier.DS.ArticleDatastore.GetArticleEntry(s);
       EventManager.Log.ApplicationStart("");
       Cashier.VismaWcf = new VismaServiceIntegration();
       Cashier.CentralWcf = new CentralServiceIntegration();
@@ -195,16 +195,16 @@ namespace Dradario.Bribera.Client.Base
 
       PresetSettings();
 
-      Dradario.Bribera.Client.Base.Data.Receipt.ReceiptEntry.RoundingType = LocaleManager.RoundingType;
+      Dradario.Isupos.Client.Base.Data.Receipt.ReceiptEntry.RoundingType = LocaleManager.RoundingType;
 
       MigrateCentralServiceUrl();
       MigrateSelectedTheme();
       SetUseAccountCodesOnArticles();
       SetLcdType();
-      Dradario.Bribera.UiManager.Themes.Manager.DesiredThemeName = Cashier.GetSettingString("SelectedThemeName");
+      Dradario.Isupos.UiManager.Themes.Manager.DesiredThemeName = Cashier.GetSettingString("SelectedThemeName");
       Cashier.UI.ReApplyTheme();
-      Dradario.Bribera.Client.Base.Data.Article.ArticleEntry.DefaultPriceListId = Cashier.GetSettingString("DefaultPriceList");
-      Dradario.Bribera.Client.Base.Data.Article.ArticleEntry.CurrentPriceListId = "";
+      Dradario.Isupos.Client.Base.Data.Article.ArticleEntry.DefaultPriceListId = Cashier.GetSettingString("DefaultPriceList");
+      Dradario.Isupos.Client.Base.Data.Article.ArticleEntry.CurrentPriceListId = "";
       Main.PresetAccountSettings();
       Cashier.SetVatAndAccounts();
       Main.SetDatabaseCreatedDate();
@@ -215,15 +215,15 @@ namespace Dradario.Bribera.Client.Base
       this.sendCacheTimer.Interval = 30000;
       this.sendCacheTimer.Start();
       Cashier.CB = this.CreateAndInitControlBox();
-      Cashier.CTerm = new Dradario.Bribera.Client.Base.Modules.BabsCreditCardPayment.BabsPaymentForm();
-      Cashier.WestTerminal = new Dradario.Bribera.Client.Base.Modules.WestInt();
+      Cashier.CTerm = new Dradario.Isupos.Client.Base.Modules.BabsCreditCardPayment.BabsPaymentForm();
+      Cashier.WestTerminal = new Dradario.Isupos.Client.Base.Modules.WestInt();
       Cashier.PaypointTerminal = new PayPoint();
       Cashier.PayworksTerminal = new PayworksTerminal();
       Cashier.BelrirexTerminal = new BelrirexTerminal();
       Cashier.BaxiTerminal = new BaxiTerminal();
       Cashier.IsUpdatingFromVisma = false;
       Cashier.IsExitingApplication = false;
-      Cashier.CashDrawerWatchdog = new Dradario.Bribera.Client.Base.Modules.DrawerWatchdog.DrawerHandler();
+      Cashier.CashDrawerWatchdog = new Dradario.Isupos.Client.Base.Modules.DrawerWatchdog.DrawerHandler();
       Cashier.CashDrawerWatchdog.DrawerClosed += (EventHandler<EventArgs>) ((sender, e) => EventManager.Log.CloseDrawer(""));
       Cashier.CashDrawerWatchdog.DrawerOpened += (EventHandler<EventArgs>) ((sender, e) =>
       {
@@ -232,16 +232,16 @@ namespace Dradario.Bribera.Client.Base
         ++setting;
         Cashier.SetSetting("__drawer_open_count_total", (object) setting);
       });
-      Cashier.CampaignManager = new Dradario.Bribera.Client.Base.Modules.Discount.CampaignManager();
-      Cashier.DiscountManager = new Dradario.Bribera.Client.Base.Modules.Discount.DiscountManager();
+      Cashier.CampaignManager = new Dradario.Isupos.Client.Base.Modules.Discount.CampaignManager();
+      Cashier.DiscountManager = new Dradario.Isupos.Client.Base.Modules.Discount.DiscountManager();
       Cashier.StartCentralAPI();
       this.LoadCentralUsers();
-      Dradario.Bribera.Client.Base.Modules.VoucherExport.Export.ResendCache();
-      Cashier.ArticleSetManager = new Dradario.Bribera.Client.Base.Modules.ArticleSet.ArticleSetManager();
+      Dradario.Isupos.Client.Base.Modules.VoucherExport.Export.ResendCache();
+      Cashier.ArticleSetManager = new Dradario.Isupos.Client.Base.Modules.ArticleSet.ArticleSetManager();
       Cashier.ArticleSetManager.Enable();
-      Dradario.Bribera.Client.Base.Modules.QuickButtons.QuickButtonManager.Init();
-      Dradario.Bribera.Client.Base.Modules.Orders.OrderManager.StartResender();
-      Dradario.Bribera.Client.Base.Modules.AggregatedOrder.AggregatedOrderManager.Start();
+      Dradario.Isupos.Client.Base.Modules.QuickButtons.QuickButtonManager.Init();
+      Dradario.Isupos.Client.Base.Modules.Orders.OrderManager.StartResender();
+      Dradario.Isupos.Client.Base.Modules.AggregatedOrder.AggregatedOrderManager.Start();
       log.Info((object) "Starting CashUI");
       if (Cashier.LIC.LicenseKey == "")
       {
@@ -265,10 +265,10 @@ namespace Dradario.Bribera.Client.Base
         Cashier.InitalizeVGADisplay();
         Cashier.LoadWarningSound();
         Cashier.CashDrawerWatchdog.StarWatchdog();
-        Dradario.Bribera.CentralAPI.Central central = this.RegisterClient();
+        Dradario.Isupos.CentralAPI.Central central = this.RegisterClient();
         Service.Start(central);
         ReceiptSenderManager.Start();
-        Dradario.Bribera.Client.Base.Modules.ExternalPayments.ThirdPartyInvoice.InvoiceSender.SenderManager.Start();
+        Dradario.Isupos.Client.Base.Modules.ExternalPayments.ThirdPartyInvoice.InvoiceSender.SenderManager.Start();
         if (Cashier.GetSetting<bool>("BaxiActive", false))
           Cashier.BaxiTerminal.Connect();
         if ((bool) Cashier.GetSetting("__isLockedDown"))
@@ -288,8 +288,8 @@ namespace Dradario.Bribera.Client.Base
         {
           try
           {
-            Dradario.Bribera.Client.Base.Modules.AutomaticEOD.AutomaticEodSettings.GraceTime = DateTime.Now.AddSeconds(60.0);
-            Dradario.Bribera.Client.Base.Modules.AutomaticEOD.AutomaticEODManager.Instance.Initialize();
+            Dradario.Isupos.Client.Base.Modules.AutomaticEOD.AutomaticEodSettings.GraceTime = DateTime.Now.AddSeconds(60.0);
+            Dradario.Isupos.Client.Base.Modules.AutomaticEOD.AutomaticEODManager.Instance.Initialize();
             Cashier.UI.PostInitializer();
 
             Application.Run(Cashier.UI);
@@ -331,8 +331,8 @@ namespace Dradario.Bribera.Client.Base
       }
 
       ArticleSynchronizer.Stop();
-      Dradario.Bribera.Client.Base.Modules.AggregatedOrder.AggregatedOrderManager.Stop();
-      Dradario.Bribera.Client.Base.Modules.Orders.OrderManager.StopResender();
+      Dradario.Isupos.Client.Base.Modules.AggregatedOrder.AggregatedOrderManager.Stop();
+      Dradario.Isupos.Client.Base.Modules.Orders.OrderManager.StopResender();
       Cashier.CTerm.Cleanup();
       Cashier.Central.ClearQueue();
       Cashier.Central.Stop();
@@ -396,7 +396,7 @@ namespace Dradario.Bribera.Client.Base
       {
         obj = (IControlBox) new CleanCashControlBoxHub();
         List<HubConnectionInformation> sublegalCC = new List<HubConnectionInformation>();
-        SubLegal.Manager.GetList(false).Where<Dradario.Bribera.Client.Base.Data.SubLegalEntity>((Func<Dradario.Bribera.Client.Base.Data.SubLegalEntity, bool>) (e => !string.IsNullOrWhiteSpace(e.CleanCashConnectionString))).ToList<Dradario.Bribera.Client.Base.Data.SubLegalEntity>().ForEach((Action<Dradario.Bribera.Client.Base.Data.SubLegalEntity>) (e => sublegalCC.Add(new HubConnectionInformation()
+        SubLegal.Manager.GetList(false).Where<Dradario.Isupos.Client.Base.Data.SubLegalEntity>((Func<Dradario.Isupos.Client.Base.Data.SubLegalEntity, bool>) (e => !string.IsNullOrWhiteSpace(e.CleanCashConnectionString))).ToList<Dradario.Isupos.Client.Base.Data.SubLegalEntity>().ForEach((Action<Dradario.Isupos.Client.Base.Data.SubLegalEntity>) (e => sublegalCC.Add(new HubConnectionInformation()
         {
           ConnectionString = e.CleanCashConnectionString,
           OrgNumber = e.CompanyOrgNr
@@ -416,7 +416,7 @@ namespace Dradario.Bribera.Client.Base
     {
       if (Cashier.GetSetting("__DatabaseCreatedDate") != null)
         return;
-      Dradario.Bribera.Client.Base.Data.Receipt.ReceiptEntry receiptEntry = Cashier.DS.ReceiptDatastore.GetReceiptEntry(1, "");
+      Dradario.Isupos.Client.Base.Data.Receipt.ReceiptEntry receiptEntry = Cashier.DS.ReceiptDatastore.GetReceiptEntry(1, "");
       if (receiptEntry == null)
       {
         Cashier.SetSetting("__DatabaseCreatedDate", (object) DateTime.Now);
@@ -1012,7 +1012,7 @@ namespace Dradario.Bribera.Client.Base
       Cashier.SetSettingIfNotExists("KlarnaPurchaseCountry", (object) "SE");
       Cashier.SetSettingIfNotExists("KlarnaCurrency", (object) "SEK");
       Cashier.SetSettingIfNotExists("KlarnaSmsText", (object) "Gå till länken {url} för att slutföra ditt köp.");
-      Cashier.SetSettingIfNotExists("CustomerDatasource", (object) Dradario.Bribera.Client.Base.Data.Customer.CustomerDatasourceEnum.Local);
+      Cashier.SetSettingIfNotExists("CustomerDatasource", (object) Dradario.Isupos.Client.Base.Data.Customer.CustomerDatasourceEnum.Local);
       Cashier.SetSettingIfNotExists("CentralStoreType", (object) StoreTypeEnum.None);
       Cashier.SetSettingIfNotExists("CashPaymentDisabled", (object) false);
       if (Cashier.GetSetting("BaxiActive") == null)
@@ -1046,7 +1046,7 @@ namespace Dradario.Bribera.Client.Base
         AllowGoods = new bool?(),
         AllowHazardous = new bool?()
       });
-      new Dradario.Bribera.Client.Base.SettingsMigrations.MigrationManager().DoMigrations();
+      new Dradario.Isupos.Client.Base.SettingsMigrations.MigrationManager().DoMigrations();
     }
 
     private void MigrateSelectedTheme()
@@ -1068,7 +1068,7 @@ namespace Dradario.Bribera.Client.Base
     {
       bool setting = Cashier.GetSetting<bool>("UseAccountCodesOnArticles", false);
       Cashier.UseAccountCodesOnArticles = setting;
-      Dradario.Bribera.Client.Base.Data.Article.ArticleEntry.UseAccountCodesOnArticles = setting;
+      Dradario.Isupos.Client.Base.Data.Article.ArticleEntry.UseAccountCodesOnArticles = setting;
     }
 
     private static void MigrateCentralServiceUrl()
@@ -1192,7 +1192,7 @@ namespace Dradario.Bribera.Client.Base
         Main.log.Error(ex.Message, ex);
       }
 
-      Dradario.Bribera.Client.Resources.Base.Culture = culture;
+      Dradario.Isupos.Client.Resources.Base.Culture = culture;
       Thread.CurrentThread.CurrentCulture = culture;
 
       Util.Language = LocaleManager.Language;
@@ -1200,19 +1200,19 @@ namespace Dradario.Bribera.Client.Base
       Cashier.CB = this._controlBox;
     }
 
-    private Dradario.Bribera.CentralAPI.Central RegisterClient()
+    private Dradario.Isupos.CentralAPI.Central RegisterClient()
     {
       bool useAuth = false;
 
-      Dradario.Bribera.CentralAPI.Central centralApi;
+      Dradario.Isupos.CentralAPI.Central centralApi;
 
       if (Cashier.IsCentralServiceActive)
       {
-        centralApi = new Dradario.Bribera.CentralAPI.Central(Cashier.GetSettingString("CentralServiceUrl"), Cashier.GetSettingString("CentralServiceUsername"), Cashier.GetSettingString("CentralServicePassword"));
+        centralApi = new Dradario.Isupos.CentralAPI.Central(Cashier.GetSettingString("CentralServiceUrl"), Cashier.GetSettingString("CentralServiceUsername"), Cashier.GetSettingString("CentralServicePassword"));
         useAuth = true;
       } 
       else
-        centralApi = new Dradario.Bribera.CentralAPI.Central(Cashier.GetSettingString("CentralServiceUrl"), "", "");
+        centralApi = new Dradario.Isupos.CentralAPI.Central(Cashier.GetSettingString("CentralServiceUrl"), "", "");
 
       ClientInfo clientInfo = new ClientInfo()
       {
@@ -1228,7 +1228,7 @@ namespace Dradario.Bribera.Client.Base
 
       centralApi.Start();
 
-      centralApi.AddTask(new Dradario.Bribera.CentralAPI.Model.
+      centralApi.AddTask(new Dradario.Isupos.CentralAPI.Model.
             CentralTask<string>()
       {
         RequestURI = "api/authority",
@@ -1312,7 +1312,7 @@ namespace Dradario.Bribera.Client.Base
     {
       if (Cashier.Central == null)
         return;
-      Cashier.Central.AddTask((CentralTask) new CentralTask<Dradario.Bribera.Client.Base.Data.WebAPI.CashierUsers.CashierUsersResult>()
+      Cashier.Central.AddTask((CentralTask) new CentralTask<Dradario.Isupos.Client.Base.Data.WebAPI.CashierUsers.CashierUsersResult>()
       {
         RequestURI = "api/v2/cashierusers",
         ExecuteAfter = DateTime.Now,
@@ -1321,17 +1321,17 @@ namespace Dradario.Bribera.Client.Base
         OnExecution = (CentralTaskDelegate) (x => Main.log.Debug((object) "CentralUsers population start.")),
         OnOKAfterExecution = (CentralTaskDelegate) (x =>
         {
-          Dradario.Bribera.Client.Base.Data.WebAPI.CashierUsers.CashierUsersResult result = (Dradario.Bribera.Client.Base.Data.WebAPI.CashierUsers.CashierUsersResult) x.TaskResult.Result;
+          Dradario.Isupos.Client.Base.Data.WebAPI.CashierUsers.CashierUsersResult result = (Dradario.Isupos.Client.Base.Data.WebAPI.CashierUsers.CashierUsersResult) x.TaskResult.Result;
           foreach (UserEntry userToClear in (IEnumerable<UserEntry>) ((IEnumerable<UserEntry>) Cashier.DS.UserDatastore.GetUserEntryList()).Where<UserEntry>((Func<UserEntry, bool>) (user => user.CentralAccount)).ToList<UserEntry>())
           {
-            if (result.list.FirstOrDefault<Dradario.Bribera.Client.Base.Data.WebAPI.CashierUsers.CashierUserResult>((Func<Dradario.Bribera.Client.Base.Data.WebAPI.CashierUsers.CashierUserResult, bool>) (onlineUser => onlineUser.CashierUser.UserName.ToLower() == userToClear.Username.ToLower())) == null)
+            if (result.list.FirstOrDefault<Dradario.Isupos.Client.Base.Data.WebAPI.CashierUsers.CashierUserResult>((Func<Dradario.Isupos.Client.Base.Data.WebAPI.CashierUsers.CashierUserResult, bool>) (onlineUser => onlineUser.CashierUser.UserName.ToLower() == userToClear.Username.ToLower())) == null)
             {
               Main.log.DebugFormat("Disabeling non used Central online user account: {0}", (object) "******");
               userToClear.IsActive = false;
               Cashier.DS.UserDatastore.Store(userToClear);
             }
           }
-          foreach (Dradario.Bribera.Client.Base.Data.WebAPI.CashierUsers.CashierUserResult cashierUserResult in result.list)
+          foreach (Dradario.Isupos.Client.Base.Data.WebAPI.CashierUsers.CashierUserResult cashierUserResult in result.list)
           {
             UserEntry userEntry = Cashier.DS.UserDatastore.GetUserEntry(cashierUserResult.CashierUser.UserName);
             if (userEntry == null)

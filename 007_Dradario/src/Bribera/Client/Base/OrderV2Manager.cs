@@ -4,15 +4,15 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
-using Dradario.Bribera.CentralAPI.Model;
-using Dradario.Bribera.Client.Base.Data.Order.v2;
-using Dradario.Bribera.Client.Base.Modules;
-using Dradario.Bribera.Client.Base.Modules.ServeItFileCache;
+using Dradario.Isupos.CentralAPI.Model;
+using Dradario.Isupos.Client.Base.Data.Order.v2;
+using Dradario.Isupos.Client.Base.Modules;
+using Dradario.Isupos.Client.Base.Modules.ServeItFileCache;
 using Dradario.Bribera.Translation;
 using log4net;
 using TranslationManager = Dradario.Bribera.Translation.Manager;
 
-namespace Dradario.Bribera.Client.Base
+namespace Dradario.Isupos.Client.Base
 {
   public class CloseCentralV2OrderResponse
   {

@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.Base
+namespace Dradario.Isupos.Client.Base
 {
     public enum OrganisationNumberFormatEnum
     {

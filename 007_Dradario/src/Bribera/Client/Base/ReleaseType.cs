@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.Base
+namespace Dradario.Isupos.Client.Base
 {
     /// <summary>
     /// Implicit order runs Debug 0 to Release 3; comparisons by number depend on it.

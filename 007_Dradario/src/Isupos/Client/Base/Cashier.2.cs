@@ -1,5 +1,5 @@
 using Dradario.Isupos.Client.Base.Data.Receipt;
-using Dradario.Isupos.Translation;
+using Dradario.Bribera.Translation;
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;

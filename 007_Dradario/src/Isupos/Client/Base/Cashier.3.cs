@@ -5,7 +5,7 @@ using Dradario.Isupos.Client.ReceiptPrinting;
 using Dradario.Isupos.Client.Base.Data.Receipt;
 using Dradario.Isupos.Client.Base.Data.Currency;
 using Dradario.Isupos.Client.Base.Data.User;
-using Dradario.Isupos.Translation;
+using Dradario.Bribera.Translation;
 
 namespace Dradario.Isupos.Client.Base
 {

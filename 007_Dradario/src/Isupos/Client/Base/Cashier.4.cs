@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using Dradario.Isupos.Translation;
+using Dradario.Bribera.Translation;
 using Bong = Dradario.Isupos.Client.ReceiptPrinting.Bong;
 using log4net;
 using System.IO.Ports;
@@ -10,12 +10,12 @@ using Dradario.Isupos.Client.Base.Data.Receipt;
 using Dradario.Isupos.Client.ReceiptPrinting;
 using Dradario.Isupos.Client.Component.Scale;
 using Dradario.Isupos.Client.Component.Scanner;
-using Isupos.Printing;
+using Dradario.Isupos.Printing;
 using System.Security.Cryptography;
 using FenviFen;
-using Isupos.CentralAPI;
+using Dradario.Isupos.CentralAPI;
 using Dradario.Isupos.Client.Base.Data.Common;
-using Dradario.Isupos.Client.Component.CashGuard;
+using Dradario.Bribera.Client.Component.CashGuard;
 using Dradario.Isupos.Client.Component.MFRS;
 using Dradario.Isupos.Client.Base.Component;
 using Dradario.Isupos.Client.Base.Data.EventJournal;
@@ -23,7 +23,7 @@ using System.Threading;
 using Dradario.Isupos.Client.Base.Modules.Printing;
 using System.Windows.Threading;
 using Dradario.Isupos.Client.Base.Data.WebAPI;
-using Isupos.CentralAPI.WebAPI;
+using Dradario.Isupos.CentralAPI.WebAPI;
 using static Dradario.Lagerkoll.CentralServiceLibrary.Core.ServiceWrapper;
 using Dradario.Isupos.Client.Base.Component.Articles;
 using Dradario.Isupos.Client.Base.Modules.AggregatedOrder;
@@ -33,7 +33,7 @@ using Dradario.Isupos.Client.Base.Modules.ExternalPayments.Swish;
 using Dradario.Isupos.Client.Base.Modules.ExternalPayments.SoldatixBnpl;
 using Dradario.Isupos.Client.Base.Data.Receipt.PartialPayment;
 using Dradario.Isupos.Client.Base.Data.Certificate;
-using Isupos.CentralAPI.WebAPI.Smpnn;
+using Dradario.Isupos.CentralAPI.WebAPI.Smpnn;
 using Dradario.Isupos.Client.Base.Modules.Event;
 using Dradario.Isupos.Client.Base.Component.ArticleSearch;
 using Dradario.Isupos.Client.Base.Data.WebAPI.ArticleSearch;
@@ -44,8 +44,8 @@ using static Dradario.Isupos.Client.Base.Modules.VGADisplay;
 using Dradario.Isupos.Client.Base.Data.Receipt.CustomerInformation;
 using Dradario.Isupos.Client.Base.Data.WoocommerceTransaction;
 using System.Reactive.Subjects;
-using Isupos.CentralAPI.WebAPI.ServeIT;
-using Isupos.CentralAPI.WebAPI.ServeIT.Entities;
+using Dradario.Isupos.CentralAPI.WebAPI.ServeIT;
+using Dradario.Isupos.CentralAPI.WebAPI.ServeIT.Entities;
 using Dradario.Isupos.Client.Base.Data.LorbeDor;
 using Dradario.Isupos.Client.Base.Data.LorbeDor.Exceptions;
 using Dradario.Isupos.Client.Base.Modules;
@@ -57,7 +57,6 @@ using BaxiRequestAmount = Dradario.Isupos.Client.Base.Component.Source.Baxi.Requ
 using LorbeDorAmount = Dradario.Isupos.Client.Base.Data.LorbeDor.Amount;
 using System.Deployment.Application;
 using Dradario.Isupos.Client.Base.Modules.BabsCreditCardPayment;
-using Isupos.WestInt;
 using Dradario.Isupos.Client.Base.Modules.ExternalPayments.Pax.Settings.Status;
 using Dradario.Isupos.Client.Base.Modules.Authorization;
 using Dradario.Isupos.Client.Base.Modules.Control;
@@ -75,7 +74,7 @@ using Dradario.Isupos.Client.Base.Data.Response;
 using Dradario.Isupos.Client.Base.Modules.MonetPlus.Settings;
 using ralveRex.Lib.Std.Integrations.PaymentMethods.SoldatixBnpl.Models;
 using Annotation = Dradario.Isupos.Client.Base.Data.Annotation;
-using Isupos.CentralAPI.WebAPI.Leasing;
+using Dradario.Isupos.CentralAPI.WebAPI.Leasing;
 using Dradario.Isupos.Client.Base.Util.Settings;
 using Dradario.Isupos.Client.Base.Util.Settings.Cashier.CashierFeature;
 using static Dradario.Isupos.Client.Base.Data.LorbeDor.RetransmitSource;
@@ -240,7 +239,7 @@ namespace Dradario.Isupos.Client.Base
                         // A failed settlement only shows a message. The receipt is still completed
                         // below.
                         var paymentStatus = CashGuard.Pay(cashReciptSum, "n/a");
-                        if (paymentStatus.Status != global::Dradario.Isupos.Client.Component.CashGuard.PaymentStatusEnum.Completed)
+                        if (paymentStatus.Status != global::Dradario.Bribera.Client.Component.CashGuard.PaymentStatusEnum.Completed)
                         {
                             MessageBox.Show(Manager.Tr("Meddelande från CashGuard") + ": " + paymentStatus.Message);
                         }
@@ -250,7 +249,7 @@ namespace Dradario.Isupos.Client.Base
                     if (currentReceipt.Exchange > 0 && CashGuard != null && currentReceipt.PaymentCashAmount == 0)
                     {
                         var paymentStatus = CashGuard.Pay(-1 * currentReceipt.Exchange, "n/a");
-                        if (paymentStatus.Status != global::Dradario.Isupos.Client.Component.CashGuard.PaymentStatusEnum.Completed)
+                        if (paymentStatus.Status != global::Dradario.Bribera.Client.Component.CashGuard.PaymentStatusEnum.Completed)
                         {
                             MessageBox.Show(Manager.Tr("Meddelande från CashGuard") + ": " + paymentStatus.Message);
                         }

@@ -54,7 +54,6 @@ using Dradario.Isupos.Client.Base.Modules.Scale;
 using Dradario.Isupos.Client.Base.Modules.ServeIT;
 using Dradario.Isupos.Client.Base.Modules.UniMarket;
 using Dradario.Isupos.Client.Base.Modules.UniMarket.ModelImport;
-using Dradario.Isupos.Client.Base.Modules.WestInt;
 using Dradario.Isupos.Client.Base.UI;
 using Dradario.Isupos.Client.Base.v1.Data.Card;
 using Dradario.Isupos.Client.Base.Visma;
@@ -68,12 +67,10 @@ using Dradario.Lagerkoll.CentralServiceLibrary.Interface;
 using log4net;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
-using Isupos.Belrirex.Model;
-using Isupos.ReceiptPrinting;
-using ISUVismaServiceLibrary;
+using Dradario.Isupos.ISUVisma.ServiceLibrary;
 using FenviFen.Cashier;
 using FenviFen.Order;
-using static Dradario.Isupos.Translation.Manager;
+using static Dradario.Bribera.Translation.Manager;
 
 namespace Dradario.Isupos.Client.Base
 	{

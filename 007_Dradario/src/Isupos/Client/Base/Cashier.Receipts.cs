@@ -15,7 +15,7 @@ using Dradario.Isupos.Client.Scale;
 using Dradario.Isupos.DAL.Base.Data;
 using Dradario.Isupos.DAL.Base.Data.Lookups;
 using Dradario.Isupos.DAL.Base.Infrastructure;
-using Dradario.Isupos.Translation;
+using Dradario.Bribera.Translation;
 using Dradario.Logging.Api;
 using System.Printing;
 using PrintingUtility = Dradario.Isupos.Client.Base.Printing.Utility.PrintingUtility;

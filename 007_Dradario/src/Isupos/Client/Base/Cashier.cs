@@ -14,7 +14,7 @@ using GARRERA.BackOffice.Data.Printing;
 using GARRERA.BackOffice.Data.StockList;
 using Dradario.Isupos.Client.Base.Data.StockList;
 using Dradario.Isupos.Client.Base.Data.TaxFree;
-using Isupos.CC;
+using Dradario.Isupos.CC;
 using GARRERA.BackOffice.Data.Dishes;
 using GARRERA.BackOffice.Data.Sales;
 using GARRERA.BackOffice.Data.Products;
@@ -22,7 +22,7 @@ using GARRERA.BackOffice.Data.POS;
 using GARRERA.BackOffice.Data.Schedule;
 using GARRERA.BackOffice;
 using GARRERA.BackOffice.Data.Bookkeeping;
-using Isupos.Base.GARRERA.Data.Bookkeeping;
+using Dradario.Isupos.Base.GARRERA.Data.Bookkeeping;
 using MfrsFoGo.Bookkeeping;
 using System.Windows.Threading;
 

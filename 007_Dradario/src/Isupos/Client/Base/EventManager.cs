@@ -8,8 +8,6 @@ using LorbeDor.SafT;
 using System.Globalization;
 using LorbeDor.Signing;
 using Newtonsoft.Json;
-using Isupos;
-using Isupos.Cashier;
 
 namespace Dradario.Isupos.Client.Base
 {

@@ -1,9 +1,10 @@
+using Translation = Dradario.Bribera.Translation;
 using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Dradario.Isupos.UiManager.Gui;
-using Dradario.Isupos.Translation;
+using Dradario.Bribera.Translation;
 using Dradario.Isupos.Client.Base;
 using Dradario.Isupos.Client.Base.Data.Menu;
 using Dradario.Isupos.Client.Base.Data.Article;

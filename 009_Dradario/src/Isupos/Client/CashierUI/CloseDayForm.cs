@@ -1,3 +1,4 @@
+using Translation = Dradario.Bribera.Translation;
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -10,7 +11,7 @@ using System.Reflection;
 using Dradario.Isupos.Data;
 using Dradario.Isupos.UiManager;
 using log4net;
-using Dradario.Isupos.Translation;
+using Dradario.Bribera.Translation;
 
 namespace Dradario.Isupos.Client.CashierUI
 {

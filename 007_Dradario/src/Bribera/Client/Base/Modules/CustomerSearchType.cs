@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.Base.Modules
+namespace Dradario.Isupos.Client.Base.Modules
 {
     /// <summary>
     /// AllFields is zero, so an unset search type matches against all fields.

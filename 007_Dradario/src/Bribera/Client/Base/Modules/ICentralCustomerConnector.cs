@@ -1,8 +1,8 @@
-using Dradario.Bribera.Client.Base.Data.Article;
+using Dradario.Isupos.Client.Base.Data.Article;
 using System;
 using System.Collections.Generic;
 
-namespace Dradario.Bribera.Client.Base.Modules
+namespace Dradario.Isupos.Client.Base.Modules
 {
     /// <summary>
     /// Contract for looking up, listing, storing and syncing shop customers against the central

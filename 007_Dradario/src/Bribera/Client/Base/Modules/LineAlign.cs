@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.Base.Modules
+namespace Dradario.Isupos.Client.Base.Modules
 {
     /// <summary>
     /// Left is zero and thus the default alignment.

@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.Base.Modules
+namespace Dradario.Isupos.Client.Base.Modules
 {
     /// <summary>
     /// None is zero, so an unset icon shows nothing.

@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.Base.Modules
+namespace Dradario.Isupos.Client.Base.Modules
 {
     /// <summary>
     /// Disconnected is zero, so a fresh status starts disconnected.

@@ -5,12 +5,12 @@ using System.Windows.Forms;
 using log4net;
 using log4net.Repository;
 using System.Globalization;
-using Dradario.Bribera.Data;
-using Dradario.Bribera.Client.Base.Data;
+using Dradario.Isupos.Data;
+using Dradario.Isupos.Client.Base.Data;
 using Dradario.Bribera.Translation;
 using System.Reflection;
 
-namespace Dradario.Bribera.Client.Base.Modules
+namespace Dradario.Isupos.Client.Base.Modules
 {
     public class VerifyAgeDialog : Form
     {

@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.Base.Modules
+namespace Dradario.Isupos.Client.Base.Modules
 {
     /// <summary>
     /// Explicit values 100 and 101 keep these entries apart from other stored types.

@@ -6,11 +6,11 @@ using System.Linq;
 using Dradario.Isupos.Belrirex.Lib;
 using Dradario.Isupos.Belrirex.Lib.DataModel;
 using Dradario.Isupos.Client.ReceiptPrinting;
-using Dradario.Isupos.Translation;
+using Dradario.Bribera.Translation;
 using Dradario.Isupos.Client.Base.Modules.EMV;
 using log4net;
 using System.Reflection;
-using Tr = Dradario.Isupos.Translation.Manager;
+using Tr = Dradario.Bribera.Translation.Manager;
 
 namespace Dradario.Isupos.Client.Base.Modules
 {

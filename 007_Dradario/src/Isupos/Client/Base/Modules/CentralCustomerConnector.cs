@@ -4,7 +4,7 @@ using System.Linq;
 using Dradario.Isupos.Client.Base.Data.Article;
 using Dradario.Lagerkoll.CentralServiceLibrary;
 using System.Windows.Forms;
-using Dradario.Isupos.Translation;
+using Dradario.Bribera.Translation;
 
 namespace Dradario.Isupos.Client.Base.Modules
 {

@@ -1,13 +1,13 @@
 using Dradario.Isupos.Client.Base.Data.Article;
 using Dradario.Isupos.Client.Base.Data.Common;
 using Dradario.Isupos.Client.Base.Modules;
-using Dradario.Isupos.Translation;
+using Dradario.Bribera.Translation;
 using log4net;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using static Dradario.Isupos.Client.Base.Modules.CustomerConnector;
+using Dradario.Isupos.Client.Base.Modules.CustomerConnector;
 
 namespace Dradario.Isupos.Client.Base.Modules
 {

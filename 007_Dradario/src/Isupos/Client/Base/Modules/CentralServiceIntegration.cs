@@ -1,3 +1,4 @@
+using Translation = Dradario.Bribera.Translation;
 using System;
 using System.Linq;
 using System.ServiceModel;
@@ -11,7 +12,7 @@ using System.Reflection;
 using System.Data;
 using System.Data.SqlClient;
 using System.Windows;
-using Isupos.Data;
+using Dradario.Isupos.Data;
 using System.IO;
 using System.Net.NetworkInformation;
 using System.Transactions;

@@ -3,11 +3,11 @@ using System.Reactive.Concurrency;
 using System.Reactive.Linq;
 using Dradario.Isupos.Client.Base.Data.Customer;
 using Dradario.Isupos.Client.Base.Modules.Util;
-using ISUPOS.CentralAPI.Responses.Customer;
-using ISUPOS.CentralAPIClient.Interface;
-using CustomerConnector = ISUPOS.CentralAPI.Connectors.CustomerConnector;
-using Isupos.Base.Data.Customer;
-using Isupos.CentralAPI.Responses.Customer;
+using Dradario.Isupos.CentralAPI.Responses.Customer;
+using Dradario.Isupos.CentralAPIClient.Interface;
+using CustomerConnector = Dradario.Isupos.CentralAPI.Connectors.CustomerConnector;
+using Dradario.Isupos.Base.Data.Customer;
+using Dradario.Isupos.CentralAPI.Responses.Customer;
 
 namespace Dradario.Isupos.Client.Base.Modules
 {

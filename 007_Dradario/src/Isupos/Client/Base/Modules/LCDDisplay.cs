@@ -1,7 +1,7 @@
 using System;
 using System.IO.Ports;
 using System.Timers;
-using Dradario.Isupos.Translation;
+using Dradario.Bribera.Translation;
 namespace Dradario.Isupos.Client.Base.Modules
 {
 	public class LCDDisplay

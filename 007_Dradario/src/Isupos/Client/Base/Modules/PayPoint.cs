@@ -1,5 +1,6 @@
-using Dradario.Isupos.PaypointIntegration;
-using Dradario.Isupos.Translation;
+using PaypointIntegration = Dradario.Bribera.PaypointIntegration;
+using Dradario.Bribera.PaypointIntegration;
+using Dradario.Bribera.Translation;
 using log4net;
 using System;
 using System.Collections.Generic;
@@ -26,7 +27,7 @@ namespace Dradario.Isupos.Client.Base.Modules
         }
 
         // Paypoint terminal
-        private Dradario.Isupos.PaypointIntegration.PaypointIntegration terminal;
+        private Dradario.Bribera.PaypointIntegration.PaypointIntegration terminal;
 
         /// <summary>
         /// Written by the terminal event handlers and read once Transaction stops waiting; it holds

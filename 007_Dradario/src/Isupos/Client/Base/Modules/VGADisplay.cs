@@ -61,7 +61,7 @@ namespace Dradario.Isupos.Client.Base.Modules
     public VGADisplay()
     {
       InitializeComponent();
-      Dradario.Isupos.Translation.Manager.Initialize(this);
+      Dradario.Bribera.Translation.Manager.Initialize(this);
 
       base.InitializeISUGui();
       

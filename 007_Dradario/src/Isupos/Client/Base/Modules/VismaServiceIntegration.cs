@@ -1,6 +1,7 @@
+using Translation = Dradario.Bribera.Translation;
 using System;
 using Dradario.Isupos.Client.Base;
-using DradaRio.Isupos.ISUVisma.ServiceLibrary;
+using Dradario.Isupos.ISUVisma.ServiceLibrary;
 using System.ServiceModel;
 using System.Collections.Generic;
 

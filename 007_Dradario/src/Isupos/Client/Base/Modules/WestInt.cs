@@ -24,8 +24,8 @@ using Newtonsoft.Json;
 using AndroidSync;
 using Dradario.Isupos.Client.UIManager;
 using LorbeDor.StarPrint.Configuration;
-using Dradario.Isupos.WestIntLib;
-using Dradario.Isupos.WestIntLib.DataModel;
+using Dradario.Bribera.BelnoBexLib;
+using Dradario.Bribera.BelnoBexLib.DataModel;
 namespace Dradario.Isupos.Client.Base.Modules
 {
 	/// <summary>
@@ -35,7 +35,7 @@ namespace Dradario.Isupos.Client.Base.Modules
 	/// </summary>
 	public class WestInt
 	{
-		WestIntLib.Terminal wt;
+		Dradario.Bribera.BelnoBexLib.Terminal wt;
 		private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
 		public OperationalStatusEnum OperationalStatus;
@@ -60,7 +60,7 @@ namespace Dradario.Isupos.Client.Base.Modules
 		/// </summary>
 		public WestInt()
         {
-            wt = new WestIntLib.Terminal();
+            wt = new Dradario.Bribera.BelnoBexLib.Terminal();
             wt.PromptNotificationRecieved += OnPromptNotificationRecieved;
             wt.DisplayUpdated += OnDisplayUpdated;
 			wt.EventNotificationRecieved += OnEventNotificationRecieved;

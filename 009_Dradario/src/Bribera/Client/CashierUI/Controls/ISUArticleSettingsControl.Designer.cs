@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.CashierUI.Controls
+namespace Dradario.Isupos.Client.CashierUI.Controls
 {
     partial class ISUArticleSettingsControl
     {
@@ -416,7 +416,7 @@ namespace Dradario.Bribera.Client.CashierUI.Controls
             // 
             this.btnEdit.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
             this.btnEdit.BackColor = System.Drawing.Color.PaleGreen;
-            this.btnEdit.BackgroundImage = global::Dradario.Bribera.Client.CashierUI.Properties.Resources.bg;
+            this.btnEdit.BackgroundImage = global::Dradario.Isupos.Client.CashierUI.Properties.Resources.bg;
             this.btnEdit.Enabled = false;
             this.btnEdit.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.btnEdit.Location = new System.Drawing.Point(259, 590);
@@ -444,7 +444,7 @@ namespace Dradario.Bribera.Client.CashierUI.Controls
             // 
             this.btnCancel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
             this.btnCancel.BackColor = System.Drawing.Color.IndianRed;
-            this.btnCancel.BackgroundImage = global::Dradario.Bribera.Client.CashierUI.Properties.Resources.bg;
+            this.btnCancel.BackgroundImage = global::Dradario.Isupos.Client.CashierUI.Properties.Resources.bg;
             this.btnCancel.Enabled = false;
             this.btnCancel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.btnCancel.Location = new System.Drawing.Point(6, 590);

@@ -1,6 +1,7 @@
-using Dradario.Bribera.Client.Base;
-using Dradario.Bribera.Client.Base.Data.Article;
-using Dradario.Bribera.Client.Base.Data.Settings;
+using Translation = Dradario.Bribera.Translation;
+using Dradario.Isupos.Client.Base;
+using Dradario.Isupos.Client.Base.Data.Article;
+using Dradario.Isupos.Client.Base.Data.Settings;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -10,7 +11,7 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Dradario.Bribera.Translation;
 
-namespace Dradario.Bribera.Client.CashierUI.Controls
+namespace Dradario.Isupos.Client.CashierUI.Controls
 {
     public partial class ISUArticleSettingsControl : UserControl
     {

@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.CashierUI.Controls
+namespace Dradario.Isupos.Client.CashierUI.Controls
 {
     partial class ISUCloseDayControl
     {
@@ -55,7 +55,7 @@ namespace Dradario.Bribera.Client.CashierUI.Controls
             // 
             this.btnClose.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
             this.btnClose.BackColor = System.Drawing.Color.IndianRed;
-            this.btnClose.BackgroundImage = global::Dradario.Bribera.Client.CashierUI.Properties.Resources.bg;
+            this.btnClose.BackgroundImage = global::Dradario.Isupos.Client.CashierUI.Properties.Resources.bg;
             this.btnClose.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.btnClose.Location = new System.Drawing.Point(817, 580);
             this.btnClose.Name = "btnClose";
@@ -69,7 +69,7 @@ namespace Dradario.Bribera.Client.CashierUI.Controls
             // 
             this.btnCloseDay.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
             this.btnCloseDay.BackColor = System.Drawing.Color.PaleGreen;
-            this.btnCloseDay.BackgroundImage = global::Dradario.Bribera.Client.CashierUI.Properties.Resources.bg;
+            this.btnCloseDay.BackgroundImage = global::Dradario.Isupos.Client.CashierUI.Properties.Resources.bg;
             this.btnCloseDay.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.btnCloseDay.ForeColor = System.Drawing.SystemColors.ControlText;
             this.btnCloseDay.Location = new System.Drawing.Point(817, 3);
@@ -134,7 +134,7 @@ namespace Dradario.Bribera.Client.CashierUI.Controls
             // 
             this.printCopy.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
             this.printCopy.BackColor = System.Drawing.Color.LightSteelBlue;
-            this.printCopy.BackgroundImage = global::Dradario.Bribera.Client.CashierUI.Properties.Resources.bg;
+            this.printCopy.BackgroundImage = global::Dradario.Isupos.Client.CashierUI.Properties.Resources.bg;
             this.printCopy.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
             this.printCopy.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.printCopy.Location = new System.Drawing.Point(817, 54);
@@ -193,7 +193,7 @@ namespace Dradario.Bribera.Client.CashierUI.Controls
             // 
             this.btnRepurchase.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
             this.btnRepurchase.BackColor = System.Drawing.Color.LightSteelBlue;
-            this.btnRepurchase.BackgroundImage = global::Dradario.Bribera.Client.CashierUI.Properties.Resources.bg;
+            this.btnRepurchase.BackgroundImage = global::Dradario.Isupos.Client.CashierUI.Properties.Resources.bg;
             this.btnRepurchase.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
             this.btnRepurchase.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.btnRepurchase.Location = new System.Drawing.Point(817, 147);

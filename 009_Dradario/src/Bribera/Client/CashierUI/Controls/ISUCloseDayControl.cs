@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using Dradario.Bribera.Client.CashierUI.Controls;
-using Dradario.Bribera.Client.Base;
-using Dradario.Bribera.Client.Base.Data.Receipt;
-using Dradario.Bribera.Client.Base.Data;
+using Dradario.Isupos.Client.CashierUI.Controls;
+using Dradario.Isupos.Client.Base;
+using Dradario.Isupos.Client.Base.Data.Receipt;
+using Dradario.Isupos.Client.Base.Data;
 
-namespace Dradario.Bribera.Client.CashierUI.Controls
+namespace Dradario.Isupos.Client.CashierUI.Controls
 {
     public partial class ISUCloseDayControl : UserControl
     {
@@ -71,9 +71,9 @@ namespace Dradario.Bribera.Client.CashierUI.Controls
             // The window runs from the picked value to one day later. For example, 00:00 on one
             // day gives 00:00 on the next.
             DateTime dtt2 = dtt1.AddDays(1);
-            List<ReceiptEntry> receipts = Dradario.Bribera.Client.Base.Cashier.DS.ReceiptDatastore.GetReceiptEntryList(dtt1, dtt2, Cashier.DS.CurrentUser.Legal);
+            List<ReceiptEntry> receipts = Dradario.Isupos.Client.Base.Cashier.DS.ReceiptDatastore.GetReceiptEntryList(dtt1, dtt2, Cashier.DS.CurrentUser.Legal);
 
-            List<ReceiptEntry> invoices = Dradario.Bribera.Client.Base.Cashier.DS.ReceiptDatastore.GetInvoiceEntryList(dtt1, dtt2, Cashier.DS.CurrentUser.Legal);
+            List<ReceiptEntry> invoices = Dradario.Isupos.Client.Base.Cashier.DS.ReceiptDatastore.GetInvoiceEntryList(dtt1, dtt2, Cashier.DS.CurrentUser.Legal);
 
             List<string> legals = new List<string>();
             // The empty string stands for the main company, whose entries carry no Legal. Listing
@@ -84,19 +84,19 @@ namespace Dradario.Bribera.Client.CashierUI.Controls
             {
                 // The user's own entity was loaded above without the username filter. Skipping it
                 // here keeps those entries from being added twice.
-                if(leg!=Dradario.Bribera.Client.Base.Cashier.DS.CurrentUser.Legal)
+                if(leg!=Dradario.Isupos.Client.Base.Cashier.DS.CurrentUser.Legal)
                 {
-                    var _receipts = Dradario.Bribera.Client.Base.Cashier.DS.ReceiptDatastore.GetReceiptEntryList(dtt1, dtt2, leg);
+                    var _receipts = Dradario.Isupos.Client.Base.Cashier.DS.ReceiptDatastore.GetReceiptEntryList(dtt1, dtt2, leg);
                     // From other entities, only entries completed by the current user are
                     // included.
-                    _receipts = _receipts.Where(x => x.TransactionCompletedBy==Dradario.Bribera.Client.Base.Cashier.DS.CurrentUser.Username).ToList();
+                    _receipts = _receipts.Where(x => x.TransactionCompletedBy==Dradario.Isupos.Client.Base.Cashier.DS.CurrentUser.Username).ToList();
                     
                     if(_receipts.Count>0)
                         showReceiptLegal = false;
 
                     receipts.AddRange(_receipts);
-                    var _invoices = Dradario.Bribera.Client.Base.Cashier.DS.ReceiptDatastore.GetInvoiceEntryList(dtt1, dtt2, leg);
-                    _invoices = _invoices.Where(x => x.TransactionCompletedBy == Dradario.Bribera.Client.Base.Cashier.DS.CurrentUser.Username).ToList();
+                    var _invoices = Dradario.Isupos.Client.Base.Cashier.DS.ReceiptDatastore.GetInvoiceEntryList(dtt1, dtt2, leg);
+                    _invoices = _invoices.Where(x => x.TransactionCompletedBy == Dradario.Isupos.Client.Base.Cashier.DS.CurrentUser.Username).ToList();
 
                     if (_invoices.Count>0)
                         showInvoiceLegal = false;
@@ -135,7 +135,7 @@ namespace Dradario.Bribera.Client.CashierUI.Controls
                 ReceiptEntry rec = (ReceiptEntry)ReceiptList.SelectedRows[0].DataBoundItem;
                 // Selecting a row sets the shared Cashier.OverrideLegalWith to the entry's entity
                 // before the preview is built.
-                Dradario.Bribera.Client.Base.Cashier.OverrideLegalWith = rec.Legal;
+                Dradario.Isupos.Client.Base.Cashier.OverrideLegalWith = rec.Legal;
 
                 selectedReceiptNumber = rec.ReceiptNumber;
                 articlesLabel.Text = Dradario.Bribera.Translation.Manager.Tr("Innehåll på kvitto #") + rec.ReceiptNumber.ToString();
@@ -225,7 +225,7 @@ namespace Dradario.Bribera.Client.CashierUI.Controls
             {
                 selectedType = "invoice";
                 ReceiptEntry rec = (ReceiptEntry)InvoiceList.SelectedRows[0].DataBoundItem;
-                Dradario.Bribera.Client.Base.Cashier.OverrideLegalWith = rec.Legal;
+                Dradario.Isupos.Client.Base.Cashier.OverrideLegalWith = rec.Legal;
                 articlesLabel.Text = Dradario.Bribera.Translation.Manager.Tr("Innehåll på fakturaunderlag") + " #" + rec.ReceiptNumber.ToString();
                 if (rec.PrintedCopies > 1)
                 {

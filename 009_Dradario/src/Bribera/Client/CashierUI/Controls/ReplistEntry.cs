@@ -1,6 +1,6 @@
 using System;
 
-namespace Dradario.Bribera.Client.CashierUI.Controls
+namespace Dradario.Isupos.Client.CashierUI.Controls
 {
     /// <summary>
     /// Plain settable holder; nothing validated, so any id or time is accepted.

@@ -14,7 +14,7 @@ using Dradario.Isupos.Client.Base.Data.ServiceOrder;
 using Dradario.Isupos.Client.Base.Data.Fortnox;
 using Dradario.Isupos.Client.Base.Modules;
 using Dradario.Isupos.Client.Base;
-using Dradario.Isupos.Translation;
+using Dradario.Bribera.Translation;
 using FenviFen.Settings;
 
 namespace Dradario.Isupos.Client.CashierUI.Controls

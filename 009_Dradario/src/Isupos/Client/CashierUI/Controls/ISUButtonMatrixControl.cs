@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Dradario.Isupos.Client.Base;
 using ThemeManager = Dradario.Isupos.UiManager.Themes.Manager;
-using Dradario.Isupos.Translation;
+using Dradario.Bribera.Translation;
 
 #endregion
 

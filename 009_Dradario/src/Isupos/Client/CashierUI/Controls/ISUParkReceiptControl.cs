@@ -1,3 +1,4 @@
+using Translation = Dradario.Bribera.Translation;
 #region
 
 using System;
@@ -12,7 +13,7 @@ using Dradario.Lagerkoll.CentralServiceLibrary;
 using Dradario.Isupos.Client.Base.Data.User;
 using Dradario.Isupos.Client.Base.Modules;
 using Dradario.Isupos.Client.CashierUI.Dialogs;
-using Dradario.Isupos.Translation;
+using Dradario.Bribera.Translation;
 using log4net;
 
 #endregion

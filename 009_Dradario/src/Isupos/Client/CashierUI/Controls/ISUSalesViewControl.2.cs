@@ -14,7 +14,7 @@ using UIManagerBase.Display;
 using Dradario.Isupos.Client.CashierUI.Dialogs;
 using Dradario.Isupos.Client.Base.Data.Kitchen;
 using Dradario.Isupos.Client.Base.Data.Receipt.TransactionData;
-using Dradario.Isupos.Translation;
+using Dradario.Bribera.Translation;
 using UIManagerBase.Dialogs;
 using Dradario.Illicium.Base;
 using Dradario.Isupos.Client.Base.Data.Database;

@@ -6,11 +6,11 @@ using log4net;
 using System;
 using System.Windows.Forms;
 using Dradario.Lagerkoll.WCF;
-using Isupos.CentralAPI.Service;
-using Isupos.CentralAPI.Entity;
+using Dradario.Isupos.CentralAPI.Service;
+using Dradario.Isupos.CentralAPI.Entity;
 using Dradario.Isupos.Client.Base.Scale;
-using Dradario.Isupos.UIManager;
-using Isupos.CentralAPI.Client;
+using Dradario.Isupos.UiManager;
+using Dradario.Isupos.CentralAPI.Client;
 
 namespace Dradario.Isupos.Client.CashierUI.Controls
 {

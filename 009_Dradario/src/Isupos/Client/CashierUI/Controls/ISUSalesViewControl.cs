@@ -1,9 +1,10 @@
+using Translation = Dradario.Bribera.Translation;
 using System;
 using System.Windows.Forms;
 using Dradario.Isupos.Client.Base.Data.Article;
 using Dradario.Isupos.Client.Base.Data.Common;
 using Dradario.Isupos.Client.Base.Data.Receipt;
-using Dradario.Isupos.Client.Component.CashGuard;
+using Dradario.Bribera.Client.Component.CashGuard;
 using log4net;
 using Dradario.Isupos.Client.Base.Modules;
 using Dradario.Isupos.Client.Base;

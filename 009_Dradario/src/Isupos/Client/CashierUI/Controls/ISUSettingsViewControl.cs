@@ -3,8 +3,7 @@ using System.Windows.Forms;
 
 using Dradario.Isupos.Client.Base;
 using Dradario.Isupos.Client.Base.Printing;
-using Dradario.Isupos.Client.Base.Cashier;
-using Dradario.Isupos.Client.Base.Cashier.DS;
+using static Dradario.Isupos.Client.Base.Cashier;
 using Dradario.Isupos.Client.CashierUI.Manager;
 using Dradario.Isupos.Client.CashierUI.Base.Data;
 using Dradario.Isupos.Client.CashierUI.Base.ExceptionHandling;

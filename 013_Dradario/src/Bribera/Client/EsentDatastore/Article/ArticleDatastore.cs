@@ -6,17 +6,17 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using log4net;
 
-using Dradario.Bribera.Client.Base.Data.Article;
-using Dradario.Bribera.Client.Base.Data.Common;
-using Dradario.Bribera.Client.Base.Data.SQLTools;
-using Dradario.Bribera.Client.Base.Data.WebAPI;
+using Dradario.Isupos.Client.Base.Data.Article;
+using Dradario.Isupos.Client.Base.Data.Common;
+using Dradario.Isupos.Client.Base.Data.SQLTools;
+using Dradario.Isupos.Client.Base.Data.WebAPI;
 
 using Microsoft.Isam.Esent;
 using Microsoft.Isam.Esent.Interop;
 using System.Linq;
-using Dradario.Bribera.Client.Base.Data.Central;
+using Dradario.Isupos.Client.Base.Data.Central;
 
-namespace Dradario.Bribera.Client.EsentDatastore.Article
+namespace Dradario.Isupos.Client.EsentDatastore.Article
 {
     /// <summary>
     /// Product and customer store. Products live as serialized blobs in the embedded database and

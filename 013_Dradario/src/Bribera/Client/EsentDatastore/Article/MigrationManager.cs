@@ -3,7 +3,7 @@ using System;
 using System.Data.SQLite;
 using System.Reflection;
 
-namespace Dradario.Bribera.Client.EsentDatastore.Article
+namespace Dradario.Isupos.Client.EsentDatastore.Article
 {
     /// <summary>
     /// Creates and upgrades the article database schema. Each numbered step runs at most once per

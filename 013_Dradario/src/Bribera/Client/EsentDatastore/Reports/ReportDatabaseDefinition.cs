@@ -1,6 +1,6 @@
 using Microsoft.Isam.Esent.Interop;
 
-namespace Dradario.Bribera.Client.EsentDatastore.Reports
+namespace Dradario.Isupos.Client.EsentDatastore.Reports
 {
     /// <summary>
     /// Esent database definition

@@ -1,6 +1,6 @@
 using Microsoft.Isam.Esent.Interop;
 
-namespace Dradario.Bribera.Client.EsentDatastore.Settings
+namespace Dradario.Isupos.Client.EsentDatastore.Settings
 {
     /// <summary>
     /// Esent database definition

@@ -3,9 +3,9 @@ using System;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
-using Dradario.Bribera.Client.Base.Data.Settings;
+using Dradario.Isupos.Client.Base.Data.Settings;
 
-namespace Dradario.Bribera.Client.EsentDatastore.Settings
+namespace Dradario.Isupos.Client.EsentDatastore.Settings
 {
     /// <summary>
     /// Provides basic access to settings store

@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.Base.Modules.AggregatedOrder
+namespace Dradario.Isupos.Client.Base.Modules.AggregatedOrder
 {
     /// <summary>
     /// Deleted is zero, so an unset state reads as deleted; keep order if persisted.

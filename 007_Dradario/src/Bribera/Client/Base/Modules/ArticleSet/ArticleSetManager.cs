@@ -1,5 +1,6 @@
-using Dradario.Bribera.CentralAPI.Model;
-using Dradario.Bribera.Client.Base.Data.Receipt;
+using Translation = Dradario.Bribera.Translation;
+using Dradario.Isupos.CentralAPI.Model;
+using Dradario.Isupos.Client.Base.Data.Receipt;
 using FenviFen.Article;
 using System;
 using System.Collections.Generic;
@@ -7,15 +8,15 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
-using Dradario.Bribera.CentralAPI;
+using Dradario.Isupos.CentralAPI;
 using System.IO.Compression;
 using System.Text;
-using Dradario.Bribera.Client.Base.Data.Article;
-using Dradario.Bribera.Client.Base.Data.Common;
+using Dradario.Isupos.Client.Base.Data.Article;
+using Dradario.Isupos.Client.Base.Data.Common;
 using FenviFen.WebAPI;
 using Dradario.Bribera.Translation;
 
-namespace Dradario.Bribera.Client.Base.Modules.ArticleSet
+namespace Dradario.Isupos.Client.Base.Modules.ArticleSet
 {
 	public class ArticleSetManager
 	{
@@ -471,7 +472,7 @@ namespace Dradario.Bribera.Client.Base.Modules.ArticleSet
 
 			try
 			{
-				File.WriteAllBytes(Cashier.CommonAppDataPath + CACHE_FILENAME, this.CompressString(Dradario.Bribera.CentralAPI.Util.ToJson(cache)));
+				File.WriteAllBytes(Cashier.CommonAppDataPath + CACHE_FILENAME, this.CompressString(Dradario.Isupos.CentralAPI.Util.ToJson(cache)));
 			}
 			catch (Exception ex)
 			{

@@ -1,5 +1,5 @@
-using Dradario.Bribera.Client.Base.Data.Article;
-using Dradario.Bribera.Client.Base.Data.Central;
+using Dradario.Isupos.Client.Base.Data.Article;
+using Dradario.Isupos.Client.Base.Data.Central;
 using log4net;
 using System;
 using System.Collections.Generic;
@@ -9,7 +9,7 @@ using System.Reflection;
 using System.Threading;
 using ralveRex.Lib.Std.RestApiClient;
 
-namespace Dradario.Bribera.Client.Base.Modules.ArticleUpdater
+namespace Dradario.Isupos.Client.Base.Modules.ArticleUpdater
 {
     public class SingleArticleSynchronizer
     {

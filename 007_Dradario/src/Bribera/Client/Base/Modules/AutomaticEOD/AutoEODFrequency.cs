@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.Base.Modules.AutomaticEOD
+namespace Dradario.Isupos.Client.Base.Modules.AutomaticEOD
 {
     /// <summary>
     /// Daily is zero and thus the default frequency.

@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using Dradario.Bribera.Client.Base.Modules.BabsCreditCardPayment.Protocol;
+using Dradario.Isupos.Client.Base.Modules.BabsCreditCardPayment.Protocol;
 using System.Runtime.InteropServices.ComTypes;
 using BPTI;
 using log4net;
@@ -8,7 +8,7 @@ using log4net.Appender;
 using log4net.Config;
 using System.Reflection;
 
-namespace Dradario.Bribera.Client.Base.Modules.BabsCreditCardPayment
+namespace Dradario.Isupos.Client.Base.Modules.BabsCreditCardPayment
 {
 
 	/// <summary>

@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.Base.Modules.BabsCreditCardPayment
+namespace Dradario.Isupos.Client.Base.Modules.BabsCreditCardPayment
 {
     /// <summary>
     /// RS232 is zero and thus the default connection.

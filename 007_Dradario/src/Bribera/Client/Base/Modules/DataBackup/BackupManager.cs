@@ -3,21 +3,21 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using log4net;
-using Dradario.Bribera.Client.Base.Data.Article;
-using Dradario.Bribera.Client.Base.Data.Journal;
-using Dradario.Bribera.Client.Base.Data.Receipt;
-using Dradario.Bribera.Client.Base.Data.Salary;
+using Dradario.Isupos.Client.Base.Data.Article;
+using Dradario.Isupos.Client.Base.Data.Journal;
+using Dradario.Isupos.Client.Base.Data.Receipt;
+using Dradario.Isupos.Client.Base.Data.Salary;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Runtime.Serialization.Json;
-using Dradario.Bribera.Client.Base.Data.Settings;
-using Dradario.Bribera.Client.Base.Data.User;
+using Dradario.Isupos.Client.Base.Data.Settings;
+using Dradario.Isupos.Client.Base.Data.User;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
-using Dradario.Bribera.Client.Base.Data.Reports;
+using Dradario.Isupos.Client.Base.Data.Reports;
 
-namespace Dradario.Bribera.Client.Base.Modules.DataBackup
+namespace Dradario.Isupos.Client.Base.Modules.DataBackup
 {
     internal class BackupManager
     {
@@ -218,7 +218,7 @@ namespace Dradario.Bribera.Client.Base.Modules.DataBackup
 
         private void LoadUsers()
         {
-            this.Data.Users = new List<ExportRow<Dradario.Bribera.Client.Base.Data.User.UserEntry>>();
+            this.Data.Users = new List<ExportRow<Dradario.Isupos.Client.Base.Data.User.UserEntry>>();
 
             foreach (var row in Cashier.DS.UserDatastore.GetUserEntryList())
             {
@@ -704,7 +704,8 @@ namespace Dradario.Bribera.Client.Base.Modules.DataBackup
 
         private sealed class ExportDataBinder : SerializationBinder
         {
-            private const string ProgramNamespace = "Dradario.Bribera.";
+            private const string ProgramNamespace = "Dradario.Isupos.";
+            private const string BriberaNamespace = "Dradario.Bribera.";
 
             public override Type BindToType(string assemblyName, string typeName)
             {
@@ -725,7 +726,7 @@ namespace Dradario.Bribera.Client.Base.Modules.DataBackup
                     (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Nullable<>)))
                     return true;
                 var ns = type.Namespace ?? string.Empty;
-                return ns == "System.Collections.Generic" || ns.StartsWith(ProgramNamespace) ||
+                return ns == "System.Collections.Generic" || ns.StartsWith(ProgramNamespace) || ns.StartsWith(BriberaNamespace) ||
                        type.Assembly == typeof(ExportData).Assembly;
             }
         }

@@ -4,7 +4,7 @@ using System.Security.Cryptography;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 
-namespace Dradario.Bribera.Client.Base.Modules.DataBackup
+namespace Dradario.Isupos.Client.Base.Modules.DataBackup
 {
     /// <summary>
     /// Computes and checks row checksums as the uppercase hex MD5 of an object's binary

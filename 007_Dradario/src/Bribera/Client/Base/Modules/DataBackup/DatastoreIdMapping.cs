@@ -1,7 +1,7 @@
 using System.Security.Cryptography;
 using System.Runtime.Serialization.Formatters.Binary;
 
-namespace Dradario.Bribera.Client.Base.Modules.DataBackup
+namespace Dradario.Isupos.Client.Base.Modules.DataBackup
 {
     /// <summary>
     /// Keeps a row's original datastore id and an optional replacement. DatastoreId reports the

@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
-using Dradario.Bribera.Client.Base.Data.Settings;
-using Dradario.Bribera.Client.Base.Data.User;
-using Dradario.Bribera.Client.Base.Data.Article;
-using Dradario.Bribera.Client.Base.Data.Reports;
-using Dradario.Bribera.Client.Base.Data.Receipt;
-using Dradario.Bribera.Client.Base.Data.Journal;
+using Dradario.Isupos.Client.Base.Data.Settings;
+using Dradario.Isupos.Client.Base.Data.User;
+using Dradario.Isupos.Client.Base.Data.Article;
+using Dradario.Isupos.Client.Base.Data.Reports;
+using Dradario.Isupos.Client.Base.Data.Receipt;
+using Dradario.Isupos.Client.Base.Data.Journal;
 
-namespace Dradario.Bribera.Client.Base.Modules.DataBackup
+namespace Dradario.Isupos.Client.Base.Modules.DataBackup
 {
     /// <summary>
     /// Is itself serializable, so a whole export can go through the same binary serialization the

@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.Base.Modules.ExternalPayments
+namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments
 {
     /// <summary>
     /// QrCode is zero and thus the default method.

@@ -1,6 +1,6 @@
-using Dradario.Bribera.Client.Base.Data.Receipt;
-using Dradario.Bribera.Client.Base.Data.WebAPI;
-using Dradario.Bribera.Client.Base.Modules.ArticleUpdater;
+using Dradario.Isupos.Client.Base.Data.Receipt;
+using Dradario.Isupos.Client.Base.Data.WebAPI;
+using Dradario.Isupos.Client.Base.Modules.ArticleUpdater;
 using Dradario.Bribera.Translation;
 using FenviFen.BookingOrder;
 using log4net;
@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using ralveRex.Lib.Std.RestApiClient;
 
-namespace Dradario.Bribera.Client.Base.Modules.Orders
+namespace Dradario.Isupos.Client.Base.Modules.Orders
 {
     public class BookingOrderManager : OrderManager
     {

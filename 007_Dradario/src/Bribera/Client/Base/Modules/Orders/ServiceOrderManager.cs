@@ -1,8 +1,8 @@
-using Dradario.Bribera.Client.Base.Data.Customer;
-using Dradario.Bribera.Client.Base.Data.Receipt;
-using Dradario.Bribera.Client.Base.Data.ServiceOrder;
-using Dradario.Bribera.Client.Base.Data.WebAPI;
-using Dradario.Bribera.Client.Base.Modules.ArticleUpdater;
+using Dradario.Isupos.Client.Base.Data.Customer;
+using Dradario.Isupos.Client.Base.Data.Receipt;
+using Dradario.Isupos.Client.Base.Data.ServiceOrder;
+using Dradario.Isupos.Client.Base.Data.WebAPI;
+using Dradario.Isupos.Client.Base.Modules.ArticleUpdater;
 using static Dradario.Bribera.Translation.Manager;
 using FenviFen.Order;
 using FenviFen.OrderPayment;
@@ -14,7 +14,7 @@ using System.Reflection;
 using System.Threading.Tasks;
 using ralveRex.Lib.Std.RestApiClient;
 
-namespace Dradario.Bribera.Client.Base.Modules.Orders
+namespace Dradario.Isupos.Client.Base.Modules.Orders
 {
     public class ServiceOrderManager : OrderManager
     {

@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.Base.Modules.PrintGenerating
+namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating
 {
     /// <summary>
     /// Explicit values 0 to 7 keep stored template numbers stable.

@@ -1,7 +1,7 @@
-using Dradario.Bribera.Client.Base.Data.Article;
-using Dradario.Bribera.Client.Base.Data.Groups;
-using Dradario.Bribera.Client.Base.Data.Settings;
-using Dradario.Bribera.Client.Base.Data.WebAPI;
+using Dradario.Isupos.Client.Base.Data.Article;
+using Dradario.Isupos.Client.Base.Data.Groups;
+using Dradario.Isupos.Client.Base.Data.Settings;
+using Dradario.Isupos.Client.Base.Data.WebAPI;
 using log4net;
 using System;
 using System.Collections.Generic;
@@ -9,7 +9,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 
-namespace Dradario.Bribera.Client.Base.Modules.QuickButtons
+namespace Dradario.Isupos.Client.Base.Modules.QuickButtons
 {
     public class QuickButtonManager
     {

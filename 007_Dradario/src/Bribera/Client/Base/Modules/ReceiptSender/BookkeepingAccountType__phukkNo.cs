@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.Base.Modules.ReceiptSender
+namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
 {
     /// <summary>
     /// Values are explicit; Rounding is zero and payment accounts run 2 to 16 with no credit card

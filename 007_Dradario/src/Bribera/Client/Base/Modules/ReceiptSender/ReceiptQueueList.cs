@@ -3,7 +3,7 @@ using System.Linq;
 using System.Reflection;
 using log4net;
 
-namespace Dradario.Bribera.Client.Base.Modules.ReceiptSender
+namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
 {
     /// <summary>
     /// Keeps an index of queued receipt files and their next retry times; each receipt is stored in

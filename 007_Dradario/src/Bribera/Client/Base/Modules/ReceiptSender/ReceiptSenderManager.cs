@@ -1,7 +1,7 @@
 using System.Threading;
 using log4net;
 
-namespace Dradario.Bribera.Client.Base.Modules.ReceiptSender
+namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
 {
     /// <summary>
     /// Runs one background worker that drains the receipt queue. Queuing a receipt runs on its own

@@ -2,7 +2,7 @@ using System.Reflection;
 using log4net;
 using ralveRex.Lib.Std.RestApiClient;
 
-namespace Dradario.Bribera.Client.Base.Modules.ReceiptSender
+namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
 {
     public class ReceiptSynchronizer
     {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using log4net;
 
-namespace Dradario.Bribera.Client.Base.Modules.ReceiptSender
+namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
 {
     public class ReceiptTextRowList : List<Data.WebAPI.Receipts.ReceiptTextRow>
     {

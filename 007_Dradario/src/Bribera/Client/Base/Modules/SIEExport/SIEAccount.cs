@@ -1,8 +1,8 @@
 using System;
 using System.Xml.Serialization;
-using Dradario.Bribera.Client.Base.Data.Article;
+using Dradario.Isupos.Client.Base.Data.Article;
 
-namespace Dradario.Bribera.Client.Base.Modules.SIEExport
+namespace Dradario.Isupos.Client.Base.Modules.SIEExport
 {
     /// <summary>
     /// The XmlInclude list lets XML serialization write and read the derived account types through

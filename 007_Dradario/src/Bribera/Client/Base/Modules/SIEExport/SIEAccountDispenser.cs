@@ -1,11 +1,11 @@
 using System;
 using System.Linq;
-using Dradario.Bribera.Client.Base.Data.Article;
-using Dradario.Bribera.Client.Base.Data.Receipt;
+using Dradario.Isupos.Client.Base.Data.Article;
+using Dradario.Isupos.Client.Base.Data.Receipt;
 using log4net;
 using System.Reflection;
 
-namespace Dradario.Bribera.Client.Base.Modules.SIEExport
+namespace Dradario.Isupos.Client.Base.Modules.SIEExport
 {
     /// <summary>
     /// Collects receipts and invoices into one list of per-account sums for the accounting file

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
-namespace Dradario.Bribera.Client.Base.Modules.SIEExport
+namespace Dradario.Isupos.Client.Base.Modules.SIEExport
 {
     [Serializable()]
     public class SIEAccountObjectMapping : List<SIEAccountObject>

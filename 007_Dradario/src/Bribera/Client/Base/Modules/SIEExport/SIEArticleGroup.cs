@@ -1,6 +1,6 @@
 using System;
 
-namespace Dradario.Bribera.Client.Base.Modules.SIEExport
+namespace Dradario.Isupos.Client.Base.Modules.SIEExport
 {
     [Serializable()]
     public class SIEArticleGroup

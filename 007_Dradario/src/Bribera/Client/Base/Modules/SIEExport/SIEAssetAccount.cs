@@ -1,7 +1,7 @@
 using System;
-using Dradario.Bribera.Client.Base.Data.Receipt;
+using Dradario.Isupos.Client.Base.Data.Receipt;
 
-namespace Dradario.Bribera.Client.Base.Modules.SIEExport
+namespace Dradario.Isupos.Client.Base.Modules.SIEExport
 {
     [Serializable()]
     public class SIEAssetAccount : SIEAccount

@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.Base.Modules.SIEExport
+namespace Dradario.Isupos.Client.Base.Modules.SIEExport
 {
     /// <summary>
     /// Numbers differ from the bookkeeping account list; CreditCard is 3 here.

@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.Base.Modules.SIEExport
+namespace Dradario.Isupos.Client.Base.Modules.SIEExport
 {
     public enum SIEVoucherBalanceAccountType
     {

@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.Base.Modules.ServeItFileCache
+namespace Dradario.Isupos.Client.Base.Modules.ServeItFileCache
 {
     /// <summary>
     /// Stopped is zero, so an unset state reads as stopped.

@@ -3,14 +3,14 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Text;
-using Dradario.Bribera.Client.Base.Data.Reports;
-using Dradario.Bribera.Client.Base.Modules.EOD;
+using Dradario.Isupos.Client.Base.Data.Reports;
+using Dradario.Isupos.Client.Base.Modules.EOD;
 using Dradario.Bribera.Translation;
 using log4net;
 using Newtonsoft.Json;
 using ralveRex.Lib.Std.Data.ApiModels.EndOfDayReports;
 
-namespace Dradario.Bribera.Client.Base.Modules.VoucherExport
+namespace Dradario.Isupos.Client.Base.Modules.VoucherExport
 {
     /// <summary>
     /// Accounting voucher built from an end-of-day report; each row carries either a debit or a

@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.Base.Modules.VoucherExport
+namespace Dradario.Isupos.Client.Base.Modules.VoucherExport
 {
     /// <summary>
     /// Only one of DebitAmount and CreditAmount is expected to be set per row.

@@ -1,6 +1,6 @@
 using System;
 using Dradario.Isupos.Client.Base.Wpf;
-using Dradario.FenviFen.ObjMng;
+using FenviFen.ObjMng;
 
 namespace Dradario.Isupos.Client.Base.Modules.AggregatedOrder
 {

@@ -5,7 +5,7 @@ using System.Net;
 using System.Reflection;
 using System.Threading;
 using ralveRex.Lib.Std.RestApiClient;
-using Translation = Dradario.Isupos.Translation.Manager;
+using Translation = Dradario.Bribera.Translation.Manager;
 using WC = Dradario.Isupos.Client.Base.Data.WebAPI.AggregatedOrders;
 
 namespace Dradario.Isupos.Client.Base.Modules.AggregatedOrder

@@ -1,3 +1,4 @@
+using Translation = Dradario.Bribera.Translation;
 using log4net;
 using LorbeDor.StarPrint;
 using LorbeDor.StarPrint.Models;

@@ -1,6 +1,6 @@
 using Dradario.Isupos.Client.Base.Data.Receipt;
-using Isupos.Cb.CC;
-using Isupos.Cb.CC.Data;
+using Dradario.Isupos.Cb.CC;
+using Dradario.Isupos.Cb.CC.Data;
 using log4net;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using Isupos.Data;
+using Dradario.Isupos.Data;
 
 namespace Dradario.Isupos.Client.Base.Modules.EOD
 {

@@ -1,3 +1,4 @@
+using Translation = Dradario.Bribera.Translation;
 using System;
 using System.Collections.Generic;
 using System.Linq;

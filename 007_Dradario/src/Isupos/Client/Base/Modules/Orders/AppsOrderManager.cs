@@ -1,3 +1,4 @@
+using Translation = Dradario.Bribera.Translation;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,7 +7,7 @@ using Dradario.Isupos.Client.Base.Data.Order;
 using Dradario.Isupos.Client.Base.Data.Receipt;
 using Dradario.Isupos.Client.Base.Data.WebAPI;
 using Dradario.Isupos.Client.Base.Modules.ArticleUpdater;
-using Dradario.Isupos.Translation;
+using Dradario.Bribera.Translation;
 using FenviFen.Order;
 using FenviFen.OrderPayment;
 using log4net;

@@ -2,7 +2,7 @@ using Dradario.Isupos.Client.Base.Data.Receipt;
 using Dradario.Isupos.Client.Base.Data.Settings;
 using Dradario.Isupos.Client.Base.Data.WebAPI;
 using Dradario.Isupos.Client.Base.Modules.ArticleUpdater;
-using Dradario.Isupos.Translation;
+using Dradario.Bribera.Translation;
 using FenviFen.Order;
 using FenviFen.OrderPayment;
 using FenviFen.TicketOrder;

@@ -1,3 +1,4 @@
+using Translation = Dradario.Bribera.Translation;
 using System;
 using System.Drawing;
 using System.Drawing.Printing;
@@ -7,20 +8,9 @@ using Dradario.Isupos.Client.ReceiptPrinting.v2.Model;
 
 namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating
 {
-    public class A4ReceiptPrinter
+    public partial class A4ReceiptPrinter
     {
-        private const float lineS = 1.1f;
-
-        private DocumentPrinter doc;
-        private ReceiptEntry receiptData;
-
         private static readonly log4net.ILog log = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
-
-        private Brush brush;
-        private Font fontS;
-        private Font fontM;
-        private Font fontXXL;
-        private Font fontBoldM;
 
         /// <summary>
         /// Adds name, phone and signature lines in a 50-wide column after a 25-wide empty first

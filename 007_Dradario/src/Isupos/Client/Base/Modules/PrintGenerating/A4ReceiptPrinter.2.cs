@@ -28,7 +28,7 @@ using Dradario.Isupos.Client.Base.PageParts;
 using log4net;
 using Dradario.Isupos.Client.Base.Modules.PrintGenerating;
 using Dradario.Isupos.Client.Base.Manager;
-using static Dradario.Isupos.Translation.Manager;
+using static Dradario.Bribera.Translation.Manager;
 
 namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating
 {

@@ -7,9 +7,9 @@ using Dradario.Isupos.Client.Base.Data.WebAPI.Receipts;
 using Dradario.Isupos.Client.Base.Extensions;
 using Dradario.Isupos.Client.ReceiptPrinting.v2;
 using Dradario.Isupos.Client.ReceiptPrinting.v2.Model;
-using Dradario.Isupos.Translation;
+using Dradario.Bribera.Translation;
 using IsuposService;
-using static Dradario.Isupos.Translation.Manager;
+using static Dradario.Bribera.Translation.Manager;
 
 namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating
 {

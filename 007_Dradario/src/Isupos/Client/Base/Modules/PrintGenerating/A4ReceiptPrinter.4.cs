@@ -1,3 +1,4 @@
+using Translation = Dradario.Bribera.Translation;
 using System.Collections.Generic;
 using A = Dradario.Isupos.Client.Base.Data.WebAPI;
 using Dradario.Isupos.Client.Base.Data.Cashless;
@@ -11,7 +12,7 @@ using Dradario.Isupos.Client.ReceiptPrinting;
 using Dradario.Isupos.Client.ReceiptPrinting.v2;
 using Dradario.Isupos.Client.ReceiptPrinting.v2.Model;
 using Dradario.Isupos.Client.Tools;
-using Isupos.StandardExtentions;
+using Dradario.Isupos.StandardExtentions;
 using Company = Dradario.Isupos.Client.Base.Data.Neptune.Model.Company;
 using Font = System.Drawing.Font;
 

@@ -6,7 +6,7 @@ using Dradario.Isupos.Client.Base.Data.WebAPI.Receipts;
 using Dradario.Isupos.Client.ReceiptPrinting.v2.Model;
 using Dradario.Isupos.Client.ReceiptPrinting.v2.Service;
 using Dradario.Isupos.Logging;
-using Dradario.Isupos.Translation;
+using Dradario.Bribera.Translation;
 using log4net;
 
 namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating

@@ -6,7 +6,7 @@ using System.Drawing;
 using System.Linq;
 using System.Drawing.Imaging;
 
-using Dradario.Isupos.Translation;
+using Dradario.Bribera.Translation;
 using System.Drawing.Text;
 
 namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating

@@ -1,3 +1,4 @@
+using Translation = Dradario.Bribera.Translation;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,7 +12,7 @@ using Dradario.Isupos.Client.Base.Services;
 using Dradario.Isupos.Client.Base.Data.Settings;
 using Dradario.Isupos.Client.Base.Data.Receipt;
 using Dradario.Isupos.Client.Base.Data.Product;
-using Dradario.Isupos.Client.Base.Cashier;
+using static Dradario.Isupos.Client.Base.Cashier;
 
 namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating
 {

@@ -6,7 +6,7 @@ using Dradario.Isupos.Client.Base.Data.Receipt;
 using Dradario.Isupos.Client.ReceiptPrinting.v2;
 using Dradario.Isupos.Client.ReceiptPrinting.v2.Model;
 using Dradario.Isupos.Helpers;
-using Dradario.Isupos.Translation;
+using Dradario.Bribera.Translation;
 using System.Drawing;
 using log4net;
 

@@ -1,3 +1,4 @@
+using Translation = Dradario.Bribera.Translation;
 #region Imports
 
 using System;

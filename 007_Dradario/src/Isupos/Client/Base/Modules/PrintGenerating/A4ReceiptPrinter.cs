@@ -7,7 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using Translation = Dradario.Isupos.Translation;
+using Translation = Dradario.Bribera.Translation;
 
 namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating {
     public partial class A4ReceiptPrinter {

@@ -3,7 +3,7 @@ using Dradario.Isupos.Client.Base.Data.Article;
 using Dradario.Isupos.Client.Base.Data.Receipt;
 using Dradario.Isupos.Client.Base.Data.WebAPI;
 using Dradario.Isupos.Client.Base.Data.WebAPI.Receipts;
-using Dradario.Isupos.Translation;
+using Dradario.Bribera.Translation;
 using FenviFen.Cashier;
 using FenviFen.Order;
 using System;

@@ -4,7 +4,7 @@ using FenviFen.Receipt;
 using log4net;
 using Newtonsoft.Json;
 using System;
-using static Isupos.res.LanguageEnums;
+using static Dradario.Isupos.res.LanguageEnums;
 
 namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
 {

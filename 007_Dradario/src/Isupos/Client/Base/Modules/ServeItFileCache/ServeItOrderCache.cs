@@ -1,9 +1,10 @@
+using Translation = Dradario.Bribera.Translation;
 using Dradario.Isupos.Client.Base.Data.Order.v2;
 using Dradario.Isupos.Client.Base.Data.Receipt;
 using Dradario.Isupos.Client.Base.Data.User;
-using Isupos.Data.Order.v2;
+using Dradario.Isupos.Client.Base.Data.Order.v2;
 using FenviFen.Receipt;
-using Isupos.Data;
+using Dradario.Isupos.Data;
 using log4net;
 using Newtonsoft.Json;
 using System;

@@ -1,3 +1,4 @@
+using Translation = Dradario.Bribera.Translation;
 using System;
 using System.IO;
 using System.Collections.Generic;
@@ -29,7 +30,7 @@ using Dradario.Isupos.Client.Json;
 using Dradario.Isupos.CentralAPI;
 using Dradario.Isupos.CentralAPI.Model;
 using Dradario.FenviFen;
-using Dradario.FenviFen.IO; 
+using FenviFen.IO; 
 using Dradario.Isupos.Client.Base.Modules.RecoveryMode;
 using Dradario.Isupos.Receipt;
 namespace Dradario.Isupos.Client.Base.Modules.VoucherExport

@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.Base.Modules.AppsLogging.Models
+namespace Dradario.Isupos.Client.Base.Modules.AppsLogging.Models
 {
     /// <summary>
     /// Members are not in severity order; Error is zero, so compare by name.

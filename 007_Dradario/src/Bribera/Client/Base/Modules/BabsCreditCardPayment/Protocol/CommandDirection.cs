@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.Base.Modules.BabsCreditCardPayment.Protocol
+namespace Dradario.Isupos.Client.Base.Modules.BabsCreditCardPayment.Protocol
 {
     /// <summary>
     /// ToTerminal is zero; values follow declaration order.

@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.Base.Modules.BabsCreditCardPayment.Protocol
+namespace Dradario.Isupos.Client.Base.Modules.BabsCreditCardPayment.Protocol
 {
     /// <summary>
     /// Implicit values run 0 to 20 in order; insert nothing mid-list if numbers are stored or sent.

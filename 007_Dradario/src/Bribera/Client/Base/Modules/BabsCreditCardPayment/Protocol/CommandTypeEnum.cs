@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.Base.Modules.BabsCreditCardPayment.Protocol
+namespace Dradario.Isupos.Client.Base.Modules.BabsCreditCardPayment.Protocol
 {
     /// <summary>
     /// Explicit codes are not in declaration order; Revesal 4354 sits after Closebatch 4358.

@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.Base.Modules.ExternalPayments.Swish
+namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.Swish
 {
     /// <summary>
     /// None is zero, so an unset reason means no cancellation.

@@ -6,13 +6,13 @@ using ralveRex.Lib.Std.Extensions;
 using ralveRex.Lib.Std.Integrations.PaymentMethods.Swish;
 using ralveRex.Lib.Std.Integrations.PaymentMethods.Swish.Models;
 
-namespace Dradario.Bribera.Client.Base.Modules.ExternalPayments.Swish
+namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.Swish
 {
     using Extensions;
     using Exceptions;
     using System.Threading;
     using Data.Receipt;
-    using SwishClientSettings = Dradario.Bribera.Client.Base.Modules.ExternalPayments.Swish.Settings;
+    using SwishClientSettings = Dradario.Isupos.Client.Base.Modules.ExternalPayments.Swish.Settings;
 
     public class Terminal
     {

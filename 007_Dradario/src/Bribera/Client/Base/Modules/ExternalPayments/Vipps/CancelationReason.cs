@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.Base.Modules.ExternalPayments.Vipps
+namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.Vipps
 {
     /// <summary>
     /// None is zero, so an unset reason means no cancellation.

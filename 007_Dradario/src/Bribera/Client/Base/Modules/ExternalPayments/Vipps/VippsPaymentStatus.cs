@@ -1,6 +1,6 @@
 using System.Linq;
 
-namespace Dradario.Bribera.Client.Base.Modules.ExternalPayments.Vipps
+namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.Vipps
 {
     /// <summary>
     /// HTTP 200 immediately, if validation error has occurred 4xx or 5xx.

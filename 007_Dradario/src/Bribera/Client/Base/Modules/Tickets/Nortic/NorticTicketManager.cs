@@ -1,5 +1,5 @@
-using Dradario.Bribera.Client.Base.Data.Settings;
-using Dradario.Bribera.Client.Base.Modules.Orders;
+using Dradario.Isupos.Client.Base.Data.Settings;
+using Dradario.Isupos.Client.Base.Modules.Orders;
 using Dradario.Bribera.Translation;
 using log4net;
 using System;
@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 using System.Windows.Forms;
 
-namespace Dradario.Bribera.Client.Base.Modules.Tickets.Nortic
+namespace Dradario.Isupos.Client.Base.Modules.Tickets.Nortic
 {
     /// <summary>
     /// Single shared instance that opens the ticket booking dialog and adds the resulting order to

@@ -2,7 +2,7 @@ using System.Linq;
 using Dradario.Isupos.Client.Base.Data.Receipt;
 using Dradario.Isupos.Client.Base.Data.WebAPI.AggregatedOrders;
 using Dradario.Isupos.Client.Base.Modules.AggregatedOrder.Extensions;
-using Dradario.Isupos.Translation;
+using Dradario.Bribera.Translation;
 using FenviFen.AggregatedOrders;
 
 namespace Dradario.Isupos.Client.Base.Modules.AggregatedOrder.Extensions

@@ -1,5 +1,5 @@
 using Dradario.Isupos.Client.Base.Data.Receipt;
-using ralveRex.Lib.Std.Integrations.PaymentMethods.SoldatixBnpl.Models.BookedPayment;
+using static ralveRex.Lib.Std.Integrations.PaymentMethods.SoldatixBnpl.Models.BookedPayment;
 
 namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.SoldatixBnpl
 {

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using Dradario.Isupos.Translation;
+using Dradario.Bribera.Translation;
 using CefSharp;
 using CefSharp.WinForms;
 using log4net;

@@ -2,7 +2,7 @@ using System.Reflection;
 using System.Threading.Tasks;
 using Dradario.Isupos.Client.Base.Gui;
 using log4net;
-using Dradario.Isupos.Translation;
+using Dradario.Bribera.Translation;
 using ralveRex.Lib.Std.Integrations.PaymentMethods.Vipps;
 
 

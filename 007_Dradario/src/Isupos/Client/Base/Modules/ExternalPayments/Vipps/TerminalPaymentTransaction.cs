@@ -1,3 +1,4 @@
+using Translation = Dradario.Bribera.Translation;
 using System;
 using System.Linq;
 using System.Reflection;

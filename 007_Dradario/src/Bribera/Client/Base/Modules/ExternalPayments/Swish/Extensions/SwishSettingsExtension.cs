@@ -1,7 +1,7 @@
 using ralveRex.Lib.Std.Integrations.PaymentMethods.Swish.Models;
 using ralveRex.Lib.Std.RestApiClient;
 
-namespace Dradario.Bribera.Client.Base.Modules.ExternalPayments.Swish.Extensions
+namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.Swish.Extensions
 {
     public static class SwishSettingsExtension
     {

@@ -1,4 +1,4 @@
-namespace Dradario.Bribera.Client.Base.Modules.Payments.ExternalPayments.ServeITCouncilContribution
+namespace Dradario.Isupos.Client.Base.Modules.Payments.ExternalPayments.ServeITCouncilContribution
 {
     /// <summary>
     /// NotEnabled is zero and Valid is only one of several outcomes.

@@ -163,7 +163,7 @@ namespace Dradario.Isupos.Client.Base.Modules.Payments.ExternalPayments.ResursPa
             amountLbl.Text = TrAndFormat(amountLbl.Text, DecimalToCurrency(amount) ?? NOT_AVAIL_TEXT);
         }
 
-        string TrAndFormat(string t, string amount) => string.Format(Dradario.Isupos.Translation.Manager.Tr(t), amount);
+        string TrAndFormat(string t, string amount) => string.Format(Dradario.Bribera.Translation.Manager.Tr(t), amount);
 
         (string creditLimit, string availableAmount, string usedCredit) TryGetUsedAmount(string creditLimit, string availableAmount)
         {

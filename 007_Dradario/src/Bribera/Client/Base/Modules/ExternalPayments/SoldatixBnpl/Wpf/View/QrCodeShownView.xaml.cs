@@ -2,12 +2,12 @@ using System.IO;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using Dradario.Bribera.Client.Base.Modules.ExternalPayments.SoldatixBnpl.Wpf.ViewModel;
+using Dradario.Isupos.Client.Base.Modules.ExternalPayments.SoldatixBnpl.Wpf.ViewModel;
 using ReactiveUI;
 using System.Reactive.Disposables;
 using System.Windows.Controls;
 
-namespace Dradario.Bribera.Client.Base.Modules.ExternalPayments.SoldatixBnpl.Wpf.View;
+namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.SoldatixBnpl.Wpf.View;
 
 /// <summary>
 /// Captive-safe button press actions reside in the BnplPaymentViewModel.

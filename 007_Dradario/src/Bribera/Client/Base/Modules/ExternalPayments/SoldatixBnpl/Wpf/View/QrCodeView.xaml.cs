@@ -2,11 +2,11 @@ using System.IO;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using Dradario.Bribera.Client.Base.Modules.ExternalPayments.SoldatixBnpl.Wpf.ViewModel;
+using Dradario.Isupos.Client.Base.Modules.ExternalPayments.SoldatixBnpl.Wpf.ViewModel;
 using ReactiveUI;
 using System.Reactive.Disposables;
 
-namespace Dradario.Bribera.Client.Base.Modules.ExternalPayments.SoldatixBnpl.Wpf.View;
+namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.SoldatixBnpl.Wpf.View;
 
 public partial class QrCodeView : ReactiveUserControl<BnplPaymentViewModel>
 {

@@ -1,9 +1,9 @@
 using System.Windows;
-using Dradario.Bribera.Client.Base.Modules.ExternalPayments.SoldatixBnpl.Wpf.ViewModel;
+using Dradario.Isupos.Client.Base.Modules.ExternalPayments.SoldatixBnpl.Wpf.ViewModel;
 using ReactiveUI;
 using System.Reactive.Disposables;
 
-namespace Dradario.Bribera.Client.Base.Modules.ExternalPayments.SoldatixBnpl.Wpf.View;
+namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.SoldatixBnpl.Wpf.View;
 
 /// <summary>
 /// Captive-safe button press actions reside in the BnplPaymentViewModel.

@@ -7,7 +7,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.SoldatixBnpl.Wpf.
     using System.Windows;
     using System.Windows.Input;
     using ReactiveUI;
-    using Dradario.Isupos.Translation;
+    using Dradario.Bribera.Translation;
 
     /// <summary>
     /// One view model for all invoice-payment screens: translated texts, the user-action callbacks,
