@@ -37,7 +37,7 @@ namespace TeldeLor.Api
             Port = null;
             Logger = logger;
             // Read once here, so later log level changes do not switch hex logging on or off.
-            _debugEnabled = (Logger.LogLevel >= LogLevel.Debug);
+            _debugEnabled = (Logger.LogLevel >= LogLevels.Debug);
         }
         /// <summary>
         /// The finalizer path leaves Port alone and only marks this object disposed.

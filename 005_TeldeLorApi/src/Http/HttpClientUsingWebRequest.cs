@@ -88,7 +88,7 @@ namespace TeldeLor.Api.Http
         {
             // The response is buffered into a string only at Debug level so that it can be logged;
             // otherwise it is deserialized straight from the stream.
-            var debug = _logger.LogLevel >= EventCode.Debug;
+            var debug = _logger.LogLevel >= LogLevels.Debug;
 
             try
             {
