@@ -213,7 +213,7 @@ namespace Dradario.Isupos.Client.Base.Modules
 		{
 			// Any result other than Accepted counts as failed. Setting Ready releases the wait
 			// loop in Transaction.
-			if (e.Result == PaymentResultEnum.Accepted) this.transactionSuccessfull = true;
+			if (e.Result == PaymentResultEnum.Success) this.transactionSuccessfull = true;
 			else this.transactionSuccessfull = false;
 			OperationalStatus = OperationalStatusEnum.Ready;
 			log.Debug("Payment: " + e.ToString());
@@ -323,7 +323,7 @@ namespace Dradario.Isupos.Client.Base.Modules
 
 			// An accepted debit or credit customer receipt is not printed here. Its data is stored
 			// on the current receipt so it can be printed with the sale.
-			if (e.DocumentQualifier == "CustomerReceipt" && e.TransactionStatus.Status == TransactionStatusEnum.Accepted)
+			if (e.DocumentQualifier == "CustomerReceipt" && e.TransactionStatus.Status == TransactionStatusEnum.Authorized)
 			{
 				if (e.Transaction.Type.ToLower() == "debit" || e.Transaction.Type.ToLower() == "credit")
 				{
@@ -377,7 +377,7 @@ namespace Dradario.Isupos.Client.Base.Modules
             // The store copy is printed only when its text contains the acceptance phrase
             // "godkännes för debitering", which is matched case-insensitively. An accepted cashier
             // receipt without that phrase is not printed at all.
-            if (e.DocumentQualifier == "CashierReceipt" && e.TransactionStatus.Status == TransactionStatusEnum.Accepted)
+            if (e.DocumentQualifier == "CashierReceipt" && e.TransactionStatus.Status == TransactionStatusEnum.Authorized)
             {
                 if (e.Transaction.Type.ToLower() == "debit" || e.Transaction.Type.ToLower() == "credit")
                 {
