@@ -84,7 +84,15 @@ namespace Belrirex.Connect2T
         {
             if (!IsOpen)
                 return;
-            _Network.Dispose();
+            try
+            {
+                _Network.Dispose();
+            }
+            catch (Exception ex)
+            {
+                _App.Log("Connection.Close: " + ex.Message);
+                _Network.Operation = false;
+            }
             IsOpen = false;
             _App.Stop();
             if (_Ethernet != null) _Ethernet.Close();
@@ -125,6 +133,7 @@ namespace Belrirex.Connect2T
         {
             bool wasOpen = IsOpen;
             IsOpen = false;
+            if (_Network != null) _Network.Operation = false;
             if (wasOpen && Disconnected != null) Disconnected(this, EventArgs.Empty);
         }
     }
