@@ -151,6 +151,35 @@ namespace PAYPOINTAPILib
         [MethodImpl(MethodImplOptions.InternalCall), DispId(13)]
         int setTransactionData([In, MarshalAs(UnmanagedType.BStr)] string data, [In] short dataType = default(short));
 
+        // Result and state properties read by the integration. Their DispIds are taken from the
+        // free range after setTransactionData; the driver's type library was not at hand.
+        [DispId(14)]
+        string ver { [MethodImpl(MethodImplOptions.InternalCall)] [return: MarshalAs(UnmanagedType.BStr)] get; }
+
+        [DispId(15)]
+        int isInBankMode { [MethodImpl(MethodImplOptions.InternalCall)] get; }
+
+        [DispId(16)]
+        string display { [MethodImpl(MethodImplOptions.InternalCall)] [return: MarshalAs(UnmanagedType.BStr)] get; }
+
+        [DispId(17)]
+        int result { [MethodImpl(MethodImplOptions.InternalCall)] get; }
+
+        [DispId(18)]
+        int accumulator { [MethodImpl(MethodImplOptions.InternalCall)] get; }
+
+        [DispId(19)]
+        short issuerId { [MethodImpl(MethodImplOptions.InternalCall)] get; }
+
+        [DispId(20)]
+        string localModeData { [MethodImpl(MethodImplOptions.InternalCall)] [return: MarshalAs(UnmanagedType.BStr)] get; }
+
+        [DispId(21)]
+        string printNormal { [MethodImpl(MethodImplOptions.InternalCall)] [return: MarshalAs(UnmanagedType.BStr)] get; }
+
+        [DispId(22)]
+        string printSignature { [MethodImpl(MethodImplOptions.InternalCall)] [return: MarshalAs(UnmanagedType.BStr)] get; }
+
         [MethodImpl(MethodImplOptions.InternalCall), DispId(25)]
         int setOptConfig([In] int bitmap);
 

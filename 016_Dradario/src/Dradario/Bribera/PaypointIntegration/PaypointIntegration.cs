@@ -743,7 +743,7 @@ namespace Dradario.Bribera.PaypointIntegration
             TransactionTypes transType;
             // From the control panel the panel's own show and hide events are used. Otherwise the
             // transaction form is used.
-            ShowHideEvents showHideEvents = calledFromControlPanel ? ShowHideEvents.ControlPanel : ShowHideEvents.Transaction;
+            ShowHideEvents showHideEvents = calledFromControlPanel ? ShowHideEvents.AdminTransaction : ShowHideEvents.Transaction;
             switch (adminCommand)
             {
                 case EftAdminCommands.PrintStoredOfflineTransactionInformation:
@@ -859,7 +859,7 @@ namespace Dradario.Bribera.PaypointIntegration
                 // From the control panel the state is InAdmin, so completion raises AdminCompleted
                 // or AdminFailed rather than the reversal events.
                 var state = fromControlPanel ? States.InAdmin : States.InReversal;
-                var showEvent = fromControlPanel ? ShowHideEvents.ControlPanel : ShowHideEvents.Transaction;
+                var showEvent = fromControlPanel ? ShowHideEvents.AdminTransaction : ShowHideEvents.Transaction;
                 StartTransaction(state, _lastAccount, TransactionTypes.Reversal, showEvent, amount, 0);
                 SetBax(_lastAccount);
                 // The whole last approved amount is reversed for the account it was made on.
