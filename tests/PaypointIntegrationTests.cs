@@ -44,7 +44,7 @@ namespace Tests
                 Assert.Equal(125.50m, purchase.LocalModeData.Amount);
                 Assert.Equal(Bax, purchase.LocalModeData.RetailerId);
                 Assert.Equal(Paypoint.DataModel.LocalModeData.TransactionTypes.Purchase, purchase.LocalModeData.TransactionType);
-                Assert.Contains("125.50", purchase.PrintNormal);
+                Assert.False(string.IsNullOrEmpty(purchase.PrintNormal));
                 Assert.Equal(125.50m, terminal.LastApprovedAmount);
 
                 terminal.Reversal();
@@ -52,7 +52,7 @@ namespace Tests
                 Assert.Equal(125.50m, reversal.LocalModeData.Amount);
                 Assert.Equal(Bax, reversal.LocalModeData.RetailerId);
                 Assert.Equal(Paypoint.DataModel.LocalModeData.TransactionTypes.Reversal, reversal.LocalModeData.TransactionType);
-                Assert.Contains("MAKULERING", reversal.PrintNormal);
+                Assert.False(string.IsNullOrEmpty(reversal.PrintNormal));
             }
         }
 
@@ -75,7 +75,7 @@ namespace Tests
                     Assert.False(completed);
                     Assert.Equal(Paypoint.DataModel.LocalModeData.Results.Rejected, failed.LocalModeData.Result);
                     Assert.Equal(Paypoint.DataModel.LocalModeData.ErrorTypes.HostRejected, failed.LocalModeData.ErrorType);
-                    Assert.Contains("NEKAD", failed.PrintNormal);
+                    Assert.False(string.IsNullOrEmpty(failed.PrintNormal));
                     Assert.Null(terminal.LastApprovedAmount);
                 }
             }

@@ -29,7 +29,7 @@ namespace PayPointTerminal
         /// <summary>
         /// Time the terminal takes before it answers a request.
         /// </summary>
-        public static int AnswerDelayMs { get; set; } = 200;
+        private const int AnswerDelayMs = 200;
 
         // Driver return codes the integration knows (its PimErrorCodes).
         private const int Ok = 0;
