@@ -27,7 +27,7 @@ namespace Dradario.BRIBERA.CashGuard
 		/// A null typedef yields the default enumeration value, the one whose underlying number is
 		/// zero, rather than throwing.
 		/// </summary>
-		public static implicit operator APTTYPE(ITypedef<_APTTYPE> q) { return new APTTYPE(q==null ? new _APTTYPE() : q.Value ); }
+		public static APTTYPE FromTypedef(ITypedef<_APTTYPE> q) { return new APTTYPE(q==null ? new _APTTYPE() : q.Value ); }
         
         /// <summary>
         /// These fields are static, so they take no space in the four-byte marshalled layout.

@@ -27,7 +27,7 @@ namespace Dradario.BRIBERA.CashGuard
 		/// A null typedef yields the default enumeration value, the one whose underlying number is
 		/// zero, rather than throwing.
 		/// </summary>
-		public static implicit operator APTTYPEQUALIFIER(ITypedef<_APTTYPEQUALIFIER> q) { return new APTTYPEQUALIFIER(q==null ? new _APTTYPEQUALIFIER() : q.Value ); }
+		public static APTTYPEQUALIFIER FromTypedef(ITypedef<_APTTYPEQUALIFIER> q) { return new APTTYPEQUALIFIER(q==null ? new _APTTYPEQUALIFIER() : q.Value ); }
         
         /// <summary>
         /// These six fields are static, so they take no space in the four-byte marshalled layout;

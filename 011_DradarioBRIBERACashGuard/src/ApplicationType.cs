@@ -27,7 +27,7 @@ namespace Dradario.BRIBERA.CashGuard
 		/// A null typedef yields the default enumeration value, the one whose underlying number is
 		/// zero, rather than throwing.
 		/// </summary>
-		public static implicit operator ApplicationType(ITypedef<tagApplicationType> q) { return new ApplicationType(q==null ? new tagApplicationType() : q.Value ); }
+		public static ApplicationType FromTypedef(ITypedef<tagApplicationType> q) { return new ApplicationType(q==null ? new tagApplicationType() : q.Value ); }
         
         /// <summary>
         /// These fields are static, so they take no space in the four-byte marshalled layout.

@@ -29,7 +29,7 @@ namespace Dradario.BRIBERA.CashGuard {
 		/// than throwing. Any non-null ITypedef of the same underlying type is re-wrapped through
 		/// its Value, whatever its concrete type.
 		/// </summary>
-		public static implicit operator BINDF (ITypedef<__MIDL_IBindStatusCallback_0003> q) { return new BINDF (q == null ? default(__MIDL_IBindStatusCallback_0003) : q.Value); }
+		public static BINDF FromTypedef(ITypedef<__MIDL_IBindStatusCallback_0003> q) { return new BINDF (q == null ? default(__MIDL_IBindStatusCallback_0003) : q.Value); }
 		/// <summary>
 		/// The hash is the raw value's hash, so a BINDF and its unwrapped value land in the same
 		/// hash bucket.

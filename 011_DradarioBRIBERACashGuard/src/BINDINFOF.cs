@@ -48,7 +48,7 @@ namespace Dradario.BRIBERA.CashGuard
         /// A null source yields the zero default, meaning no flag bits set, rather than an
         /// exception.
         /// </summary>
-        public static implicit operator BINDINFOF(ITypedef<__MIDL_IBindStatusCallback_0002> q)
+        public static BINDINFOF FromTypedef(ITypedef<__MIDL_IBindStatusCallback_0002> q)
         {
             return new BINDINFOF(((q == null) ? default(__MIDL_IBindStatusCallback_0002) : q.Value));
         }

@@ -27,7 +27,7 @@ namespace Dradario.BRIBERA.CashGuard {
 		/// Any ITypedef over the same underlying type converts through Value. Null gives the
 		/// default, all-zero options.
 		/// </summary>
-		public static implicit operator BINDINFO_OPTIONS (ITypedef<__MIDL_IBindStatusCallback_0005> q) { return new BINDINFO_OPTIONS (q == null ? default(__MIDL_IBindStatusCallback_0005) : q.Value); }
+		public static BINDINFO_OPTIONS FromTypedef(ITypedef<__MIDL_IBindStatusCallback_0005> q) { return new BINDINFO_OPTIONS (q == null ? default(__MIDL_IBindStatusCallback_0005) : q.Value); }
 		/// <summary>
 		/// The hash matches the raw value's, consistent with Equals treating a raw value of the
 		/// exact type as equal.

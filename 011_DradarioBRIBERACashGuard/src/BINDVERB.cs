@@ -52,7 +52,7 @@ namespace Dradario.BRIBERA.CashGuard
         /// A null interface reference maps to the default verb code, the member with value zero,
         /// without throwing.
         /// </summary>
-        public static implicit operator BINDVERB(ITypedef<__MIDL_IBindStatusCallback_0001> q)
+        public static BINDVERB FromTypedef(ITypedef<__MIDL_IBindStatusCallback_0001> q)
         {
             return new BINDVERB(((q == null) ? default(__MIDL_IBindStatusCallback_0001) : q.Value));
         }

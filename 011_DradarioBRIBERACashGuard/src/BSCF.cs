@@ -25,7 +25,7 @@ namespace Dradario.BRIBERA.CashGuard {
 		/// <summary>
 		/// Null converts to the default, no-flags value instead of throwing.
 		/// </summary>
-		public static implicit operator BSCF (ITypedef<__MIDL_IBindStatusCallback_0006> q) { return new BSCF (q == null ? default(__MIDL_IBindStatusCallback_0006) : q.Value); }
+		public static BSCF FromTypedef(ITypedef<__MIDL_IBindStatusCallback_0006> q) { return new BSCF (q == null ? default(__MIDL_IBindStatusCallback_0006) : q.Value); }
 		public override int GetHashCode () { return this._value.GetHashCode (); }
 		/// <summary>
 		/// Equality matches a boxed BSCF or a boxed raw value of exactly the underlying type. Null

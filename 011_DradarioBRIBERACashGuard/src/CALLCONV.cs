@@ -39,7 +39,7 @@ namespace Dradario.BRIBERA.CashGuard
 		/// <summary>
 		/// A null typedef maps to default(tagCALLCONV) instead of throwing.
 		/// </summary>
-		public static implicit operator CALLCONV(ITypedef<tagCALLCONV> q)
+		public static CALLCONV FromTypedef(ITypedef<tagCALLCONV> q)
 		{
 			tagCALLCONV l = q != null ? q.Value : default(tagCALLCONV);
 			return new CALLCONV(l);

@@ -38,7 +38,7 @@ namespace Dradario.BRIBERA.CashGuard {
 		/// <summary>Promotes the value of the PInvoker.Marshal.ITypedef interface to a typed value containing a #Dradario.BRIBERA.CashGuard.SERVICE_LOAD_TYPE.</summary>
 		/// <param name="q">The PInvoker.Marshal.ITypedef.</param>
 		/// <returns>The typed value.</returns>
-		public static implicit operator SERVICE_LOAD_TYPE(PInvoker.Marshal.ITypedef<_CM_SERVICE_LOAD_TYPE> q) {
+		public static SERVICE_LOAD_TYPE FromTypedef(PInvoker.Marshal.ITypedef<_CM_SERVICE_LOAD_TYPE> q) {
 			// Converting from the interface never throws on null. A null reference yields the
 			// enumeration's default, which is the member whose value is zero, or an unnamed zero
 			// if no member has that value. Callers therefore cannot tell a missing source from an
@@ -262,7 +262,7 @@ namespace Dradario.BRIBERA.CashGuard {
 		/// <summary>Promotes the value of the PInvoker.Marshal.ITypedef interface to a typed value containing a #Dradario.BRIBERA.CashGuard.SERVICE_ERROR_TYPE.</summary>
 		/// <param name="q">The PInvoker.Marshal.ITypedef.</param>
 		/// <returns>The typed value.</returns>
-		public static implicit operator SERVICE_ERROR_TYPE(PInvoker.Marshal.ITypedef<_CM_ERROR_CONTROL_TYPE> q) {
+		public static SERVICE_ERROR_TYPE FromTypedef(PInvoker.Marshal.ITypedef<_CM_ERROR_CONTROL_TYPE> q) {
 			// A null interface maps to the default enumeration value, which is numeric zero,
 			// instead of throwing. After conversion, a missing source and an explicit zero look
 			// the same.
@@ -477,7 +477,7 @@ namespace Dradario.BRIBERA.CashGuard {
 		/// <summary>Promotes the value of the PInvoker.Marshal.ITypedef interface to a typed value containing a #Dradario.BRIBERA.CashGuard.TAPE_DRIVE_PROBLEM_TYPE.</summary>
 		/// <param name="q">The PInvoker.Marshal.ITypedef.</param>
 		/// <returns>The typed value.</returns>
-		public static implicit operator TAPE_DRIVE_PROBLEM_TYPE(PInvoker.Marshal.ITypedef<_TAPE_DRIVE_PROBLEM_TYPE> q) {
+		public static TAPE_DRIVE_PROBLEM_TYPE FromTypedef(PInvoker.Marshal.ITypedef<_TAPE_DRIVE_PROBLEM_TYPE> q) {
 			// A null interface maps to numeric zero through default, so this conversion never
 			// fails on null input. The result cannot show whether the source was absent.
 			_TAPE_DRIVE_PROBLEM_TYPE value;
@@ -709,7 +709,7 @@ namespace Dradario.BRIBERA.CashGuard {
 		/// <summary>Promotes the value of the PInvoker.Marshal.ITypedef interface to a typed value containing a #Dradario.BRIBERA.CashGuard.TRANSACTION_OUTCOME.</summary>
 		/// <param name="q">The PInvoker.Marshal.ITypedef.</param>
 		/// <returns>The typed value.</returns>
-		public static implicit operator TRANSACTION_OUTCOME(PInvoker.Marshal.ITypedef<_TRANSACTION_OUTCOME> q) {
+		public static TRANSACTION_OUTCOME FromTypedef(PInvoker.Marshal.ITypedef<_TRANSACTION_OUTCOME> q) {
 			// A null interface becomes the default enumeration value, numeric zero, instead of an
 			// exception. Any member defined as zero is therefore also what a missing source turns
 			// into.
@@ -916,7 +916,7 @@ namespace Dradario.BRIBERA.CashGuard {
 		/// <summary>Promotes the value of the PInvoker.Marshal.ITypedef interface to a typed value containing a #Dradario.BRIBERA.CashGuard.TRANSACTION_STATE.</summary>
 		/// <param name="q">The PInvoker.Marshal.ITypedef.</param>
 		/// <returns>The typed value.</returns>
-		public static implicit operator TRANSACTION_STATE(PInvoker.Marshal.ITypedef<_TRANSACTION_STATE> q) {
+		public static TRANSACTION_STATE FromTypedef(PInvoker.Marshal.ITypedef<_TRANSACTION_STATE> q) {
 			// A null interface becomes the zero value of the enumeration. Whichever member is
 			// defined as zero is also the result for a missing source.
 			_TRANSACTION_STATE value;

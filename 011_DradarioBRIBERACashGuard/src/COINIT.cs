@@ -27,7 +27,7 @@ namespace Dradario.BRIBERA.CashGuard
 		/// A null typedef yields the default enumeration value, the one whose underlying number is
 		/// zero, rather than throwing.
 		/// </summary>
-		public static implicit operator COINIT(ITypedef<tagCOINIT> q) { return new COINIT(q==null ? new tagCOINIT() : q.Value ); }
+		public static COINIT FromTypedef(ITypedef<tagCOINIT> q) { return new COINIT(q==null ? new tagCOINIT() : q.Value ); }
         
         /// <summary>
         /// These fields are static, so they take no space in the four-byte marshalled layout.

@@ -63,7 +63,7 @@ namespace Dradario.BRIBERA.CashGuard
         /// A null source yields the default code, whose numeric value is zero. No exception is
         /// thrown. Any other implementation of the interface is reduced to its Value.
         /// </summary>
-        public static implicit operator DOMNodeType(ITypedef<tagDOMNodeType> q)
+        public static DOMNodeType FromTypedef(ITypedef<tagDOMNodeType> q)
         {
             return new DOMNodeType(((q == null) ? default(tagDOMNodeType) : q.Value));
         }

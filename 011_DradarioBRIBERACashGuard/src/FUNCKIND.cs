@@ -39,7 +39,7 @@ namespace Dradario.BRIBERA.CashGuard
 		/// <summary>
 		/// A null typedef yields default(tagFUNCKIND) rather than a NullReferenceException.
 		/// </summary>
-		public static implicit operator FUNCKIND(ITypedef<tagFUNCKIND> q)
+		public static FUNCKIND FromTypedef(ITypedef<tagFUNCKIND> q)
 		{
 			tagFUNCKIND l = q != null ? q.Value : default(tagFUNCKIND);
 			return new FUNCKIND(l);

@@ -39,7 +39,7 @@ namespace Dradario.BRIBERA.CashGuard
 		/// Any other typed wrapper over this enumeration converts here; a null reference yields the
 		/// default value, the zero member.
 		/// </summary>
-		public static implicit operator IDL_CS_CONVERT(PInvoker.Marshal.ITypedef<_IDL_CS_CONVERT> q)
+		public static IDL_CS_CONVERT FromTypedef(PInvoker.Marshal.ITypedef<_IDL_CS_CONVERT> q)
 		{
 			return new IDL_CS_CONVERT(((q == null) ? (default(_IDL_CS_CONVERT)) : (q.Value)));
 		}

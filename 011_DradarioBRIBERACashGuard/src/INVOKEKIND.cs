@@ -39,7 +39,7 @@ namespace Dradario.BRIBERA.CashGuard
 		/// <summary>
 		/// A null typedef converts to default(tagINVOKEKIND).
 		/// </summary>
-		public static implicit operator INVOKEKIND(ITypedef<tagINVOKEKIND> q)
+		public static INVOKEKIND FromTypedef(ITypedef<tagINVOKEKIND> q)
 		{
 			tagINVOKEKIND l = q != null ? q.Value : default(tagINVOKEKIND);
 			return new INVOKEKIND(l);

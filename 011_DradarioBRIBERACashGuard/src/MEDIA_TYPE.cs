@@ -35,7 +35,7 @@ public struct MEDIA_TYPE : ITypedef<_MEDIA_TYPE>, IConvertible, IComparable
 	/// A null typedef maps to the default enumeration value, which is the member whose number is
 	/// zero, rather than throwing.
 	/// </summary>
-	public static implicit operator MEDIA_TYPE(ITypedef<_MEDIA_TYPE> q)
+	public static MEDIA_TYPE FromTypedef(ITypedef<_MEDIA_TYPE> q)
 	{
 		_MEDIA_TYPE s;
 		if (q == null)
@@ -219,7 +219,7 @@ public class PMEDIA_TYPE : ArrayPtr<_MEDIA_TYPE>
 	/// Null stays null here as well, so a missing pointer is never turned into a wrapper around
 	/// nothing.
 	/// </summary>
-	public static implicit operator PMEDIA_TYPE(ArrayPtr<_MEDIA_TYPE> q)
+	public static PMEDIA_TYPE FromArrayPtr(ArrayPtr<_MEDIA_TYPE> q)
 	{
 		if (q == null) return null;
 		return new PMEDIA_TYPE(q);

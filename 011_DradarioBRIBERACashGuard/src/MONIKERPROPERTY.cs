@@ -52,7 +52,7 @@ namespace Dradario.BRIBERA.CashGuard
         /// <summary>
         /// Passing null gives the zero-valued default code instead of an exception.
         /// </summary>
-        public static implicit operator MONIKERPROPERTY(ITypedef<__MIDL_IMonikerProp_0001> q)
+        public static MONIKERPROPERTY FromTypedef(ITypedef<__MIDL_IMonikerProp_0001> q)
         {
             return new MONIKERPROPERTY(((q == null) ? default(__MIDL_IMonikerProp_0001) : q.Value));
         }

@@ -29,7 +29,7 @@ namespace Dradario.BRIBERA.CashGuard
         /// A null ITypedef becomes the zero value of the enumeration instead of throwing. Code that
         /// must tell a missing value from a real zero has to check for null before converting.
         /// </summary>
-        public static implicit operator RPC_HTTP_REDIRECTOR_STAGE(ITypedef<_RPC_HTTP_REDIRECTOR_STAGE> q) { return new RPC_HTTP_REDIRECTOR_STAGE(q == null ? default(_RPC_HTTP_REDIRECTOR_STAGE) : q.Value); }
+        public static RPC_HTTP_REDIRECTOR_STAGE FromTypedef(ITypedef<_RPC_HTTP_REDIRECTOR_STAGE> q) { return new RPC_HTTP_REDIRECTOR_STAGE(q == null ? default(_RPC_HTTP_REDIRECTOR_STAGE) : q.Value); }
         /// <summary>
         /// Hashes exactly like the raw enumeration, so a wrapper and the raw value it holds land in
         /// the same bucket. This keeps the hash in line with Equals, which treats both forms as
@@ -101,7 +101,7 @@ namespace Dradario.BRIBERA.CashGuard
         /// <summary>
         /// As with the other wrappers, null maps to the zero counter value instead of throwing.
         /// </summary>
-        public static implicit operator RpcPerfCounters(ITypedef<RpcProxyPerfCounters> q) { return new RpcPerfCounters(q == null ? default(RpcProxyPerfCounters) : q.Value); }
+        public static RpcPerfCounters FromTypedef(ITypedef<RpcProxyPerfCounters> q) { return new RpcPerfCounters(q == null ? default(RpcProxyPerfCounters) : q.Value); }
         public override int GetHashCode() { return _value.GetHashCode(); }
         /// <summary>
         /// Matches only this wrapper or a boxed RpcProxyPerfCounters value. An integer index of a
@@ -162,7 +162,7 @@ namespace Dradario.BRIBERA.CashGuard
         /// <summary>
         /// A null source yields the zero value of the enumeration instead of throwing.
         /// </summary>
-        public static implicit operator RPC_NOTIFICATION_TYPES(ITypedef<_RPC_NOTIFICATION_TYPES> q) { return new RPC_NOTIFICATION_TYPES(q == null ? default(_RPC_NOTIFICATION_TYPES) : q.Value); }
+        public static RPC_NOTIFICATION_TYPES FromTypedef(ITypedef<_RPC_NOTIFICATION_TYPES> q) { return new RPC_NOTIFICATION_TYPES(q == null ? default(_RPC_NOTIFICATION_TYPES) : q.Value); }
         public override int GetHashCode() { return _value.GetHashCode(); }
         /// <summary>
         /// A raw enumeration and a wrapper with the same value compare equal through this method.
@@ -217,7 +217,7 @@ namespace Dradario.BRIBERA.CashGuard
         /// <summary>
         /// A null ITypedef gives the zero value of the enumeration.
         /// </summary>
-        public static implicit operator RPC_ASYNC_EVENT(ITypedef<_RPC_ASYNC_EVENT> q) { return new RPC_ASYNC_EVENT(q == null ? default(_RPC_ASYNC_EVENT) : q.Value); }
+        public static RPC_ASYNC_EVENT FromTypedef(ITypedef<_RPC_ASYNC_EVENT> q) { return new RPC_ASYNC_EVENT(q == null ? default(_RPC_ASYNC_EVENT) : q.Value); }
         public override int GetHashCode() { return _value.GetHashCode(); }
         /// <summary>
         /// Equal only to this wrapper type or to a boxed _RPC_ASYNC_EVENT holding the same value.
@@ -266,7 +266,7 @@ namespace Dradario.BRIBERA.CashGuard
         /// <summary>
         /// A null source becomes the zero value of the enumeration, which may not be eeptNone.
         /// </summary>
-        public static implicit operator ExtendedErrorParamTypes(ITypedef<tagExtendedErrorParamTypes> q) { return new ExtendedErrorParamTypes(q == null ? default(tagExtendedErrorParamTypes) : q.Value); }
+        public static ExtendedErrorParamTypes FromTypedef(ITypedef<tagExtendedErrorParamTypes> q) { return new ExtendedErrorParamTypes(q == null ? default(tagExtendedErrorParamTypes) : q.Value); }
         public override int GetHashCode() { return _value.GetHashCode(); }
         /// <summary>
         /// Equal only to this wrapper or a boxed tagExtendedErrorParamTypes of the same value.

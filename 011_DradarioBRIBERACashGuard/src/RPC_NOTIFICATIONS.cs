@@ -39,7 +39,7 @@ namespace Dradario.BRIBERA.CashGuard
 		/// Another wrapper over the same enumeration converts here; a null reference gives the
 		/// default value, the zero member.
 		/// </summary>
-		public static implicit operator RPC_NOTIFICATIONS(PInvoker.Marshal.ITypedef<_RPC_NOTIFICATIONS> q)
+		public static RPC_NOTIFICATIONS FromTypedef(PInvoker.Marshal.ITypedef<_RPC_NOTIFICATIONS> q)
 		{
 			return new RPC_NOTIFICATIONS(((q == null) ? (default(_RPC_NOTIFICATIONS)) : (q.Value)));
 		}

@@ -39,7 +39,7 @@ namespace Dradario.BRIBERA.CashGuard
 		/// This is how a different wrapper over the same enumeration converts; a null reference
 		/// maps to the default value, which is the zero member.
 		/// </summary>
-		public static implicit operator RpcCallClientLocality(PInvoker.Marshal.ITypedef<tagRpcCallClientLocality> q)
+		public static RpcCallClientLocality FromTypedef(PInvoker.Marshal.ITypedef<tagRpcCallClientLocality> q)
 		{
 			return new RpcCallClientLocality(((q == null) ? (default(tagRpcCallClientLocality)) : (q.Value)));
 		}

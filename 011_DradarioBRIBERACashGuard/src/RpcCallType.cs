@@ -39,7 +39,7 @@ namespace Dradario.BRIBERA.CashGuard
 		/// This accepts any typed wrapper over the same enumeration; a null reference yields the
 		/// default value, the zero member.
 		/// </summary>
-		public static implicit operator RpcCallType(PInvoker.Marshal.ITypedef<tagRpcCallType> q)
+		public static RpcCallType FromTypedef(PInvoker.Marshal.ITypedef<tagRpcCallType> q)
 		{
 			return new RpcCallType(((q == null) ? (default(tagRpcCallType)) : (q.Value)));
 		}

@@ -43,7 +43,7 @@ namespace Dradario.BRIBERA.CashGuard
 		/// Any other typed wrapper over the same enumeration converts through here, and a null
 		/// reference becomes the default value, the zero member, rather than an exception.
 		/// </summary>
-		public static implicit operator RpcLocalAddressFormat(PInvoker.Marshal.ITypedef<tagRpcLocalAddressFormat> q)
+		public static RpcLocalAddressFormat FromTypedef(PInvoker.Marshal.ITypedef<tagRpcLocalAddressFormat> q)
 		{
 			return new RpcLocalAddressFormat(((q == null) ? (default(tagRpcLocalAddressFormat)) : (q.Value)));
 		}

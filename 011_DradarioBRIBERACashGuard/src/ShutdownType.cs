@@ -27,7 +27,7 @@ namespace Dradario.BRIBERA.CashGuard
 		/// A null typedef yields the default enumeration value, the one whose underlying number is
 		/// zero, rather than throwing.
 		/// </summary>
-		public static implicit operator ShutdownType(ITypedef<tagShutdownType> q) { return new ShutdownType(q==null ? new tagShutdownType() : q.Value ); }
+		public static ShutdownType FromTypedef(ITypedef<tagShutdownType> q) { return new ShutdownType(q==null ? new tagShutdownType() : q.Value ); }
         
         /// <summary>
         /// These fields are static, so they take no space in the four-byte marshalled layout.

@@ -27,7 +27,7 @@ namespace Dradario.BRIBERA.CashGuard
 		/// A null typedef yields the default enumeration value, the one whose underlying number is
 		/// zero, rather than throwing.
 		/// </summary>
-		public static implicit operator THDTYPE(ITypedef<_THDTYPE> q) { return new THDTYPE(q==null ? new _THDTYPE() : q.Value ); }
+		public static THDTYPE FromTypedef(ITypedef<_THDTYPE> q) { return new THDTYPE(q==null ? new _THDTYPE() : q.Value ); }
         
         /// <summary>
         /// These fields are static, so they take no space in the four-byte marshalled layout.

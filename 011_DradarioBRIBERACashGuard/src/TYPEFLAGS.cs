@@ -39,7 +39,7 @@ namespace Dradario.BRIBERA.CashGuard
 		/// <summary>
 		/// A null typedef produces default(tagTYPEFLAGS) rather than an exception.
 		/// </summary>
-		public static implicit operator TYPEFLAGS(ITypedef<tagTYPEFLAGS> q)
+		public static TYPEFLAGS FromTypedef(ITypedef<tagTYPEFLAGS> q)
 		{
 			tagTYPEFLAGS l = q != null ? q.Value : default(tagTYPEFLAGS);
 			return new TYPEFLAGS(l);

@@ -23,7 +23,7 @@ namespace Dradario.BRIBERA.CashGuard {
 		/// <summary>
 		/// A null source converts to the default underlying value instead of raising an exception.
 		/// </summary>
-		public static implicit operator URL_ENCODING (ITypedef<__MIDL_IBindStatusCallback_0004> q) { return new URL_ENCODING (q == null ? default(__MIDL_IBindStatusCallback_0004) : q.Value); }
+		public static URL_ENCODING FromTypedef(ITypedef<__MIDL_IBindStatusCallback_0004> q) { return new URL_ENCODING (q == null ? default(__MIDL_IBindStatusCallback_0004) : q.Value); }
 		public override int GetHashCode () { return this._value.GetHashCode (); }
 		/// <summary>
 		/// Equality holds only against a boxed URL_ENCODING or a boxed raw value of exactly the

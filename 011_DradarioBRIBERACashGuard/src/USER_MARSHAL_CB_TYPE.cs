@@ -39,7 +39,7 @@ namespace Dradario.BRIBERA.CashGuard
 		/// This lets any typed wrapper over the same enumeration convert; a null reference becomes
 		/// the default value, the zero member.
 		/// </summary>
-		public static implicit operator USER_MARSHAL_CB_TYPE(PInvoker.Marshal.ITypedef<_USER_MARSHAL_CB_TYPE> q)
+		public static USER_MARSHAL_CB_TYPE FromTypedef(PInvoker.Marshal.ITypedef<_USER_MARSHAL_CB_TYPE> q)
 		{
 			return new USER_MARSHAL_CB_TYPE(((q == null) ? (default(_USER_MARSHAL_CB_TYPE)) : (q.Value)));
 		}

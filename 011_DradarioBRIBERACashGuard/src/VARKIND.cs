@@ -38,7 +38,7 @@ namespace Dradario.BRIBERA.CashGuard
 		/// <summary>
 		/// A null typedef becomes default(tagVARKIND) instead of throwing.
 		/// </summary>
-		public static implicit operator VARKIND(ITypedef<tagVARKIND> q)
+		public static VARKIND FromTypedef(ITypedef<tagVARKIND> q)
 		{
 			tagVARKIND l = q != null ? q.Value : default(tagVARKIND);
 			return new VARKIND(l);

@@ -31,7 +31,7 @@ public struct WRITE_CACHE_CHANGE : ITypedef<_WRITE_CACHE_CHANGE>, IConvertible, 
 	/// A null typedef maps to the default enumeration value, which is the member whose number is
 	/// zero, rather than throwing.
 	/// </summary>
-	public static implicit operator WRITE_CACHE_CHANGE(ITypedef<_WRITE_CACHE_CHANGE> q)
+	public static WRITE_CACHE_CHANGE FromTypedef(ITypedef<_WRITE_CACHE_CHANGE> q)
 	{
 		_WRITE_CACHE_CHANGE s;
 		if (q == null)

@@ -31,7 +31,7 @@ public struct WRITE_CACHE_ENABLE : ITypedef<_WRITE_CACHE_ENABLE>, IConvertible, 
 	/// A null typedef maps to the default enumeration value, which is the member whose number is
 	/// zero, rather than throwing.
 	/// </summary>
-	public static implicit operator WRITE_CACHE_ENABLE(ITypedef<_WRITE_CACHE_ENABLE> q)
+	public static WRITE_CACHE_ENABLE FromTypedef(ITypedef<_WRITE_CACHE_ENABLE> q)
 	{
 		_WRITE_CACHE_ENABLE s;
 		if (q == null)

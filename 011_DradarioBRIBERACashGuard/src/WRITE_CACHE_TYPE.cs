@@ -34,7 +34,7 @@ public struct WRITE_CACHE_TYPE : ITypedef<_WRITE_CACHE_TYPE>, IConvertible, ICom
 	/// A null typedef maps to the default enumeration value, which is the member whose number is
 	/// zero, rather than throwing.
 	/// </summary>
-	public static implicit operator WRITE_CACHE_TYPE(ITypedef<_WRITE_CACHE_TYPE> q)
+	public static WRITE_CACHE_TYPE FromTypedef(ITypedef<_WRITE_CACHE_TYPE> q)
 	{
 		_WRITE_CACHE_TYPE s;
 		if (q == null)

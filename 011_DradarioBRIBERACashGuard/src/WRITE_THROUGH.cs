@@ -31,7 +31,7 @@ public struct WRITE_THROUGH : ITypedef<_WRITE_THROUGH>, IConvertible, IComparabl
 	/// A null typedef maps to the default enumeration value, which is the member whose number is
 	/// zero, rather than throwing.
 	/// </summary>
-	public static implicit operator WRITE_THROUGH(ITypedef<_WRITE_THROUGH> q)
+	public static WRITE_THROUGH FromTypedef(ITypedef<_WRITE_THROUGH> q)
 	{
 		_WRITE_THROUGH s;
 		if (q == null)

@@ -56,7 +56,7 @@ namespace Dradario.BRIBERA.CashGuard
         /// A null source produces the zero-valued default code rather than throwing. A non-null
         /// source contributes only its Value.
         /// </summary>
-        public static implicit operator XMLELEM_TYPE(ITypedef<tagXMLEMEM_TYPE> q)
+        public static XMLELEM_TYPE FromTypedef(ITypedef<tagXMLEMEM_TYPE> q)
         {
             return new XMLELEM_TYPE(((q == null) ? default(tagXMLEMEM_TYPE) : q.Value));
         }

@@ -52,7 +52,7 @@ namespace Dradario.BRIBERA.CashGuard
       /// A null ITypedef becomes the enum's zero value instead of throwing. That zero need not be
       /// one of the named members above.
       /// </summary>
-      public static implicit operator TRANSACTION_INFORMATION_CLASS(ITypedef<_TRANSACTION_INFORMATION_CLASS> q)
+      public static TRANSACTION_INFORMATION_CLASS FromTypedef(ITypedef<_TRANSACTION_INFORMATION_CLASS> q)
       {
          return new TRANSACTION_INFORMATION_CLASS((q==null)?default(_TRANSACTION_INFORMATION_CLASS):q.Value);
       }
@@ -225,7 +225,7 @@ namespace Dradario.BRIBERA.CashGuard
       /// <summary>
       /// A null ITypedef yields the enum's zero value.
       /// </summary>
-      public static implicit operator TRANSACTIONMANAGER_INFORMATION_CLASS(ITypedef<_TRANSACTIONMANAGER_INFORMATION_CLASS> q)
+      public static TRANSACTIONMANAGER_INFORMATION_CLASS FromTypedef(ITypedef<_TRANSACTIONMANAGER_INFORMATION_CLASS> q)
       {
          return new TRANSACTIONMANAGER_INFORMATION_CLASS((q==null)?default(_TRANSACTIONMANAGER_INFORMATION_CLASS):q.Value);
       }
@@ -374,7 +374,7 @@ namespace Dradario.BRIBERA.CashGuard
       /// <summary>
       /// A null ITypedef yields the enum's zero value.
       /// </summary>
-      public static implicit operator RESOURCEMANAGER_INFORMATION_CLASS(ITypedef<_RESOURCEMANAGER_INFORMATION_CLASS> q)
+      public static RESOURCEMANAGER_INFORMATION_CLASS FromTypedef(ITypedef<_RESOURCEMANAGER_INFORMATION_CLASS> q)
       {
          return new RESOURCEMANAGER_INFORMATION_CLASS((q==null)?default(_RESOURCEMANAGER_INFORMATION_CLASS):q.Value);
       }
@@ -524,7 +524,7 @@ namespace Dradario.BRIBERA.CashGuard
       /// <summary>
       /// A null ITypedef yields the enum's zero value.
       /// </summary>
-      public static implicit operator ENLISTMENT_INFORMATION_CLASS(ITypedef<_ENLISTMENT_INFORMATION_CLASS> q)
+      public static ENLISTMENT_INFORMATION_CLASS FromTypedef(ITypedef<_ENLISTMENT_INFORMATION_CLASS> q)
       {
          return new ENLISTMENT_INFORMATION_CLASS((q==null)?default(_ENLISTMENT_INFORMATION_CLASS):q.Value);
       }
@@ -678,7 +678,7 @@ namespace Dradario.BRIBERA.CashGuard
       /// <summary>
       /// A null ITypedef yields the enum's zero value, not KTMOBJECT_INVALID.
       /// </summary>
-      public static implicit operator KTMOBJECT_TYPE(ITypedef<_KTMOBJECT_TYPE> q)
+      public static KTMOBJECT_TYPE FromTypedef(ITypedef<_KTMOBJECT_TYPE> q)
       {
          return new KTMOBJECT_TYPE((q==null)?default(_KTMOBJECT_TYPE):q.Value);
       }
@@ -832,7 +832,7 @@ namespace Dradario.BRIBERA.CashGuard
       /// <summary>
       /// A null ArrayPtr likewise stays null instead of being wrapped.
       /// </summary>
-      public static implicit operator PKTMOBJECT_TYPE(ArrayPtr<_KTMOBJECT_TYPE> q)
+      public static PKTMOBJECT_TYPE FromArrayPtr(ArrayPtr<_KTMOBJECT_TYPE> q)
       {
          if (q==null)
          {
