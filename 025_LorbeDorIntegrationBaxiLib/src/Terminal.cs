@@ -99,7 +99,7 @@ namespace LorbeDor.Integration.Baxi.Lib
         {
             _baxi = new BBS.BAXI.BaxiCtrl();
 
-            if (config.ConnectionType == ConnectionTypeEnum.COM)
+            if (config.ConnectionType == ConnectionTypeEnum.Serial)
             {
                 _baxi.ComPort = config.ComPort;         // valid chars: "COMxx", xx is 02 - 16,  1 character: '\0'
                 _baxi.BaudRate = 57600;                  // 57600:  terminalsettings!

@@ -47,7 +47,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                     ConnectionType = (ConnectionTypeEnum)Cashier.GetSetting<int>("BaxiConnectionType", 1),
                     ComPort = Cashier.GetSetting<int>("BaxiComPort", 0),
                     LogPath = string.Format(@"{0}\Logfiles\Baxi", Cashier.CommonAppDataPath),
-                    Environment = EnvironmentEnum.Production,
+                    Environment = EnvironmentEnum.PROD,
                     OperationalCountry = (CountryEnum)Cashier.GetSetting<int>("BaxiOperationalCountry", 5),
                     SocketListenerPort = 6001
                 };
