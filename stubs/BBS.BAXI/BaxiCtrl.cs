@@ -20,6 +20,11 @@ namespace BBS.BAXI
         /// </summary>
         public static string DeclineAmountsEndingIn = Environment.GetEnvironmentVariable("BAXI_STANDIN_DECLINE_ENDING");
 
+        /// <summary>
+        /// How long the card holder takes for each step on the terminal (card, PIN), in ms.
+        /// </summary>
+        public static int StepMilliseconds = 300;
+
         internal static bool Declines(int amount)
         {
             var ending = DeclineAmountsEndingIn;
@@ -182,7 +187,9 @@ namespace BBS.BAXI
 
             Raise(OnDisplayText, new DisplayTextEventArgs { DisplayText = "Belopp " + Money(args.Amount1) });
             Raise(OnDisplayText, new DisplayTextEventArgs { DisplayText = "Sätt i kort" });
+            Thread.Sleep(StandInTerminal.StepMilliseconds);
             Raise(OnDisplayText, new DisplayTextEventArgs { DisplayText = "Ange PIN" });
+            Thread.Sleep(StandInTerminal.StepMilliseconds);
 
             bool declined = StandInTerminal.Declines(args.Amount1);
             int seq = Interlocked.Increment(ref sequence);
