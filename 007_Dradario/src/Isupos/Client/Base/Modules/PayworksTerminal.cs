@@ -318,7 +318,7 @@ namespace Dradario.Isupos.Client.Base.Modules
             miura.ClientInfo = new ClientInformation
             {
                 CardReaderId = Cashier.GetSettingString("PayworksCardReaderID"),
-                Environment = ((bool)Cashier.GetSetting("PayworksTestEnvironment") ? PayworksEnvironment.Test : PayworksEnvironment.Production),
+                Environment = ((bool)Cashier.GetSetting("PayworksTestEnvironment") ? PayworksEnvironment.Test : PayworksEnvironment.Live),
                 MerchantId = Cashier.GetSettingString("PayworksMerchantID"),
                 MerchantKey = Cashier.GetSettingString("PayworksMerchantKey"),
                 ServerHost = Cashier.GetSettingString("PayworksServerHost"),
