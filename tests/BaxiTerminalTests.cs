@@ -6,6 +6,8 @@ using Xunit;
 
 namespace Tests
 {
+    // WinForms under Mono must not run from two test threads at once.
+    [Collection("WinForms")]
     public class BaxiTerminalTests
     {
         /// <summary>

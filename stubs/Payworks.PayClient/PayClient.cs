@@ -97,6 +97,7 @@ namespace Payworks.PayClient
         {
             using (var web = new WebClient())
             {
+                web.Proxy = null;   // the PayServer is local
                 web.Encoding = Encoding.UTF8;
                 web.Headers[HttpRequestHeader.ContentType] = "application/json";
                 string url = baseUrl + path;
