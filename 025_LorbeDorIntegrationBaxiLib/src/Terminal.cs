@@ -31,6 +31,23 @@ namespace LorbeDor.Integration.Baxi.Lib
 
         private TransactionForm transactionForm;
         private ControlPanel controlPanel;
+        // One thread per window runs every ShowDialog of it: under Mono a window made on one
+        // thread cannot be shown again from another.
+        private readonly System.Collections.Concurrent.BlockingCollection<Action> transactionFormThread = DialogThread();
+        private readonly System.Collections.Concurrent.BlockingCollection<Action> controlPanelThread = DialogThread();
+
+        private static System.Collections.Concurrent.BlockingCollection<Action> DialogThread()
+        {
+            var shows = new System.Collections.Concurrent.BlockingCollection<Action>();
+            new System.Threading.Thread(() =>
+            {
+                foreach (var show in shows.GetConsumingEnumerable())
+                {
+                    show();
+                }
+            }) { IsBackground = true }.Start();
+            return shows;
+        }
 
         public event EventHandler<EventArgs> Connected;
         public event EventHandler<EventArgs> Disconnected;
@@ -723,12 +740,12 @@ namespace LorbeDor.Integration.Baxi.Lib
                 System.Threading.Thread.Sleep(100);     // as nowait is not supported, pause thread to look "good enough"
             }
 
-            // Each call starts a new thread that stays blocked in ShowDialog until the panel is
-            // hidden, so the caller returns at once.
-            new System.Threading.Thread(() =>
+            // Each call hands ShowDialog to the panel's own thread, which stays blocked in it until
+            // the panel is hidden, so the caller returns at once.
+            controlPanelThread.Add(() =>
             {
                 controlPanel.ShowDialog();
-            }).Start();
+            });
         }
 
         public void ShowTransactionForm()
@@ -741,13 +758,13 @@ namespace LorbeDor.Integration.Baxi.Lib
                 System.Threading.Thread.Sleep(100);     // as nowait is not supported, pause thread to look "good enough"
             }
 
-            // The dialog runs its own loop on a new thread, so the caller returns at once.
+            // The dialog runs its own loop on the form's own thread, so the caller returns at once.
             // TransactionForm's Invoke checks exist because terminal events reach it from other
             // threads.
-            new System.Threading.Thread(() =>
+            transactionFormThread.Add(() =>
             {
                 transactionForm.ShowDialog();
-            }).Start();
+            });
         }
 
         public void SanityCheck()
