@@ -8,6 +8,13 @@ namespace FenviFen.Order
         NotSet = 0,
         Express = 1,
         Normal = 2,
-        Booking = 3
+        Booking = 3,
+        Delivery = 4,
+        Pickup = 5,
+        Shipping = 6,
+        TakeAway = 7,
+        ExternalOrder = 8,
+        // Shown as "Bokning" (booking) in the service order list.
+        WorkOrder = Booking
     }
 }

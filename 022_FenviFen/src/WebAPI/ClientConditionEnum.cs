@@ -10,6 +10,7 @@ namespace FenviFen.WebAPI
         [EnumMember(Value = "ClientLockdown")]
         ClientLockdown,
         [EnumMember(Value = "ClientEnable")]
-        ClientEnable
+        ClientEnable,
+        AllGood = ClientEnable
     }
 }

@@ -11,7 +11,18 @@ namespace FenviFen.campaign
         byXNumberPayYValue,
         percent,
         ExtraPris,
-        PrisAvdrag
+        PrisAvdrag,
+
+        // The campaign manager and the campaign entry name the same types thus.
+        BuyXGetYNumber = byXgetYNumber,
+        BuyXGetYDiscount = byXNumberGetYValue,
+        BuyXToPriceY = byXNumberPayYValue,
+        DiscountPercent = percent,
+        SpecialOffer = ExtraPris,
+        DiscountAmount = PrisAvdrag,
+        Campaign1 = byXgetYNumber,
+        Campaign2 = byXNumberGetYValue,
+        Campaign3 = byXNumberPayYValue
     }
 
     public enum ContentType

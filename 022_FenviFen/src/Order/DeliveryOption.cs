@@ -1,0 +1,7 @@
+namespace FenviFen.Order
+{
+    public enum DeliveryOption
+    {
+        Unspecified = 0
+    }
+}

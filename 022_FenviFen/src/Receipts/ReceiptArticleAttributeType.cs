@@ -1,0 +1,7 @@
+namespace FenviFen.Receipts
+{
+    public enum ReceiptArticleAttributeType
+    {
+        National_health_card = 0
+    }
+}

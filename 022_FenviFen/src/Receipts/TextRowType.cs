@@ -1,0 +1,7 @@
+namespace FenviFen.Receipts
+{
+    public enum TextRowType
+    {
+        Standard = 0
+    }
+}
