@@ -8,7 +8,6 @@ using System.Drawing.Printing;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Xml;
-using Dradario.Isupos.Client.Configuration;
 using System.Linq;
 using QRCoder;
 using BarcodeLib;
