@@ -107,7 +107,7 @@ namespace Dradario.Isupos.Client.ReceiptPrinting
             set { _payments = value; }
         }
         
-        public void Print(int copies)
+        public void Print(int copies = 0)
         {
             ValidateTemplate();
 
@@ -949,7 +949,7 @@ namespace Dradario.Isupos.Client.ReceiptPrinting
         }
         protected float PrintCell(XmlNode node, float xPos, float cursorPos, Font defaultFont, PrintPageEventArgs e, out float nextXpos, bool noCurrencySymbol=false)
         {
-            var nfi = System.Globalization.NumberFormatInfo.CurrentInfo;
+            var nfi = (System.Globalization.NumberFormatInfo)System.Globalization.NumberFormatInfo.CurrentInfo.Clone();
             var curSymbol = nfi.CurrencySymbol;
             if (noCurrencySymbol)
             {
@@ -1153,6 +1153,7 @@ namespace Dradario.Isupos.Client.ReceiptPrinting
                 QRCodeData qrCodeData = qrGenerator.CreateQrCode(printText, QRCodeGenerator.ECCLevel.Q);
                 QRCode qrCode = new QRCode(qrCodeData);
                 Bitmap qrImage = qrCode.GetGraphic(6); // 6 Is the PixelsPerModule
+                qrImage.SetResolution(96f, 96f); // screen resolution as on Windows; libgdiplus leaves a new bitmap at 0 dpi
 
                 Image image = ResizeImage(qrImage, logoMaxWidth, logoMaxHeight);
                 float qrImgWidth = image.Width / image.HorizontalResolution * 25.4f;

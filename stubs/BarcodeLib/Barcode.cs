@@ -14,7 +14,7 @@ namespace BarcodeLib
 
     public class Barcode
     {
-        /// <summary>Draws the data as a barcode image of the given size in pixels.</summary>
+        /// <summary>Draws the data as a barcode image of the given size in pixels, at 96 dpi.</summary>
         public Image Encode(TYPE type, string data, int width, int height)
         {
             if (string.IsNullOrEmpty(data))
@@ -25,7 +25,10 @@ namespace BarcodeLib
                 Format = BarcodeFormat.CODE_128,
                 Options = new EncodingOptions { Width = width, Height = height, Margin = 0, PureBarcode = true }
             };
-            return writer.Write(data);
+            var image = writer.Write(data);
+            // Screen resolution, as a new bitmap has on Windows (libgdiplus leaves it at 0).
+            image.SetResolution(96f, 96f);
+            return image;
         }
     }
 }
