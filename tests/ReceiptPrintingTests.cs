@@ -64,19 +64,15 @@ namespace Tests
         /// </summary>
         private static Bitmap Render(ReceiptDocument r)
         {
-            using (var probe = new Bitmap(1, 1))
-            using (var g = Graphics.FromImage(probe))
+            float heightMm = LaidOutHeight(r);
+            var page = new Bitmap((int)(280 / 25.4f * Dpi), (int)((heightMm + 160) / 25.4f * Dpi));
+            page.SetResolution(Dpi, Dpi);
+            using (var g = Graphics.FromImage(page))
             {
-                float heightMm = r.PrintPreview(g);
-                var page = new Bitmap((int)(280 / 25.4f * Dpi), (int)((heightMm + 160) / 25.4f * Dpi));
-                page.SetResolution(Dpi, Dpi);
-                using (var pg = Graphics.FromImage(page))
-                {
-                    pg.Clear(Color.White);
-                    r.PrintPreview(pg);
-                }
-                return page;
+                g.Clear(Color.White);
+                r.PrintPreview(g);
             }
+            return page;
         }
 
         /// <summary>Runs of pixel rows that carry ink, as (top, height).</summary>
