@@ -179,7 +179,7 @@ namespace Dradario.Isupos.Client.ControlBox
                     log.Debug("Init ccCom " + instanceInfo);
                     CommunicationResult opRes = _ccCom.Open(connectionString);
                     log.Debug("ccComOpen: " + connectionString);
-                    if (opRes != CommunicationResult.RESULT_SUCCESS)
+                    if (opRes != CommunicationResult.RC_SUCCESS)
                     {
                         throw new ControlBoxConnectException(opRes.ToString());
                     }
@@ -214,7 +214,7 @@ namespace Dradario.Isupos.Client.ControlBox
             CommunicationResult opRes = _ccCom.CheckStatusEx(orgNr, posNum);
             log.Debug("ccCom.CheckStatus " + instanceInfo);
             log.Debug("Result: " + opRes.ToString());
-            if (opRes != CommunicationResult.RESULT_SUCCESS)
+            if (opRes != CommunicationResult.RC_SUCCESS)
             {
                 throw new ControlBoxStatusException(opRes.ToString());
             }
@@ -299,7 +299,7 @@ namespace Dradario.Isupos.Client.ControlBox
                 CommunicationStatus status = _ccCom.LastUnitStatus;
                 log.Debug("ccCom.LastUnitStatus " + instanceInfo);
                 log.Debug("Result: " + status.ToString());
-                if (status == CommunicationStatus.UNITOK)
+                if (status == CommunicationStatus.STATUS_OK)
                     break;
 
                 string StatusCodeList = _ccCom.LastUnitStatusCodeList;
@@ -307,11 +307,11 @@ namespace Dradario.Isupos.Client.ControlBox
                 {
                     // These statuses are not handled here; after the second failed check the loop
                     // ends and the receipt is still sent.
-                    case CommunicationStatus.NOTACCEPTED_FIRST_RECEIPT_MUST_BE_Z:
-                    case CommunicationStatus.UNITSTATUSFAILURE:
-                    case CommunicationStatus.NOPOSNUMBER:
+                    case CommunicationStatus.STATUS_WARNING:
+                    case CommunicationStatus.STATUS_PROTOCOL_ERROR:
+                    case CommunicationStatus.STATUS_UNKNOWN:
                         break;
-                    case CommunicationStatus.COMMUNICATIONFAILURE:
+                    case CommunicationStatus.STATUS_COMMUNICATION_ERROR:
 
                         if (MessageBox.Show(Dradario.Bribera.Translation.Manager.Tr("Kontrollenheten är upptagen, vill du försöka igen?"), "CLEAN CASH", MessageBoxButtons.RetryCancel) == DialogResult.Retry)
                         {
@@ -320,7 +320,7 @@ namespace Dradario.Isupos.Client.ControlBox
                         else
                             return null;
                         break;
-                    case CommunicationStatus.UNITOUTOFORDER:
+                    case CommunicationStatus.STATUS_FATAL_ERROR:
                         return null;
 
                     default:
@@ -356,7 +356,7 @@ namespace Dradario.Isupos.Client.ControlBox
                 CommunicationReceipt.RECEIPT_NORMAL, saleAmountInCurrency, signingAmountInCurrency, vatFormat[0], vatFormat[1], vatFormat[2], vatFormat[3],
                 instanceInfo));
             log.Debug("Result: " + res.ToString());
-            if (res != CommunicationResult.RESULT_SUCCESS)
+            if (res != CommunicationResult.RC_SUCCESS)
             {
                 // Read before Disconnect so the extended error of this send is kept.
                 int xerr = _ccCom.LastExtendedError;
@@ -386,18 +386,18 @@ namespace Dradario.Isupos.Client.ControlBox
                 CommunicationStatus status = _ccCom.LastUnitStatus;
                 log.Debug("ccCOm.LastUnitStatus " + instanceInfo);
                 log.Debug("Result: " + status.ToString());
-                if (status == CommunicationStatus.UNITOK)
+                if (status == CommunicationStatus.STATUS_OK)
                     break;
 
                 string StatusCodeList = _ccCom.LastUnitStatusCodeList;
 
                 switch (status)
                 {
-                    case CommunicationStatus.NOTACCEPTED_FIRST_RECEIPT_MUST_BE_Z:
-                    case CommunicationStatus.UNITSTATUSFAILURE:
-                    case CommunicationStatus.NOPOSNUMBER:
+                    case CommunicationStatus.STATUS_WARNING:
+                    case CommunicationStatus.STATUS_PROTOCOL_ERROR:
+                    case CommunicationStatus.STATUS_UNKNOWN:
                         break;
-                    case CommunicationStatus.COMMUNICATIONFAILURE:
+                    case CommunicationStatus.STATUS_COMMUNICATION_ERROR:
                         if (MessageBox.Show(Dradario.Bribera.Translation.Manager.Tr("Kontrollenheten är upptagen, vill du försöka igen?"), "CLEAN CASH", MessageBoxButtons.RetryCancel) == DialogResult.Retry)
                         {
                             i = 2;
@@ -408,7 +408,7 @@ namespace Dradario.Isupos.Client.ControlBox
                             return null;
                         }
                         break;
-                    case CommunicationStatus.UNITOUTOFORDER:
+                    case CommunicationStatus.STATUS_FATAL_ERROR:
                         Disconnect();
                         // Shows the unit's status code list so the user sees why signing stopped.
                         MessageBox.Show(Dradario.Bribera.Translation.Manager.Tr("CleanCash felmeddelande") + ":\n" + StatusCodeList, Dradario.Bribera.Translation.Manager.Tr("FATALT CLEAN CASH FEL"), MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -440,7 +440,7 @@ namespace Dradario.Isupos.Client.ControlBox
                 CommunicationReceipt.RECEIPT_COPY, saleAmountInCurrency, signingAmountInCurrency, vatFormat[0], vatFormat[1], vatFormat[2], vatFormat[3],
                 instanceInfo));
             log.Debug("Result: " + res.ToString());
-            if (res != CommunicationResult.RESULT_SUCCESS)
+            if (res != CommunicationResult.RC_SUCCESS)
             {
                 int xerr = _ccCom.LastExtendedError;
                 Disconnect();
@@ -468,18 +468,18 @@ namespace Dradario.Isupos.Client.ControlBox
                 CommunicationStatus status = _ccCom.LastUnitStatus;
                 log.Debug("ccCom.LastUnitStatus " + instanceInfo);
                 log.Debug("Result: " + status.ToString());
-                if (status == CommunicationStatus.UNITOK)
+                if (status == CommunicationStatus.STATUS_OK)
                     break;
 
                 string StatusCodeList = _ccCom.LastUnitStatusCodeList;
 
                 switch (status)
                 {
-                    case CommunicationStatus.NOTACCEPTED_FIRST_RECEIPT_MUST_BE_Z:
-                    case CommunicationStatus.UNITSTATUSFAILURE:
-                    case CommunicationStatus.NOPOSNUMBER:
+                    case CommunicationStatus.STATUS_WARNING:
+                    case CommunicationStatus.STATUS_PROTOCOL_ERROR:
+                    case CommunicationStatus.STATUS_UNKNOWN:
                         break;
-                    case CommunicationStatus.COMMUNICATIONFAILURE:
+                    case CommunicationStatus.STATUS_COMMUNICATION_ERROR:
                         if (MessageBox.Show(Dradario.Bribera.Translation.Manager.Tr("Kontrollenheten är upptagen, vill du försöka igen?"), Dradario.Bribera.Translation.Manager.Tr("CLEAN CASH"), MessageBoxButtons.RetryCancel) == DialogResult.Retry)
                         {
                             i = 2;
@@ -490,7 +490,7 @@ namespace Dradario.Isupos.Client.ControlBox
                             return null;
                         }
                         break;
-                    case CommunicationStatus.UNITOUTOFORDER:
+                    case CommunicationStatus.STATUS_FATAL_ERROR:
                         Disconnect();
                         MessageBox.Show(Dradario.Bribera.Translation.Manager.Tr("CleanCash felmeddelande") + ":\n" + StatusCodeList, Dradario.Bribera.Translation.Manager.Tr("FATALT CLEAN CASH FEL"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return null;
@@ -515,12 +515,12 @@ namespace Dradario.Isupos.Client.ControlBox
             {
                 vatFormat.Add("0,00;0,00");
             }
-            CommunicationResult res = _ccCom.SendReceiptEx(orgNr, posNum, receiptDateAndTime, receiptId, CommunicationReceipt.RECEIPT_PROFORMA, saleAmountInCurrency, signingAmountInCurrency, vatFormat[0], vatFormat[1], vatFormat[2], vatFormat[3]);
+            CommunicationResult res = _ccCom.SendReceiptEx(orgNr, posNum, receiptDateAndTime, receiptId, CommunicationReceipt.RECEIPT_PRO_FORMA, saleAmountInCurrency, signingAmountInCurrency, vatFormat[0], vatFormat[1], vatFormat[2], vatFormat[3]);
             log.Debug(string.Format("ccCom.SendReceipt {9} [RECEIPT_PRO_FORMA]: {0}, {1}, {2}, {3}, {4}, {5}, {6}, {7}, {8}", receiptDateAndTime, receiptId,
-                CommunicationReceipt.RECEIPT_PROFORMA, saleAmountInCurrency, signingAmountInCurrency, vatFormat[0], vatFormat[1], vatFormat[2], vatFormat[3],
+                CommunicationReceipt.RECEIPT_PRO_FORMA, saleAmountInCurrency, signingAmountInCurrency, vatFormat[0], vatFormat[1], vatFormat[2], vatFormat[3],
                 instanceInfo));
             log.Debug("Result: " + res.ToString());
-            if (res != CommunicationResult.RESULT_SUCCESS)
+            if (res != CommunicationResult.RC_SUCCESS)
             {
                 int xerr = _ccCom.LastExtendedError;
                 Disconnect();

@@ -35,7 +35,7 @@ namespace Dradario.Isupos.Client.ControlBox
         {
 
             MainOrgNumber = MainLegalOrgNumber.Replace("-", "");
-            UseTeldeLor = UseTeldeLor;
+            UseTeldeLor = useGreengGate;
             log.Debug("Setting up CleanCash hub");
             log.DebugFormat("- MainLegal {0}", MainOrgNumber);
             subLegalConnectionInformation.ForEach(e => log.DebugFormat("- SubLegal: {0}, ConnectionString: {1}", e.OrgNumber, e.ConnectionString));
