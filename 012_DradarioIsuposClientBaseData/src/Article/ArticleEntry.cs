@@ -4,7 +4,6 @@ using System.Runtime.Serialization;
 using System.Linq;
 using Dradario.Isupos.Client.Base.Data.Common;
 using Dradario.Isupos.Client.Base.Data.WebAPI;
-using Dradario.Isupos.Client.ReceiptPrinting.Commands;
 
 namespace Dradario.Isupos.Client.Base.Data.Article
 {
@@ -393,7 +392,7 @@ namespace Dradario.Isupos.Client.Base.Data.Article
                         default:
                             // Account numbers not listed above fall back to the static
                             // DefaultArticleType.
-                            return this.DefaultArticleType;
+                            return ArticleEntry.DefaultArticleType;
                     }
                 }
                 else

@@ -17,6 +17,7 @@ namespace Dradario.Isupos.Client.Base.Data.Article
         CommissionSale = 9,
         ArticleSet = 10,
         CashRefundSlip = 11,
+        GoodsWithAccumulation = 12,
         Undefined = 99
     }
 }

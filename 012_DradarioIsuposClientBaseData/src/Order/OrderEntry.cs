@@ -1,5 +1,3 @@
-using Dradario.Isupos.Base.Common.ModelExtensions;
-using Dradario.Isupos.Client.Base.Data.Product;
 using Dradario.Isupos.Client.Base.Data.WebAPI;
 using Dradario.Bribera.Translation;
 using FenviFen;
@@ -164,12 +162,12 @@ namespace Dradario.Isupos.Client.Base.Data.Order
             {
                 switch (PaymentStatus)
                 {
-                    case PaymentStatus.NotApplicable:
+                    case global::FenviFen.OrderPayment.PaymentStatus.NotApplicable:
                     default:
                         return Manager.Tr("Betalstatus okänd");
-                    case PaymentStatus.Unpaid:
+                    case global::FenviFen.OrderPayment.PaymentStatus.Unpaid:
                         return Manager.Tr("Obetald");
-                    case PaymentStatus.Paid:
+                    case global::FenviFen.OrderPayment.PaymentStatus.Paid:
                         return Manager.Tr("Betald");
                 }
             }
@@ -184,13 +182,13 @@ namespace Dradario.Isupos.Client.Base.Data.Order
             {
                 switch (PaymentOption)
                 {
-                    case PaymentOption.NotSet:
+                    case global::FenviFen.OrderPayment.PaymentOption.NotSet:
                         return Manager.Tr("Ej satt");
-                    case PaymentOption.Online:
+                    case global::FenviFen.OrderPayment.PaymentOption.Online:
                         return Manager.Tr("Web/Online");
-                    case PaymentOption.Invoice:
+                    case global::FenviFen.OrderPayment.PaymentOption.Invoice:
                         return Manager.Tr("Faktura");
-                    case PaymentOption.CheckOut:
+                    case global::FenviFen.OrderPayment.PaymentOption.CheckOut:
                         return Manager.Tr("Kassa");
                     default:
                         return Manager.Tr("Okänt");

@@ -1,13 +1,9 @@
 using System;
 using System.Xml.Serialization;
-using IsuposLib.Encryption;
-using IsuposLib.Encryption.Helpers;
-using IsuposLib.Utils;
 using FenviFen.Order;
 using FenviFen;
 using FenviFen.OrderPayment;
 using Newtonsoft.Json.Converters;
-using Dradario.Isupos.Base.Common.ModelExtensions;
 using Dradario.Bribera.Translation;
 using Newtonsoft.Json;
 using Formatting = Newtonsoft.Json.Formatting;
@@ -119,12 +115,12 @@ namespace Dradario.Isupos.Client.Base.Data.Order
             {
                 switch (PaymentStatus)
                 {
-                    case PaymentStatus.NotApplicable:
+                    case global::FenviFen.OrderPayment.PaymentStatus.NotApplicable:
                     default:
                         return Manager.Tr("Betalstatus okänd");
-                    case PaymentStatus.Unpaid:
+                    case global::FenviFen.OrderPayment.PaymentStatus.Unpaid:
                         return Manager.Tr("Obetald");
-                    case PaymentStatus.Paid:
+                    case global::FenviFen.OrderPayment.PaymentStatus.Paid:
                         return Manager.Tr("Betald");
                 }
             }

@@ -1,4 +1,3 @@
-using FenviFen.Extensions;
 using FenviFen.Order;
 using System;
 using System.Collections.Generic;
@@ -198,7 +197,7 @@ namespace Dradario.Isupos.Client.Base.Data.Receipt
                         }
 
                         break;
-                    case DiscountType.Percentage:
+                    case DiscountType.Percent:
                         // Rounds to 2 decimals using Math.Round's default banker's rounding, e.g.
                         // 10% of 123.45 gives 12.345, which rounds to 12.34. There is no cap here,
                         // so a Value above 100 returns more than the receipt total.

@@ -1,4 +1,5 @@
 using System;
+using ArticleTypeEnum = Dradario.Isupos.Client.Base.Data.Article.ArticleTypeEnum;
 using System.Collections.Generic;
 using System.Linq;
 using Dradario.Isupos.Client.Base.Data.Article;
@@ -6,7 +7,6 @@ using Dradario.Isupos.Client.Base.Data.Common;
 using System.Runtime.Serialization;
 using FenviFen.Discount;
 using FenviFen.Article;
-using Dradario.Isupos.Client.Base.Data.Util;
 using FenviFen.Order;
 using Dradario.Isupos.Client.Base.Data.Receipt.Order;
 
@@ -178,7 +178,7 @@ namespace Dradario.Isupos.Client.Base.Data.Receipt
             VoucherNote = "";
             _orderRowInVisma = -1;
             ArticleGuid = Guid.NewGuid().ToString();
-            ExternalDiscountType = FenviFen.Discount.DiscountType.FixedAmount;
+            ExternalDiscountType = Data.Receipt.DiscountType.Amount;
             CentralOrderV2Origin = "";
             GroupGuid = "";
             TicketOrderRef = "";

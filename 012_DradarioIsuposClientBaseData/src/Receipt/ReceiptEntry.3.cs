@@ -1,15 +1,4 @@
-using Dradario.Isupos.Base.Common.ModelExtensions;
-using Dradario.Isupos.Base.Common.Router;
-using Dradario.Isupos.Base.Services.Rebates;
-using Dradario.Isupos.Base.Services.Settings;
-using Dradario.Isupos.Client.Data.Product;
 using FenviFen;
-using FenviFen.Consts;
-using FenviFen.Member;
-using FenviFen.Print;
-using FenviFen.PriceList;
-using FenviFen.Product;
-using IsuposLib.Utils;
 using Newtonsoft.Json;
 using System;
 

@@ -1,13 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Dradario.Isupos.Client.Base.Data.Acl;
 using Dradario.Isupos.Client.Base.Data.Common;
-using Dradario.Isupos.Client.Base.Data.Log;
-using Dradario.Isupos.Client.Base.Data.Tools;
-using Dradario.Isupos.Client.Base.Data.Database;
 using Dradario.Isupos.Client.Base.Data.SQLTools;
-using Dradario.Isupos.Client.Base.Data.Support;
 
 namespace Dradario.Isupos.Client.Base.Data.Receipt
 {

@@ -1,6 +1,5 @@
 using Dradario.Isupos.Client.Base.Data.Common;
 using Dradario.Isupos.Client.Base.Data.Receipt.Order;
-using Dradario.Isupos.Client.Base.Data.Translations;
 
 
 namespace Dradario.Isupos.Client.Base.Data.Receipt

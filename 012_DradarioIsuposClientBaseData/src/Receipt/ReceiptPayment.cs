@@ -1,8 +1,5 @@
-using Dradario.Isupos.Base.Common.ModelExtensions;
 using Dradario.Isupos.Client.Base.Data.Receipt.ThirdPartyInvoices;
-using Dradario.Isupos.Client.Base.Receipt;
 using FenviFen;
-using IsuposLib.Utils;
 using Newtonsoft.Json;
 using System;
 

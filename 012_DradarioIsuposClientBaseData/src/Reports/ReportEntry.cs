@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Dradario.Isupos.Client.Base.Data.Acl;
 using Dradario.Isupos.Client.Base.Data.Common;
-using Dradario.Isupos.Client.Base.Data.Log;
-using Dradario.Isupos.Client.Base.Data.Tools;
-using Dradario.Isupos.Client.Base.Data.Database;
 using System.Runtime.Serialization;
 
 namespace Dradario.Isupos.Client.Base.Data.Reports

@@ -1,4 +1,3 @@
-using Dradario.Isupos.Client.Base.Data.Product;
 using System;
 
 namespace Dradario.Isupos.Client.Base.Data.Receipt.ThirdPartyInvoices

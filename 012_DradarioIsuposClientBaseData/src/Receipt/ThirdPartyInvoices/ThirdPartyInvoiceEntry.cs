@@ -1,5 +1,3 @@
-using Dradario.Isupos.Client.Data.Linq.Helpers.Sqlite;
-using IsuposLib.Utils;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using FenviFen.Enums;
 
 namespace Dradario.Isupos.Client.Base.Data.WebAPI.CashierUsers
 {
