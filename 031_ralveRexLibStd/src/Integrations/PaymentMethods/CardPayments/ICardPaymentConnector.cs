@@ -10,7 +10,6 @@ namespace ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments
         /// </summary>
         void Sale(decimal amount, decimal cashback, decimal tip, ref Action Cancel);
         void Refund(decimal amount, decimal tip, ref Action Cancel);
-        void Reversal(string transactionId);
         void MalfunctionReversal();
     }
 }

@@ -461,7 +461,7 @@ namespace ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.PAX
             {
                 var client = new RestApiClient<PairResponse>(
                         PaxUriBuilder.Build(PaxUriBuilder.OperationType.Pair,
-                            Settings, pairCode: pairCode),
+                            Settings, pairingCode: pairCode),
                     new ClientAuthentication
                     {
                         AuthenticationType = AuthenticationType.None

@@ -13,7 +13,7 @@ namespace ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.MonetPlus.Mo
         /// <summary>
         /// All parameters are optional and passed positionally to the base, so their order must
         /// match the base constructor; omitted ones stay null, zero, false or default(DateTime),
-        /// and transactionType falls back to Purchase.
+        /// and transactionType falls back to SaleOnline (a purchase).
         /// </summary>
         public ResultResponse(
             string aid = null, 
@@ -46,7 +46,7 @@ namespace ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.MonetPlus.Mo
             string terminalIdAcquirer = null, 
             string terminalIdIssuer = null, 
             string transactionId = null, 
-            TransactionType transactionType = TransactionType.Purchase, 
+            TransactionType transactionType = TransactionType.SaleOnline, 
             List<string> tokens = null,
             BatchTotals batchTotals = null
         ) : base(aid, amount, tipAmount, aosa, appLabel, authCode, availableBalance, callReversal, cardInputType, conto, currency, cvmTypeList, dateTimeServer, dateTimeTerminal, emvResponseData, expiration, invoiceNumber, isReversed, merchantIdAcquirer, merchantIdIssuer, pan, panSequenceNumber, refundId, responseCode, responseMessage, reversal, sequenceNumber, terminalIdAcquirer, terminalIdIssuer, transactionId, transactionType, tokens, batchTotals) { }
