@@ -74,6 +74,12 @@ namespace ralveRex.Lib.Std.RestApiClient
             {
                 if (ignoreCertificateValidation)
                     messageHandler.ClientCertificateOptions = ClientCertificateOption.Manual;
+                // The process-wide certificate policy (e.g. trust in a paired terminal's own
+                // certificate) applies as it does to every HttpClient on .NET Framework; Mono's
+                // handler does not read it by itself.
+                var certificatePolicy = ServicePointManager.ServerCertificateValidationCallback;
+                if (certificatePolicy != null)
+                    messageHandler.ServerCertificateCustomValidationCallback = (request, certificate, chain, errors) => certificatePolicy(request, certificate, chain, errors);
                 using (var client = new HttpClient(messageHandler))
                 {
                     SetAuthentication(client);
