@@ -3,87 +3,81 @@ using System;
 namespace Dradario.Isupos.Client.Base.Data.User
 {
     /// <summary>
-    /// Which articles a user type may sell. A null right is not set here and is taken from the
-    /// general rights (GetInheritedRights); false excludes the articles of that type or group.
-    /// Stored as a setting value, so it must stay serializable.
+    /// Which kinds of articles a user type may sell, stored as a setting ("ArticleAccessRights.General",
+    /// "ArticleAccessRights.UserType.*"). A null right in a user type's setting is taken from the general one.
     /// </summary>
     [Serializable]
     public class ArticleAccessRights
     {
-        public ArticleAccessRights() { }
-
         /// <summary>
-        /// Sets every right to allowAll, except the hazardous goods right, which gets allowHazardous.
+        /// Every right is set to <paramref name="allowArticles"/>, except open articles, which get
+        /// <paramref name="allowOpenArticles"/>.
         /// </summary>
-        public ArticleAccessRights(bool allowAll, bool allowHazardous)
+        public ArticleAccessRights(bool allowArticles, bool allowOpenArticles)
         {
-            AllowOpenArticles = allowAll;
-            AllowAlcohol = allowAll;
-            AllowTobacco = allowAll;
-            AllowGambling = allowAll;
-            AllowHazardous = allowHazardous;
-            AllowArticleSet = allowAll;
-            AllowBuyGoodsMarginProfit = allowAll;
-            AllowCashRefundSlip = allowAll;
-            AllowCommissionSale = allowAll;
-            AllowCoupon = allowAll;
-            AllowDebit = allowAll;
-            AllowGiftCard = allowAll;
-            AllowGoods = allowAll;
-            AllowGoodsMarginProfit = allowAll;
-            AllowPrepay = allowAll;
-            AllowService = allowAll;
-            AllowValueCard = allowAll;
+            AllowOpenArticles = allowOpenArticles;
+            AllowGambling = allowArticles;
+            AllowTobacco = allowArticles;
+            AllowAlcohol = allowArticles;
+            AllowBuyGoodsMarginProfit = allowArticles;
+            AllowCashRefundSlip = allowArticles;
+            AllowPrepay = allowArticles;
+            AllowValueCard = allowArticles;
+            AllowGiftCard = allowArticles;
+            AllowCoupon = allowArticles;
+            AllowGoodsMarginProfit = allowArticles;
+            AllowCommissionSale = allowArticles;
+            AllowArticleSet = allowArticles;
+            AllowService = allowArticles;
+            AllowGoods = allowArticles;
+            AllowHazardous = allowArticles;
         }
 
         public bool? AllowOpenArticles { get; set; }
-        public bool? AllowAlcohol { get; set; }
-        public bool? AllowTobacco { get; set; }
         public bool? AllowGambling { get; set; }
-        public bool? AllowHazardous { get; set; }
-        public bool? AllowArticleSet { get; set; }
+        public bool? AllowTobacco { get; set; }
+        public bool? AllowAlcohol { get; set; }
         public bool? AllowBuyGoodsMarginProfit { get; set; }
         public bool? AllowCashRefundSlip { get; set; }
-        public bool? AllowCommissionSale { get; set; }
-        public bool? AllowCoupon { get; set; }
-        public bool? AllowDebit { get; set; }
-        public bool? AllowGiftCard { get; set; }
-        public bool? AllowGoods { get; set; }
-        public bool? AllowGoodsMarginProfit { get; set; }
         public bool? AllowPrepay { get; set; }
-        public bool? AllowService { get; set; }
         public bool? AllowValueCard { get; set; }
+        public bool? AllowGiftCard { get; set; }
+        public bool? AllowCoupon { get; set; }
+        public bool? AllowGoodsMarginProfit { get; set; }
+        public bool? AllowCommissionSale { get; set; }
+        public bool? AllowArticleSet { get; set; }
+        public bool? AllowService { get; set; }
+        public bool? AllowGoods { get; set; }
+        public bool? AllowHazardous { get; set; }
 
         /// <summary>
-        /// The user type's rights where set, the general rights for the rest. No user type rights
-        /// (null) gives the general rights.
+        /// The rights of a user type: each right it sets, else the general one.
         /// </summary>
         public static ArticleAccessRights GetInheritedRights(ArticleAccessRights general, ArticleAccessRights specific)
         {
             if (specific == null)
+            {
                 return general;
-            if (general == null)
-                return specific;
+            }
 
-            return new ArticleAccessRights
+            return new ArticleAccessRights(true, true)
             {
                 AllowOpenArticles = specific.AllowOpenArticles ?? general.AllowOpenArticles,
-                AllowAlcohol = specific.AllowAlcohol ?? general.AllowAlcohol,
-                AllowTobacco = specific.AllowTobacco ?? general.AllowTobacco,
                 AllowGambling = specific.AllowGambling ?? general.AllowGambling,
-                AllowHazardous = specific.AllowHazardous ?? general.AllowHazardous,
-                AllowArticleSet = specific.AllowArticleSet ?? general.AllowArticleSet,
+                AllowTobacco = specific.AllowTobacco ?? general.AllowTobacco,
+                AllowAlcohol = specific.AllowAlcohol ?? general.AllowAlcohol,
                 AllowBuyGoodsMarginProfit = specific.AllowBuyGoodsMarginProfit ?? general.AllowBuyGoodsMarginProfit,
                 AllowCashRefundSlip = specific.AllowCashRefundSlip ?? general.AllowCashRefundSlip,
-                AllowCommissionSale = specific.AllowCommissionSale ?? general.AllowCommissionSale,
-                AllowCoupon = specific.AllowCoupon ?? general.AllowCoupon,
-                AllowDebit = specific.AllowDebit ?? general.AllowDebit,
-                AllowGiftCard = specific.AllowGiftCard ?? general.AllowGiftCard,
-                AllowGoods = specific.AllowGoods ?? general.AllowGoods,
-                AllowGoodsMarginProfit = specific.AllowGoodsMarginProfit ?? general.AllowGoodsMarginProfit,
                 AllowPrepay = specific.AllowPrepay ?? general.AllowPrepay,
-                AllowService = specific.AllowService ?? general.AllowService,
                 AllowValueCard = specific.AllowValueCard ?? general.AllowValueCard,
+                AllowGiftCard = specific.AllowGiftCard ?? general.AllowGiftCard,
+                AllowCoupon = specific.AllowCoupon ?? general.AllowCoupon,
+                AllowGoodsMarginProfit = specific.AllowGoodsMarginProfit ?? general.AllowGoodsMarginProfit,
+                AllowCommissionSale = specific.AllowCommissionSale ?? general.AllowCommissionSale,
+                AllowArticleSet = specific.AllowArticleSet ?? general.AllowArticleSet,
+                AllowService = specific.AllowService ?? general.AllowService,
+                AllowGoods = specific.AllowGoods ?? general.AllowGoods,
+                AllowHazardous = specific.AllowHazardous ?? general.AllowHazardous,
             };
         }
     }

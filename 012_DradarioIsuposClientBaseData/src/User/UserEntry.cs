@@ -13,7 +13,7 @@ namespace Dradario.Isupos.Client.Base.Data.User
     {
         /// <summary>
         /// Set by the datastore: gives the article access rights for a user type from the settings.
-        /// Without it the default rights apply (everything but hazardous goods).
+        /// Without it every article is allowed.
         /// </summary>
         public static Func<UserAccessRightsEnum, ArticleAccessRights> ArticleAccessRightsProvider { get; set; }
 
@@ -71,7 +71,7 @@ namespace Dradario.Isupos.Client.Base.Data.User
 
         public ArticleAccessRights GetArticleAccessRights()
         {
-            return ArticleAccessRightsProvider?.Invoke(AccessRight) ?? new ArticleAccessRights(true, false);
+            return ArticleAccessRightsProvider?.Invoke(AccessRight) ?? new ArticleAccessRights(true, true);
         }
 
         public UserEntry(SerializationInfo info, StreamingContext ctxt)
