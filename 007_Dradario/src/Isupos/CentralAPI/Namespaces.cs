@@ -13,3 +13,4 @@ namespace Dradario.Isupos.CentralAPI.WebAPI.ServeIT.Entities { }
 namespace Dradario.Isupos.CentralAPI.WebAPI.Leasing { }
 namespace Dradario.Isupos.CentralAPIClient.Interface { }
 namespace Dradario.Isupos.ISUVisma.ServiceLibrary { }
+namespace Dradario.Isupos.CentralAPI.Connectors.CustomerConnector { }
