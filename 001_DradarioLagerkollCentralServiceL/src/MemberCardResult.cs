@@ -232,6 +232,10 @@ namespace Dradario.Lagerkoll.CentralServiceLibrary
         AllTypes,
         
         [EnumMember]
-        CashRefundSlip
+        CashRefundSlip,
+
+        /// <summary>Customer card whose sales are VAT free (the customer connector syncs it like Member).</summary>
+        [EnumMember]
+        CustomerCardVatFree
     }
 }

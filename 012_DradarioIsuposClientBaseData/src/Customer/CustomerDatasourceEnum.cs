@@ -8,6 +8,10 @@ namespace Dradario.Isupos.Client.Base.Data.Customer
     {
         NotSet,
         OfflineWithCentral,
-        Online
+        Online,
+        /// <summary>Customers come from the Visma Business employee register (no customer statistics).</summary>
+        VismaBusinessEmployee,
+
+        Local = NotSet
     }
 }

@@ -14,3 +14,5 @@ namespace Dradario.Isupos.CentralAPI.WebAPI.Leasing { }
 namespace Dradario.Isupos.CentralAPIClient.Interface { }
 namespace Dradario.Isupos.ISUVisma.ServiceLibrary { }
 namespace Dradario.Isupos.CentralAPI.Connectors.CustomerConnector { }
+namespace Dradario.Isupos.Data { }
+namespace Dradario.Isupos.Base.Data.Customer { }

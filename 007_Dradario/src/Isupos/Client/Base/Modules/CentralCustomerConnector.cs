@@ -117,7 +117,7 @@ namespace Dradario.Isupos.Client.Base.Modules
             
             MemberCardListEntryResult mcler = Cashier.CentralWcf.GetUpdatedMemberCardList(LastSyncTime);
             log.Debug("Loaded " + mcler.MemberCardList.Count.ToString() + " updated entries from Central. " + LastSyncTime.ToString());
-            if (mcler.Status != ResultStatusEnum.Success)
+            if (mcler.Status != ResultStatusEnum.Ok)
             {
                 return customerList;
             }
@@ -257,7 +257,7 @@ namespace Dradario.Isupos.Client.Base.Modules
             // If the member number belongs to a card that is not a customer card, the entry is
             // marked as existing and is not pushed. A local customer therefore never overwrites
             // another card type.
-            if (mcrGetMembercard.Status == ResultStatusEnum.Success && mcrGetMembercard.MemberCard.MemberCardType != MemberCardTypeEnum.CustomerCard)
+            if (mcrGetMembercard.Status == ResultStatusEnum.Ok && mcrGetMembercard.MemberCard.MemberCardType != MemberCardTypeEnum.Member)
             {
                 log.Debug(mcrGetMembercard.MemberCard.MemberNo + " exists in Central, but its not an ordinary member");
                 e.ExistsInCentral = true;
@@ -304,7 +304,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                 Company = name,
                 FirstName = firstName,
                 LastName = lastName,
-                MemberCardType = MemberCardTypeEnum.CustomerCard,
+                MemberCardType = MemberCardTypeEnum.Member,
                 MemberNo = e.CustomerNumber,
                 IdentityNo = e.CorporateIdentity,
                 FreeText = (e.Description.Length>255?e.Description.Substring(0, 255):e.Description),
@@ -315,7 +315,7 @@ namespace Dradario.Isupos.Client.Base.Modules
             // copied across. This way, pushing the cashier's address data keeps those central
             // values.
             MemberCardResult mcr = Cashier.CentralWcf.GetMemberCard(e.CustomerNumber, true);
-            if (mcr.Status == ResultStatusEnum.Success)
+            if (mcr.Status == ResultStatusEnum.Ok)
             {
                 mce.CreditLimitAmount = mcr.MemberCard.CreditLimitAmount;
                 mce.CreditLimitEnabled = mcr.MemberCard.CreditLimitEnabled;
@@ -348,7 +348,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                 // Called whether or not the card already exists centrally.
                 Result res = Cashier.CentralWcf.AddMemberCard(mce);
 
-                if (res.Status == ResultStatusEnum.Success)
+                if (res.Status == ResultStatusEnum.Ok)
                 {
                     e.ExistsInCentral = true;
                     e.SyncToCentral = false;
@@ -375,13 +375,13 @@ namespace Dradario.Isupos.Client.Base.Modules
         {
             MemberCardResult mcr = Cashier.CentralWcf.GetMemberCard(customer.CustomerNumber, false);
 
-            if (mcr.Status != ResultStatusEnum.Success)
+            if (mcr.Status != ResultStatusEnum.Ok)
             {
                 return;
             }
 
-            if (mcr.Status == ResultStatusEnum.Success &&
-                mcr.MemberCard.MemberCardType != MemberCardTypeEnum.CustomerCard &&
+            if (mcr.Status == ResultStatusEnum.Ok &&
+                mcr.MemberCard.MemberCardType != MemberCardTypeEnum.Member &&
                 mcr.MemberCard.MemberCardType != MemberCardTypeEnum.CustomerCardVatFree)
             {
                 return;
@@ -580,7 +580,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                 return;
             }
             MemberCardListEntryResult mcler = Cashier.CentralWcf.GetUpdatedMemberCardList(LastSyncTime);
-            if (mcler.Status != ResultStatusEnum.Success)
+            if (mcler.Status != ResultStatusEnum.Ok)
             {
                 return;
             }

@@ -92,7 +92,7 @@ namespace Dradario.Isupos.Client.Base.Modules
 
         public GetLicenseInfoResult GetLicenseInfo()
         {
-            GetLicenseInfoResult licenseInfoResult = new GetLicenseInfoResult() { Status = ResultStatusEnum.ERROR, Message = Translation.Manager.Tr("Kan inte ansluta till Apps") };
+            GetLicenseInfoResult licenseInfoResult = new GetLicenseInfoResult() { Status = ResultStatusEnum.Error, Message = Translation.Manager.Tr("Kan inte ansluta till Apps") };
             try
             {
                 Connect(true);
@@ -104,13 +104,13 @@ namespace Dradario.Isupos.Client.Base.Modules
             try
             {
                 licenseInfoResult = service.GetLicenseInfo(this.username, this.password);
-                if (licenseInfoResult != null && licenseInfoResult.Status == ResultStatusEnum.OK)
+                if (licenseInfoResult != null && licenseInfoResult.Status == ResultStatusEnum.Ok)
                 {
                     //F0005;ccyapp - licence says some other currency
                     if (licenseInfoResult?.LicenseInfo?.CurrencyCode != LocaleManager.CurrencyCode)
                     {
-                        licenseInfoResult.Status = ResultStatusEnum.WARNING;
-                        licenseInfoResult.Message = string.Format(Translation.Manager.Tr("Kassans valuta {0} matchar inte valutan för Appskontot ({1})."), FenviFen.Helpers.LocaleManager.CurrencyCode, (string.IsNullOrWhiteSpace(licenseInfoResult.LicenseInfo.CurrencyCode) ? "[NULL]" : licenseInfoResult.LicenseInfo.CurrencyCode));
+                        licenseInfoResult.Status = ResultStatusEnum.Warning;
+                        licenseInfoResult.Message = string.Format(Translation.Manager.Tr("Kassans valuta {0} matchar inte valutan för Appskontot ({1})."), LocaleManager.CurrencyCode, (string.IsNullOrWhiteSpace(licenseInfoResult.LicenseInfo.CurrencyCode) ? "[NULL]" : licenseInfoResult.LicenseInfo.CurrencyCode));
                     }
                 }
 
@@ -126,12 +126,12 @@ namespace Dradario.Isupos.Client.Base.Modules
 
         private void ValidateCentralCurrency()
         {
-            GetLicenseInfoResult licenseInfoResult = new GetLicenseInfoResult() { Status = ResultStatusEnum.ERROR, Message = Translation.Manager.Tr("Kan inte ansluta till Apps") };
+            GetLicenseInfoResult licenseInfoResult = new GetLicenseInfoResult() { Status = ResultStatusEnum.Error, Message = Translation.Manager.Tr("Kan inte ansluta till Apps") };
             bool valid = true;
             try
             {
                 licenseInfoResult = service.GetLicenseInfo(this.username, this.password);
-                if (licenseInfoResult.Status == ResultStatusEnum.OK && licenseInfoResult.LicenseInfo.CurrencyCode != LocaleManager.CurrencyCode)
+                if (licenseInfoResult.Status == ResultStatusEnum.Ok && licenseInfoResult.LicenseInfo.CurrencyCode != LocaleManager.CurrencyCode)
                 {
                     valid = false;
                 }
@@ -148,7 +148,7 @@ namespace Dradario.Isupos.Client.Base.Modules
         {
             GetArticleResult getArticleResult = new GetArticleResult()
             {
-                Status = ResultStatusEnum.ERROR,
+                Status = ResultStatusEnum.Error,
                 Message = Translation.Manager.Tr("Kan inte ansluta till Apps"),
                 Article = new ArticleEntry()
             };
@@ -177,7 +177,7 @@ namespace Dradario.Isupos.Client.Base.Modules
         {
             RegisterSaleResult registerSaleResult = new RegisterSaleResult()
             {
-                Status = ResultStatusEnum.ERROR,
+                Status = ResultStatusEnum.Error,
                 Message = Translation.Manager.Tr("Kan inte ansluta till Apps")
             };
             try
@@ -197,7 +197,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                 foreach (ReceiptArticleEntry articleEntry in receipt.Articles.Where<ReceiptArticleEntry>((Func<ReceiptArticleEntry, bool>)(x => !string.IsNullOrEmpty(x.ArticleDescription) && string.IsNullOrEmpty(x.PrepayNumber))))
                     articleEntry.ArticleName = articleEntry.ArticleName + " " + articleEntry.ArticleDescription;
                 registerSaleResult = this.service.RegisterSale(this.username, this.password, receipt);
-                if (registerSaleResult.Status != ResultStatusEnum.OK)
+                if (registerSaleResult.Status != ResultStatusEnum.Ok)
                     ErrorBucket.AddError(Translation.Manager.Tr("Kunde inte synka kvitto") + ": " + receipt.ReceiptNumber + " " + Translation.Manager.Tr("Felmeddelande") + ": " + Regex.Replace(registerSaleResult.Message, "\\t|\\n|\\r", ""));
             }
             catch (Exception ex)
@@ -213,7 +213,7 @@ namespace Dradario.Isupos.Client.Base.Modules
         {
             GetArticleListResult getArticleListResult = new GetArticleListResult()
             {
-                Status = ResultStatusEnum.ERROR,
+                Status = ResultStatusEnum.Error,
                 Message = Translation.Manager.Tr("Kan inte ansluta till Apps")
             };
             try
@@ -243,7 +243,7 @@ namespace Dradario.Isupos.Client.Base.Modules
         {
             AddArticleResult addArticleResult = new AddArticleResult()
             {
-                Status = ResultStatusEnum.ERROR,
+                Status = ResultStatusEnum.Error,
                 Message = Translation.Manager.Tr("Kan inte ansluta till Apps")
             };
             try
@@ -273,7 +273,7 @@ namespace Dradario.Isupos.Client.Base.Modules
         {
             UpdateArticleResult updateArticleResult = new UpdateArticleResult()
             {
-                Status = ResultStatusEnum.ERROR,
+                Status = ResultStatusEnum.Error,
                 Message = Translation.Manager.Tr("Kan inte ansluta till Apps")
             };
             try
@@ -303,7 +303,7 @@ namespace Dradario.Isupos.Client.Base.Modules
         {
             GetReceiptResult getReceiptResult = new GetReceiptResult()
             {
-                Status = ResultStatusEnum.ERROR,
+                Status = ResultStatusEnum.Error,
                 Message = Translation.Manager.Tr("Kan inte ansluta till Apps")
             };
             try
@@ -318,7 +318,7 @@ namespace Dradario.Isupos.Client.Base.Modules
             try
             {
                 getReceiptResult = this.service.GetReceipt(this.username, this.password, receiptNumber);
-                if (getReceiptResult.Status != ResultStatusEnum.OK)
+                if (getReceiptResult.Status != ResultStatusEnum.Ok)
                     ErrorBucket.AddError(Translation.Manager.Tr("Kunde inte hämta kvitto") + ": " + receiptNumber + " " + Translation.Manager.Tr("Felmeddelande") + ": " + Regex.Replace(getReceiptResult.Message, "\\t|\\n|\\r", ""));
             }
             catch (Exception ex)
@@ -334,7 +334,7 @@ namespace Dradario.Isupos.Client.Base.Modules
         {
             MemberCardResult memberCardResult = new MemberCardResult()
             {
-                Status = ResultStatusEnum.ERROR,
+                Status = ResultStatusEnum.Error,
                 Message = Translation.Manager.Tr("Kan inte ansluta till Apps")
             };
             try
@@ -350,7 +350,7 @@ namespace Dradario.Isupos.Client.Base.Modules
             {
                 memberCardResult = this.service.GetMemberCard(this.username, this.password, cardNumber);
                 var totalNumberOfSales = memberCardResult.MemberCard.TotalNumberOfSales;
-                if (memberCardResult.Status != ResultStatusEnum.OK && !errorIsExpected)
+                if (memberCardResult.Status != ResultStatusEnum.Ok && !errorIsExpected)
                     ErrorBucket.AddError(Translation.Manager.Tr("Kunde inte hämta kort") + ": " + cardNumber + " " + Translation.Manager.Tr("Felmeddelande") + ": " + Regex.Replace(memberCardResult.Message, "\\t|\\n|\\r", ""));
             }
             catch (Exception ex)
@@ -366,7 +366,7 @@ namespace Dradario.Isupos.Client.Base.Modules
         {
             MemberCardResult memberCardResult = new MemberCardResult()
             {
-                Status = ResultStatusEnum.ERROR,
+                Status = ResultStatusEnum.Error,
                 Message = Translation.Manager.Tr("Kan inte ansluta till Apps")
             };
             try
@@ -382,7 +382,7 @@ namespace Dradario.Isupos.Client.Base.Modules
             {
                 memberCardResult = this.service.IncreaseCreditOnMemberCard(this.username, this.password, cardNumber, amount);
                 var totalNumberOfSales = memberCardResult.MemberCard.TotalNumberOfSales;
-                if (memberCardResult.Status != ResultStatusEnum.OK)
+                if (memberCardResult.Status != ResultStatusEnum.Ok)
                     ErrorBucket.AddError(Translation.Manager.Tr("Kunde inte öka värde på kort") + ": " + cardNumber + " " + Translation.Manager.Tr("Felmeddelande") + ": " + Regex.Replace(memberCardResult.Message, "\\t|\\n|\\r", ""));
             }
             catch (Exception ex)
@@ -398,7 +398,7 @@ namespace Dradario.Isupos.Client.Base.Modules
         {
             MemberCardResult memberCardResult = new MemberCardResult()
             {
-                Status = ResultStatusEnum.ERROR,
+                Status = ResultStatusEnum.Error,
                 Message = Translation.Manager.Tr("Kan inte ansluta till Apps")
             };
             try
@@ -413,12 +413,12 @@ namespace Dradario.Isupos.Client.Base.Modules
             {
                 memberCardResult = this.service.AddMemberCard(this.username, this.password, new MemberCardEntry { 
                     MemberNo = cardno,
-                    MemberCardType = MemberCardTypeEnum.VALUECARD,
+                    MemberCardType = MemberCardTypeEnum.Value,
                     DateValid = validTo,
                     CreditLimitAmount = amount,
                     Company = ""
                 });
-                if (memberCardResult.Status != ResultStatusEnum.OK)
+                if (memberCardResult.Status != ResultStatusEnum.Ok)
                     ErrorBucket.AddError(Translation.Manager.Tr("Kunde inte skapa värdekort") + ": " + cardno + " " + Translation.Manager.Tr("Felmeddelande") + ": " + Regex.Replace(memberCardResult.Message, "\\t|\\n|\\r", ""));
             }
             catch
@@ -433,7 +433,7 @@ namespace Dradario.Isupos.Client.Base.Modules
         {
             MemberCardListEntryResult cardListEntryResult1 = new MemberCardListEntryResult()
             {
-                Status = ResultStatusEnum.ERROR,
+                Status = ResultStatusEnum.Error,
                 Message = Translation.Manager.Tr("Kan inte ansluta till Apps")
             };
             try
@@ -446,8 +446,8 @@ namespace Dradario.Isupos.Client.Base.Modules
             }
             try
             {
-                cardListEntryResult1 = this.service.GetChangedMemberCardList(this.username, this.password, MemberCardTypeEnum.VALUECARD, lastUpdate);
-                MemberCardListEntryResult cardListEntryResult3 = this.service.GetChangedMemberCardList(this.username, this.password, MemberCardTypeEnum.RANKINGCARD, lastUpdate);
+                cardListEntryResult1 = this.service.GetChangedMemberCardList(this.username, this.password, MemberCardTypeEnum.Value, lastUpdate);
+                MemberCardListEntryResult cardListEntryResult3 = this.service.GetChangedMemberCardList(this.username, this.password, MemberCardTypeEnum.Member, lastUpdate);
                 foreach (MemberCardListEntry memberCard in cardListEntryResult3.MemberCardList)
                     cardListEntryResult1.MemberCardList.Add(memberCard);
             }
@@ -462,7 +462,7 @@ namespace Dradario.Isupos.Client.Base.Modules
         {
             MemberCardResult memberCardResult = new MemberCardResult()
             {
-                Status = ResultStatusEnum.ERROR,
+                Status = ResultStatusEnum.Error,
                 Message = Translation.Manager.Tr("Kan inte ansluta till Apps")
             };
             try
@@ -476,7 +476,7 @@ namespace Dradario.Isupos.Client.Base.Modules
             try
             {
                 memberCardResult = this.service.AddMemberCard(this.username, this.password, memberCard);
-                if (memberCardResult.Status != ResultStatusEnum.OK)
+                if (memberCardResult.Status != ResultStatusEnum.Ok)
                     ErrorBucket.AddError(Translation.Manager.Tr("Kunde inte skapa kort.") + " " + Translation.Manager.Tr("Felmeddelande") + ": " + Regex.Replace(memberCardResult.Message, "\\t|\\n|\\r", ""));
             }
             catch
@@ -490,7 +490,7 @@ namespace Dradario.Isupos.Client.Base.Modules
         {
             GetWarehouseDataEntryListResult dataEntryListResult = new GetWarehouseDataEntryListResult()
             {
-                Status = ResultStatusEnum.ERROR,
+                Status = ResultStatusEnum.Error,
                 Message = Translation.Manager.Tr("Kan inte ansluta till Apps")
             };
             IIsupos3Service service = (IIsupos3Service)null;
@@ -517,7 +517,7 @@ namespace Dradario.Isupos.Client.Base.Modules
         {
             Result result = new Result()
             {
-                Status = ResultStatusEnum.ERROR,
+                Status = ResultStatusEnum.Error,
                 Message = Translation.Manager.Tr("Kan inte ansluta till Apps")
             };
             IIsupos3Service service = (IIsupos3Service)null;
@@ -538,7 +538,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                 if (entryId > 0)
                 {
                     AquireWarehouseDataEntryResult warehouseDataEntry = service.AquireWarehouseDataEntry(this.username, this.password, entryId);
-                    if (warehouseDataEntry.Status != ResultStatusEnum.OK)
+                    if (warehouseDataEntry.Status != ResultStatusEnum.Ok)
                     {
                         result.Status = warehouseDataEntry.Status;
                         result.Message = string.Format(Translation.Manager.Tr("Posten är låst av {0} ({1})"), (object)warehouseDataEntry.LastChangedBy, (object)warehouseDataEntry.LastChangedTime);
@@ -560,7 +560,7 @@ namespace Dradario.Isupos.Client.Base.Modules
         {
             GetWarehouseDataEntryResult warehouseDataEntryResult = new GetWarehouseDataEntryResult()
             {
-                Status = ResultStatusEnum.ERROR,
+                Status = ResultStatusEnum.Error,
                 Message = Translation.Manager.Tr("Kan inte ansluta till Apps")
             };
             IIsupos3Service service = (IIsupos3Service)null;
@@ -591,7 +591,7 @@ namespace Dradario.Isupos.Client.Base.Modules
         {
             Result result = new Result()
             {
-                Status = ResultStatusEnum.ERROR,
+                Status = ResultStatusEnum.Error,
                 Message = Translation.Manager.Tr("Kan inte ansluta till Apps")
             };
             IIsupos3Service service = (IIsupos3Service)null;
@@ -606,7 +606,7 @@ namespace Dradario.Isupos.Client.Base.Modules
             try
             {
                 AquireWarehouseDataEntryResult warehouseDataEntry = service.AquireWarehouseDataEntry(this.username, this.password, entryId);
-                if (warehouseDataEntry.Status != ResultStatusEnum.OK)
+                if (warehouseDataEntry.Status != ResultStatusEnum.Ok)
                 {
                     result.Status = warehouseDataEntry.Status;
                     result.Message = string.Format(Translation.Manager.Tr("Posten är låst av {0} ({1})"), (object)warehouseDataEntry.LastChangedBy, (object)warehouseDataEntry.LastChangedTime);
@@ -629,7 +629,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                 try
                 {
                     GetWarehouseDataEntryListResult dataEntryList = this.GetWarehouseDataEntryList(WarehouseEntryType.ParkedReceiptLastUpdateTime);
-                    if (dataEntryList.Status == ResultStatusEnum.OK)
+                    if (dataEntryList.Status == ResultStatusEnum.Ok)
                     {
                         WarehouseDataEntryInfo dataEntryInfo = dataEntryList.WarehouseDataEntryInfoList.FirstOrDefault<WarehouseDataEntryInfo>();
                         if (dataEntryInfo != null)
@@ -650,7 +650,7 @@ namespace Dradario.Isupos.Client.Base.Modules
             try
             {
                 GetWarehouseDataEntryListResult dataEntryList = this.GetWarehouseDataEntryList(WarehouseEntryType.ParkedReceiptLastUpdateTime);
-                if (dataEntryList.Status == ResultStatusEnum.OK)
+                if (dataEntryList.Status == ResultStatusEnum.Ok)
                 {
                     WarehouseDataEntryInfo dataEntryInfo = dataEntryList.WarehouseDataEntryInfoList.FirstOrDefault<WarehouseDataEntryInfo>();
                     if (dataEntryInfo != null)
@@ -670,7 +670,7 @@ namespace Dradario.Isupos.Client.Base.Modules
             Result result = new Result()
             {
                 Message = Translation.Manager.Tr("Kan inte ansluta till Apps."),
-                Status = ResultStatusEnum.ERROR
+                Status = ResultStatusEnum.Error
             };
             try
             {
@@ -682,7 +682,7 @@ namespace Dradario.Isupos.Client.Base.Modules
             }
             try
             {
-                result = this.service.RegisterPersonnelEvent(this.username, this.password, identifier, PersonnelEventTypeEnum.CHECKIN, DateTime.Now);
+                result = this.service.RegisterPersonnelEvent(this.username, this.password, identifier, PersonnelEventTypeEnum.Checkin, DateTime.Now);
             }
             catch(Exception ex)
             {
@@ -697,7 +697,7 @@ namespace Dradario.Isupos.Client.Base.Modules
             Result result = new Result()
             {
                 Message = Translation.Manager.Tr("Kan inte ansluta till Apps."),
-                Status = ResultStatusEnum.ERROR
+                Status = ResultStatusEnum.Error
             };
             try
             {
@@ -709,7 +709,7 @@ namespace Dradario.Isupos.Client.Base.Modules
             }
             try
             {
-                result = this.service.RegisterPersonnelEvent(this.username, this.password, identifier, PersonnelEventTypeEnum.CHECKOUT, DateTime.Now);
+                result = this.service.RegisterPersonnelEvent(this.username, this.password, identifier, PersonnelEventTypeEnum.Checkout, DateTime.Now);
             }
             catch (Exception ex)
             {

@@ -26,14 +26,14 @@ namespace Dradario.Isupos.Client.Base.Modules
       // customer datasource.
       switch (Cashier.CustomerDatasource)
       {
-        case CustomerDatasourceEnum.CENTRAL_ONLINE:
+        case CustomerDatasourceEnum.Online:
           return new CentralOnlineCustomerConnector();
 
         // CENTRAL_SHADOW is the only datasource that yields a CentralCustomerConnector.
-        case CustomerDatasourceEnum.CENTRAL_SHADOW:
+        case CustomerDatasourceEnum.OfflineWithCentral:
           return new CentralCustomerConnector();
 
-        case CustomerDatasourceEnum.LOCAL:
+        case CustomerDatasourceEnum.Local:
           return new CentralOnlineCustomerConnector();
 
         // Any datasource value not listed above falls back to the online connector.

@@ -12,6 +12,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
+using Customer = Dradario.Isupos.Client.Base.Data.WebAPI.Receipts.Customer;
 
 namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
 {
@@ -46,14 +47,14 @@ namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
                 CashierGuid = cashier.Guid,
                 CashierName = cashier.Fullname,
                 Date = receipt.TransactionCompletedTime ?? DateTime.Now,
-                ReceiptType = Dradario.Isupos.Client.Base.Data.WebAPI.Receipts.ReceiptType.POS,
+                ReceiptType = Dradario.Isupos.Client.Base.Data.WebAPI.Receipts.ReceiptType.CashierReceipt,
                 TotalPriceExVat = receipt.TotalGrossPriceEx2,
                 TotalPriceIncVat = receipt.TotalNetPrice,
                 TotalVat = receipt.TotalVATSum,
                 Rounding = receipt.Rounding == 0 ? null : new Dradario.Isupos.Client.Base.Data.WebAPI.Receipts.Rounding()
                 {
                     Amount = receipt.Rounding,
-                    BookkeepingAccount = GetBookkeepingAccount(ReceiptPaymentEnum.ROUNDING)
+                    BookkeepingAccount = GetBookkeepingAccount(ReceiptPaymentEnum.Rounding)
 
                 },
                 Gratuity = receipt.Gratuity,
@@ -217,7 +218,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
                     {
                         Fullname = receipt?.Customer?.Name ?? "",
                         CustomerNumber = receipt?.Customer?.CustomerNumber ?? "",
-                        CustomerType = CustomerType.Membership
+                        CustomerType = CustomerType.Customer
                     });
                 }
             }
@@ -230,7 +231,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
                     {
                         CompanyName = receipt?.ContractCustomer?.Name ?? "",
                         CustomerNumber = receipt?.ContractCustomer?.CustomerNumber ?? "",
-                        CustomerType = CustomerType.Contract
+                        CustomerType = CustomerType.ContractCustomer
                     });
                 }
             }
@@ -250,7 +251,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
                 {
                     Amount = discount.TotalDiscount,
                     Description = discount.Name,
-                    DiscountType = DiscountType.CASH_DISCOUNT_IN_PERCENT,
+                    DiscountType = Data.WebAPI.Receipts.DiscountType.Percent,
                     Percentage = discount.Value
                 });
             }
@@ -271,7 +272,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
                 {
                     attr.Add(new ReceiptArticleAttribute()
                     {
-                        AttrbuteType = ReceiptArticleAttributeType.SERIALNUMBER,
+                        AttrbuteType = ReceiptArticleAttributeType.SerialNumber,
                         Value = art.SerialNumber
                     });
                 }
@@ -280,7 +281,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
                 {
                     attr.Add(new ReceiptArticleAttribute()
                     {
-                        AttrbuteType = ReceiptArticleAttributeType.PREPAYID,
+                        AttrbuteType = ReceiptArticleAttributeType.PrepayNumber,
                         Value = art.PrepayNumber
                     });
                 }
@@ -293,7 +294,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
                 foreach (var d in receipt.Discount.Where(e => e is ArticleDiscountEntry && e.ArticleRefs.Contains(art.ArticleGuid)))
                 {
                     disc.Amount += d.TotalDiscount;
-                    disc.DiscountType = DiscountType.CASH_DISCOUNT_IN_PERCENT;
+                    disc.DiscountType = Data.WebAPI.Receipts.DiscountType.Percent;
                     disc.Description = d.Name;
                     // Adding only when the list is empty keeps the single shared object from being
                     // listed twice. Two discounts of 10 and 5 on the same article give one entry
@@ -411,7 +412,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
                     {
                         attr.Add(new ReceiptArticleAttribute()
                         {
-                            AttrbuteType = ReceiptArticleAttributeType.CENTRAL_V2,
+                            AttrbuteType = ReceiptArticleAttributeType.PrepayedOrderNumber,
                             Value = art.CentralOrderV2Id
                         });
                     }
@@ -475,26 +476,26 @@ namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
         {
             switch (payment.PaymentType)
             {
-                case ReceiptPaymentEnum.CASH: return PaymentType.CASH;
-                case ReceiptPaymentEnum.PREPAY: return PaymentType.APPS;
-                case ReceiptPaymentEnum.INSTALLMENTPAYMENT: return PaymentType.APPS;
-                case ReceiptPaymentEnum.VALUE_CARD: return PaymentType.APPS;
-                case ReceiptPaymentEnum.ACCOUNT_REFUND_SLIP: return PaymentType.APPS;
-                case ReceiptPaymentEnum.KLARNA: return PaymentType.KLARNA;
-                case ReceiptPaymentEnum.CARD: return PaymentType.BANK_CARD;
-                case ReceiptPaymentEnum.REFUND: return PaymentType.REFUND;
+                case ReceiptPaymentEnum.Cash: return PaymentType.CashPayment;
+                case ReceiptPaymentEnum.InternalGiftCard: return PaymentType.AppsCardPayment;
+                case ReceiptPaymentEnum.Prepay: return PaymentType.AppsCardPayment;
+                case ReceiptPaymentEnum.ValueCard: return PaymentType.AppsCardPayment;
+                case ReceiptPaymentEnum.CashRefundSlip: return PaymentType.AppsCardPayment;
+                case ReceiptPaymentEnum.Klarna: return PaymentType.ExternalPayment;
+                case ReceiptPaymentEnum.CreditCard: return PaymentType.BankCardPayment;
+                case ReceiptPaymentEnum.Exchange: return PaymentType.Change;
                 default:
                     if (payment.SoldatixBnplPayment != null)
                     {
-                        return PaymentType.SOLDATIX_BNPL;
+                        return PaymentType.SoldatixBNPL;
                     }
                     else if (payment.SwishPayment != null)
                     {
-                        return PaymentType.SWISH;
+                        return PaymentType.Swish;
                     }
                     else
                     {
-                        return PaymentType.PROPRIETARY;
+                        return PaymentType.NamedPayment;
                     }
 
             }
@@ -504,21 +505,20 @@ namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
         {
             switch (paymentType)
             {
-                case ReceiptPaymentEnum.CASH: return Manager.Tr("Kontant");
-                case ReceiptPaymentEnum.ACCOUNT_REFUND_SLIP: return Cashier.GetSetting<string>("AccountPaymentCashRefundSlip_Label", "");
-                case ReceiptPaymentEnum.PREPAY: return Manager.Tr("Presentkort");
-                case ReceiptPaymentEnum.INSTALLMENTPAYMENT: return Manager.Tr("Handpenning");
-                case ReceiptPaymentEnum.VALUE_CARD: return Cashier.GetSetting<string>("AccountPaymentValueCard_Label", "");
-                case ReceiptPaymentEnum.CHECK: return Cashier.GetSetting<string>("AccountPaymentCheck_Label", "");
-                case ReceiptPaymentEnum.COUPON: return Manager.Tr("Kupong");
-                case ReceiptPaymentEnum.KLARNA: return "Klarna";
-                case ReceiptPaymentEnum.OWN_0: return Cashier.GetSetting<string>("AccountPaymentOwn0_Label", "");
-                case ReceiptPaymentEnum.OWN_1: return Cashier.GetSetting<string>("AccountPaymentOwn1_Label", "");
-                case ReceiptPaymentEnum.OWN_2: return Cashier.GetSetting<string>("AccountPaymentOwn2_Label", "");
-                case ReceiptPaymentEnum.OWN_3: return Cashier.GetSetting<string>("AccountPaymentOwn3_Label", "");
-                case ReceiptPaymentEnum.CARD: return Cashier.GetSetting<string>("AccountPaymentCard_Label", "");
-                case ReceiptPaymentEnum.INTERNAL_GIFTCARD: return Manager.Tr("Presentkort");
-                case ReceiptPaymentEnum.REFUND: return Manager.Tr("Tillbaka");
+                case ReceiptPaymentEnum.Cash: return Manager.Tr("Kontant");
+                case ReceiptPaymentEnum.CashRefundSlip: return Cashier.GetSetting<string>("AccountPaymentCashRefundSlip_Label", "");
+                case ReceiptPaymentEnum.InternalGiftCard: return Manager.Tr("Presentkort");
+                case ReceiptPaymentEnum.Prepay: return Manager.Tr("Handpenning");
+                case ReceiptPaymentEnum.ValueCard: return Cashier.GetSetting<string>("AccountPaymentValueCard_Label", "");
+                case ReceiptPaymentEnum.Check: return Cashier.GetSetting<string>("AccountPaymentCheck_Label", "");
+                case ReceiptPaymentEnum.Coupon: return Manager.Tr("Kupong");
+                case ReceiptPaymentEnum.Klarna: return "Klarna";
+                case ReceiptPaymentEnum.Own0: return Cashier.GetSetting<string>("AccountPaymentOwn0_Label", "");
+                case ReceiptPaymentEnum.Own1: return Cashier.GetSetting<string>("AccountPaymentOwn1_Label", "");
+                case ReceiptPaymentEnum.Own2: return Cashier.GetSetting<string>("AccountPaymentOwn2_Label", "");
+                case ReceiptPaymentEnum.Own3: return Cashier.GetSetting<string>("AccountPaymentOwn3_Label", "");
+                case ReceiptPaymentEnum.CreditCard: return Cashier.GetSetting<string>("AccountPaymentCard_Label", "");
+                case ReceiptPaymentEnum.Exchange: return Manager.Tr("Tillbaka");
                 default: return "Övrigt";
             }
         }
@@ -532,8 +532,8 @@ namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
                 payments.Add(new Payment()
                 {
                     Amount = receipt.Exchange,
-                    Name = GetPaymentName(ReceiptPaymentEnum.REFUND),
-                    PaymentType = PaymentType.REFUND
+                    Name = GetPaymentName(ReceiptPaymentEnum.Exchange),
+                    PaymentType = PaymentType.Change
                 });
             }
 
@@ -542,11 +542,11 @@ namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
                 var paymentType = GetPaymentType(payment);
 
                 // Rounding is not a payment line. It goes in the receipt's Rounding field instead.
-                if (payment.PaymentType != ReceiptPaymentEnum.ROUNDING)
+                if (payment.PaymentType != ReceiptPaymentEnum.Rounding)
                 {
                     // Prepay, value card and refund-slip payments are sent as ValuecardPayment so
                     // they can carry the remaining credit.
-                    Payment rp = (payment.PaymentType == ReceiptPaymentEnum.PREPAY || payment.PaymentType == ReceiptPaymentEnum.VALUE_CARD || payment.PaymentType == ReceiptPaymentEnum.ACCOUNT_REFUND_SLIP) ? 
+                    Payment rp = (payment.PaymentType == ReceiptPaymentEnum.InternalGiftCard || payment.PaymentType == ReceiptPaymentEnum.ValueCard || payment.PaymentType == ReceiptPaymentEnum.CashRefundSlip) ? 
                         new ValuecardPayment()
                     {
                         Amount = payment.Amount,
@@ -564,7 +564,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
 
                     switch (paymentType)
                     {
-                        case PaymentType.APPS:
+                        case PaymentType.AppsCardPayment:
                             rp.AppsTransaction = new AppsTransaction()
                             {
                                 MemberCardNumber = payment.Reference,
@@ -574,16 +574,16 @@ namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
                             break;
                         // GetPaymentType never returns CREDIT, so this case is only reached if
                         // that mapping changes.
-                        case PaymentType.CREDIT:
+                        case PaymentType.Invoice:
                             rp.AppsTransaction = new AppsTransaction()
                             {
                                 MemberCardNumber = payment.Reference,
-                                MemberCardType = MemberCardType.REFUND
+                                MemberCardType = MemberCardType.Debit
                             };
                             rp.BookkeepingAccount = GetBookkeepingAccount(payment.PaymentType);
                             break;
 
-                        case PaymentType.BANK_CARD:
+                        case PaymentType.BankCardPayment:
 
                             rp.BankCardTransaction = GetBankCardTransaction(receipt, payment);
                             // Card payments take their account from the payment itself.
@@ -592,7 +592,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
                             break;
 
                         // Soldatix payments get no bookkeeping account.
-                        case PaymentType.SOLDATIX_BNPL:
+                        case PaymentType.SoldatixBNPL:
 
                             rp.BookedPaymentId = payment.SoldatixBnplPayment.BookedPaymentId;
                             rp.TransactionId = payment.SoldatixBnplPayment.OrderReference;
@@ -698,24 +698,23 @@ namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
             int? result = null;
             switch (paymentType)
             {
-                case ReceiptPaymentEnum.CASH: result = Cashier.GetSetting<int>("AccountPaymentCash", 0); break;
-                case ReceiptPaymentEnum.ACCOUNT_REFUND_SLIP: result = Cashier.GetSetting<int>("AccountPaymentCashRefundSlip", 0); break;
-                case ReceiptPaymentEnum.CHECK: result = Cashier.GetSetting<int>("AccountPaymentCheck", 0); break;
-                case ReceiptPaymentEnum.COUPON: result = Cashier.GetSetting<int>("AccountPaymentCoupon", 0); break;
-                case ReceiptPaymentEnum.INTERNAL_GIFTCARD: result = Cashier.GetSetting<int>("AccountPaymentInternalGiftcard", 0); break;
-                case ReceiptPaymentEnum.KLARNA: result = Cashier.GetSetting<int>("AccountPaymentKlarna", 0); break;
-                case ReceiptPaymentEnum.OWN_0: result = Cashier.GetSetting<int>("AccountPaymentOwn0", 0); break;
-                case ReceiptPaymentEnum.OWN_1: result = Cashier.GetSetting<int>("AccountPaymentOwn1", 0); break;
-                case ReceiptPaymentEnum.OWN_2: result = Cashier.GetSetting<int>("AccountPaymentOwn2", 0); break;
-                case ReceiptPaymentEnum.OWN_3: result = Cashier.GetSetting<int>("AccountPaymentOwn3", 0); break;
-                case ReceiptPaymentEnum.ROUNDING: result = Cashier.GetSetting<int>("AccountRounding", 0); break;
-                case ReceiptPaymentEnum.REFUND: result = null; break;
+                case ReceiptPaymentEnum.Cash: result = Cashier.GetSetting<int>("AccountPaymentCash", 0); break;
+                case ReceiptPaymentEnum.CashRefundSlip: result = Cashier.GetSetting<int>("AccountPaymentCashRefundSlip", 0); break;
+                case ReceiptPaymentEnum.Check: result = Cashier.GetSetting<int>("AccountPaymentCheck", 0); break;
+                case ReceiptPaymentEnum.Coupon: result = Cashier.GetSetting<int>("AccountPaymentCoupon", 0); break;
+                case ReceiptPaymentEnum.Klarna: result = Cashier.GetSetting<int>("AccountPaymentKlarna", 0); break;
+                case ReceiptPaymentEnum.Own0: result = Cashier.GetSetting<int>("AccountPaymentOwn0", 0); break;
+                case ReceiptPaymentEnum.Own1: result = Cashier.GetSetting<int>("AccountPaymentOwn1", 0); break;
+                case ReceiptPaymentEnum.Own2: result = Cashier.GetSetting<int>("AccountPaymentOwn2", 0); break;
+                case ReceiptPaymentEnum.Own3: result = Cashier.GetSetting<int>("AccountPaymentOwn3", 0); break;
+                case ReceiptPaymentEnum.Rounding: result = Cashier.GetSetting<int>("AccountRounding", 0); break;
+                case ReceiptPaymentEnum.Exchange: result = null; break;
                 // CARD accounts come from ReceiptPayment.BookkeepingAccount, so calling this for a
                 // card payment is treated as an error.
-                case ReceiptPaymentEnum.CARD: throw new Exception("Use the right phuikking method!");
-                case ReceiptPaymentEnum.PREPAY: result = Cashier.GetSetting<int>("AccountPaymentInternalGiftcard", 0); break;
-                case ReceiptPaymentEnum.INSTALLMENTPAYMENT: result = Cashier.GetSetting<int>("AccountPaymentPrepay", 0); break;
-                case ReceiptPaymentEnum.VALUE_CARD: result = Cashier.GetSetting<int>("AccountPaymentValueCard", 0); break;
+                case ReceiptPaymentEnum.CreditCard: throw new Exception("Use the right phuikking method!");
+                case ReceiptPaymentEnum.InternalGiftCard: result = Cashier.GetSetting<int>("AccountPaymentInternalGiftcard", 0); break;
+                case ReceiptPaymentEnum.Prepay: result = Cashier.GetSetting<int>("AccountPaymentPrepay", 0); break;
+                case ReceiptPaymentEnum.ValueCard: result = Cashier.GetSetting<int>("AccountPaymentValueCard", 0); break;
             }
             return result;
         }
@@ -750,12 +749,12 @@ namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
         {
             switch (paymentType)
             {
-                case ReceiptPaymentEnum.ACCOUNT_REFUND_SLIP: return MemberCardType.ACCOUNTREFUNDSLIP;
-                case ReceiptPaymentEnum.PREPAY: return MemberCardType.PREPAID;
-                case ReceiptPaymentEnum.INSTALLMENTPAYMENT: return MemberCardType.INSTALLMENT_PAYMENT;
-                case ReceiptPaymentEnum.VALUE_CARD: return MemberCardType.VALUE_CARD;
+                case ReceiptPaymentEnum.CashRefundSlip: return MemberCardType.CashRefundSlip;
+                case ReceiptPaymentEnum.InternalGiftCard: return MemberCardType.Gift;
+                case ReceiptPaymentEnum.Prepay: return MemberCardType.PrePay;
+                case ReceiptPaymentEnum.ValueCard: return MemberCardType.Value;
                 default:
-                    return MemberCardType.OTHER;
+                    return MemberCardType.NotSet;
             }
         }
 
@@ -786,7 +785,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
                 result.Add(new Recipient()
                 { 
                     EmailAddress = receipt.SendReceiptTo,
-                    Carrier = CarrierType.EMAIL
+                    Carrier = CarrierType.Email
                 });
             }
             else if (receipt.SendReceiptAsSMS && !string.IsNullOrWhiteSpace(receipt.SendReceiptTo))
@@ -810,8 +809,8 @@ namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
             return new ReceiptTextRowList()
                     {
 
-                        { TextRowType.HEADER, new List<string>() { Legal.ReceiptHeaderLine1 ?? "", Legal.ReceiptHeaderLine2 ?? "", Legal.ReceiptHeaderLine3 ?? "", Legal.ReceiptHeaderLine4 ?? "", Legal.ReceiptHeaderLine5 ?? ""} },
-                        { TextRowType.FOOTER, new List<string>() { Legal.ReceiptFooterLine1 ?? "", Legal.ReceiptFooterLine2 ?? "", Legal.ReceiptFooterLine3 ?? "", Legal.ReceiptFooterLine4 ?? "", Legal.ReceiptFooterLine5 ?? ""} },
+                        { TextRowType.Header, new List<string>() { Legal.ReceiptHeaderLine1 ?? "", Legal.ReceiptHeaderLine2 ?? "", Legal.ReceiptHeaderLine3 ?? "", Legal.ReceiptHeaderLine4 ?? "", Legal.ReceiptHeaderLine5 ?? ""} },
+                        { TextRowType.Footer, new List<string>() { Legal.ReceiptFooterLine1 ?? "", Legal.ReceiptFooterLine2 ?? "", Legal.ReceiptFooterLine3 ?? "", Legal.ReceiptFooterLine4 ?? "", Legal.ReceiptFooterLine5 ?? ""} },
                     }.ToList();
         }
     }
