@@ -133,7 +133,7 @@ namespace Dradario.Isupos.Client.Base.Modules.BabsCreditCardPayment
 
 			// Only Serial and Lan open a connection. Any other ConnectionMethod leaves the API
 			// created but with no connection started.
-			if (this.ConnectionMethod == ConnectionType.Serial)
+			if (this.ConnectionMethod == ConnectionType.RS232)
 			{
 					WriteToLog("Api.initRs232: " + this.ComPort + ", " + this.RS232ConfigString);
 					this.Api.initRs232(this.ComPort, this.RS232ConfigString);
