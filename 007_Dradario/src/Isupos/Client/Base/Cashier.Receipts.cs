@@ -2,23 +2,9 @@ using System;
 using System.Linq;
 using Dradario.Isupos.Client.Base.Data.Extensions;
 using Dradario.Isupos.Client.Base.Data.WebAPI.Receipts;
-using Dradario.Isupos.Client.Base.Domain.UiEvents;
-using Dradario.Isupos.Client.Base.Exceptions;
 using Dradario.Isupos.Client.Base.Modules;
-using Dradario.Isupos.Client.Base.Modules.Domain;
-using Dradario.Isupos.Client.Base.Modules.Domain.ArticleGroup;
-using Dradario.Isupos.Client.Base.Modules.Domain.Datastore;
-using Dradario.Isupos.Client.Base.Printing;
-using Dradario.Isupos.Client.Base.Printing.Receipt;
 using Dradario.Isupos.Client.ReceiptPrinting;
-using Dradario.Isupos.Client.Scale;
-using Dradario.Isupos.DAL.Base.Data;
-using Dradario.Isupos.DAL.Base.Data.Lookups;
-using Dradario.Isupos.DAL.Base.Infrastructure;
 using Dradario.Bribera.Translation;
-using Dradario.Logging.Api;
-using System.Printing;
-using PrintingUtility = Dradario.Isupos.Client.Base.Printing.Utility.PrintingUtility;
 
 namespace Dradario.Isupos.Client.Base
 {

@@ -5,25 +5,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Management;
-using GARRERA.BackOffice;
-using GARRERA.BackOffice.Data;
 using Dradario.Isupos.Client.Base;
 using Dradario.Isupos.Client.Base.Data.Receipt;
-using Dradario.Isupos.Client.Base.Data.Schedule;
-using GARRERA.BackOffice.Data.Printing;
-using GARRERA.BackOffice.Data.StockList;
-using Dradario.Isupos.Client.Base.Data.StockList;
-using Dradario.Isupos.Client.Base.Data.TaxFree;
-using Dradario.Isupos.CC;
-using GARRERA.BackOffice.Data.Dishes;
-using GARRERA.BackOffice.Data.Sales;
-using GARRERA.BackOffice.Data.Products;
-using GARRERA.BackOffice.Data.POS;
-using GARRERA.BackOffice.Data.Schedule;
-using GARRERA.BackOffice;
-using GARRERA.BackOffice.Data.Bookkeeping;
-using Dradario.Isupos.Base.GARRERA.Data.Bookkeeping;
-using MfrsFoGo.Bookkeeping;
 using System.Windows.Threading;
 
 namespace Dradario.Isupos.Client.Base

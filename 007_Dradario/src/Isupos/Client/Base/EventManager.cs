@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Dradario.Isupos.Client.BASE.Database;
 using Dradario.Isupos.Client.Base.Data.Receipt;
 using System.Xml.Serialization;
 using System.IO;

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using log4net;
 using log4net.Repository;
 using System.Globalization;
-using Dradario.Isupos.Data;
 using Dradario.Isupos.Client.Base.Data;
 using Dradario.Bribera.Translation;
 using System.Reflection;

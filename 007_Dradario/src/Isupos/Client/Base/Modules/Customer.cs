@@ -2,11 +2,9 @@ using System.Reactive;
 using System.Reactive.Concurrency;
 using System.Reactive.Linq;
 using Dradario.Isupos.Client.Base.Data.Customer;
-using Dradario.Isupos.Client.Base.Modules.Util;
 using Dradario.Isupos.CentralAPI.Responses.Customer;
 using Dradario.Isupos.CentralAPIClient.Interface;
 using CustomerConnector = Dradario.Isupos.CentralAPI.Connectors.CustomerConnector;
-using Dradario.Isupos.Base.Data.Customer;
 using Dradario.Isupos.CentralAPI.Responses.Customer;
 
 namespace Dradario.Isupos.Client.Base.Modules

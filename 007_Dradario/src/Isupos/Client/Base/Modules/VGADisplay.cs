@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Dradario.Isupos.UiManager.Gui;
-using Dradario.Isupos.Data;
 using log4net;
 using System.Reflection;
 using System.Linq;
