@@ -4,7 +4,6 @@ using Dradario.Isupos.Client.Base.Data.Receipt;
 using Dradario.Isupos.Client.Base.Data.Reports;
 using Dradario.Isupos.Client.Base.Data.User;
 using log4net;
-using mPower.Framework;
 using LorbeDor.SafT;
 using Newtonsoft.Json;
 using System;

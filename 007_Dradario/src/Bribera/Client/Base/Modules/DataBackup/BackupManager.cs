@@ -6,7 +6,6 @@ using log4net;
 using Dradario.Isupos.Client.Base.Data.Article;
 using Dradario.Isupos.Client.Base.Data.Journal;
 using Dradario.Isupos.Client.Base.Data.Receipt;
-using Dradario.Isupos.Client.Base.Data.Salary;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;

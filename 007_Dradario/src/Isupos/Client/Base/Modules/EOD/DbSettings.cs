@@ -1,4 +1,3 @@
-using Dradario.Isupos.Data;
 
 namespace Dradario.Isupos.Client.Base.Modules.EOD
 {

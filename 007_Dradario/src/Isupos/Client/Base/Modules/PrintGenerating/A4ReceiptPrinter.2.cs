@@ -4,30 +4,15 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 
-using Dradario.Isupos.Client.CentralServiceLibrary;
 using Dradario.Isupos.Client.Base.Data;
-using Dradario.Isupos.Client.Base.Data.Discounts;
-using Dradario.Isupos.Client.Base.Data.HardwareController;
-using Dradario.Isupos.Client.Base.Data.Payment;
 using Dradario.Isupos.Client.Base.Data.Receipt;
-using Dradario.Isupos.Client.Base.Data.StoreCredit;
-using Dradario.Isupos.Client.Base.Data.Voucher;
 using Dradario.Isupos.Client.Base.Data.WebAPI.Receipts;
-using Dradario.Isupos.Client.Base.Modules.Payment;
 using Dradario.Isupos.Client.ReceiptPrinting;
-using Dradario.Isupos.Client.Base.Modules.PrintGenerating.Model;
-using Dradario.Isupos.Client.Base.PageParts.PaymentControls;
-using Dradario.Isupos.Client.Internationalization;
 using Otp;
 using Receipt = Dradario.Isupos.Client.Base.Data.WebAPI.Receipts.Receipt;
-using Dradario.Isupos.Client.Base.Tools;
 using Dradario.Isupos.Client.ReceiptPrinting.v2.Model;
-using Dradario.Isupos.Client.ReceiptPrinting.v2.A4Printer;
-using Dradario.Isupos.Client.Data.Dibs.Payment;
-using Dradario.Isupos.Client.Base.PageParts;
 using log4net;
 using Dradario.Isupos.Client.Base.Modules.PrintGenerating;
-using Dradario.Isupos.Client.Base.Manager;
 using static Dradario.Bribera.Translation.Manager;
 
 namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating

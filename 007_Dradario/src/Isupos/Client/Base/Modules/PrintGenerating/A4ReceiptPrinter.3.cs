@@ -4,11 +4,9 @@ using System.Drawing;
 using System.Linq;
 using Dradario.Isupos.Client.Base.Data.Receipt;
 using Dradario.Isupos.Client.Base.Data.WebAPI.Receipts;
-using Dradario.Isupos.Client.Base.Extensions;
 using Dradario.Isupos.Client.ReceiptPrinting.v2;
 using Dradario.Isupos.Client.ReceiptPrinting.v2.Model;
 using Dradario.Bribera.Translation;
-using IsuposService;
 using static Dradario.Bribera.Translation.Manager;
 
 namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating

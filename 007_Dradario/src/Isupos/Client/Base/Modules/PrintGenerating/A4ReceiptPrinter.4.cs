@@ -1,19 +1,10 @@
 using Translation = Dradario.Bribera.Translation;
 using System.Collections.Generic;
 using A = Dradario.Isupos.Client.Base.Data.WebAPI;
-using Dradario.Isupos.Client.Base.Data.Cashless;
-using Dradario.Isupos.Client.Base.Data.Cashless.CentralAPI;
-using Dradario.Isupos.Client.Base.Data.Neptune.Model;
 using Dradario.Isupos.Client.Base.Data.Receipt;
-using Dradario.Isupos.Client.Base.Data.Vat;
-using Dradario.Isupos.Client.Base.Modules.Receipt;
-using Dradario.Isupos.Client.Base.Modules.Receipt.Printer.v2;
 using Dradario.Isupos.Client.ReceiptPrinting;
 using Dradario.Isupos.Client.ReceiptPrinting.v2;
 using Dradario.Isupos.Client.ReceiptPrinting.v2.Model;
-using Dradario.Isupos.Client.Tools;
-using Dradario.Isupos.StandardExtentions;
-using Company = Dradario.Isupos.Client.Base.Data.Neptune.Model.Company;
 using Font = System.Drawing.Font;
 
 namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating

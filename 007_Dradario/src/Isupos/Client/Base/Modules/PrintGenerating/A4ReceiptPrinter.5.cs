@@ -4,8 +4,6 @@ using System.Linq;
 using Dradario.Isupos.Client.Base.Data.Receipt;
 using Dradario.Isupos.Client.Base.Data.WebAPI.Receipts;
 using Dradario.Isupos.Client.ReceiptPrinting.v2.Model;
-using Dradario.Isupos.Client.ReceiptPrinting.v2.Service;
-using Dradario.Isupos.Logging;
 using Dradario.Bribera.Translation;
 using log4net;
 

@@ -5,17 +5,16 @@ using System.Linq;
 using System.Drawing;
 using System.Drawing.Printing;
 
-using ReceiptPrinting = Dradario.Isupos.Client.ReceiptPrinting.v2;
 using Dradario.Isupos.Client.Base.Data;
 using Dradario.Isupos.Client.Base.Data.WebAPI.Receipts;
-using Dradario.Isupos.Client.Base.Services;
 using Dradario.Isupos.Client.Base.Data.Settings;
 using Dradario.Isupos.Client.Base.Data.Receipt;
-using Dradario.Isupos.Client.Base.Data.Product;
 using static Dradario.Isupos.Client.Base.Cashier;
 
 namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating
 {
+	// Inside the namespace, so it is found before the namespace Dradario.Isupos.Client.ReceiptPrinting.
+	using ReceiptPrinting = Dradario.Isupos.Client.ReceiptPrinting.v2;
 	public partial class A4ReceiptPrinter
 	{
 		#region sections

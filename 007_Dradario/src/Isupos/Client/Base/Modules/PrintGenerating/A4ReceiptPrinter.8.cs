@@ -5,7 +5,6 @@ using Dradario.Isupos.Client.Base.Data.WebAPI.Receipts;
 using Dradario.Isupos.Client.Base.Data.Receipt;
 using Dradario.Isupos.Client.ReceiptPrinting.v2;
 using Dradario.Isupos.Client.ReceiptPrinting.v2.Model;
-using Dradario.Isupos.Helpers;
 using Dradario.Bribera.Translation;
 using System.Drawing;
 using log4net;

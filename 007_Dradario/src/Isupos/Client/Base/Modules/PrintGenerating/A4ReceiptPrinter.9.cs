@@ -7,17 +7,8 @@ using System.Text;
 using System.Drawing.Printing;
 using System.Drawing;
 using Dradario.Isupos.Client.Base.Data;
-using Dradario.Isupos.Client.Base.DataAccess.DBModuleSync;
-using Dradario.Isupos.Client.Base.Modules.Licensing;
-using Dradario.Isupos.ClientServiceLib;
-using Dradario.Isupos.DataAccess;
-using Dradario.VIS.Bok;
-using mfumessage;
-using Dradario.Isupos.Data;
-using Dradario.Isupos.Client.Base.Modules.Base;
 using Dradario.Isupos.Client.ReceiptPrinting.v2;
 using Dradario.Isupos.Client.ReceiptPrinting.v2.Model;
-using Dradario.Isupos.Client.ReceiptPrinting.v2.Printers;
 
 #endregion
 
