@@ -57,6 +57,21 @@ namespace Tests
         }
 
         [Fact]
+        public void OrderAndReceiptPercentDiscountsLeaveTheVatOfWhatIsPaid()
+        {
+            var receipt = new ReceiptEntry("1");
+            ReceiptArticleEntry row = receipt.AddArticle(Article("1001", 100.00M, 25M), 1);
+            receipt.Discount.Add(new V3OrderDiscountEntry { DiscountType = DiscountType.Percent, Value = 10M });
+            receipt.Discount.Add(new ReceiptDiscountEntry { DiscountType = DiscountType.Percent, Value = 10M });
+            // The discount manager takes 10 % of 100.00, then 10 % of the 90.00 left.
+            row.DiscountSum = 10.00M + 9.00M;
+            receipt.Refresh();
+
+            Assert.Equal(81.00M, receipt.TotalAmountIncVatForVat(25M));
+            Assert.Equal(16.20M, receipt.TotalVAT[25M]);
+        }
+
+        [Fact]
         public void RefundRowGivesNegativeSums()
         {
             var receipt = new ReceiptEntry("1");

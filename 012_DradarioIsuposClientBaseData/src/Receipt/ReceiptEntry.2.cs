@@ -2055,10 +2055,9 @@ namespace Dradario.Isupos.Client.Base.Data.Receipt
 					artVatDisc += ingoingDiscVat;
 					itemDiscVat += extraIngoingDiscVat;
 				}
-				// The receipt percent applies after both article discounts and the V3 discount.
-				// The V3 amount was already added to artVatDisc on the line above, and it is
-				// subtracted a second time here.
-				decimal eqDiv = (article.NetPriceSum - artVatDisc - ingoingDiscVat) * (equalDivDisc / 100);
+				// The receipt percent applies after both article discounts and the V3 discount,
+				// which artVatDisc already holds.
+				decimal eqDiv = (article.NetPriceSum - artVatDisc) * (equalDivDisc / 100);
 				decimal eqDivDiscVat = eqDiv * (article.Vat / (100M + article.Vat));
 
 				artVatDisc += eqDiv;
