@@ -14,6 +14,7 @@ using Dradario.Isupos.PayworksLib;
 using Dradario.Bribera.Translation;
 using Dradario.Isupos.UiManager;
 using FenviFen.Cashier;
+using FenviFen.LicenseHandler;
 using FenviFen.WebAPI;
 using log4net;
 using LorbeDor.Integration.Baxi.Lib;
@@ -46,21 +47,21 @@ namespace Dradario.Isupos.Client.Base
     {
       switch (type)
       {
-        case ModuleTypeEnum.CashUI:
+        case ModuleTypeEnum.UI:
           Cashier.UI = (CashUI) obj;
           break;
-        case ModuleTypeEnum.Datastore:
+        case ModuleTypeEnum.DataStorage:
           this._datastore = (Datastore) obj;
           break;
       }
     }
 
-    public void SetBootstrapVersion(string ver, string rev, string verNum, string majorVerNum)
+    public void SetBootstrapVersion(string ver, string rev, string verNum, string majorVerNum = null)
     {
       Cashier.BootstrapVersion = ver;
       Cashier.BootstrapRevision = rev;
       Cashier.BootstrapVersionNumber = verNum;
-      Cashier.BootstrapMajorVersion = majorVerNum;
+      Cashier.BootstrapMajorVersion = majorVerNum ?? verNum.Split('.')[0];
     }
 
     public void StartCLI()
@@ -402,6 +403,7 @@ namespace Dradario.Isupos.Client.Base
         obj.DisableControlBox = (bool) Cashier.GetSetting("DisableCC");
       else
         obj.DisableControlBox = true;
+      obj.Connect(Cashier.LIC.SerialNumber, Cashier.GetSettingString("CompanyOrgNr"), Cashier.GetSettingString("CashierNumber"), Cashier.GetSettingString("CleanCashConnectionString"), null, true);
       return obj;
     }
 

@@ -5,7 +5,7 @@ namespace Dradario.Isupos.Client.Base
     /// </summary>
     public enum ModuleTypeEnum
     {
-        CashUI,
-        Datastore
+        UI,
+        DataStorage
     };
 }
