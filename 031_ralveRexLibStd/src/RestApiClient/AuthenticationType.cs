@@ -5,6 +5,8 @@ namespace ralveRex.Lib.Std.RestApiClient
 	/// </summary>
 	public enum AuthenticationType
 	{
-		None, Basic, Token
+		None, Basic, Token,
+		// Names client modules use for the same user-and-password sign-in to the central service.
+		BasicHttp = Basic, BasicAuthentication = Basic, BASIC = Basic, CUSTOM = Basic
 	}
 }

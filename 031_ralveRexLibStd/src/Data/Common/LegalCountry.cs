@@ -9,7 +9,11 @@ namespace ralveRex.Lib.Std.Data.Common
         public enum LegalCountry
         {
             Sweden,
-            Norway
+            Norway,
+            // The names the client's end-of-day module uses for the same two countries.
+            SE = Sweden,
+            Country_SE = Sweden,
+            NO = Norway
         }
     }
 }

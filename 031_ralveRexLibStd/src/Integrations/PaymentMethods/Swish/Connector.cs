@@ -176,6 +176,7 @@ namespace ralveRex.Lib.Std.Integrations.PaymentMethods.Swish
             // TransactionStarted is invoked even when sending failed, so listeners also receive
             // unsuccessful results. If the extracted result is null, reading Success throws.
             Settings.TransactionStarted?.Invoke(r);
+            if (r.Success) TransactionInitialized?.Invoke();
             return r.Success;
         }
         private async Task<bool> WaitForTransactionAsync(ISwishTransactionRequest request)

@@ -35,6 +35,17 @@ namespace ralveRex.Lib.Std.Integrations.PaymentMethods.Swish.Models
         /// <summary>
         /// Kept far above the other values so it cannot clash with a Swish status.
         /// </summary>
-        CommunicationError = 1000
+        CommunicationError = 1000,
+
+        /// <summary>
+        /// The names the client's Swish terminal uses for the same states: None while a payment
+        /// waits for the payer, CancelRequested and CancelReversalRefundRequested while a refund
+        /// is validated and debited, Aborted when cancelled and Approved when paid.
+        /// </summary>
+        None = Created,
+        CancelRequested = Validated,
+        CancelReversalRefundRequested = Debited,
+        Aborted = Cancelled,
+        Approved = Paid
     }
 }

@@ -5,6 +5,10 @@ namespace ralveRex.Lib.Std.Integrations.PaymentMethods.Vipps.Models
 	/// </summary>
 	public enum VippsPaymentStatus
 	{
-		CREATED, INITIATE, RESERVE, CAPTURE, REFUND, CANCEL, SALE, VOID, ERROR
+		CREATED, INITIATE, RESERVE, CAPTURE, REFUND, CANCEL, SALE, VOID, ERROR,
+		// Captureinitiated: a capture started but not yet confirmed, which the client's refund
+		// accepts like a capture (Captured is its name for CAPTURE).
+		Captureinitiated,
+		Captured = CAPTURE
 	}
 }

@@ -5,6 +5,6 @@ namespace ralveRex.Lib.Std.Integrations.PaymentMethods.Vipps.Models
 	/// </summary>
 	public enum VippsTransactionInfoStatuses
 	{
-		Cancelled, Captured, Refund
+		Cancelled, Captured, Refund, Success, Failed
 	}
 }

@@ -5,6 +5,6 @@ namespace ralveRex.Lib.Std.Integrations.PaymentMethods.Vipps.Models
 	/// </summary>
 	public enum VippsTransactionOperations
 	{
-		Initiate, Reserve, Sale, Capture, Refund, Cancel, Void
+		Initiate, Reserve, Sale, Capture, Refund, Cancel, Void, RevertCapture, VoidStandAlone
 	}
 }
