@@ -1,14 +1,13 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.MonetPlus.Converters;
 
 namespace ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.MonetPlus.Models
 {
     /// <summary>
     /// The terminal's result of one transaction (payment, refund, reversal or closing). It is read
-    /// through the constructor, whose parameters carry the JSON names; amounts are in minor units
-    /// and the two times come as milliseconds since 1970 (a null time cannot be read, which is why
-    /// the referral refund strips a null dateTimeTerminal before parsing).
+    /// through the constructor, whose parameters carry the JSON names; amounts are in minor units.
+    /// The two times are JSON dates read into the constructor's DateTime parameters, so a null
+    /// time cannot be read (which is why the referral refund strips a null dateTimeTerminal).
     /// </summary>
     public class TransactionResultResponse
     {
@@ -87,11 +86,9 @@ namespace ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.MonetPlus.Mo
         [JsonProperty("cvmTypeList")]
         public List<CvmType> CvmTypeList { get; set; }
 
-        [JsonConverter(typeof(EpochLocalTimeConverter))]
         [JsonProperty("dateTimeServer")]
         public System.DateTime? DateTimeServer { get; set; }
 
-        [JsonConverter(typeof(EpochLocalTimeConverter))]
         [JsonProperty("dateTimeTerminal")]
         public System.DateTime? DateTimeTerminal { get; set; }
 
