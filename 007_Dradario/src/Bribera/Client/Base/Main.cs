@@ -1,7 +1,6 @@
 using Dradario.Isupos.CentralAPI;
 using Dradario.Isupos.CentralAPI.Model;
 using Dradario.Isupos.Client.Base.Data.Central;
-using Dradario.Isupos.Client.Base.Data.Control;
 using Dradario.Isupos.Client.Base.Data.User;
 using Dradario.Isupos.Client.Base.LicenseHandler;
 using Dradario.Isupos.Client.Base.Modules;
@@ -10,21 +9,16 @@ using Dradario.Isupos.Client.Base.Modules.DataBackup;
 using Dradario.Isupos.Client.Base.Modules.MessageCenter;
 using Dradario.Isupos.Client.Base.Modules.ReceiptSender;
 using Dradario.Isupos.Client.ControlBox;
-using Dradario.Isupos.Client.Resources;
 using Dradario.Isupos.Client.ReceiptPrinting;
-using Dradario.Isupos.Data;
-using Dradario.Isupos.Data.Datastore;
 using Dradario.Isupos.PayworksLib;
 using Dradario.Bribera.Translation;
 using Dradario.Isupos.UiManager;
-using Dradario.Isupos.UiManager.Factories;
 using FenviFen.Cashier;
+using FenviFen.LicenseHandler;
 using FenviFen.WebAPI;
 using log4net;
-using LorbeDor.Client.AutoRecovery;
 using LorbeDor.Integration.Baxi.Lib;
 using LorbeDor.Signing;
-using LorbeDor.StarPrint.DeviceInformation;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -53,21 +47,21 @@ namespace Dradario.Isupos.Client.Base
     {
       switch (type)
       {
-        case ModuleTypeEnum.CashUI:
+        case ModuleTypeEnum.UI:
           Cashier.UI = (CashUI) obj;
           break;
-        case ModuleTypeEnum.Datastore:
+        case ModuleTypeEnum.DataStorage:
           this._datastore = (Datastore) obj;
           break;
       }
     }
 
-    public void SetBootstrapVersion(string ver, string rev, string verNum, string majorVerNum)
+    public void SetBootstrapVersion(string ver, string rev, string verNum, string majorVerNum = null)
     {
       Cashier.BootstrapVersion = ver;
       Cashier.BootstrapRevision = rev;
       Cashier.BootstrapVersionNumber = verNum;
-      Cashier.BootstrapMajorVersion = majorVerNum;
+      Cashier.BootstrapMajorVersion = majorVerNum ?? verNum.Split('.')[0];
     }
 
     public void StartCLI()
@@ -409,6 +403,7 @@ namespace Dradario.Isupos.Client.Base
         obj.DisableControlBox = (bool) Cashier.GetSetting("DisableCC");
       else
         obj.DisableControlBox = true;
+      obj.Connect(Cashier.LIC.SerialNumber, Cashier.GetSettingString("CompanyOrgNr"), Cashier.GetSettingString("CashierNumber"), Cashier.GetSettingString("CleanCashConnectionString"), null, true);
       return obj;
     }
 
