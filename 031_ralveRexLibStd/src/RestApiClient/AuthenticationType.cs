@@ -7,6 +7,6 @@ namespace ralveRex.Lib.Std.RestApiClient
 	{
 		None, Basic, Token,
 		// Names client modules use for the same user-and-password sign-in to the central service.
-		BasicHttp = Basic, BasicAuthentication = Basic, BASIC = Basic, CUSTOM = Basic
+		BasicHttp = Basic, BasicAuthentication = Basic, BASIC = Basic, CUSTOM = Basic, ApiKey = Basic, BearerToken = Basic
 	}
 }

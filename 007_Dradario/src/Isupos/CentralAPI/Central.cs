@@ -75,19 +75,23 @@ namespace Dradario.Isupos.CentralAPI
             while (running)
             {
                 CentralTask task;
+                List<CentralTask> deleted;
                 lock (queueLock)
                 {
+                    deleted = queue.Where(t => t.DeleteFromQueue).ToList();
+                    queue.RemoveAll(t => t.DeleteFromQueue);
                     task = queue.Where(t => t.ExecuteAfter <= DateTime.Now).OrderBy(t => t.ExecuteAfter).FirstOrDefault();
                     if (task != null)
                         queue.Remove(task);
                 }
+                deleted.ForEach(Remove);
                 if (task == null)
                 {
                     Thread.Sleep(100);
                     continue;
                 }
                 Execute(task);
-                if (task.IsRecurring && running)
+                if (task.IsRecurring && !task.DeleteFromQueue && running)
                 {
                     task.ExecuteAfter = DateTime.Now.AddSeconds(task.RecurringInterval);
                     AddTask(task);
@@ -215,6 +219,11 @@ namespace Dradario.Isupos.CentralAPI
         public static string ToJson(object data)
         {
             return JsonConvert.SerializeObject(data);
+        }
+
+        public static T ToObjet<T>(string json)
+        {
+            return JsonConvert.DeserializeObject<T>(json);
         }
     }
 }

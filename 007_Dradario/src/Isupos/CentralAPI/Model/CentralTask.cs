@@ -54,6 +54,8 @@ namespace Dradario.Isupos.CentralAPI.Model
         /// <summary>Base64 client information sent in the ClientInfo header.</summary>
         public string ClientInfoHeader { get; set; }
         public bool LogExceptions { get; set; } = true;
+        /// <summary>Set to have the queue drop the task (without running it again).</summary>
+        public bool DeleteFromQueue { get; set; }
         /// <summary>Start time of the last run the server answered with success.</summary>
         public DateTime LastSuccessfullRun { get; set; } = DateTime.MinValue;
         public CentralTaskResult TaskResult { get; set; }

@@ -247,7 +247,7 @@ namespace Dradario.Isupos.Client.Base.Modules.Orders
                 {
                     if (!string.IsNullOrWhiteSpace(row.ArticleNumber) && string.IsNullOrWhiteSpace(row.ReceiptNote))
                     {
-                        Cashier.AddArticleToCurrentReceiptAsNonAccumulative(row.ArticleNumber, row.Quantity ?? 0, articleName: row.ArticleName);
+                        Cashier.AddArticleToCurrentReceiptAsNonAccumulative(row.ArticleNumber, row.Quantity ?? 0, overriddenArticleName: row.ArticleName);
                         // currentRow tracks the index of the article that was just appended. It
                         // starts at the receipt's article count before anything is added, and
                         // moves forward only for rows that are actually added. If the receipt
@@ -268,7 +268,7 @@ namespace Dradario.Isupos.Client.Base.Modules.Orders
                             Cashier.DS.CurrentReceipt.Discount.Add(new ArticleDiscountEntry
                             {
                                 ArticleRefs = new List<string>() { receipt.Articles[currentRow].ArticleGuid },
-                                DiscountType = DiscountType.ArticleDiscount,
+                                DiscountType = DiscountType.Amount,
                                 Quantity = receipt.Articles[currentRow].Quantity,
                                 OrginalAmount = (row.TotalAmountInclVatInclDiscount ?? 0) + (row.TotalDiscountAmount ?? 0),
                                 Value = row.TotalDiscountAmount ?? 0,
@@ -302,7 +302,7 @@ namespace Dradario.Isupos.Client.Base.Modules.Orders
                 {
                     Cashier.GetCurrentReceipt().Discount.Add(new V3OrderDiscountEntry
                     {
-                        DiscountType = DiscountType.TotalDiscount,
+                        DiscountType = DiscountType.Percent,
                         Name = string.Format($"{Manager.Tr("Bokning")} {order.OrderNumber} {order.OrderDiscountPercent:0.##}% {Manager.Tr("rabatt")}"),
                         Value = order.OrderDiscountPercent.Value,
                         Note = "",

@@ -285,7 +285,7 @@ namespace Dradario.Isupos.Client.Base.Modules.Orders
                         // The discount is tied to this row by its guid, so it follows the row
                         // rather than any other row of the same article number.
                         newRowDiscount.ArticleRefs = new List<string> { receipt.Articles[nonAccumulatedIndex].ArticleGuid };
-                        newRowDiscount.DiscountType = DiscountType.ArticleDiscounts;
+                        newRowDiscount.DiscountType = DiscountType.Amount;
                         newRowDiscount.Quantity = receipt.Articles[nonAccumulatedIndex].Quantity;
                         newRowDiscount.OrginalAmount = orderArticle.RowSum + orderArticle.Discount;
                         newRowDiscount.Value = orderArticle.Discount;
@@ -318,7 +318,7 @@ namespace Dradario.Isupos.Client.Base.Modules.Orders
                     List<DiscountEntry> discounts = Cashier.GetCurrentReceipt().Discount;
                     V3OrderDiscountEntry newTotRowDiscount = new V3OrderDiscountEntry
                     {
-                        DiscountType = DiscountType.ArticleSetsRecipient,
+                        DiscountType = DiscountType.Percent,
                         Name = string.Format(string.Format("{0} {1} {2:0.##}% {3}", Tr("Order"), order.OrderNumber, order.Discount, Tr("rabatt"))),
                         Value = order.Discount,
                         Note = "",

@@ -57,7 +57,7 @@ namespace Dradario.Isupos.Client.Base.Modules.AggregatedOrder
             // Only percentage discounts of entry type Entry are summed. Example: 5% and 10% give
             // 15. An empty discount list gives 0, and fixed discounts are not carried in this
             // field.
-            aggOrder.PercentDiscount = receipt.Discount.Where( e => e.DiscountType == DiscountType.PercentageDiscount && e.EntryType == DiscountEntryType.Entry ).Sum( e => e.Value );
+            aggOrder.PercentDiscount = receipt.Discount.Where( e => e.DiscountType == DiscountType.Percent && e.EntryType == DiscountEntryType.Entry ).Sum( e => e.Value );
             aggOrder.TableMarker = receipt.TableMarker;
 
             return aggOrder;
@@ -250,7 +250,7 @@ namespace Dradario.Isupos.Client.Base.Modules.AggregatedOrder
             {
                 receiptEntry.Discount.Add( new ReceiptDiscountEntry()
                 {
-                    DiscountType = DiscountType.PercentageDiscount,
+                    DiscountType = DiscountType.Percent,
                     Value = order.PercentDiscount.Value,
                     Name = string.Format( "Rabatt på kvitto {0:0.##}%", order.PercentDiscount.Value ),
                     Note = "",
@@ -342,7 +342,7 @@ namespace Dradario.Isupos.Client.Base.Modules.AggregatedOrder
                     AllowAutoRemove = false,
                     ArticleNumber = rArtEntry.ArticleNumber,
                     ArticleRefs = new List<string>() { rArtEntry.ArticleGuid },
-                    DiscountType = oDiscount.DiscountType == FenviFen.Discount.DiscountType.FixedDiscount ? Data.Receipt.DiscountType.FixedDiscount : Data.Receipt.DiscountType.PercentageDiscount,
+                    DiscountType = oDiscount.DiscountType == FenviFen.Discount.DiscountType.FixedDiscount ? Data.Receipt.DiscountType.FixedDiscount : Data.Receipt.DiscountType.Percent,
                     InsuranceDiscount = false,
                     Name = oDiscount.Description != null ? oDiscount.Description : "Rabatt",
                     NonAccumulativeArticle = rArtEntry.NonAccumulative,

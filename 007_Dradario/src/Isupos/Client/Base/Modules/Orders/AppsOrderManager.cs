@@ -469,7 +469,7 @@ namespace Dradario.Isupos.Client.Base.Modules.Orders
 								ArticleRefs = new List<string>() {
 										receipt.Articles[newArticlesPos].ArticleGuid
 									},
-								DiscountType = DiscountType.ARTICLE,
+								DiscountType = DiscountType.Amount,
 								OrginalAmount = orderArticle.RetailPrice,
 								Value = orderArticle.Discount / orderArticle.Quantity,
 								ArticleNumber = receipt.Articles[newArticlesPos].ArticleNumber,
@@ -488,7 +488,7 @@ namespace Dradario.Isupos.Client.Base.Modules.Orders
 				{
 					Cashier.GetCurrentReceipt().Discount.Add(new V3OrderDiscountEntry()
 					{
-						DiscountType = DiscountType.ORDER,
+						DiscountType = DiscountType.Percent,
 						Name = $"{Translation.Manager.Tr("Order")} {order.OrderNumber} {order.Discount:0.##}% {Translation.Manager.Tr("rabatt")}",
 						Value = order.Discount,
 						Note = "",
@@ -527,7 +527,7 @@ namespace Dradario.Isupos.Client.Base.Modules.Orders
 			{
 				// Any exception from the PUT is logged and reported as false, so callers can cache
 				// the close and send it again.
-				await new RestApiClient<V3OrderCloseEntry, object>(requestUrl, auth, useVersionUrlEndings: true, isWebApiCore: true, isV3Api: true).Put(order);
+				await new RestApiClient<V3OrderCloseEntry, object>(requestUrl, auth, true, true, true).Put(order);
 				result = true;
 			}
 			catch (Exception e)

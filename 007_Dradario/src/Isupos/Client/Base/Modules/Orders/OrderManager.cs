@@ -33,7 +33,7 @@ namespace Dradario.Isupos.Client.Base.Modules.Orders
         protected string OrderGuid { get; set; }
 
         /// <summary>The central server's address (setting CentralServiceUrl) without a trailing slash.</summary>
-        protected static string ServerUrl => (Cashier.GetSettingString("CentralServiceUrl") ?? "").TrimEnd('/');
+        protected string ServerUrl => (Cashier.GetSettingString("CentralServiceUrl") ?? "").TrimEnd('/');
 
         /// <summary>The customer of an order as the customer register knows it, or null.</summary>
         protected CustomerEntry GetCustomer(string customerNumber)

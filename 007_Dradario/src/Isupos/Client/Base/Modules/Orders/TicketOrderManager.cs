@@ -211,7 +211,7 @@ namespace Dradario.Isupos.Client.Base.Modules.Orders
 							discounts.Add(new ArticleDiscountEntry()
 							{
 								ArticleRefs = new List<string>() { receipt.Articles[existingArticles].ArticleGuid },
-								DiscountType = DiscountType.ARTICLE,
+								DiscountType = DiscountType.Amount,
 								Quantity = receipt.Articles[existingArticles].Quantity,
 								OrginalAmount = row.TotalAmountInclVatInclDiscount.GetValueOrDefault() + row.TotalDiscountAmount.GetValueOrDefault(),
 								Value = row.TotalDiscountAmount.GetValueOrDefault(),
@@ -246,7 +246,7 @@ namespace Dradario.Isupos.Client.Base.Modules.Orders
 					discounts.Add(
 					new V3OrderDiscountEntry()
 					{
-						DiscountType = DiscountType.V3_ORDER,
+						DiscountType = DiscountType.Percent,
 						Name = string.Format(Manager.Tr("Biljettbokning") + " {0} {1:0.##}% " + Manager.Tr("rabatt"), order.OrderNumber, order.OrderDiscountPercent),
 						Value = order.OrderDiscountPercent.Value,
 						Note = "",
