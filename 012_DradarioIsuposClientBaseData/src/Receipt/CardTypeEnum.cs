@@ -9,6 +9,8 @@ namespace Dradario.Isupos.Client.Base.Data.Receipt
         Gift,
         Prepay,
         None,
-        CashRefundSlip
+        CashRefundSlip,
+        /// <summary>National health card shown on a row (no card data is kept for it).</summary>
+        NationalHealth
     }
 }

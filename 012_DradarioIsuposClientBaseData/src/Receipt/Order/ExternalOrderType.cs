@@ -12,6 +12,15 @@ namespace Dradario.Isupos.Client.Base.Data.Receipt.Order
         HubOrder,
         ServiceOrder,
         Nortic,
-        Fortnox
+        Fortnox,
+        // Where a ServeIT order was placed (the shared table order keeps it as its origin).
+        Kiosk,
+        LiquorMenu,
+        Mobile,
+        PreOrder,
+        Web,
+        ConnectecCashier,
+        Subscription,
+        FormMenu
     }
 }

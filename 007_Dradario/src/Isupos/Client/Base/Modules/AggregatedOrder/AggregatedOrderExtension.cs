@@ -1,6 +1,4 @@
 using System;
-using Dradario.Isupos.Client.Base.Wpf;
-using FenviFen.ObjMng;
 
 namespace Dradario.Isupos.Client.Base.Modules.AggregatedOrder
 {

@@ -7,7 +7,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Dradario.Isupos.Client.Base.Data.Receipt;
 using Dradario.Isupos.Client.Base.Data.WebAPI.AggregatedOrders;
-using Dradario.Isupos.Client.Base.Data.WebAPI.Baxi.Models;
 using FenviFen.AggregatedOrders;
 using ralveRex.Lib.Std.Integrations.PaymentMethods.SoldatixBnpl;
 using ralveRex.Lib.Std.RestApiClient;
@@ -402,10 +401,10 @@ namespace Dradario.Isupos.Client.Base.Modules.AggregatedOrder
             
             order.SetBookedPayments(bookedPayments.Select(s => new BookedPaymentData(
                 s.Id, 
-                s.PaymentType, 
+                (BookedPaymentData.PaymentTypes)s.PaymentType, 
                 s.OrderReference,
-                s.OrderReferenceType, 
-                s.State,
+                (BookedPaymentData.OrderReferenceTypes)s.OrderReferenceType, 
+                (BookedPaymentData.States)s.State,
                 s.Amount,
                 s.CurrencyCode,
                 s.CreatedTime, 

@@ -44,7 +44,7 @@ namespace Dradario.Isupos.Client.Base.Modules.AggregatedOrder
             aggOrder.Guid = receipt.AggregatedOrderId;
             // Records which user and which till last changed the order, so other tills can show
             // it.
-            aggOrder.LastUpdatedBy = Cashier.DS.CurrentUser.Fullname + " - " + Dradario.Bribera.Translation.Manager.Tr( "Kassa" ) + " " + Settings.Legal.CashierNumber;
+            aggOrder.LastUpdatedBy = Cashier.DS.CurrentUser.Fullname + " - " + Dradario.Bribera.Translation.Manager.Tr( "Kassa" ) + " " + Cashier.Legal.CashierNumber;
             // Clearing the lock releases the order for other tills when it is written back.
             aggOrder.LockedBy = null;
             aggOrder.AggregatedOrderState = AggregatedOrderState.Active;
@@ -57,7 +57,7 @@ namespace Dradario.Isupos.Client.Base.Modules.AggregatedOrder
             // Only percentage discounts of entry type Entry are summed. Example: 5% and 10% give
             // 15. An empty discount list gives 0, and fixed discounts are not carried in this
             // field.
-            aggOrder.PercentDiscount = receipt.Discount.Where( e => e.DiscountType == DiscountType.Percent && e.EntryType == DiscountEntryType.Entry ).Sum( e => e.Value );
+            aggOrder.PercentDiscount = receipt.Discount.Where( e => e.DiscountType == DiscountType.Percent && e.EntryType == DiscountEntryType.Receipt ).Sum( e => e.Value );
             aggOrder.TableMarker = receipt.TableMarker;
 
             return aggOrder;
@@ -270,7 +270,7 @@ namespace Dradario.Isupos.Client.Base.Modules.AggregatedOrder
             // a ServiceFee.
             if( Cashier.GetSetting<bool>( "AllowServiceRepairVat", false ) )
             {
-                if( receiptEntry.Articles?.Count( e => e.ArticleType == ArticleTypeEnum.ServiceFee ) > 0 )
+                if( receiptEntry.Articles?.Count( e => e.ArticleType == ArticleTypeEnum.Service ) > 0 )
                 {
                     receiptEntry.DoServiceRepair();
                 }
@@ -342,7 +342,7 @@ namespace Dradario.Isupos.Client.Base.Modules.AggregatedOrder
                     AllowAutoRemove = false,
                     ArticleNumber = rArtEntry.ArticleNumber,
                     ArticleRefs = new List<string>() { rArtEntry.ArticleGuid },
-                    DiscountType = oDiscount.DiscountType == FenviFen.Discount.DiscountType.FixedDiscount ? Data.Receipt.DiscountType.FixedDiscount : Data.Receipt.DiscountType.Percent,
+                    DiscountType = oDiscount.DiscountType == FenviFen.Discount.DiscountType.FixedDiscount ? Data.Receipt.DiscountType.Amount : Data.Receipt.DiscountType.Percent,
                     InsuranceDiscount = false,
                     Name = oDiscount.Description != null ? oDiscount.Description : "Rabatt",
                     NonAccumulativeArticle = rArtEntry.NonAccumulative,

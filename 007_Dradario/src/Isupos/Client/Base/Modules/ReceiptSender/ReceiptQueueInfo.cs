@@ -1,10 +1,8 @@
 using Dradario.Isupos.Client.Base.Data.Receipt;
 using Dradario.Isupos.CentralAPI.ReceiptApi;
-using FenviFen.Receipt;
 using log4net;
 using Newtonsoft.Json;
 using System;
-using static Dradario.Isupos.res.LanguageEnums;
 
 namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
 {

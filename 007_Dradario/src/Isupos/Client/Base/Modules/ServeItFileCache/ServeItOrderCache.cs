@@ -3,7 +3,6 @@ using Dradario.Isupos.Client.Base.Data.Order.v2;
 using Dradario.Isupos.Client.Base.Data.Receipt;
 using Dradario.Isupos.Client.Base.Data.User;
 using Dradario.Isupos.Client.Base.Data.Order.v2;
-using FenviFen.Receipt;
 using Dradario.Isupos.Data;
 using log4net;
 using Newtonsoft.Json;

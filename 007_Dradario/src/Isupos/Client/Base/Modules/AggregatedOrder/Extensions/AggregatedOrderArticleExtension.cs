@@ -17,7 +17,7 @@ namespace Dradario.Isupos.Client.Base.Modules.AggregatedOrder.Extensions
         {
             if (me.AggregatedOrderArticleDiscounts == null)
                 me.AggregatedOrderArticleDiscounts = new List<AggregatedOrderArticleDiscount>();
-            foreach (var discount in discounts.Where(e => e.EntryType == DiscountEntryType.Discount))
+            foreach (var discount in discounts.Where(e => e.EntryType == DiscountEntryType.Article))
             {
                 me.AggregatedOrderArticleDiscounts.Add(new AggregatedOrderArticleDiscount()
                 {
