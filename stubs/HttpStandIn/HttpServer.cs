@@ -14,6 +14,9 @@ namespace StandIns
     {
         public delegate (int Status, string Body) Handler(string method, string path, string body, HttpListenerRequest request);
 
+        /// <summary>Headers a handler adds to the answer it is giving (set while it runs, on its thread).</summary>
+        [ThreadStatic] public static System.Collections.Generic.Dictionary<string, string> AnswerHeaders;
+
         private readonly HttpListener _listener = new HttpListener();
         private readonly Handler _handler;
 
@@ -49,8 +52,11 @@ namespace StandIns
             using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
                 body = reader.ReadToEnd();
             (int status, string answer) result;
+            AnswerHeaders = new System.Collections.Generic.Dictionary<string, string>();
             try { result = _handler(ctx.Request.HttpMethod, ctx.Request.Url.AbsolutePath, body, ctx.Request); }
             catch (Exception e) { result = (500, e.Message); }
+            foreach (var header in AnswerHeaders)
+                ctx.Response.Headers[header.Key] = header.Value;
             ctx.Response.StatusCode = result.status;
             ctx.Response.ContentType = "application/json";
             var bytes = Encoding.UTF8.GetBytes(result.answer ?? "");
