@@ -57,9 +57,9 @@ namespace Tests
             public void AddName(string name) { }
             public void AddGovernmentId(string governmentId) { }
             public void AddPhoneNumber(string phoneNumber) { }
-            List<(string id, string name, string amount)> _methods;
-            public void AddPaymentOptions(List<(string id, string name, string amount)> methods) => _methods = methods;
-            public (PaymentFormAction formAction, string methodId) ShowDialogFormAction() => (PaymentFormAction.ContinueWithPayment, _methods[1].id);
+            List<(string methodName, string creditLimit, string availableAmount)> _methods;
+            public void AddPaymentOptions(List<(string methodName, string creditLimit, string availableAmount)> methods) => _methods = methods;
+            public (PaymentFormAction action, string paymentMethodNameId) ShowDialogFormAction() => (PaymentFormAction.ContinueWithPayment, _methods[1].methodName);
         }
 
         [Fact]

@@ -11,7 +11,7 @@ namespace ResursBankPayments.Interfaces
         void AddName(string name);
         void AddGovernmentId(string governmentId);
         void AddPhoneNumber(string phoneNumber);
-        (PaymentFormAction formAction, string methodId) ShowDialogFormAction();
-        void AddPaymentOptions(List<(string id, string name, string amount)> methods);
+        (PaymentFormAction action, string paymentMethodNameId) ShowDialogFormAction();
+        void AddPaymentOptions(List<(string methodName, string creditLimit, string availableAmount)> methods);
     }
 }

@@ -16,7 +16,6 @@ using System.Windows.Threading;
 using Dradario.Isupos.Client.Base.Data.WebAPI;
 using Dradario.Isupos.CentralAPI.WebAPI;
 using Dradario.Isupos.Client.Base.Modules.AggregatedOrder;
-using Dradario.Isupos.Client.Base.Modules.ExternalPayments.Pax;
 using Dradario.Isupos.Client.Base.Modules.ExternalPayments.Swish;
 using Dradario.Isupos.Client.Base.Modules.ExternalPayments.SoldatixBnpl;
 using Dradario.Isupos.CentralAPI.WebAPI.Smpnn;
@@ -28,14 +27,11 @@ using Dradario.Isupos.CentralAPI.WebAPI.ServeIT;
 using Dradario.Isupos.CentralAPI.WebAPI.ServeIT.Entities;
 using Dradario.Isupos.Client.Base.Modules;
 using Dradario.Isupos.Client.Base.Modules.BabsCreditCardPayment;
-using Dradario.Isupos.Client.Base.Modules.ExternalPayments.Pax.Settings.Status;
 using ResursBankPayments.Models;
 using ralveRex.Lib.Std.Integrations.PaymentMethods.SoldatixBnpl.Models;
 using Dradario.Isupos.CentralAPI.WebAPI.Leasing;
-using IsuposCashGuardModule.Service;
 using Dradario.Isupos.Client.Base.Modules.ExternalPayments.MonetPlus;
 using Dradario.Isupos.Client.Base.Data;
-using Dradario.Isupos.Client.Base.Modules.RetransmitPayment;
 
 namespace Dradario.Isupos.Client.Base
 {

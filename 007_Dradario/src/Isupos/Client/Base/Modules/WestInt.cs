@@ -5,25 +5,15 @@ using System.Reflection;
 using System.Linq;
 
 using log4net;
-using ralveRex.Lib.Std.Common;
-using ralveRex.Lib.Std.Receipt;
-using ralveRex.Lib.Std.Card;
-using ralveRex.Lib.Std.Data.SettingsManager;
 using ralveRex.Lib.Std.Data;
-using ralveRex.Lib.Std.Data.Database;
-using ralveRex.Lib.Std.Data.Client.LocalConfiguration;
 using ralveRex.Lib.Std.Data.ApiModels.EndOfDayReports;
 
 using Dradario.Isupos.Client.ReceiptPrinting;
 using Dradario.Isupos.Client.Base.Data.Receipt;
-using Dradario.Isupos.Client.Base.Modules.VAT;
 using Dradario.Isupos.Client.Base.Modules.EMV;
 using Dradario.Isupos.CentralAPI;
 using Dradario.Isupos.CentralAPI.Model;
 using Newtonsoft.Json;
-using AndroidSync;
-using Dradario.Isupos.Client.UIManager;
-using LorbeDor.StarPrint.Configuration;
 using Dradario.Bribera.BelnoBexLib;
 using Dradario.Bribera.BelnoBexLib.DataModel;
 namespace Dradario.Isupos.Client.Base.Modules

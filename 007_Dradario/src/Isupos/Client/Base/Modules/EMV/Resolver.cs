@@ -1,6 +1,4 @@
 using Dradario.Isupos.Client.Base.Data.Receipt;
-using Dradario.Isupos.Cb.CC;
-using Dradario.Isupos.Cb.CC.Data;
 using log4net;
 using System;
 using System.Collections.Generic;

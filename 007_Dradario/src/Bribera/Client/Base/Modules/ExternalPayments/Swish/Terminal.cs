@@ -2,7 +2,6 @@ using log4net;
 using Newtonsoft.Json;
 using System.Reflection;
 using System.Windows.Forms;
-using ralveRex.Lib.Std.Extensions;
 using ralveRex.Lib.Std.Integrations.PaymentMethods.Swish;
 using ralveRex.Lib.Std.Integrations.PaymentMethods.Swish.Models;
 

@@ -12,7 +12,6 @@ using System.Windows.Forms;
 using ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.MonetPlus;
 using ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.MonetPlus.Helper;
 using ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.MonetPlus.Models;
-using static Dradario.Isupos.Client.Base.Manager;
 using static Dradario.Bribera.Translation.Manager;
 
 namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.MonetPlus

@@ -5,6 +5,8 @@ using System.Threading.Tasks;
 
 namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.SoldatixBnpl
 {
+    using AggregatedOrder = Dradario.Isupos.Client.Base.Data.WebAPI.AggregatedOrders.AggregatedOrder;
+
     /// <summary>
     /// Allows one transaction at a time per instance and holds the till lock while it runs.
     /// </summary>

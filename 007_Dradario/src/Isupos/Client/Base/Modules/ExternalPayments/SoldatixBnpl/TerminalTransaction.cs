@@ -8,6 +8,8 @@ using ralveRex.Lib.Std.RestApiClient;
 
 namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.SoldatixBnpl
 {
+    using AggregatedOrder = Dradario.Isupos.Client.Base.Data.WebAPI.AggregatedOrders.AggregatedOrder;
+
     public abstract class TerminalTransaction : IDisposable
     {
         protected static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod()?.DeclaringType);

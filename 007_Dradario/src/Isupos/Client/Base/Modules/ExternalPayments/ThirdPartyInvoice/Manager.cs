@@ -1,4 +1,3 @@
-using FenviFen.ExtensionMethods;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;

@@ -1,4 +1,3 @@
-using FenviFen.ExtensionMethods;
 using log4net;
 using System.Reflection;
 

@@ -9,7 +9,6 @@ using Dradario.Bribera.Translation;
 using CefSharp;
 using CefSharp.WinForms;
 using log4net;
-using MicroFentelor.Receipt;
 
 namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.Vipps
 {

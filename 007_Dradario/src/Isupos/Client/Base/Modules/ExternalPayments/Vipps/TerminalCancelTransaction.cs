@@ -1,6 +1,5 @@
 using System.Reflection;
 using System.Threading.Tasks;
-using Dradario.Isupos.Client.Base.Gui;
 using log4net;
 using Dradario.Bribera.Translation;
 using ralveRex.Lib.Std.Integrations.PaymentMethods.Vipps;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using Dradario.Isupos.Client.Base.Data.WebAPI.Invoices;
-using FenviFen.ExtensionMethods;
 using System.Reflection;
 
 namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.ThirdPartyInvoice.InvoiceSender

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 
-using FenviFen.ExtensionMethods;
 using Dradario.Isupos.Client.Base.Data.WebAPI.Invoices;
 using System.Reflection;
 using log4net;

@@ -1,5 +1,4 @@
 using Dradario.Isupos.Client.Base.Data.WebAPI.Invoices;
-using FenviFen.ExtensionMethods;
 using log4net;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using Dradario.Isupos.UiManager.Gui;
-using Dradario.Isupos.UiManager.Utils;
 using ResursBankPayments;
 using ResursBankPayments.Interfaces;
 using System;
