@@ -442,7 +442,7 @@ namespace Dradario.Isupos.Client.Base
                         }
                         // The booked amount from the service replaces the receipt amount. A
                         // merchant copy of the receipt is requested.
-                        if (transactionResult.PaymentResult.State == BookedPayment.States.Booked)
+                        if (transactionResult.PaymentResult.State == BookedPayment.States.Done)
                         {
                             payment.Amount = transactionResult.PaymentResult.Payment.Amount;
                             payment.SoldatixBnplPayment = transactionResult.PaymentResult.Payment;

@@ -1337,7 +1337,7 @@ namespace Dradario.Isupos.Client.Base.Modules
 			// told and no terminal call is made.
 			if (string.IsNullOrWhiteSpace(belrirex.LastInternalReference) == true)
 			{
-				Cashier.UI.AlertThem(Tr.Tr("Det går inte att makulera något tidigare köp, eftersom det inte har varit något tidigare köp sedan omstart av kassan."), Tr.Tr("Makulering omöjlig"), Dradario.Isupos.Client.Base.MessageIcon.None, false);
+				Cashier.UI.AlertThem(Tr.Tr("Det går inte att makulera något tidigare köp, eftersom det inte har varit något tidigare köp sedan omstart av kassan."), Tr.Tr("Makulering omöjlig"), MessageIcon.None, false);
 				return;
 			}
 			lock (DavyJonesLocker)

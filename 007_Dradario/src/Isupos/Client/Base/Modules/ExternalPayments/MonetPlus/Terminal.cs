@@ -12,6 +12,7 @@ using System.Windows.Forms;
 using ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.MonetPlus;
 using ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.MonetPlus.Helper;
 using ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.MonetPlus.Models;
+using TransactionType = ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.MonetPlus.Models.TransactionType;
 using static Dradario.Bribera.Translation.Manager;
 
 namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.MonetPlus
