@@ -1190,7 +1190,7 @@ namespace Dradario.Isupos.Client.Base
       Dradario.Isupos.Client.Resources.Base.Culture = culture;
       Thread.CurrentThread.CurrentCulture = culture;
 
-      Util.Language = LocaleManager.Language;
+      Dradario.Isupos.CentralAPI.Util.Language = LocaleManager.Language;
       Cashier.DS = this._datastore;
       Cashier.CB = this._controlBox;
     }

@@ -97,12 +97,12 @@ namespace Dradario.Isupos.Client.Base
                         // Exchange is negated for the request. For example, 50 in change is asked
                         // for as -50.
                         var askPaymentStatus = CashGuard.AskPayout(-currentReceipt.Exchange);
-                        if (askPaymentStatus.Status == CashGuardStatusEnum.NotEnoughFunds)
+                        if (askPaymentStatus.Status == CashGuardStatusEnum.MissingMeans)
                         {
                             MessageBox.Show(string.Format(Manager.Tr("Det saknas medel i CashGuard för att kunna betala ut {0:C}"), askPaymentStatus.MissingAmount));
                             return;
                         }
-                        else if (askPaymentStatus.Status == CashGuardStatusEnum.Error || askPaymentStatus.Status == CashGuardStatusEnum.Timeout)
+                        else if (askPaymentStatus.Status == CashGuardStatusEnum.Error)
                         {
                             MessageBox.Show(Manager.Tr("Meddelande från CashGuard") + ": " + askPaymentStatus.Message);
                             return;
@@ -111,12 +111,12 @@ namespace Dradario.Isupos.Client.Base
                     else if (currentReceipt.PaymentCashAmount < 0)
                     {
                         var askPaymentStatus = CashGuard.AskPayout(Convert.ToDecimal(currentReceipt.PaymentCashAmount));
-                        if (askPaymentStatus.Status == CashGuardStatusEnum.NotEnoughFunds)
+                        if (askPaymentStatus.Status == CashGuardStatusEnum.MissingMeans)
                         {
                             MessageBox.Show(string.Format("Det saknas medel i CashGuard för att kunna betala ut {0:C}", askPaymentStatus.MissingAmount));
                             return;
                         }
-                        else if (askPaymentStatus.Status == CashGuardStatusEnum.Error || askPaymentStatus.Status == CashGuardStatusEnum.Timeout)
+                        else if (askPaymentStatus.Status == CashGuardStatusEnum.Error)
                         {
                             MessageBox.Show(Manager.Tr("Meddelande från CashGuard") + ": " + askPaymentStatus.Message);
                             return;
@@ -124,10 +124,10 @@ namespace Dradario.Isupos.Client.Base
                     }
                     else
                     {
-                        // A zero request still goes to the cash machine, so an error or timeout
+                        // A zero request still goes to the cash machine, so an error
                         // blocks checkout even when nothing is paid out.
                         var askPaymentStatus = CashGuard.AskPayout(0);
-                        if (askPaymentStatus.Status == CashGuardStatusEnum.Error || askPaymentStatus.Status == CashGuardStatusEnum.Timeout)
+                        if (askPaymentStatus.Status == CashGuardStatusEnum.Error)
                         {
                             MessageBox.Show(string.Format(Manager.Tr("Det saknas medel i CashGuard för att kunna betala ut {0:C}"), askPaymentStatus.MissingAmount));
                             return;
@@ -192,7 +192,7 @@ namespace Dradario.Isupos.Client.Base
                         // A failed settlement only shows a message. The receipt is still completed
                         // below.
                         var paymentStatus = CashGuard.Pay(cashReciptSum, "n/a");
-                        if (paymentStatus.Status != global::Dradario.Bribera.Client.Component.CashGuard.PaymentStatusEnum.Completed)
+                        if (paymentStatus.Status != global::Dradario.Bribera.Client.Component.CashGuard.PaymentStatusEnum.Ok)
                         {
                             MessageBox.Show(Manager.Tr("Meddelande från CashGuard") + ": " + paymentStatus.Message);
                         }
@@ -202,7 +202,7 @@ namespace Dradario.Isupos.Client.Base
                     if (currentReceipt.Exchange > 0 && CashGuard != null && currentReceipt.PaymentCashAmount == 0)
                     {
                         var paymentStatus = CashGuard.Pay(-1 * currentReceipt.Exchange, "n/a");
-                        if (paymentStatus.Status != global::Dradario.Bribera.Client.Component.CashGuard.PaymentStatusEnum.Completed)
+                        if (paymentStatus.Status != global::Dradario.Bribera.Client.Component.CashGuard.PaymentStatusEnum.Ok)
                         {
                             MessageBox.Show(Manager.Tr("Meddelande från CashGuard") + ": " + paymentStatus.Message);
                         }

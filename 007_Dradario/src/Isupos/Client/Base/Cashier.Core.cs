@@ -87,7 +87,7 @@ namespace Dradario.Isupos.Client.Base
         }
 
         /// <summary>The stored value of a setting, or the default when it is unset or of another type.</summary>
-        public static T GetSetting<T>(string key, T defaultValue)
+        public static T GetSetting<T>(string key, T defaultValue = default(T))
         {
             object value = GetSetting(key);
             if (value is T t)
@@ -334,7 +334,7 @@ namespace Dradario.Isupos.Client.Base
         private static SortedDictionary<decimal, decimal> VatAmounts(Data.Receipt.ReceiptEntry receipt)
         {
             var vat = new SortedDictionary<decimal, decimal>();
-            foreach (decimal rate in receipt.VirtualArticleList.Select(a => a.VAT).Distinct())
+            foreach (decimal rate in receipt.VirtualArticleList.Select(a => a.Vat).Distinct())
                 vat[rate] = receipt.TotalVatForVat(rate);
             return vat;
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Printing;
 using Dradario.Isupos.Client.Base.Data.Extensions;
 using Dradario.Isupos.Client.Base.Data.WebAPI.Receipts;
 using Dradario.Isupos.Client.Base.Modules;

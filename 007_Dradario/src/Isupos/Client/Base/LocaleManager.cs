@@ -61,7 +61,7 @@ namespace Dradario.Isupos.Client.Base
         public static bool IsLegalAge(string governmentId)
         {
             string id = new string((governmentId ?? "").Where(char.IsDigit).ToArray());
-            DateTime birthdate;
+            DateTime birthdate = DateTime.MaxValue;
             bool parsed;
             if (IsNorway)
                 parsed = id.Length >= 6 && DateTime.TryParseExact(id.Substring(0, 6), "ddMMyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out birthdate);
