@@ -18,6 +18,11 @@ namespace Dradario.Isupos.Client.Base.Data.Article
         ArticleSet = 10,
         CashRefundSlip = 11,
         GoodsWithAccumulation = 12,
+        // Names the report generator also switches on (Modules/ReportGenerator.cs).
+        Article = 13,
+        MarginProfitArticle = 14,
+        NegativeMarginProfitArticle = 15,
+        NoArticle = 16,
         Undefined = 99
     }
 }

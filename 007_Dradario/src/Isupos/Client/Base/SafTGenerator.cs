@@ -206,15 +206,15 @@ namespace Dradario.Isupos.Client.Base
                 // event.
                 switch (saftEvent.eventType = entry.EventType.ToString())
                 {
-                    case nameof(LorbeDorEventType.ReceiptNo):
+                    case nameof(LorbeDorEventType.SalesReceipt):
                         saftEvent.transID = entry.TransactionID;
                         ParseReceipt(articles, transactions, groups, discounts, raises, roundings, payments, ticketLines, entry.EventType, entry.TransactionID);
                         break;
-                    case nameof(LorbeDorEventType.CreditNoteNo):
+                    case nameof(LorbeDorEventType.ReturnReceipt):
                         saftEvent.transID = entry.TransactionID;
                         ParseReceipt(articles, transactions, groups, discounts, raises, roundings, payments, ticketLines, entry.EventType, entry.TransactionID);
                         break;
-                    case nameof(LorbeDorEventType.XReportNo):
+                    case nameof(LorbeDorEventType.XReport):
                         // If report data is missing, the event is still exported, only without a
                         // report.
                         if (entry.ReportData == null)
@@ -238,7 +238,7 @@ namespace Dradario.Isupos.Client.Base
                         }
 
                         break;
-                    case nameof(LorbeDorEventType.ZReportNo):
+                    case nameof(LorbeDorEventType.ZReport):
                         // When no JSON was stored, the report is rebuilt from the stored EOD
                         // report and its receipt range.
                         if (string.IsNullOrWhiteSpace(entry.ReportData.JsonReport))
@@ -498,18 +498,14 @@ namespace Dradario.Isupos.Client.Base
                     // one basic.
                     case ReceiptPaymentEnum.Cash: paymentType = payment.PaymentType.ToString(); predefined = "12001"; paymentDescription = paymentType; break;
                     case ReceiptPaymentEnum.Check: paymentType = payment.PaymentType.ToString(); predefined = "12999"; paymentDescription = paymentType; break;
-                    case ReceiptPaymentEnum.PaymentOwn0: paymentType = payment.PaymentType.ToString(); predefined = "12999"; paymentDescription = paymentType; break;
-                    case ReceiptPaymentEnum.PaymentOwn1: paymentType = payment.PaymentType.ToString(); predefined = "12999"; paymentDescription = paymentType; break;
-                    case ReceiptPaymentEnum.PaymentOwn2: paymentType = payment.PaymentType.ToString(); predefined = "12999"; paymentDescription = paymentType; break;
-                    case ReceiptPaymentEnum.Card: paymentType = "Card"; predefined = "12002"; paymentDescription = paymentType; break;
-                    case ReceiptPaymentEnum.OwnGiftcard: paymentType = "OwnGiftcard"; predefined = "12005"; paymentDescription = "Own giftcard"; break;
-                    case ReceiptPaymentEnum.OtherGiftcard: paymentType = "OtherGiftcard"; predefined = "12005"; paymentDescription = "Other giftcard"; break;
+                    case ReceiptPaymentEnum.CreditCard: paymentType = "Card"; predefined = "12002"; paymentDescription = paymentType; break;
+                    case ReceiptPaymentEnum.InternalGiftCard: paymentType = "OwnGiftcard"; predefined = "12005"; paymentDescription = "Own giftcard"; break;
+                    case ReceiptPaymentEnum.ExternalGiftCard: paymentType = "OtherGiftcard"; predefined = "12005"; paymentDescription = "Other giftcard"; break;
                     case ReceiptPaymentEnum.CashRefundSlip: paymentType = "CashRefundSlip"; predefined = "12005"; paymentDescription = "Voucher"; break;
-                    case ReceiptPaymentEnum.PaymentOwnXml1: paymentType = receipt.PaymentCheckAlias; predefined = "12999"; paymentDescription = paymentType; break;
-                    case ReceiptPaymentEnum.PaymentOwnXml2: paymentType = receipt.PaymentOwn0Alias; predefined = "12999"; paymentDescription = paymentType; break;
-                    case ReceiptPaymentEnum.PaymentOwnXml3: paymentType = receipt.PaymentOwn1Alias; predefined = "12999"; paymentDescription = paymentType; break;
-                    case ReceiptPaymentEnum.PaymentOwnXml4: paymentType = receipt.PaymentOwn2Alias; predefined = "12999"; paymentDescription = paymentType; break;
-                    case ReceiptPaymentEnum.PaymentOwnXml5: paymentType = receipt.PaymentOwn3Alias; predefined = "12999"; paymentDescription = paymentType;break;
+                    case ReceiptPaymentEnum.Own0: paymentType = receipt.PaymentOwn0Alias; predefined = "12999"; paymentDescription = paymentType; break;
+                    case ReceiptPaymentEnum.Own1: paymentType = receipt.PaymentOwn1Alias; predefined = "12999"; paymentDescription = paymentType; break;
+                    case ReceiptPaymentEnum.Own2: paymentType = receipt.PaymentOwn2Alias; predefined = "12999"; paymentDescription = paymentType; break;
+                    case ReceiptPaymentEnum.Own3: paymentType = receipt.PaymentOwn3Alias; predefined = "12999"; paymentDescription = paymentType;break;
                 }
 
                 // Each payment type is registered as a basic of type 12 the first time it appears.
@@ -565,10 +561,10 @@ namespace Dradario.Isupos.Client.Base
 
                 // Every event type other than ReceiptNo is treated as a return. This method is
                 // only reached from the ReceiptNo and CreditNoteNo cases.
-                string lineType = eventType == LorbeDorEventType.ReceiptNo ? "ArticleSale" : "ArticleReturn";
+                string lineType = eventType == LorbeDorEventType.SalesReceipt ? "ArticleSale" : "ArticleReturn";
                 if (ticketLines.Count(e => e.basicID == lineType) == 0)
                 {
-                    string description = eventType == LorbeDorEventType.ReceiptNo ? "Article Sale" : "Article Return";
+                    string description = eventType == LorbeDorEventType.SalesReceipt ? "Article Sale" : "Article Return";
                     ticketLines.Add(new auditfileCompanyBasic { basicDesc = description, basicID = lineType, basicType = 5.ToString("00") });
                 }
 
@@ -833,18 +829,14 @@ namespace Dradario.Isupos.Client.Base
                     {
                         case ReceiptPaymentEnum.Cash: paymentType = payment.PaymentType.ToString(); break;
                         case ReceiptPaymentEnum.Check: paymentType = payment.PaymentType.ToString(); break;
-                        case ReceiptPaymentEnum.PaymentOwn0: paymentType = payment.PaymentType.ToString(); break;
-                        case ReceiptPaymentEnum.PaymentOwn1: paymentType = payment.PaymentType.ToString(); break;
-                        case ReceiptPaymentEnum.PaymentOwn2: paymentType = payment.PaymentType.ToString(); break;
-                        case ReceiptPaymentEnum.Card: paymentType = "Card"; break;
-                        case ReceiptPaymentEnum.OwnGiftcard: paymentType = "OwnGiftcard"; break;
+                        case ReceiptPaymentEnum.CreditCard: paymentType = "Card"; break;
+                        case ReceiptPaymentEnum.InternalGiftCard: paymentType = "OwnGiftcard"; break;
                         case ReceiptPaymentEnum.CashRefundSlip: paymentType = "CashRefundSlip"; break;
-                        case ReceiptPaymentEnum.OtherGiftcard: paymentType = "OtherGiftcard"; break;
-                        case ReceiptPaymentEnum.PaymentOwnXml1: paymentType = r.PaymentCheckAlias; break;
-                        case ReceiptPaymentEnum.PaymentOwnXml2: paymentType = r.PaymentOwn0Alias; break;
-                        case ReceiptPaymentEnum.PaymentOwnXml3: paymentType = r.PaymentOwn1Alias; break;
-                        case ReceiptPaymentEnum.PaymentOwnXml4: paymentType = r.PaymentOwn2Alias; break;
-                        case ReceiptPaymentEnum.PaymentOwnXml5: paymentType = r.PaymentOwn3Alias; break;
+                        case ReceiptPaymentEnum.ExternalGiftCard: paymentType = "OtherGiftcard"; break;
+                        case ReceiptPaymentEnum.Own0: paymentType = r.PaymentOwn0Alias; break;
+                        case ReceiptPaymentEnum.Own1: paymentType = r.PaymentOwn1Alias; break;
+                        case ReceiptPaymentEnum.Own2: paymentType = r.PaymentOwn2Alias; break;
+                        case ReceiptPaymentEnum.Own3: paymentType = r.PaymentOwn3Alias; break;
                     }
 
                     // Payment types that match no case are left as "" and are not counted in the

@@ -588,16 +588,16 @@ namespace Dradario.Isupos.Client.Base.Modules
                         case ArticleTypeEnum.Goods:
                             tempStr = "product";
                             break;
-                        case ArticleTypeEnum.MarginProfitGoods:
+                        case ArticleTypeEnum.GoodsMarginProfit:
                             tempStr = "marginprofitproduct";
                             break;
-                        case ArticleTypeEnum.PrePayment:
+                        case ArticleTypeEnum.Prepay:
                             tempStr = "prepay";
                             break;
                         case ArticleTypeEnum.Service:
                             tempStr = "service";
                             break;
-                        case ArticleTypeEnum.FairValueCard:
+                        case ArticleTypeEnum.ValueCard:
                             tempStr = "valuecard";
                             break;
                         case ArticleTypeEnum.CashRefundSlip:
@@ -634,7 +634,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                 // if the Vat1..Vat3 setting text is exactly the same.
                 string strVatId = ra.Vat.ToString();
 
-                if (ra.ArticleType == ArticleTypeEnum.MarginProfitGoods || ra.ArticleType == ArticleTypeEnum.NegativeMarginProfitArticle)
+                if (ra.ArticleType == ArticleTypeEnum.GoodsMarginProfit || ra.ArticleType == ArticleTypeEnum.NegativeMarginProfitArticle)
                 {
                     // Margin-profit lines are filed under their margin tax rate, with an "m"
                     // prefix in the rate part. This keeps "m25_gross" apart from the ordinary
@@ -660,7 +660,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                     AddValue(string.Format("tot_net", strTypeId), Math.Round(ra.PriceSumIncVat, 2));
                     AddValue(string.Format("tot_vat", strTypeId), Math.Round(ra.MarginProfitTaxSum, 2));
                 }
-                else if (ra.ArticleType == ArticleTypeEnum.Buy)
+                else if (ra.ArticleType == ArticleTypeEnum.BuyGoodsMarginProfit)
                 {
                     // Buy lines are counted without VAT. gross and net both take NetPriceSum and
                     // vat always gets zero.
@@ -722,7 +722,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                                 Report.Verification.Add(Cashier.GetSettingString("AccountPaymentInternalGiftcard"), "", "", -Math.Round(ra.PriceSumIncVat, 2));
                             }
                             break;
-                        case ArticleTypeEnum.PrePayment:
+                        case ArticleTypeEnum.Prepay:
                             AddValue(Cashier.GetSettingString("AccountPaymentPrepay"), -Math.Round(ra.PriceSumIncVat, 2));
                             if (!fortnoxSale)
                             {
@@ -743,7 +743,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                                 Report.Verification.Add(Cashier.GetSettingString("AccountPaymentCoupon"), "", "", -Math.Round(ra.PriceSumIncVat, 2));
                             }
                             break;
-                        case ArticleTypeEnum.FairValueCard:
+                        case ArticleTypeEnum.ValueCard:
                             AddValue(Cashier.GetSettingString("AccountPaymentValueCard"), -Math.Round(ra.PriceSumIncVat, 2));
                             if (!fortnoxSale)
                             {
@@ -759,10 +759,10 @@ namespace Dradario.Isupos.Client.Base.Modules
 
                     switch (ra.ArticleType)
                     {
-                        case ArticleTypeEnum.PrePayment:
+                        case ArticleTypeEnum.Prepay:
                         case ArticleTypeEnum.GiftCard:
                         case ArticleTypeEnum.Coupon:
-                        case ArticleTypeEnum.FairValueCard:
+                        case ArticleTypeEnum.ValueCard:
                         case ArticleTypeEnum.CashRefundSlip:
                             if (!fortnoxSale)
                             {
@@ -782,7 +782,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                     }
                 }
 
-                if (ra.ArticleType == ArticleTypeEnum.MarginProfitGoods || ra.ArticleType == ArticleTypeEnum.NegativeMarginProfitArticle)
+                if (ra.ArticleType == ArticleTypeEnum.GoodsMarginProfit || ra.ArticleType == ArticleTypeEnum.NegativeMarginProfitArticle)
                 {
                     // Need to add output vat for kit 9,
                     // as part 2 of marginprofit 9 will have 0% vat and skip
@@ -883,7 +883,7 @@ namespace Dradario.Isupos.Client.Base.Modules
 
                 if (!ra.ReturnedArticle)
                 {
-                    if (ra.ArticleType == ArticleTypeEnum.MarginProfitGoods || ra.ArticleType == ArticleTypeEnum.NegativeMarginProfitArticle)
+                    if (ra.ArticleType == ArticleTypeEnum.GoodsMarginProfit || ra.ArticleType == ArticleTypeEnum.NegativeMarginProfitArticle)
                     {
                         AddValue(string.Format("sale_tot_gross", strTypeId), Math.Round(ra.PriceSumIncVat, 2) - Math.Round(ra.MarginProfitTaxSum, 2));
                         AddValue(string.Format("sale_tot_net", strTypeId), Math.Round(ra.PriceSumIncVat, 2));
@@ -903,7 +903,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                         AddValue(string.Format("sale_m{1}_net", strTypeId, strVatId), Math.Round(ra.PriceSumIncVat, 2));
                         AddValue(string.Format("sale_m{1}_vat", strTypeId, strVatId), Math.Round(ra.MarginProfitTaxSum, 2));
                     }
-                    else if (ra.ArticleType != ArticleTypeEnum.Buy)
+                    else if (ra.ArticleType != ArticleTypeEnum.BuyGoodsMarginProfit)
                     {
                         AddValue(string.Format("sale_tot_gross", strTypeId), Math.Round(ra.PriceSumIncVat, 2) - Math.Round(ra.totVat, 2));
                         AddValue(string.Format("sale_tot_net", strTypeId), Math.Round(ra.PriceSumIncVat, 2));
@@ -926,7 +926,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                 }
                 else
                 {
-                    if (ra.ArticleType == ArticleTypeEnum.MarginProfitGoods || ra.ArticleType == ArticleTypeEnum.NegativeMarginProfitArticle)
+                    if (ra.ArticleType == ArticleTypeEnum.GoodsMarginProfit || ra.ArticleType == ArticleTypeEnum.NegativeMarginProfitArticle)
                     {
                         // Margin-profit returns use the type as the format argument, producing
                         // keys like "return_mproduct_tot_count". Other returns use
@@ -940,7 +940,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                         AddValue(string.Format("return_mtot_net", strTypeId), -Math.Round(ra.PriceSumIncVat, 2));
                         AddValue(string.Format("return_mtot_vat", strTypeId), -Math.Round(ra.MarginProfitTaxSum, 2));
                     }
-                    else if (ra.ArticleType != ArticleTypeEnum.Buy)
+                    else if (ra.ArticleType != ArticleTypeEnum.BuyGoodsMarginProfit)
                     {
                         // This count adds Quantity as it stands. The main count above adds
                         // -Quantity for the same returned line.
@@ -959,8 +959,8 @@ namespace Dradario.Isupos.Client.Base.Modules
                 {
                     case ArticleTypeEnum.Goods:
                     case ArticleTypeEnum.Service:
-                    case ArticleTypeEnum.MarginProfitGoods:
-                    case ArticleTypeEnum.Buy:
+                    case ArticleTypeEnum.GoodsMarginProfit:
+                    case ArticleTypeEnum.BuyGoodsMarginProfit:
                     case ArticleTypeEnum.NegativeMarginProfitArticle:
                     case ArticleTypeEnum.Article:
                         // The "noprepay_" totals cover goods, services, buy and margin lines but
@@ -1022,7 +1022,7 @@ namespace Dradario.Isupos.Client.Base.Modules
             // When a Debit payment exists it takes over the card statistics and postings. The
             // amount is filed under the payment's own bookkeeping account, for example
             // "payment_card-3010_tot", instead of "payment_card_tot".
-            ReceiptPayment debitPayment = r.Payments.FirstOrDefault(payment => payment.PaymentType == ReceiptPaymentEnum.Debit);
+            ReceiptPayment debitPayment = r.Payments.FirstOrDefault(payment => payment.PaymentType == ReceiptPaymentEnum.CreditCard);
             if (r.PaymentCheckAmount != (decimal)0)
             {
                 AddValue("payment_check_tot", r.PaymentCheckAmount);
@@ -1645,16 +1645,16 @@ namespace Dradario.Isupos.Client.Base.Modules
                         case ArticleTypeEnum.Goods:
                             tempStr = "product";
                             break;
-                        case ArticleTypeEnum.MarginProfitGoods:
+                        case ArticleTypeEnum.GoodsMarginProfit:
                             tempStr = "marginprofitproduct";
                             break;
-                        case ArticleTypeEnum.PrePayment:
+                        case ArticleTypeEnum.Prepay:
                             tempStr = "prepay";
                             break;
                         case ArticleTypeEnum.Service:
                             tempStr = "service";
                             break;
-                        case ArticleTypeEnum.FairValueCard:
+                        case ArticleTypeEnum.ValueCard:
                             tempStr = "valuecard";
                             break;
                         case ArticleTypeEnum.CashRefundSlip:
@@ -1683,7 +1683,7 @@ namespace Dradario.Isupos.Client.Base.Modules
 
                 string strVatId = ra.Vat.ToString();
 
-                if (ra.ArticleType == ArticleTypeEnum.MarginProfitGoods || ra.ArticleType == ArticleTypeEnum.NegativeMarginProfitArticle)
+                if (ra.ArticleType == ArticleTypeEnum.GoodsMarginProfit || ra.ArticleType == ArticleTypeEnum.NegativeMarginProfitArticle)
                 {
                     strVatId = ra.MarginProfitTax.ToString();
 
@@ -1704,7 +1704,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                     AddValue(string.Format("inv_tot_net", strTypeId), Math.Round(ra.PriceSumIncVat, 2));
                     AddValue(string.Format("inv_tot_vat", strTypeId), Math.Round(ra.MarginProfitTaxSum, 2));
                 }
-                else if (ra.ArticleType == ArticleTypeEnum.Buy)
+                else if (ra.ArticleType == ArticleTypeEnum.BuyGoodsMarginProfit)
                 {
                     AddValue(string.Format("inv_buy_tot_count", strTypeId), ra.Quantity);
                     AddValue(string.Format("inv_buy_tot_gross", strTypeId), ra.NetPriceSum);
@@ -1733,7 +1733,7 @@ namespace Dradario.Isupos.Client.Base.Modules
 
                 if (!ra.ReturnedArticle)
                 {
-                    if (ra.ArticleType == ArticleTypeEnum.MarginProfitGoods || ra.ArticleType == ArticleTypeEnum.NegativeMarginProfitArticle)
+                    if (ra.ArticleType == ArticleTypeEnum.GoodsMarginProfit || ra.ArticleType == ArticleTypeEnum.NegativeMarginProfitArticle)
                     {
                         AddValue(string.Format("inv_sale_tot_gross", strTypeId), Math.Round(ra.PriceSumIncVat, 2) - Math.Round(ra.MarginProfitTaxSum, 2));
                         AddValue(string.Format("inv_sale_tot_net", strTypeId), Math.Round(ra.PriceSumIncVat, 2));
@@ -1753,7 +1753,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                         AddValue(string.Format("inv_sale_m{1}_net", strTypeId, strVatId), Math.Round(ra.PriceSumIncVat, 2));
                         AddValue(string.Format("inv_sale_m{1}_vat", strTypeId, strVatId), Math.Round(ra.MarginProfitTaxSum, 2));
                     }
-                    else if (ra.ArticleType != ArticleTypeEnum.Buy)
+                    else if (ra.ArticleType != ArticleTypeEnum.BuyGoodsMarginProfit)
                     {
                         AddValue(string.Format("inv_sale_tot_gross", strTypeId), Math.Round(ra.PriceSumIncVat, 2) - Math.Round(ra.totVat, 2));
                         AddValue(string.Format("inv_sale_tot_net", strTypeId), Math.Round(ra.PriceSumIncVat, 2));
@@ -2047,16 +2047,16 @@ namespace Dradario.Isupos.Client.Base.Modules
                         case ArticleTypeEnum.Goods:
                             tempStr = "product";
                             break;
-                        case ArticleTypeEnum.MarginProfitGoods:
+                        case ArticleTypeEnum.GoodsMarginProfit:
                             tempStr = "marginprofitproduct";
                             break;
-                        case ArticleTypeEnum.PrePayment:
+                        case ArticleTypeEnum.Prepay:
                             tempStr = "prepay";
                             break;
                         case ArticleTypeEnum.Service:
                             tempStr = "service";
                             break;
-                        case ArticleTypeEnum.FairValueCard:
+                        case ArticleTypeEnum.ValueCard:
                             tempStr = "valuecard";
                             break;
                         case ArticleTypeEnum.CashRefundSlip:
@@ -2092,7 +2092,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                                 Report.Verification.Add(Cashier.GetSettingString("AccountPaymentInternalGiftcard"), "", "", -Math.Round(ra.PriceSumIncVat, 2));
                             }
                             break;
-                        case ArticleTypeEnum.PrePayment:
+                        case ArticleTypeEnum.Prepay:
                             AddValue(Cashier.GetSettingString("AccountPaymentPrepay"), -Math.Round(ra.PriceSumIncVat, 2));
                             if (!fortnoxSale)
                             {
@@ -2113,7 +2113,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                                 Report.Verification.Add(Cashier.GetSettingString("AccountPaymentCoupon"), "", "", -Math.Round(ra.PriceSumIncVat, 2));
                             }
                             break;
-                        case ArticleTypeEnum.FairValueCard:
+                        case ArticleTypeEnum.ValueCard:
                             AddValue(Cashier.GetSettingString("AccountPaymentValueCard"), -Math.Round(ra.PriceSumIncVat, 2));
                             if (!fortnoxSale)
                             {
@@ -2128,10 +2128,10 @@ namespace Dradario.Isupos.Client.Base.Modules
 
                     switch (ra.ArticleType)
                     {
-                        case ArticleTypeEnum.PrePayment:
+                        case ArticleTypeEnum.Prepay:
                         case ArticleTypeEnum.GiftCard:
                         case ArticleTypeEnum.Coupon:
-                        case ArticleTypeEnum.FairValueCard:
+                        case ArticleTypeEnum.ValueCard:
                         case ArticleTypeEnum.CashRefundSlip:
                             if (!fortnoxSale)
                             {
@@ -2152,7 +2152,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                 }
 
                 // Margin VAT is read from VatMarginProfit, not from the article's own rate.
-                if (ra.ArticleType == ArticleTypeEnum.MarginProfitGoods || ra.ArticleType == ArticleTypeEnum.NegativeMarginProfitArticle)
+                if (ra.ArticleType == ArticleTypeEnum.GoodsMarginProfit || ra.ArticleType == ArticleTypeEnum.NegativeMarginProfitArticle)
                 {
                     decimal vatRateMargin = (decimal)Cashier.GetUserLegalSetting("VatMarginProfit");
 

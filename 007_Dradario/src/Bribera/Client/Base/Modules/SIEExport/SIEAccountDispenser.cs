@@ -224,14 +224,14 @@ namespace Dradario.Isupos.Client.Base.Modules.SIEExport
                 // name.
                 switch (article.ArticleType)
                 {
-                    case ArticleTypeEnum.Giftcard:
+                    case ArticleTypeEnum.GiftCard:
                         var accountGiftcard = this.Config.GetAssetAccount(SIEAssetAccountTypeEnum.InternalGiftCard);
                         if (accountGiftcard != null)
                         {
                             AddToTrans(accountGiftcard, -article.PriceSumIncVat);
                         }
                         break;
-                    case ArticleTypeEnum.Discount:
+                    case ArticleTypeEnum.Coupon:
                         var accountDiscount = this.Config.GetAssetAccount(SIEAssetAccountTypeEnum.InternalGiftCard);
                         if (accountDiscount != null)
                         {
@@ -245,14 +245,14 @@ namespace Dradario.Isupos.Client.Base.Modules.SIEExport
                             AddToTrans(accountCoupon, -article.PriceSumIncVat);
                         }
                         break;
-                    case ArticleTypeEnum.Plastic:
+                    case ArticleTypeEnum.Prepay:
                         var accountPlastic = this.Config.GetAssetAccount(SIEAssetAccountTypeEnum.InternalGiftCard);
                         if (accountPlastic != null)
                         {
                             AddToTrans(accountPlastic, -article.PriceSumIncVat);
                         }
                         break;
-                    case ArticleTypeEnum.ShiftRoundingRespectDecimalPoint:
+                    case ArticleTypeEnum.CashRefundSlip:
                         var accountRounding = this.Config.GetAssetAccount(SIEAssetAccountTypeEnum.InternalGiftCard);
                         if (accountRounding != null)
                         {
@@ -264,11 +264,11 @@ namespace Dradario.Isupos.Client.Base.Modules.SIEExport
                 }
                 // These types also move their net and VAT parts to the voucher balance accounts,
                 // offsetting the credit made above.
-                if (article.ArticleType == ArticleTypeEnum.Giftcard ||
-                    article.ArticleType == ArticleTypeEnum.Discount ||
+                if (article.ArticleType == ArticleTypeEnum.GiftCard ||
+                    article.ArticleType == ArticleTypeEnum.Coupon ||
                     article.ArticleType == ArticleTypeEnum.ValueCard ||
-                    article.ArticleType == ArticleTypeEnum.Plastic ||
-                    article.ArticleType == ArticleTypeEnum.ShiftRoundingRespectDecimalPoint)
+                    article.ArticleType == ArticleTypeEnum.Prepay ||
+                    article.ArticleType == ArticleTypeEnum.CashRefundSlip)
                 {
                     if ((accountNet != null) && (accountVat != null))
                     {

@@ -25,12 +25,12 @@ namespace Dradario.Isupos.Client.Base.Modules.SIEExport
                 case ReceiptPaymentEnum.Check: return SIEAssetAccountTypeEnum.Check;
                 case ReceiptPaymentEnum.Coupon: return SIEAssetAccountTypeEnum.Coupon;
                 case ReceiptPaymentEnum.CreditCard: return SIEAssetAccountTypeEnum.CreditCard;
-                case ReceiptPaymentEnum.ExternalCashcard: return SIEAssetAccountTypeEnum.ExternalGiftCard; 
-                case ReceiptPaymentEnum.InternalCashcard: return SIEAssetAccountTypeEnum.InternalGiftCard;
+                case ReceiptPaymentEnum.ExternalGiftCard: return SIEAssetAccountTypeEnum.ExternalGiftCard; 
+                case ReceiptPaymentEnum.InternalGiftCard: return SIEAssetAccountTypeEnum.InternalGiftCard;
 
                 case ReceiptPaymentEnum.Exchange: return SIEAssetAccountTypeEnum.Exchange;
                 case ReceiptPaymentEnum.Rounding: return SIEAssetAccountTypeEnum.Rounding;
-                case ReceiptPaymentEnum.Prepayment: return SIEAssetAccountTypeEnum.Prepay;
+                case ReceiptPaymentEnum.Prepay: return SIEAssetAccountTypeEnum.Prepay;
                 case ReceiptPaymentEnum.ValueCard: return SIEAssetAccountTypeEnum.ValueCard;
                 case ReceiptPaymentEnum.Own0: return SIEAssetAccountTypeEnum.Own0;
                 case ReceiptPaymentEnum.Own1: return SIEAssetAccountTypeEnum.Own1;

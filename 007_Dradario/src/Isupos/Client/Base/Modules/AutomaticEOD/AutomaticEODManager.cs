@@ -119,7 +119,7 @@ namespace Dradario.Isupos.Client.Base.Modules.AutomaticEOD
             if (AutomaticEodSettings.IsInScope)
             {
                 // If an eod is scheduled, run it
-                Receipt currentReceipt = Cashier.GetCurrentReceipt();
+                Data.Receipt.ReceiptEntry currentReceipt = Cashier.GetCurrentReceipt();
                 // With no receipt or no article list the chain yields null, and null > 0 is false,
                 // so the EOD may proceed.
                 if (currentReceipt?.Articles?.Count > 0)

@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using Dradario.Isupos.Client.ReceiptPrinting;
+using static Dradario.Isupos.Client.Base.Cashier;
 using Dradario.Bribera.Translation;
 using ralveRex.Lib.Std.Data.Common.Country;
 using EndOfDayReport = ralveRex.Lib.Std.Data.ApiModels.EndOfDayReports.EndOfDayReport;

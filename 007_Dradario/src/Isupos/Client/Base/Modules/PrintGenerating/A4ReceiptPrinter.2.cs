@@ -203,9 +203,9 @@ namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating
 
             // Normal text rows print centred, sorted by RowNum, with spacing only when at least
             // one such row exists.
-            if (receipt.TextRows.Count(e => e.RowType == TextRowType.Normal) > 0)
+            if (receipt.TextRows.Count(e => e.RowType == TextRowType.Header) > 0)
             {
-                foreach (ReceiptTextRow textRow in receipt.TextRows.Where(e => e.RowType == TextRowType.Normal).OrderBy(e => e.RowNum))
+                foreach (ReceiptTextRow textRow in receipt.TextRows.Where(e => e.RowType == TextRowType.Header).OrderBy(e => e.RowNum))
                 {
                     c.AddSection(new TextSection
                     {

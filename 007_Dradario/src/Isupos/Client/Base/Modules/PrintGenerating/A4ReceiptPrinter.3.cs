@@ -56,7 +56,7 @@ namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating
 
             // Only the first customer of type Std is shown; other customer types never appear in
             // the header.
-            var customer = receipt.Customers.FirstOrDefault(e => e.CustomerType == CustomerType.Std);
+            var customer = receipt.Customers.FirstOrDefault(e => e.CustomerType == CustomerType.Customer);
             if (customer != null)
             {
                 // The name line depends on the register's printer setting, but the customer number

@@ -53,7 +53,7 @@ namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating
             // A credit payment takes precedence: the customer is then shown with card number and
             // remaining credit, and the customer-number row of the branch below is never printed,
             // even when a customer is attached.
-            if (receiptData.Payments.FirstOrDefault(e => e.PaymentType == ReceiptPaymentEnum.Credit) != null)
+            if (receiptData.Payments.FirstOrDefault(e => e.PaymentType == ReceiptPaymentEnum.ValueCard) != null)
             {
                 // Only the first entry of type Customer is used; other customer types on the
                 // receipt are ignored.

@@ -47,12 +47,12 @@ namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating
 			// Set by every branch that adds a detail row, so the extra gap before the separator
 			// appears only when at least one such row was printed.
 			bool hasPrinted = false;
-			var customer = receipt.Customers.FirstOrDefault(e => e.CustomerType == CustomerType.Member);
+			var customer = receipt.Customers.FirstOrDefault(e => e.CustomerType == CustomerType.ContractCustomer);
 
 			// The remitted-payment branch takes precedence: when any payment is remitted, the
 			// customer number row of the member branch is never printed, even if a member customer
 			// exists.
-			if (receiptData.Payments.FirstOrDefault(e => e.PaymentType == ReceiptPaymentEnum.Remitterad) != null)
+			if (receiptData.Payments.FirstOrDefault(e => e.PaymentType == ReceiptPaymentEnum.ValueCard) != null)
 			{
 				if (customer != null && Cashier.ReceiptPrinter.PrintCustomerName)
 				{

@@ -26,14 +26,14 @@ namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating {
                 // followed by " #5".
                 if (this.receiptData.TableMarker.ToLower() == "takeaway") {
                     c.AddSection(new TextSection() {
-                        Align = Align.Centered,
+                        Align = Align.Center,
                         Font = this.fontBoldXXL,
                         Brush = this.brush,
                         Text = this.receiptData.TableMarker
                     });
                 } else {
                     c.AddSection(new TextSection() {
-                        Align = Align.Centered,
+                        Align = Align.Center,
                         Font = this.fontBoldXXL,
                         Brush = this.brush,
                         Text = Manager.Tr("BORD") + " #" + this.receiptData.TableMarker
@@ -43,11 +43,11 @@ namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating {
             }
 
             // Row 5 - Pre articles text rows
-            if (this.receipt.TextRows.Count(e => e.RowType == TextRowType.BEFORE_ARTICLES) > 0) {
+            if (this.receipt.TextRows.Count(e => e.RowType == TextRowType.Header) > 0) {
                 // Text rows print in RowNum order, not in list order.
-                foreach (ReceiptTextRow row in this.receipt.TextRows.Where(e => e.RowType == TextRowType.BEFORE_ARTICLES).OrderBy(e => e.RowNum)) {
+                foreach (ReceiptTextRow row in this.receipt.TextRows.Where(e => e.RowType == TextRowType.Header).OrderBy(e => e.RowNum)) {
                     c.AddSection(new TextSection() {
-                        Align = Align.Centered,
+                        Align = Align.Center,
                         Font = this.fontM,
                         Brush = this.brush,
                         Text = row.Text
@@ -59,7 +59,7 @@ namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating {
             // Pause note
             if (!string.IsNullOrWhiteSpace(this.receiptData.PauseNote)) {
                 c.AddSection(new TextSection() {
-                    Align = Align.Centered,
+                    Align = Align.Center,
                     Font = this.fontM,
                     Brush = this.brush,
                     Text = this.receiptData.PauseNote
@@ -138,11 +138,11 @@ namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating {
             }
 
             // Row 11 - Post articles text rows
-            if (this.receipt.TextRows.Count(e => e.RowType == TextRowType.AFTER_ARTICLES) > 0) {
+            if (this.receipt.TextRows.Count(e => e.RowType == TextRowType.Footer) > 0) {
                 c.AddSection(SpaceSection.Space(15));
-                foreach (ReceiptTextRow row in this.receipt.TextRows.Where(e => e.RowType == TextRowType.AFTER_ARTICLES).OrderBy(e => e.RowNum)) {
+                foreach (ReceiptTextRow row in this.receipt.TextRows.Where(e => e.RowType == TextRowType.Footer).OrderBy(e => e.RowNum)) {
                     c.AddSection(new TextSection() {
-                        Align = Align.Centered,
+                        Align = Align.Center,
                         Font = this.fontM,
                         Brush = this.brush,
                         Text = row.Text
@@ -155,7 +155,7 @@ namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating {
             // Always printed last, so every acknowledgement carries the not-a-receipt mark
             // whatever else is shown.
             c.AddSection(new TextSection() {
-                Align = Align.Centered,
+                Align = Align.Center,
                 Font = this.fontM,
                 Brush = this.brush,
                 Text = Manager.Tr(" * EJ KVITTO * ")
@@ -219,7 +219,7 @@ namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating {
                     foreach (ReceiptArticleAttribute r in a.Attributes) {
                         // Only SERIAL attributes are printed; every other attribute type is
                         // skipped.
-                        if (r.AttrbuteType == ReceiptArticleAttributeType.SERIAL) {
+                        if (r.AttrbuteType == ReceiptArticleAttributeType.SerialNumber) {
                             s.AddSection(RowSection.Row(
                                 CellSection.Text(A4ReceiptPrinter.artCell3W, ""),
                                 CellSection.Text(68.75f, Manager.Tr("Serienummer") + ": " + r.Value, this.fontS)

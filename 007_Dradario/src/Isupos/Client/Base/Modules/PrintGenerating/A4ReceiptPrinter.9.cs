@@ -69,7 +69,7 @@ namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating
 
                     // App payments are labelled by member card type rather than by the payment
                     // name.
-                    if (p.PaymentType == Data.WebAPI.Receipts.PaymentType.Apps)
+                    if (p.PaymentType == Data.WebAPI.Receipts.PaymentType.AppsCardPayment)
                     {
                         // Stays empty when there is no app transaction, so the row then prints
                         // only the amount.
@@ -81,19 +81,19 @@ namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating
                                 case Data.WebAPI.Receipts.MemberCardType.Debit:
                                     cardtype = tr("Debitkort");
                                     break;
-                                case Data.WebAPI.Receipts.MemberCardType.Stored:
+                                case Data.WebAPI.Receipts.MemberCardType.Value:
                                     cardtype = tr("Värdekort");
                                     break;
-                                case Data.WebAPI.Receipts.MemberCardType.Giftcard:
+                                case Data.WebAPI.Receipts.MemberCardType.Gift:
                                     cardtype = tr("Presentkort");
                                     break;
-                                case Data.WebAPI.Receipts.MemberCardType.Deposit:
+                                case Data.WebAPI.Receipts.MemberCardType.PrePay:
                                     cardtype = tr("Handpenning");
                                     break;
-                                case Data.WebAPI.Receipts.MemberCardType.MemberCard:
+                                case Data.WebAPI.Receipts.MemberCardType.Member:
                                     cardtype = tr("Medlemskort");
                                     break;
-                                case Data.WebAPI.Receipts.MemberCardType.CreditNote:
+                                case Data.WebAPI.Receipts.MemberCardType.CashRefundSlip:
                                     cardtype = tr("Tillgodokvitto");
                                     break;
                                 // Any unlisted card type is labelled as a value card.
@@ -287,7 +287,7 @@ namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating
             {
                 Font = fontS,
                 Brush = brush,
-                Text = p.SwishPayment.TransType == Data.Receipt.TransactionType.Purchase ? Translation.Manager.Tr("KÖP GODKÄNT") : Translation.Manager.Tr("RETUR GODKÄND"),
+                Text = p.SwishPayment.TransType == Data.Receipt.TransactionType.Payment ? Translation.Manager.Tr("KÖP GODKÄNT") : Translation.Manager.Tr("RETUR GODKÄND"),
             });
 
             // The literal spaces in the pattern group thousands, so 1234.5 becomes "1 234.50".
@@ -298,11 +298,11 @@ namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating
             AddCardDetailRow(Translation.Manager.Tr("Order ID"), p.SwishPayment.OrderId, s);
             // For a purchase the payee is shown as recipient. For a return the payer is shown as
             // sender.
-            AddCardDetailRow(p.SwishPayment.TransType == Data.Receipt.TransactionType.Purchase ? Translation.Manager.Tr("Mottagare") : Translation.Manager.Tr("Avsändare"), p.SwishPayment.TransType == Data.Receipt.TransactionType.Purchase ? p.SwishPayment.SwishPayeeAlias : p.SwishPayment.SwishPayerAlias, s);
+            AddCardDetailRow(p.SwishPayment.TransType == Data.Receipt.TransactionType.Payment ? Translation.Manager.Tr("Mottagare") : Translation.Manager.Tr("Avsändare"), p.SwishPayment.TransType == Data.Receipt.TransactionType.Payment ? p.SwishPayment.SwishPayeeAlias : p.SwishPayment.SwishPayerAlias, s);
             AddCardDetailRow(Translation.Manager.Tr("Referens ID"), p.SwishPayment.SwishPaymentReference, s);
             // The other party's alias is printed through MaskOut. For a purchase that is the
             // payer, and for a return the payee.
-            AddCardDetailRow("", p.SwishPayment.TransType == Data.Receipt.TransactionType.Purchase ? MaskOut(p.SwishPayment.SwishPayerAlias) : MaskOut(p.SwishPayment.SwishPayeeAlias), s);
+            AddCardDetailRow("", p.SwishPayment.TransType == Data.Receipt.TransactionType.Payment ? MaskOut(p.SwishPayment.SwishPayerAlias) : MaskOut(p.SwishPayment.SwishPayeeAlias), s);
         }
 
         private void AddVippsDetails(ContainerSection s)
@@ -334,7 +334,7 @@ namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating
             {
                 Font = fontS,
                 Brush = brush,
-                Text = bnpl.TransType == Data.Receipt.TransactionType.Purchase ? Translation.Manager.Tr("KÖP GODKÄNT") : Translation.Manager.Tr("RETUR GODKÄND"),
+                Text = bnpl.TransType == Data.Receipt.TransactionType.Payment ? Translation.Manager.Tr("KÖP GODKÄNT") : Translation.Manager.Tr("RETUR GODKÄND"),
             });
 
             AddCardDetailRow(Translation.Manager.Tr("TOTALT"), string.Format("{0:C}", bnpl.Amount), s);

@@ -69,7 +69,7 @@ namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating {
 
             // These are static defaults on CellSection, so constructing a printer changes them for
             // every later cell created anywhere, not just in this document.
-            CellSection.DefaultAlign = Align.LEFT_TOP;
+            CellSection.DefaultAlign = Align.Left;
             CellSection.DefaultBrush = brush;
             CellSection.DefaultFont = fontM;
         }
@@ -175,7 +175,7 @@ namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating {
             AddLogotype(h);
 
             h.AddSectionRange(new List<IPrintSection> {
-                new TextSection() { Align = Align.CENTER, Font = fontBoldXXL, Brush = brush, Text = Translation.Manager.Tr("Kvitto") },
+                new TextSection() { Align = Align.Center, Font = fontBoldXXL, Brush = brush, Text = Translation.Manager.Tr("Kvitto") },
                 SpaceSection.Space(20f),
 
                 RowSection.Row(
@@ -208,7 +208,7 @@ namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating {
             // shown only when a Customer-type entry exists, and the customer number row is
             // replaced by the card number.
             if (receiptData.Payments.FirstOrDefault(e => e.PaymentType == ReceiptPaymentEnum.ValueCard) != null) {
-                if (receiptCustomer != null && Modules.Cashier.ReceiptPrinter.PrintCustomerName) {
+                if (receiptCustomer != null && Cashier.ReceiptPrinter.PrintCustomerName) {
                     h.AddSection(
                         RowSection.Row(
                             CellSection.Text(20f, Translation.Manager.Tr("Kund"), fontBoldM),
@@ -241,7 +241,7 @@ namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating {
                 addedBlankSpace = true;
             }
             else if (receiptCustomer != null) {
-                if (Modules.Cashier.ReceiptPrinter.PrintCustomerName) {
+                if (Cashier.ReceiptPrinter.PrintCustomerName) {
                     h.AddSection(
                         RowSection.Row(
                             CellSection.Text(20f, Translation.Manager.Tr("Kund"), fontBoldM),

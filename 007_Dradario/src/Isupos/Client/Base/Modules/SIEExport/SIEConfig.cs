@@ -202,7 +202,7 @@ namespace Dradario.Isupos.Client.Base.Modules.SIEExport
 				SIEAccount account = null;
 				switch (type)
 				{
-					case SIEVoucherBalanceAccountType.Total:
+					case SIEVoucherBalanceAccountType.Vat:
 						account = new SIEAccount()
 						{
 							Account = Cashier.GetSettingString("AccountPrepaymentBalanceVat"),

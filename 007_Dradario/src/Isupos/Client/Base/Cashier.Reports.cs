@@ -1,0 +1,264 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Dradario.Isupos.Client.Base.Data.Fortnox;
+using Dradario.Isupos.Client.Base.Data.Receipt;
+using Dradario.Isupos.Client.Base.Data.Reports;
+using Dradario.Isupos.Client.Base.Modules;
+using Dradario.Isupos.Client.Base.Modules.EOD;
+using Dradario.Isupos.Client.ReceiptPrinting;
+using Dradario.Isupos.CentralAPI;
+using Dradario.Isupos.CentralAPI.Model;
+
+namespace Dradario.Isupos.Client.Base
+{
+    /// <summary>
+    /// The day reports: the X report (a look at the day so far, nothing stored) and the Z report
+    /// (end of day: stored with the next report number, the receipt range and the period counters
+    /// closed, journalled, sent to Central's voucher accounting when that is on), per company, and the
+    /// card terminals' batch close.
+    /// </summary>
+    public partial class Cashier
+    {
+        /// <summary>
+        /// Counters of the period that a Z report closes. Grand totals and the float are kept.
+        /// </summary>
+        private static readonly string[] ZReportResetCounters =
+        {
+            "__floatChange", "__floatChangeCount", "__receiptCancel", "__drawerOpened",
+            "__proforma_count", "__proforma_sum", "__canceled_receipt_sum",
+            "__pay_in_count", "__pay_in_sum", "__pay_out_count", "__pay_out_sum",
+        };
+
+        /// <summary>
+        /// Builds the X report of the current user's company from the receipts after the last Z
+        /// report and prints it. Nothing is stored or reset.
+        /// </summary>
+        public static ReportEntry GenerateNewXReport(bool receiptPrinter)
+        {
+            ReportEntry report = DS.ReportDatastore.NewXReport(CurrentUserLegal);
+            ReportGenerator generator = new ReportGenerator { Report = report };
+            generator.LoadData(false);
+
+            WriteJournal("X-DAGRAPPORT", generator.GetJournalString());
+            EventManager.Log.XReport(report, "X-Report");
+
+            GetReportDocument(report, receiptPrinter).Print();
+            return report;
+        }
+
+        /// <summary>
+        /// Closes the day for the current user's company. Returns null, and changes nothing, when no
+        /// receipt or invoice was made since the last Z report.
+        /// </summary>
+        public static ReportEntry GenerateNewZReport(bool print, bool receiptPrinter)
+        {
+            ReportEntry report = DS.ReportDatastore.NewZReport(CurrentUserLegal);
+            ReportGenerator generator = new ReportGenerator { Report = report };
+            generator.LoadData(true);
+
+            if (report.ReceiptCount == 0 && !report.HasInvoices)
+            {
+                return null;
+            }
+
+            // Stored first: the datastore hands out the report number.
+            DS.ReportDatastore.Store(report);
+
+            string legal = CurrentUserLegal ?? "";
+            SetSetting("__ZReportLastReceipt" + legal, report.ToReceipt.Value);
+            if (report.HasInvoices)
+            {
+                SetSetting("__ZReportLastInvoice" + legal, report.ToInvoice.Value);
+            }
+            foreach (string counter in ZReportResetCounters)
+            {
+                SetSetting(counter + legal, 0M);
+            }
+
+            WriteJournal("Z-DAGRAPPORT", string.Format("Löpnummer={0} ", report.ReportNumber) + generator.GetJournalString());
+            EventManager.Log.ZReport(report, "Z-Report");
+
+            ReportDocument document = GetReportDocument(report, receiptPrinter);
+            SendEndOfDayToCentral(report, document);
+
+            if (print)
+            {
+                document.Print();
+            }
+            return report;
+        }
+
+        /// <summary>
+        /// The Z report of one company: an empty org number is the register's main company, any
+        /// other the sub-legal with that org number. Used by the automatic end of day.
+        /// </summary>
+        public static ReportEntry GenerateNewZReportForLegal(string legal, bool print)
+        {
+            bool overrideBefore = OverrideCurrentLegal;
+            string legalBefore = OverrideLegalWith;
+            try
+            {
+                OverrideLegalWith = legal ?? "";
+                OverrideCurrentLegal = true;
+                return GenerateNewZReport(print, GetSetting<bool>("ZReportPreferedPrinter", true));
+            }
+            finally
+            {
+                OverrideLegalWith = legalBefore;
+                OverrideCurrentLegal = overrideBefore;
+            }
+        }
+
+        /// <summary>
+        /// Asks each active card terminal to close its batch; the terminals print their own card Z
+        /// report (PrintCardZReport) when print is set.
+        /// </summary>
+        public static void AutomaticCreditCardZReport(bool print)
+        {
+            if (GetSetting<bool>("WestActive", false))
+                WestTerminal.CloseBatch(print);
+            if (GetSetting<bool>("PaypointActive", false))
+                PaypointTerminal.CloseBatch(print);
+            if (GetSetting<bool>("BelrirexActive", false))
+                BelrirexTerminal.CloseBatch(print);
+            if (GetSetting<bool>("BaxiActive", false))
+                BaxiTerminal.CloseBatch(print);
+        }
+
+        /// <summary>
+        /// The report as a printable document: its fields, the VAT rates and card accounts they are
+        /// split on, and the article groups of its receipts.
+        /// </summary>
+        public static ReportDocument GetReportDocument(ReportEntry report, bool receiptPrinter)
+        {
+            string printer = receiptPrinter ? ReceiptPrinter.Name1 : ReceiptPrinter.ReportPrinterName;
+            ReportDocument doc = new ReportDocument(printer, report.IsXReport ? "X-Dagrapport" : "Z-Dagrapport")
+            {
+                IsXReport = report.IsXReport,
+                IsLicenced = LIC != null && !LIC.IsDemoLicense,
+                CompanyName = report.CompanyName,
+                OrganizationNumber = report.OrganizationNumber,
+                RegisterId = report.RegisterId,
+                CashierId = report.CashierId,
+                ReportNumber = report.ReportNumber,
+                ReportTime = report.ReportTime,
+                FromReceipt = report.FromReceipt,
+                ToReceipt = report.ToReceipt,
+                FromInvoice = report.FromInvoice,
+                ToInvoice = report.ToInvoice,
+                HasInvoices = report.HasInvoices,
+                Fields = report.Items,
+                PaymentCheckAliasName = report.PaymentCheckAliasName,
+                PaymentOwn0AliasName = report.PaymentOwn0AliasName,
+                PaymentOwn1AliasName = report.PaymentOwn1AliasName,
+                PaymentOwn2AliasName = report.PaymentOwn2AliasName,
+                PaymentOwn3AliasName = report.PaymentOwn3AliasName,
+            };
+
+            doc.VatList.Add("0", "Momsfri");
+            foreach (string setting in new[] { "Vat1", "Vat2", "Vat3" })
+            {
+                string vat = GetSettingString(setting);
+                if (!string.IsNullOrEmpty(vat) && !doc.VatList.ContainsKey(vat))
+                {
+                    doc.VatList.Add(vat, vat + "%");
+                }
+            }
+
+            if (report.CardPaymentInfo != null)
+            {
+                doc.CardPaymentInfos.AddRange(report.CardPaymentInfo.Select(c => new CardPaymentReportInfo { Account = c.Account, Name = c.Name }));
+            }
+
+            if (report.FromReceipt.HasValue && report.ToReceipt.HasValue)
+            {
+                for (int i = report.FromReceipt.Value; i <= report.ToReceipt.Value; i++)
+                {
+                    ReceiptEntry receipt = DS.ReceiptDatastore.GetReceiptEntry(i, CurrentUserLegal);
+                    if (receipt == null)
+                    {
+                        continue;
+                    }
+                    foreach (ReceiptArticleEntry a in receipt.Articles)
+                    {
+                        doc.SalesReport.AddSalesArticleEntry(new SalesArticleEntry
+                        {
+                            Group = a.GroupName,
+                            ArticleNumber = a.ArticleNumber,
+                            ArticleName = a.Name,
+                            ArticleSummary = new Summary { Count = a.Quantity, Gross = a.PriceSumExVat, Vat = a.totVat, Net = a.PriceSumIncVat },
+                        }, receipt.CreatedBy);
+                    }
+                }
+            }
+            return doc;
+        }
+
+        /// <summary>
+        /// With Central's voucher accounting on, the end-of-day report (receipts section and the
+        /// report's voucher) is sent to Central through the EOD file cache.
+        /// </summary>
+        private static void SendEndOfDayToCentral(ReportEntry report, ReportDocument document)
+        {
+            if (Central == null || CentralVoucherAccounting == null || !CentralVoucherAccounting.IsEnabled)
+            {
+                return;
+            }
+            try
+            {
+                var eod = new EodReportGenerator(document)
+                    .AddVoucher(Modules.VoucherExport.Voucher.GetVoucher(report))
+                    .AddReceipts()
+                    .EndOfDayReport;
+                if (eod != null)
+                {
+                    Modules.VoucherExport.Export.ToApps(eod);
+                }
+            }
+            catch (Exception e)
+            {
+                // The Z report is closed and stored already; a failed export is only logged.
+                log.Error("Unable to send the end-of-day report to Central.", e);
+            }
+        }
+
+        /// <summary>
+        /// Closes the Fortnox order a receipt was made from: the order number with the receipt's
+        /// article rows is posted to Central's Fortnox route.
+        /// </summary>
+        private static void CloseFortnoxOrder(int orderNumber, List<ReceiptArticleEntry> articles)
+        {
+            if (Central == null)
+            {
+                throw new Exception("Central is not available.");
+            }
+
+            FortnoxCloseOrderEntry close = new FortnoxCloseOrderEntry();
+            close.Order.OrderNumber = orderNumber;
+            foreach (ReceiptArticleEntry a in articles)
+            {
+                close.Order.Articles.Add(new FortnoxOrderArticleEntry
+                {
+                    VatIncluded = true,
+                    ArticleNumber = a.ArticleNumber,
+                    ArticleName = a.Name,
+                    Quantity = a.Quantity,
+                    DeliveredQuantity = a.Quantity,
+                    Price = a.Quantity == 0 ? a.PriceSumIncVat : a.PriceSumIncVat / a.Quantity,
+                    Vat = a.Vat,
+                    TotalPrice = a.PriceSumIncVat,
+                });
+            }
+
+            CentralTask task = new CentralTask<FortnoxOrderEntry>();
+            task.RequestURI = string.Format("api/fortnox/1/order/{0}/close", orderNumber);
+            task.ExecuteAfter = DateTime.Now;
+            task.IsRecurring = false;
+            task.Data = new CentralTaskData() { Data = close };
+            task.OperationType = CentralTaskOperationType.Post;
+            task.OnErrorAfterExecution = (x) => log.ErrorFormat("Fortnox order {0} was not closed.", orderNumber);
+            Central.AddTask(task);
+        }
+    }
+}
