@@ -27,7 +27,6 @@ using Dradario.Isupos.Client.Base.Modules.ExternalPayments.ThirdPartyInvoice;
 using Dradario.Isupos.Client.Base.Modules.Orders;
 using Dradario.Isupos.Client.Base.Modules.PrintGenerating;
 using Dradario.Isupos.Client.Base.Modules.ReceiptSender;
-using Dradario.Isupos.Client.Base.Modules.ServeIT;
 using Dradario.Isupos.Client.ReceiptPrinting;
 using Dradario.Isupos.Client.ReceiptPrinting.v2;
 using Dradario.Isupos.Client.ReceiptPrinting.v2.Model;
