@@ -185,26 +185,26 @@ namespace Dradario.Isupos.Client.Base
             decimal amount = 0;
             switch ( payment )
             {
-                case Data.Receipt.ReceiptPaymentEnum.Kontant:// cash
+                case Data.Receipt.ReceiptPaymentEnum.Cash:// cash
                     break;
                 case Data.Receipt.ReceiptPaymentEnum.Check://check
                     amount = receipt.PaymentCheckAmount;
                     // Falls back to the enum name when no alias setting exists.
                     message = GetSetting<string>( "AccountPaymentCheckAlias", payment.ToString() );
                     break;
-                case Data.Receipt.ReceiptPaymentEnum.Egen0: // own0
+                case Data.Receipt.ReceiptPaymentEnum.Own0: // own0
                     amount = receipt.PaymentOwn0;
                     message = GetSetting<string>( "AccountPaymentOwn0_Label", payment.ToString() );
                     break;
-                case Data.Receipt.ReceiptPaymentEnum.Egen1://own1
+                case Data.Receipt.ReceiptPaymentEnum.Own1://own1
                     amount = receipt.PaymentOwn1;
                     message = GetSetting<string>( "AccountPaymentOwn1_Label", payment.ToString() );
                     break;
-                case Data.Receipt.ReceiptPaymentEnum.Egen2://own2
+                case Data.Receipt.ReceiptPaymentEnum.Own2://own2
                     amount = receipt.PaymentOwn2;
                     message = GetSetting<string>( "AccountPaymentOwn2_Label", payment.ToString() );
                     break;
-                case Data.Receipt.ReceiptPaymentEnum.Egen3://own3
+                case Data.Receipt.ReceiptPaymentEnum.Own3://own3
                     amount = receipt.PaymentOwn3;
                     message = GetSetting<string>( "AccountPaymentOwn3_Label", payment.ToString() );
                     break;

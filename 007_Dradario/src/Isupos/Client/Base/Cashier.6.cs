@@ -165,7 +165,7 @@ namespace Dradario.Isupos.Client.Base
 			DS.CurrentReceipt.PaymentNote = note;
 
 			//Update card.name from card.account mapping
-			foreach (ReceiptPayment cardPayment in DS.CurrentReceipt.Payments.Where(payment => payment.PaymentType == ReceiptPaymentEnum.Card))
+			foreach (ReceiptPayment cardPayment in DS.CurrentReceipt.Payments.Where(payment => payment.PaymentType == ReceiptPaymentEnum.CreditCard))
 				{
 				// Card payments without an account fall back to the configured card account, 1920
 				// by default, so the name lookup below always has an account to match.

@@ -57,57 +57,57 @@ namespace Dradario.Isupos.Client.Base
                 // "Kontant=100.00 ". Several payments of the same type each get their own label.
                 switch (row.PaymentType)
                 {
-                    case ReceiptPaymentEnum.cash: // Kontant
+                    case ReceiptPaymentEnum.Cash: // Kontant
                         rows += string.Format("Kontant={0:0.00} ", row.Amount);
                         break;
-                    case ReceiptPaymentEnum.check: // Check
+                    case ReceiptPaymentEnum.Check: // Check
                         // The check label comes from the receipt's configurable alias rather than
                         // a fixed word, so it follows whatever the receipt holds.
                         rows += string.Format("{1}={0:0.00} ", row.Amount, DS.CurrentReceipt.PaymentCheckAlias);
                         break;
-                    case ReceiptPaymentEnum.coupon: // Coupon
+                    case ReceiptPaymentEnum.Coupon: // Coupon
                         rows += string.Format("Kupong={0:0.00} ", row.Amount);
                         break;
-                    case ReceiptPaymentEnum.card: // Card
+                    case ReceiptPaymentEnum.CreditCard: // Card
                         rows += string.Format("Kort={0:0.00} ", row.Amount);
                         break;
-                    case ReceiptPaymentEnum.othergiftcard: // Other giftcard
+                    case ReceiptPaymentEnum.ExternalGiftCard: // Other giftcard
                         rows += string.Format("Övriga presentkort={0:0.00} ", row.Amount);
                         break;
-                    case ReceiptPaymentEnum.owngiftcard: // Own giftcard
+                    case ReceiptPaymentEnum.InternalGiftCard: // Own giftcard
                         rows += string.Format("Egna presentkort={0:0.00} ", row.Amount);
                         break;
-                    case ReceiptPaymentEnum.deposit: // Deposit
+                    case ReceiptPaymentEnum.CashRefundSlip: // Deposit
                         rows += string.Format("Tillgodokvitto={0:0.00} ", row.Amount);
                         break;
                     // The four own-check types likewise take their labels from the receipt's
                     // per-slot aliases.
-                    case ReceiptPaymentEnum.owncheck0: // Own check0
+                    case ReceiptPaymentEnum.Own0: // Own check0
                         rows += string.Format("{1}={0:0.00} ", row.Amount, DS.CurrentReceipt.PaymentOwn0Alias);
                         break;
-                    case ReceiptPaymentEnum.owncheck1: // Own check1
+                    case ReceiptPaymentEnum.Own1: // Own check1
                         rows += string.Format("{1}={0:0.00} ", row.Amount, DS.CurrentReceipt.PaymentOwn1Alias);
                         break;
-                    case ReceiptPaymentEnum.owncheck2: // Own check2
+                    case ReceiptPaymentEnum.Own2: // Own check2
                         rows += string.Format("{1}={0:0.00} ", row.Amount, DS.CurrentReceipt.PaymentOwn2Alias);
                         break;
-                    case ReceiptPaymentEnum.owncheck3: // Own check3
+                    case ReceiptPaymentEnum.Own3: // Own check3
                         rows += string.Format("{1}={0:0.00} ", row.Amount, DS.CurrentReceipt.PaymentOwn3Alias);
                         break;
-                    case ReceiptPaymentEnum.valuecard: // Value card
+                    case ReceiptPaymentEnum.ValueCard: // Value card
                         rows += string.Format("Värdekort={0:0.00} ", row.Amount);
                         break;
                     // The change row is journaled like any other payment row, under "Växel".
-                    case ReceiptPaymentEnum.shortamount: // Change
+                    case ReceiptPaymentEnum.Exchange: // Change
                         rows += string.Format("Växel={0:0.00} ", row.Amount);
                         break;
-                    case ReceiptPaymentEnum.rounding: // Öresavrundning
+                    case ReceiptPaymentEnum.Rounding: // Öresavrundning
                         rows += string.Format("Öresavrundning={0:0.00} ", row.Amount);
                         break;
-                    case ReceiptPaymentEnum.downpayment: // Handpenning
+                    case ReceiptPaymentEnum.Prepay: // Handpenning
                         rows += string.Format("Handpenning={0:0.00} ", row.Amount);
                         break;
-                    case ReceiptPaymentEnum.klarna:
+                    case ReceiptPaymentEnum.Klarna:
                         rows += string.Format("Klarna={0:0.00} ", row.Amount);
                         break;
                     // Payment types without a case fall back to the enum member name as label, so

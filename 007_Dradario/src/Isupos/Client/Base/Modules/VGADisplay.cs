@@ -87,7 +87,7 @@ namespace Dradario.Isupos.Client.Base.Modules
       Control control;
       // Full puts the image on the form itself; any other location uses the side panel, which is
       // only visible in certain layouts.
-      if (BackgroundSettings.ImageLocation == ImageLocation.Full)
+      if (BackgroundSettings.ImageLocation == ImageLocation.Background)
       {
         control = this;
       }

@@ -15,6 +15,8 @@ using Dradario.Isupos.Client.Base.Data.Article;
 using Dradario.Isupos.Client.Base.Data.Common;
 using FenviFen.WebAPI;
 using Dradario.Bribera.Translation;
+using ArticleTypeEnum = Dradario.Isupos.Client.Base.Data.Article.ArticleTypeEnum;
+using Util = Dradario.Isupos.CentralAPI.Util;
 
 namespace Dradario.Isupos.Client.Base.Modules.ArticleSet
 {

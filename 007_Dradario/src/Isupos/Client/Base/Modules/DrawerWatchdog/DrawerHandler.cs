@@ -78,19 +78,19 @@ namespace Dradario.Isupos.Client.Base.Modules.DrawerWatchdog
             // StarPrint returns error so drawer assumedly not connected.
             log.Debug("Unable to get drawer status.");
             // Only the cached status for State is updated; no event is raised.
-            cachedStatus = CashDrawerStatus.PrinterImpossible;
+            cachedStatus = CashDrawerStatus.Impossible;
         }
 
         private void OnConnectFailedEventHandler(object sender, EventArgs e)
         {
             log.Debug("Unable to connect to cash drawer.");
-            cachedStatus = CashDrawerStatus.Unknown;
+            cachedStatus = CashDrawerStatus.Invalid;
         }
 
         private void OnCashDrawerClosedEventHandler(object sender, EventArgs e)
         {
             log.Debug("The cash drawer was closed.");
-            cachedStatus = CashDrawerStatus.Closed;
+            cachedStatus = CashDrawerStatus.Close;
             // Event handlers run on the connector's thread, or on the simulation task when
             // simulated.
             if (DrawerClosed != null)
@@ -158,7 +158,7 @@ namespace Dradario.Isupos.Client.Base.Modules.DrawerWatchdog
             string portSettings = Cashier.GetSetting<string>(PORT_SETTINGS_SETTING, "");
             // Reset before connecting, so State reads "missing" until the connector reports a
             // status.
-            cachedStatus = CashDrawerStatus.Unknown;            
+            cachedStatus = CashDrawerStatus.Invalid;            
 
             // Settings are read again here, so changes made after construction are applied on each
             // start.
@@ -258,13 +258,13 @@ namespace Dradario.Isupos.Client.Base.Modules.DrawerWatchdog
                     case CashDrawerStatus.Open:
                         drawerState = Translation.Manager.Tr("Öppen");
                         break;
-                    case CashDrawerStatus.Closed:
+                    case CashDrawerStatus.Close:
                         drawerState = Translation.Manager.Tr("Stängd");
                         break;
-                    case CashDrawerStatus.PrinterImpossible:
+                    case CashDrawerStatus.Impossible:
                         drawerState = Translation.Manager.Tr("Tekniskt fel");
                         break;
-                    case CashDrawerStatus.Unknown:
+                    case CashDrawerStatus.Invalid:
                         drawerState = Translation.Manager.Tr("Saknas");
                         break;
                 }
@@ -284,7 +284,7 @@ namespace Dradario.Isupos.Client.Base.Modules.DrawerWatchdog
                 {
                     var status = connector.GetCashDrawerStatus();
 
-                    if (status == CashDrawerStatus.Closed || status == CashDrawerStatus.Open)
+                    if (status == CashDrawerStatus.Close || status == CashDrawerStatus.Open)
                     {
                         return true;
                     }

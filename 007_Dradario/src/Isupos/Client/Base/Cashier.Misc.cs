@@ -1,0 +1,132 @@
+using System;
+using System.Collections.Generic;
+using System.Media;
+using Dradario.Bribera.Client.Component.CashGuard;
+using Dradario.Isupos.Client.Base.Data.Article;
+using Dradario.Isupos.Client.Base.Data.Customer;
+using Dradario.Isupos.Client.Base.Data.Reports;
+using Dradario.Isupos.Client.Base.Modules;
+using FenviFen.Cashier;
+
+namespace Dradario.Isupos.Client.Base
+{
+    /// <summary>A payment feature of the till: whether it is on, and what the service sent with it.</summary>
+    [Serializable]
+    public class CashierPaymentFeature : CashierFeature
+    {
+        public Dictionary<string, string> ExtraInformation { get; set; } = new Dictionary<string, string>();
+    }
+
+    /// <summary>An Apps integration the till may use (ticket orders): whether it is on and how to reach it.</summary>
+    [Serializable]
+    public class AppsIntegration
+    {
+        public bool IsEnabled { get; set; }
+        public AppsCredentials Credentials { get; set; }
+    }
+
+    [Serializable]
+    public class AppsCredentials
+    {
+        public string Endpoint { get; set; }
+        public string Username { get; set; }
+        public string Password { get; set; }
+    }
+
+    public partial class Cashier
+    {
+        /// <summary>The cash machine, when the till has one.</summary>
+        public static Integration CashGuard;
+
+        public static CashierPaymentFeature SwishPayment
+        {
+            get { return GetSetting("Integration.Swish.CashierFeature", new CashierPaymentFeature()); }
+        }
+
+        public static CashierPaymentFeature VippsPayment
+        {
+            get { return GetSetting("Integration.Vipps.CashierFeature", new CashierPaymentFeature()); }
+        }
+
+        public static AppsIntegration AppsTicketOrder
+        {
+            get { return GetSetting<AppsIntegration>("Integration.AppsTicketOrder", null); }
+        }
+
+        /// <summary>Where customers are looked up.</summary>
+        public static CustomerDatasourceEnum CustomerDatasource
+        {
+            get { return GetSetting("CustomerDatasource", CustomerDatasourceEnum.Local); }
+        }
+
+        /// <summary>The names card payments are shown under, by bookkeeping account.</summary>
+        public static List<CardPaymentInfo> CardPaymentName
+        {
+            get { return GetSetting("CardPaymentName", new List<CardPaymentInfo>()); }
+        }
+
+        public static bool IsCentralServiceActive
+        {
+            get { return GetSetting("CentralServiceActive", false); }
+        }
+
+        /// <summary>Starts the queue of tasks for the central server, when the till uses it.</summary>
+        public static void StartCentralAPI()
+        {
+            if (!IsCentralServiceActive)
+                return;
+            Central = new Dradario.Isupos.CentralAPI.Central(GetSettingString("CentralServiceUrl"), GetSettingString("CentralServiceUsername"), GetSettingString("CentralServicePassword"));
+            Central.Start();
+        }
+
+        /// <summary>
+        /// Gives the articles their default bookkeeping accounts from the settings
+        /// "AccountSale{type}{vat}" (e.g. AccountSaleGoodsVat1), "AccountSale{type}" and
+        /// "Account{type}" (margin-profit goods).
+        /// </summary>
+        public static void SetVatAndAccounts()
+        {
+            ArticleEntry.UseAccountCodesOnArticles = UseAccountCodesOnArticles;
+            var accounts = new AccountTranslation();
+            foreach (ArticleTypeEnum type in Enum.GetValues(typeof(ArticleTypeEnum)))
+            {
+                foreach (ArticleVatType vat in Enum.GetValues(typeof(ArticleVatType)))
+                {
+                    object account = GetSetting("AccountSale" + type + vat)
+                        ?? (vat == ArticleVatType.VatMarginProfit ? GetSetting("AccountSale" + type) ?? GetSetting("Account" + type) : null);
+                    if (account is int number)
+                        accounts.AddAccount(type, vat, number);
+                }
+            }
+            ArticleEntry.DefaultAccounts = accounts;
+        }
+
+        /// <summary>Opens the customer window on the screen the settings name, when there is one.</summary>
+        public static void InitalizeVGADisplay()
+        {
+            int screenIndex = GetSetting("VGADisplay.Screen", -1);
+            var screens = System.Windows.Forms.Screen.AllScreens;
+            if (screenIndex < 0 || screenIndex >= screens.Length)
+                return;
+            VGADisplay.ExternalMonitor = new VGADisplay
+            {
+                FontSizePercent = GetSetting("VGADisplay.FontSizePercent", 100),
+                ShowTotalRounding = GetSetting("VGADisplay.ShowTotalRounding", true),
+                ShowTotalNoRounding = GetSetting("VGADisplay.ShowTotalNoRounding", true)
+            };
+            VGADisplay.ExternalMonitor.ShowOnMonitor(screens[screenIndex]);
+        }
+
+        private static SoundPlayer warningSound;
+
+        /// <summary>Loads the sound played on warnings, when one is chosen.</summary>
+        public static void LoadWarningSound()
+        {
+            string file = GetSettingString("WarningSoundFile");
+            if (string.IsNullOrEmpty(file) || !System.IO.File.Exists(file))
+                return;
+            warningSound = new SoundPlayer(file);
+            warningSound.LoadAsync();
+        }
+    }
+}
