@@ -107,6 +107,11 @@ namespace Dradario.Isupos.Client.Base
             return GetSetting(key, defaultValue);
         }
 
+        public static object GetUserLegalSetting(string key)
+        {
+            return GetSetting(key);
+        }
+
         public static void SetSetting(string key, object value)
         {
             DS.MatrixButtonDatastore.SetSetting(new SettingsEntry { Key = SettingKey(key), Value = value });

@@ -15,8 +15,7 @@ namespace Dradario.Isupos.Client.Base
     /// <summary>
     /// The day reports: the X report (a look at the day so far, nothing stored) and the Z report
     /// (end of day: stored with the next report number, the receipt range and the period counters
-    /// closed, journalled, sent to Central's voucher accounting when that is on), per company, and the
-    /// card terminals' batch close.
+    /// closed, journalled, sent to Central's voucher accounting when that is on), per company.
     /// </summary>
     public partial class Cashier
     {
@@ -29,6 +28,11 @@ namespace Dradario.Isupos.Client.Base
             "__proforma_count", "__proforma_sum", "__canceled_receipt_sum",
             "__pay_in_count", "__pay_in_sum", "__pay_out_count", "__pay_out_sum",
         };
+
+        /// <summary>
+        /// Central's voucher accounting; off until the register is told otherwise.
+        /// </summary>
+        public static Modules.VoucherExport.VoucherAccounting CentralVoucherAccounting { get; set; } = new Modules.VoucherExport.VoucherAccounting();
 
         /// <summary>
         /// Builds the X report of the current user's company from the receipts after the last Z
@@ -65,15 +69,14 @@ namespace Dradario.Isupos.Client.Base
             // Stored first: the datastore hands out the report number.
             DS.ReportDatastore.Store(report);
 
-            string legal = CurrentUserLegal ?? "";
-            SetSetting("__ZReportLastReceipt" + legal, report.ToReceipt.Value);
+            SetSetting("__ZReportLastReceipt", report.ToReceipt.Value);
             if (report.HasInvoices)
             {
-                SetSetting("__ZReportLastInvoice" + legal, report.ToInvoice.Value);
+                SetSetting("__ZReportLastInvoice", report.ToInvoice.Value);
             }
             foreach (string counter in ZReportResetCounters)
             {
-                SetSetting(counter + legal, 0M);
+                SetSetting(counter, 0M);
             }
 
             WriteJournal("Z-DAGRAPPORT", string.Format("Löpnummer={0} ", report.ReportNumber) + generator.GetJournalString());
@@ -108,22 +111,6 @@ namespace Dradario.Isupos.Client.Base
                 OverrideLegalWith = legalBefore;
                 OverrideCurrentLegal = overrideBefore;
             }
-        }
-
-        /// <summary>
-        /// Asks each active card terminal to close its batch; the terminals print their own card Z
-        /// report (PrintCardZReport) when print is set.
-        /// </summary>
-        public static void AutomaticCreditCardZReport(bool print)
-        {
-            if (GetSetting<bool>("WestActive", false))
-                WestTerminal.CloseBatch(print);
-            if (GetSetting<bool>("PaypointActive", false))
-                PaypointTerminal.CloseBatch(print);
-            if (GetSetting<bool>("BelrirexActive", false))
-                BelrirexTerminal.CloseBatch(print);
-            if (GetSetting<bool>("BaxiActive", false))
-                BaxiTerminal.CloseBatch(print);
         }
 
         /// <summary>

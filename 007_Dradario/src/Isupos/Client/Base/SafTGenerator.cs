@@ -187,7 +187,7 @@ namespace Dradario.Isupos.Client.Base
 
         private static void ParseEvents(List<auditfileCompanyLocationCashregisterEvent> events, List<auditfileCompanyArticle> articles, List<auditfileCompanyEmployee> employees, List<auditfileCompanyLocationCashregisterCashtransaction> transactions, List<auditfileCompanyBasic> groups, List<auditfileCompanyBasic> discounts, List<auditfileCompanyBasic> raises, List<auditfileCompanyBasic> roundings, List<auditfileCompanyBasic> payments, List<auditfileCompanyBasic> ticketLines, DateTime fromDate, DateTime toDate)
         {
-            foreach (var entry in Cashier.DS.ReportDatastore.GetJournalEvents(fromDate, toDate))
+            foreach (var entry in Cashier.DS.ReportDatastore.GetJournalEvents(fromDate, toDate, Cashier.CurrentLegal ?? ""))
             {
                 ParseEmployee(employees, entry.Username);
                 var saftEvent = new auditfileCompanyLocationCashregisterEvent()
@@ -691,7 +691,7 @@ namespace Dradario.Isupos.Client.Base
         {
             // A report number that is not found is logged, and null is returned in place of a
             // report.
-            var report = Cashier.DS.ReportDatastore.GetZReport(reportNumber: reportNumber);
+            var report = Cashier.DS.ReportDatastore.GetZReport(Cashier.CurrentLegal ?? "", reportNumber);
             if (report == null)
             {
                 log.FatalFormat("EOD report {0} does not exists in the database.", reportNumber);
