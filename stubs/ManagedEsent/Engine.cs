@@ -33,8 +33,11 @@ namespace Microsoft.Isam.Esent.Interop
                 Attached[full] = db;
             }
 
-            db.Instances.Add(instance);
-            instance.Databases.Add(db);
+            if (db.Instances.Add(instance))
+            {
+                instance.Databases.Add(db);
+            }
+
             return db;
         }
 

@@ -164,6 +164,36 @@ namespace Dradario.Isupos.Client.EsentDatastore.Settings
         }
 
         /// <summary>
+        /// Delete settings entry from database (based on datastore id, as Store updates by it).
+        /// A missing row is not an error.
+        /// </summary>
+        public void Delete(SettingsEntry entry)
+        {
+            using (var session = new Session(Instance))
+            {
+                Api.JetAttachDatabase(session, DatabaseFullname, AttachDatabaseGrbit.None);
+                JET_DBID dbid;
+                Api.JetOpenDatabase(session, DatabaseFullname, null, out dbid,
+                    OpenDatabaseGrbit.None);
+
+                var settingTableDefinition = _definition.Tables["Settings"];
+                using (Table table = new Table(
+                    session, dbid, settingTableDefinition.Name, OpenTableGrbit.None))
+                {
+                    Api.JetSetCurrentIndex(
+                        session,
+                        table,
+                        settingTableDefinition.Indexes["Id"].Name);
+                    Api.MakeKey(session, table, entry.DatastoreId, MakeKeyGrbit.NewKey);
+                    if (Api.TrySeek(session, table, SeekGrbit.SeekEQ))
+                    {
+                        Api.JetDelete(session, table);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
         /// Insert settings entry into database
         /// </summary>
         protected void AddSettingsEntry(SettingsEntry entry)
