@@ -24,7 +24,7 @@ namespace Dradario.Isupos.Client.EsentDatastore.User
 
             superuser.Firstname = "Service";
             superuser.Lastname = "Superuser";
-            superuser.AccessRight = Base.Data.User.UserAccessRightsEnum.Superuser;
+            superuser.AccessRight = Base.Data.User.UserAccessRightsEnum.SoldatixSuperUser;
 
             // An existing superuser keeps its DatastoreId and is updated in place; a new one has 0
             // and is inserted.
