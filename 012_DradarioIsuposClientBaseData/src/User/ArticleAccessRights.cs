@@ -3,81 +3,87 @@ using System;
 namespace Dradario.Isupos.Client.Base.Data.User
 {
     /// <summary>
-    /// Which kinds of articles a user type may sell, stored as a setting ("ArticleAccessRights.General",
-    /// "ArticleAccessRights.UserType.*"). A null right in a user type's setting is taken from the general one.
+    /// Which articles a user type may sell. A null right is not set here and is taken from the
+    /// general rights (GetInheritedRights); false excludes the articles of that type or group.
+    /// Stored as a setting value, so it must stay serializable.
     /// </summary>
     [Serializable]
     public class ArticleAccessRights
     {
+        public ArticleAccessRights() { }
+
         /// <summary>
-        /// Every right is set to <paramref name="allowArticles"/>, except open articles, which get
-        /// <paramref name="allowOpenArticles"/>.
+        /// Sets every right to allowAll, except the hazardous goods right, which gets allowHazardous.
         /// </summary>
-        public ArticleAccessRights(bool allowArticles, bool allowOpenArticles)
+        public ArticleAccessRights(bool allowAll, bool allowHazardous)
         {
-            AllowOpenArticles = allowOpenArticles;
-            AllowGambling = allowArticles;
-            AllowTobacco = allowArticles;
-            AllowAlcohol = allowArticles;
-            AllowBuyGoodsMarginProfit = allowArticles;
-            AllowCashRefundSlip = allowArticles;
-            AllowPrepay = allowArticles;
-            AllowValueCard = allowArticles;
-            AllowGiftCard = allowArticles;
-            AllowCoupon = allowArticles;
-            AllowGoodsMarginProfit = allowArticles;
-            AllowCommissionSale = allowArticles;
-            AllowArticleSet = allowArticles;
-            AllowService = allowArticles;
-            AllowGoods = allowArticles;
-            AllowHazardous = allowArticles;
+            AllowOpenArticles = allowAll;
+            AllowAlcohol = allowAll;
+            AllowTobacco = allowAll;
+            AllowGambling = allowAll;
+            AllowHazardous = allowHazardous;
+            AllowArticleSet = allowAll;
+            AllowBuyGoodsMarginProfit = allowAll;
+            AllowCashRefundSlip = allowAll;
+            AllowCommissionSale = allowAll;
+            AllowCoupon = allowAll;
+            AllowDebit = allowAll;
+            AllowGiftCard = allowAll;
+            AllowGoods = allowAll;
+            AllowGoodsMarginProfit = allowAll;
+            AllowPrepay = allowAll;
+            AllowService = allowAll;
+            AllowValueCard = allowAll;
         }
 
         public bool? AllowOpenArticles { get; set; }
-        public bool? AllowGambling { get; set; }
-        public bool? AllowTobacco { get; set; }
         public bool? AllowAlcohol { get; set; }
+        public bool? AllowTobacco { get; set; }
+        public bool? AllowGambling { get; set; }
+        public bool? AllowHazardous { get; set; }
+        public bool? AllowArticleSet { get; set; }
         public bool? AllowBuyGoodsMarginProfit { get; set; }
         public bool? AllowCashRefundSlip { get; set; }
-        public bool? AllowPrepay { get; set; }
-        public bool? AllowValueCard { get; set; }
-        public bool? AllowGiftCard { get; set; }
-        public bool? AllowCoupon { get; set; }
-        public bool? AllowGoodsMarginProfit { get; set; }
         public bool? AllowCommissionSale { get; set; }
-        public bool? AllowArticleSet { get; set; }
-        public bool? AllowService { get; set; }
+        public bool? AllowCoupon { get; set; }
+        public bool? AllowDebit { get; set; }
+        public bool? AllowGiftCard { get; set; }
         public bool? AllowGoods { get; set; }
-        public bool? AllowHazardous { get; set; }
+        public bool? AllowGoodsMarginProfit { get; set; }
+        public bool? AllowPrepay { get; set; }
+        public bool? AllowService { get; set; }
+        public bool? AllowValueCard { get; set; }
 
         /// <summary>
-        /// The rights of a user type: each right it sets, else the general one.
+        /// The user type's rights where set, the general rights for the rest. No user type rights
+        /// (null) gives the general rights.
         /// </summary>
         public static ArticleAccessRights GetInheritedRights(ArticleAccessRights general, ArticleAccessRights specific)
         {
             if (specific == null)
-            {
                 return general;
-            }
+            if (general == null)
+                return specific;
 
-            return new ArticleAccessRights(true, true)
+            return new ArticleAccessRights
             {
                 AllowOpenArticles = specific.AllowOpenArticles ?? general.AllowOpenArticles,
-                AllowGambling = specific.AllowGambling ?? general.AllowGambling,
-                AllowTobacco = specific.AllowTobacco ?? general.AllowTobacco,
                 AllowAlcohol = specific.AllowAlcohol ?? general.AllowAlcohol,
+                AllowTobacco = specific.AllowTobacco ?? general.AllowTobacco,
+                AllowGambling = specific.AllowGambling ?? general.AllowGambling,
+                AllowHazardous = specific.AllowHazardous ?? general.AllowHazardous,
+                AllowArticleSet = specific.AllowArticleSet ?? general.AllowArticleSet,
                 AllowBuyGoodsMarginProfit = specific.AllowBuyGoodsMarginProfit ?? general.AllowBuyGoodsMarginProfit,
                 AllowCashRefundSlip = specific.AllowCashRefundSlip ?? general.AllowCashRefundSlip,
-                AllowPrepay = specific.AllowPrepay ?? general.AllowPrepay,
-                AllowValueCard = specific.AllowValueCard ?? general.AllowValueCard,
-                AllowGiftCard = specific.AllowGiftCard ?? general.AllowGiftCard,
-                AllowCoupon = specific.AllowCoupon ?? general.AllowCoupon,
-                AllowGoodsMarginProfit = specific.AllowGoodsMarginProfit ?? general.AllowGoodsMarginProfit,
                 AllowCommissionSale = specific.AllowCommissionSale ?? general.AllowCommissionSale,
-                AllowArticleSet = specific.AllowArticleSet ?? general.AllowArticleSet,
-                AllowService = specific.AllowService ?? general.AllowService,
+                AllowCoupon = specific.AllowCoupon ?? general.AllowCoupon,
+                AllowDebit = specific.AllowDebit ?? general.AllowDebit,
+                AllowGiftCard = specific.AllowGiftCard ?? general.AllowGiftCard,
                 AllowGoods = specific.AllowGoods ?? general.AllowGoods,
-                AllowHazardous = specific.AllowHazardous ?? general.AllowHazardous,
+                AllowGoodsMarginProfit = specific.AllowGoodsMarginProfit ?? general.AllowGoodsMarginProfit,
+                AllowPrepay = specific.AllowPrepay ?? general.AllowPrepay,
+                AllowService = specific.AllowService ?? general.AllowService,
+                AllowValueCard = specific.AllowValueCard ?? general.AllowValueCard,
             };
         }
     }
