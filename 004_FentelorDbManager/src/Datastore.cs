@@ -22,6 +22,33 @@ namespace Fentelor.DbManager
             DataPath = path;
         }
 
+        /// <summary>
+        /// Articles and cash exchanges are kept in the SQLite file, brought to the current schema
+        /// first; receipts, reports, users and settings stay in the ESENT datastore under the same
+        /// path. The stores ask this datastore for the user in use.
+        /// </summary>
+        public override void Init()
+        {
+            System.IO.Directory.CreateDirectory(DataFolder);
+            new MigrationManager(DbPath).DoMigrations();
+
+            _legacyDb = new Dradario.Isupos.Client.EsentDatastore.Datastore(DataPath);
+            _legacyDb.Init();
+            ((Dradario.Isupos.Client.EsentDatastore.BaseDatastore)_legacyDb.ReceiptDatastore).GetCurrentUserEntry += GetLoggedInUser;
+
+            ReceiptDatastore = _legacyDb.ReceiptDatastore;
+            UserDatastore = _legacyDb.UserDatastore;
+            MatrixButtonDatastore = _legacyDb.MatrixButtonDatastore;
+            ReportDatastore = _legacyDb.ReportDatastore;
+            ArticleDatastore = new Articles.ArticleDatastore(DbPath)
+            {
+                LegacyDs = _legacyDb.ArticleDatastore,
+                CurrentUser = GetCurrentUser,
+            };
+            CashExchangeDatastore = new CashExchange.CashExchangeDatastore(DbPath);
+            UserEntry.ArticleAccessRightsProvider = GetRightsForUserType;
+        }
+
         public override void Connect()
         {
             _legacyDb.UserDatastore.Connect();

@@ -459,7 +459,7 @@ namespace Fentelor.DbManager.Articles
                     using ( var myCommand = new SQLiteCommand( con ))
                     {
                         var queryPart = new QueryPart().And( "IsActive = @value", true, true ).
-                            And( "TicketType = @value", ( int ) TicketTypeEnum.RequiresReservation, true ).
+                            And( "TicketType = @value", ( int ) TicketTypeEnum.ReservationRequired, true ).
                             And( "GroupGuid = @value", groupGuid, true );
 
                         var builder = new QueryBuilder( queryPart );
@@ -493,7 +493,7 @@ namespace Fentelor.DbManager.Articles
                     using ( var myCommand = new SQLiteCommand( con ))
                     {
                         var queryPart = new QueryPart().And( "IsActive = @value", true, true ).
-                            And( "TicketType = @value", ( int ) TicketTypeEnum.RequiresReservation, true ).
+                            And( "TicketType = @value", ( int ) TicketTypeEnum.ReservationRequired, true ).
                             And( "IsQuickbutton = @value", true, true ).
                             And( "GroupGuid = @value", groupGuid, true );
 
@@ -730,7 +730,7 @@ namespace Fentelor.DbManager.Articles
                     {
                         using (var cmd4 = new SQLiteCommand(con))
                         {
-                            myCommand.CommandText = Upsert.ArticleEntry;
+                            myCommand.CommandText = SQL.Upsert.ArticleEntry;
                             // These upper-cased copies are the columns that lookups and searches
                             // compare against. Callers upper-case their input with
                             // ToUpperInvariant, so matching does not depend on case.
@@ -1155,7 +1155,7 @@ namespace Fentelor.DbManager.Articles
 
                 if (articleAccessRights.AllowPrepay == false)
                 {
-                    queryPart.And("ArticleType != @value", ArticleTypeEnum.PrepaymentSlip, true);
+                    queryPart.And("ArticleType != @value", ArticleTypeEnum.Prepay, true);
                 }
 
                 if (articleAccessRights.AllowService == false)

@@ -74,7 +74,7 @@ namespace Fentelor.DbManager.Articles
             result.ShowVoucherEditDialog = my.BongShowDialouge;
             result.CommissionValue = my.CommissionValue;
             result.OpenArticle = my.IsOpenArticle;
-            result.CentralStatus = ArticleCentralStatusEnum.Saved;
+            result.CentralStatus = ArticleCentralStatusEnum.Exists;
             result.CostCenter = my.CostCenter;            
             result.Project = my.Project;
             result.VatRateServiceRepair = my.VatServiceRepair;

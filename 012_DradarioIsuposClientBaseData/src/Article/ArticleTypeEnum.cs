@@ -18,6 +18,9 @@ namespace Dradario.Isupos.Client.Base.Data.Article
         ArticleSet = 10,
         CashRefundSlip = 11,
         GoodsWithAccumulation = 12,
-        Undefined = 99
+        Disabled = 98,
+        Undefined = 99,
+        // The central server's type 100 (Fentelor.DbManager reads the same number): removed there, kept here.
+        DeprecatedButSaved = 100
     }
 }

@@ -1,4 +1,3 @@
-using Dradario.Isupos.Client.Base.Toolbox;
 using Microsoft.Isam.Esent.Interop;
 
 namespace Dradario.Isupos.Client.EsentDatastore.Article

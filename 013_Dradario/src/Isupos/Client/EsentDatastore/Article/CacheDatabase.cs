@@ -6,6 +6,7 @@ using Dradario.Isupos.Client.Base.Data.WebAPI;
 using Dradario.Isupos.Client.Base.Data.Central;
 using Dradario.Isupos.Client.Base.Data.Article;
 using FenviFen.Article;
+using ArticleTypeEnum = Dradario.Isupos.Client.Base.Data.Article.ArticleTypeEnum;
 using log4net;
 using System.Data.SQLite;
 using Newtonsoft.Json;
@@ -393,7 +394,7 @@ namespace Dradario.Isupos.Client.EsentDatastore.Article
         /// value returns null without opening the database. No match, or any failure, also returns
         /// null.
         /// </summary>
-        public CentralArticleEntry FindArticle(string value, FindBy findBy)
+        public CentralArticleEntry FindArticle(string value, FindBy findBy = FindBy.ArticleNumber)
         {
             if (string.IsNullOrWhiteSpace(value))
                 return null;
@@ -441,7 +442,7 @@ namespace Dradario.Isupos.Client.EsentDatastore.Article
         /// This is the ListCache counterpart of FindArticle. Only null or empty values are rejected
         /// here, so a whitespace-only value still reaches the query.
         /// </summary>
-        public ArticleListEntry FindInCache(string value, FindBy findBy)
+        public ArticleListEntry FindInCache(string value, FindBy findBy = FindBy.ArticleNumber)
         {
             if (string.IsNullOrEmpty(value))
                 return null; 

@@ -638,7 +638,7 @@ VALUES
             ae.ShowVoucherEditDialog = my.BongShowDialouge;
             ae.CommissionValue = my.CommissionValue;
             ae.OpenArticle = my.IsOpenArticle;
-            ae.CentralStatus = ArticleCentralStatusEnum.Processed;
+            ae.CentralStatus = ArticleCentralStatusEnum.Exists;
             ae.CostCenter = my.CostCenter;
             ae.Project = my.Project;
             // Keeps null when no override rate is sent, so that "no override" stays distinct from

@@ -1,4 +1,3 @@
-using Dradario.Isupos.Base;
 using Dradario.Isupos.Client.Base;
 using Dradario.Isupos.Client.Base.Data;
 using Dradario.Isupos.Client.Base.Data.Common;
@@ -186,7 +185,7 @@ namespace Dradario.Isupos.Client.EsentDatastore.Receipt
                                 throw new InvalidControlCodeException("Cannot complete receipt. Invalid code from controlbox!");
                             }
                             ReceiptEntry.ControlBoxIdentity = Cashier.GetControlBoxIdentity(Legal.CompanyOrgNr);
-                            ReceiptEntry.Status = ReceiptEntryStatus.Completed;
+                            ReceiptEntry.Status = ReceiptEntryStatus.TransactionComplete;
 
                             Api.SetColumn(session, receipts, receiptNumberColumn, ReceiptEntry.ReceiptNumber);
                             Api.SetColumn(session, receipts, publicIdColumn, ReceiptEntry.PublicId, Encoding.Unicode);
@@ -372,7 +371,7 @@ namespace Dradario.Isupos.Client.EsentDatastore.Receipt
                             // the same way as in Store.
                             ReceiptEntry.DatastoreId = Api.RetrieveColumnAsInt32(session, paused, idColumn, RetrieveColumnGrbit.RetrieveCopy).Value;
 
-                            ReceiptEntry.Status = ReceiptEntryStatus.Paused;
+                            ReceiptEntry.Status = ReceiptEntryStatus.Hold;
 
                             ReceiptEntry.PauseNote = PauseNote;
 

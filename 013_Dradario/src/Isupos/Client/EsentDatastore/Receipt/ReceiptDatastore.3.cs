@@ -1,7 +1,6 @@
 using Dradario.Isupos.Client.Base;
 using Dradario.Isupos.Client.Base.Data.Common;
 using Dradario.Isupos.Client.Base.Data.Receipt;
-using Dradario.Isupos.Client.EsentDatastore.Common;
 using Microsoft.Isam.Esent.Interop;
 using System;
 using System.Collections.Generic;
@@ -194,7 +193,7 @@ namespace Dradario.Isupos.Client.EsentDatastore.Receipt
             DeletePausedReceiptEntry(PausedReceiptId);
             // Zero marks the receipt as no longer stored among the paused rows.
             Result.DatastoreId = 0;
-            Result.Status = ReceiptEntryStatus.Active;
+            Result.Status = ReceiptEntryStatus.Working;
             // Amount-changed handlers are reconnected after Articles is replaced, because lines
             // created by deserialization carry no live subscribers.
             Result.ReconnectAmmountChangedEventSubscribers();

@@ -10,7 +10,6 @@ namespace Dradario.Isupos.Client.EsentDatastore.Receipt {
 
     using Microsoft.Isam.Esent.Interop;
     using log4net;
-    using Dradario.Isupos.Framework.Base;
     using Dradario.Isupos.Client.Base.Data.Receipt;
     using Dradario.Isupos.Client.Base.Data.Common;
 
@@ -283,7 +282,7 @@ namespace Dradario.Isupos.Client.EsentDatastore.Receipt {
                             // Number and status are set on the entry before it is serialized, so
                             // the stored data blob carries the assigned invoice number and the
                             // Completed status.
-                            InvoiceEntry.Status = ReceiptEntryStatus.Completed;
+                            InvoiceEntry.Status = ReceiptEntryStatus.TransactionComplete;
                             Api.SetColumn(session, table, receiptNumberColumnId, InvoiceEntry.ReceiptNumber);
                             Api.SetColumn(session, table, transactionTimeColumnId, InvoiceEntry.TransactionCompletedTime.Value);
                             Api.SetColumn(session, table, legalColumnId, InvoiceEntry.Legal, Encoding.Unicode);

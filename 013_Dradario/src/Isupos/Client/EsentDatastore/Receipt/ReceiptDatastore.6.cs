@@ -12,8 +12,6 @@ using Dradario.Isupos.Client.Base.Data.Receipt;
 using log4net;
 
 using Microsoft.Isam.Esent.Interop;
-using Dradario.Isupos.Client.Base.Common;
-using Dradario.Isupos.Client.Base.Data.Reports.Rib;
 
 namespace Dradario.Isupos.Client.EsentDatastore.Receipt
 {

@@ -996,13 +996,13 @@ namespace Dradario.Isupos.Client.EsentDatastore.Reports
                                 entry = (EventEntry)formatter.Deserialize(stream);
                                 stream.Close();
 
-                                // An entry is returned when its context is System, or when it is a
-                                // User entry whose legal matches a non-blank legal argument. A
-                                // User entry with a blank legal is returned only when the legal
+                                // An entry is returned when its context is CommonEntity, or when it is a
+                                // LegalEntity entry whose legal matches a non-blank legal argument. A
+                                // LegalEntity entry with a blank legal is returned only when the legal
                                 // argument is blank too. Any other context is always left out.
-                                if (entry.Context == JournalContext.System ||
-                                      (entry.Context == JournalContext.User && entry.Legal == legal && !string.IsNullOrWhiteSpace(legal)) ||
-                                      (entry.Context == JournalContext.User && string.IsNullOrWhiteSpace(entry.Legal) && string.IsNullOrWhiteSpace(legal)))
+                                if (entry.Context == JournalContext.CommonEntity ||
+                                      (entry.Context == JournalContext.LegalEntity && entry.Legal == legal && !string.IsNullOrWhiteSpace(legal)) ||
+                                      (entry.Context == JournalContext.LegalEntity && string.IsNullOrWhiteSpace(entry.Legal) && string.IsNullOrWhiteSpace(legal)))
                                 {
                                     entry.DatastoreId = datastoreId;
                                     result.Add(entry);

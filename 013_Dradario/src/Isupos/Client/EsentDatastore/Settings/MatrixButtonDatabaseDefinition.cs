@@ -35,7 +35,7 @@ namespace Dradario.Isupos.Client.EsentDatastore.Settings
                     Definition = new()
                     {
                         coltyp = JET_coltyp.Long,
-                        grbit = ColumndefGrbit.ColumnNotNULL
+                        grbit = ColumndefGrbit.ColumnAutoincrement
                     }
                 });
 
@@ -74,7 +74,7 @@ namespace Dradario.Isupos.Client.EsentDatastore.Settings
                     Definition = new()
                     {
                         coltyp = JET_coltyp.Long,
-                        grbit = ColumndefGrbit.ColumnNotNULL
+                        grbit = ColumndefGrbit.ColumnAutoincrement
                     }
                 });
 
