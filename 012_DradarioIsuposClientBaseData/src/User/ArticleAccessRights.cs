@@ -25,6 +25,7 @@ namespace Dradario.Isupos.Client.Base.Data.User
             AllowValueCard = allowArticles;
             AllowGiftCard = allowArticles;
             AllowCoupon = allowArticles;
+            AllowDebit = allowArticles;
             AllowGoodsMarginProfit = allowArticles;
             AllowCommissionSale = allowArticles;
             AllowArticleSet = allowArticles;
@@ -43,6 +44,7 @@ namespace Dradario.Isupos.Client.Base.Data.User
         public bool? AllowValueCard { get; set; }
         public bool? AllowGiftCard { get; set; }
         public bool? AllowCoupon { get; set; }
+        public bool? AllowDebit { get; set; }
         public bool? AllowGoodsMarginProfit { get; set; }
         public bool? AllowCommissionSale { get; set; }
         public bool? AllowArticleSet { get; set; }
@@ -72,6 +74,7 @@ namespace Dradario.Isupos.Client.Base.Data.User
                 AllowValueCard = specific.AllowValueCard ?? general.AllowValueCard,
                 AllowGiftCard = specific.AllowGiftCard ?? general.AllowGiftCard,
                 AllowCoupon = specific.AllowCoupon ?? general.AllowCoupon,
+                AllowDebit = specific.AllowDebit ?? general.AllowDebit,
                 AllowGoodsMarginProfit = specific.AllowGoodsMarginProfit ?? general.AllowGoodsMarginProfit,
                 AllowCommissionSale = specific.AllowCommissionSale ?? general.AllowCommissionSale,
                 AllowArticleSet = specific.AllowArticleSet ?? general.AllowArticleSet,
