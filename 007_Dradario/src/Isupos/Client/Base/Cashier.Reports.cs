@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Dradario.Isupos.Client.Base.Data.Fortnox;
 using Dradario.Isupos.Client.Base.Data.Receipt;
@@ -84,6 +85,11 @@ namespace Dradario.Isupos.Client.Base
 
             ReportDocument document = GetReportDocument(report, receiptPrinter);
             SendEndOfDayToCentral(report, document);
+            if (GetSetting<bool>("SIEExportAutomatic", false))
+            {
+                ExportSIE(report, Path.Combine(GetSettingString("SIEExportPath"),
+                    string.Format(GetSettingString("SIEExportFilename"), report.ReportNumber, report.ReportTime.Value.ToString("yyyyMMdd")) + ".se"));
+            }
 
             if (print)
             {
@@ -180,6 +186,42 @@ namespace Dradario.Isupos.Client.Base
                 }
             }
             return doc;
+        }
+
+        /// <summary>
+        /// Writes the Z report's receipts (and invoices) as one SIE 4 voucher, booked on the
+        /// register's own accounts, and marks the report exported.
+        /// </summary>
+        public static void ExportSIE(ReportEntry report, string filename)
+        {
+            Modules.SIEExport.SIEConfig config = new Modules.SIEExport.SIEConfig { UseRegisterAccounts = true, VerificationFormat = "{0}", Serial = "A" };
+            Modules.SIEExport.SIEAccountDispenser dispenser = new Modules.SIEExport.SIEAccountDispenser(config);
+            for (int i = report.FromReceipt.Value; i <= report.ToReceipt.Value; i++)
+            {
+                ReceiptEntry receipt = DS.ReceiptDatastore.GetReceiptEntry(i, CurrentUserLegal);
+                if (receipt != null)
+                {
+                    dispenser.AddReceipt(receipt);
+                }
+            }
+            if (report.HasInvoices)
+            {
+                for (int i = report.FromInvoice.Value; i <= report.ToInvoice.Value; i++)
+                {
+                    ReceiptEntry invoice = DS.ReceiptDatastore.GetInvoiceEntry(i, CurrentUserLegal);
+                    if (invoice != null)
+                    {
+                        dispenser.AddInvoice(invoice);
+                    }
+                }
+            }
+            dispenser.TransList.TransDate = report.ReportTime ?? DateTime.Now;
+            dispenser.TransList.TransText = string.Format("Z-Dagrapport {0}", report.ReportNumber);
+            dispenser.TransList.VerificationNumber = report.ReportNumber ?? 0;
+
+            new Modules.SIEExport.SIEExport(dispenser.TransList, config.ObjectConfig, config.Serial).ExportFile(filename);
+            report.ExportedToSIE = true;
+            DS.ReportDatastore.Store(report);
         }
 
         /// <summary>
