@@ -23,6 +23,9 @@ namespace Dradario.Isupos.Client.Base.Data.Article
         MarginProfitArticle = 14,
         NegativeMarginProfitArticle = 15,
         NoArticle = 16,
-        Undefined = 99
+        Disabled = 98,
+        Undefined = 99,
+        // The central server's type 100 (Fentelor.DbManager reads the same number): removed there, kept here.
+        DeprecatedButSaved = 100
     }
 }

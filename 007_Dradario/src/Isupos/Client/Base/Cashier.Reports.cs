@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Dradario.Isupos.Client.Base.Data.Fortnox;
 using Dradario.Isupos.Client.Base.Data.Receipt;
@@ -15,8 +16,7 @@ namespace Dradario.Isupos.Client.Base
     /// <summary>
     /// The day reports: the X report (a look at the day so far, nothing stored) and the Z report
     /// (end of day: stored with the next report number, the receipt range and the period counters
-    /// closed, journalled, sent to Central's voucher accounting when that is on), per company, and the
-    /// card terminals' batch close.
+    /// closed, journalled, sent to Central's voucher accounting when that is on), per company.
     /// </summary>
     public partial class Cashier
     {
@@ -29,6 +29,11 @@ namespace Dradario.Isupos.Client.Base
             "__proforma_count", "__proforma_sum", "__canceled_receipt_sum",
             "__pay_in_count", "__pay_in_sum", "__pay_out_count", "__pay_out_sum",
         };
+
+        /// <summary>
+        /// Central's voucher accounting; off until the register is told otherwise.
+        /// </summary>
+        public static Modules.VoucherExport.VoucherAccounting CentralVoucherAccounting { get; set; } = new Modules.VoucherExport.VoucherAccounting();
 
         /// <summary>
         /// Builds the X report of the current user's company from the receipts after the last Z
@@ -65,15 +70,14 @@ namespace Dradario.Isupos.Client.Base
             // Stored first: the datastore hands out the report number.
             DS.ReportDatastore.Store(report);
 
-            string legal = CurrentUserLegal ?? "";
-            SetSetting("__ZReportLastReceipt" + legal, report.ToReceipt.Value);
+            SetSetting("__ZReportLastReceipt", report.ToReceipt.Value);
             if (report.HasInvoices)
             {
-                SetSetting("__ZReportLastInvoice" + legal, report.ToInvoice.Value);
+                SetSetting("__ZReportLastInvoice", report.ToInvoice.Value);
             }
             foreach (string counter in ZReportResetCounters)
             {
-                SetSetting(counter + legal, 0M);
+                SetSetting(counter, 0M);
             }
 
             WriteJournal("Z-DAGRAPPORT", string.Format("Löpnummer={0} ", report.ReportNumber) + generator.GetJournalString());
@@ -81,6 +85,11 @@ namespace Dradario.Isupos.Client.Base
 
             ReportDocument document = GetReportDocument(report, receiptPrinter);
             SendEndOfDayToCentral(report, document);
+            if (GetSetting<bool>("SIEExportAutomatic", false))
+            {
+                ExportSIE(report, Path.Combine(GetSettingString("SIEExportPath"),
+                    string.Format(GetSettingString("SIEExportFilename"), report.ReportNumber, report.ReportTime.Value.ToString("yyyyMMdd")) + ".se"));
+            }
 
             if (print)
             {
@@ -108,22 +117,6 @@ namespace Dradario.Isupos.Client.Base
                 OverrideLegalWith = legalBefore;
                 OverrideCurrentLegal = overrideBefore;
             }
-        }
-
-        /// <summary>
-        /// Asks each active card terminal to close its batch; the terminals print their own card Z
-        /// report (PrintCardZReport) when print is set.
-        /// </summary>
-        public static void AutomaticCreditCardZReport(bool print)
-        {
-            if (GetSetting<bool>("WestActive", false))
-                WestTerminal.CloseBatch(print);
-            if (GetSetting<bool>("PaypointActive", false))
-                PaypointTerminal.CloseBatch(print);
-            if (GetSetting<bool>("BelrirexActive", false))
-                BelrirexTerminal.CloseBatch(print);
-            if (GetSetting<bool>("BaxiActive", false))
-                BaxiTerminal.CloseBatch(print);
         }
 
         /// <summary>
@@ -193,6 +186,42 @@ namespace Dradario.Isupos.Client.Base
                 }
             }
             return doc;
+        }
+
+        /// <summary>
+        /// Writes the Z report's receipts (and invoices) as one SIE 4 voucher, booked on the
+        /// register's own accounts, and marks the report exported.
+        /// </summary>
+        public static void ExportSIE(ReportEntry report, string filename)
+        {
+            Modules.SIEExport.SIEConfig config = new Modules.SIEExport.SIEConfig { UseRegisterAccounts = true, VerificationFormat = "{0}", Serial = "A" };
+            Modules.SIEExport.SIEAccountDispenser dispenser = new Modules.SIEExport.SIEAccountDispenser(config);
+            for (int i = report.FromReceipt.Value; i <= report.ToReceipt.Value; i++)
+            {
+                ReceiptEntry receipt = DS.ReceiptDatastore.GetReceiptEntry(i, CurrentUserLegal);
+                if (receipt != null)
+                {
+                    dispenser.AddReceipt(receipt);
+                }
+            }
+            if (report.HasInvoices)
+            {
+                for (int i = report.FromInvoice.Value; i <= report.ToInvoice.Value; i++)
+                {
+                    ReceiptEntry invoice = DS.ReceiptDatastore.GetInvoiceEntry(i, CurrentUserLegal);
+                    if (invoice != null)
+                    {
+                        dispenser.AddInvoice(invoice);
+                    }
+                }
+            }
+            dispenser.TransList.TransDate = report.ReportTime ?? DateTime.Now;
+            dispenser.TransList.TransText = string.Format("Z-Dagrapport {0}", report.ReportNumber);
+            dispenser.TransList.VerificationNumber = report.ReportNumber ?? 0;
+
+            new Modules.SIEExport.SIEExport(dispenser.TransList, config.ObjectConfig, config.Serial).ExportFile(filename);
+            report.ExportedToSIE = true;
+            DS.ReportDatastore.Store(report);
         }
 
         /// <summary>
