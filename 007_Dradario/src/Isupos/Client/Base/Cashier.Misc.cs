@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Media;
-using Dradario.Bribera.Client.Component.CashGuard;
 using Dradario.Isupos.Client.Base.Data.Article;
 using Dradario.Isupos.Client.Base.Data.Customer;
 using Dradario.Isupos.Client.Base.Data.Reports;
@@ -35,9 +34,6 @@ namespace Dradario.Isupos.Client.Base
 
     public partial class Cashier
     {
-        /// <summary>The cash machine, when the till has one.</summary>
-        public static Integration CashGuard;
-
         public static CashierPaymentFeature SwishPayment
         {
             get { return GetSetting("Integration.Swish.CashierFeature", new CashierPaymentFeature()); }
@@ -53,30 +49,10 @@ namespace Dradario.Isupos.Client.Base
             get { return GetSetting<AppsIntegration>("Integration.AppsTicketOrder", null); }
         }
 
-        /// <summary>Where customers are looked up.</summary>
-        public static CustomerDatasourceEnum CustomerDatasource
-        {
-            get { return GetSetting("CustomerDatasource", CustomerDatasourceEnum.Local); }
-        }
-
         /// <summary>The names card payments are shown under, by bookkeeping account.</summary>
         public static List<CardPaymentInfo> CardPaymentName
         {
             get { return GetSetting("CardPaymentName", new List<CardPaymentInfo>()); }
-        }
-
-        public static bool IsCentralServiceActive
-        {
-            get { return GetSetting("CentralServiceActive", false); }
-        }
-
-        /// <summary>Starts the queue of tasks for the central server, when the till uses it.</summary>
-        public static void StartCentralAPI()
-        {
-            if (!IsCentralServiceActive)
-                return;
-            Central = new Dradario.Isupos.CentralAPI.Central(GetSettingString("CentralServiceUrl"), GetSettingString("CentralServiceUsername"), GetSettingString("CentralServicePassword"));
-            Central.Start();
         }
 
         /// <summary>

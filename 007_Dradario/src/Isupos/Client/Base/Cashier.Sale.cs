@@ -21,12 +21,6 @@ namespace Dradario.Isupos.Client.Base
         /// <summary>The last article rung up, for the screen's repeat and correction keys.</summary>
         public static LastArticleInfo LastAddedArticle;
 
-        /// <summary>Orders closed with the last receipt; their vouchers are printed once it is closed.</summary>
-        private static List<CloseCentralV2OrderResponse> ClosedV2Orders;
-
-        /// <summary>Raised to show the documents of the orders closed with a receipt.</summary>
-        public static event EventHandler<DocumentsDialogEventArgs> DocumentsDialog;
-
         /// <summary>
         /// Starts a new, empty receipt for the current legal entity.
         /// </summary>
@@ -139,12 +133,6 @@ namespace Dradario.Isupos.Client.Base
                 LastAddedArticle = lastArticle;
             }
             return result;
-        }
-
-        /// <summary>Shows the documents of the orders closed with the receipt.</summary>
-        private static void ShowServeITDocumentDialog(List<CloseCentralV2OrderResponse> orders)
-        {
-            DocumentsDialog?.Invoke(null, new DocumentsDialogEventArgs(orders));
         }
 
         #region Printing
