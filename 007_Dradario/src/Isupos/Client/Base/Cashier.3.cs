@@ -121,19 +121,19 @@ namespace Dradario.Isupos.Client.Base
             // zero instead of stopping the receipt.
             try
             {
-                r.Fields.Add("PaymentVat6", receipt.TotalVAT[GetSetting("Vat1")]);
+                r.Fields.Add("PaymentVat6", receipt.TotalVAT[(decimal)GetSetting("Vat1")]);
             }
             catch { r.Fields.Add("PaymentVat6", decimal.Zero); }
 
             try
             {
-                r.Fields.Add("PaymentVat12", receipt.TotalVAT[GetSetting("Vat2")]);
+                r.Fields.Add("PaymentVat12", receipt.TotalVAT[(decimal)GetSetting("Vat2")]);
             }
             catch { r.Fields.Add("PaymentVat12", decimal.Zero); }
 
             try
             {
-                r.Fields.Add("PaymentVat25", receipt.TotalVAT[GetSetting("Vat3")]);
+                r.Fields.Add("PaymentVat25", receipt.TotalVAT[(decimal)GetSetting("Vat3")]);
             }
             catch { r.Fields.Add("PaymentVat25", decimal.Zero); }
 
@@ -289,7 +289,7 @@ namespace Dradario.Isupos.Client.Base
                 r.Fields.Add("HasSwishData", "yes");
                 // Unlike the Vipps and Soldatix texts, these status and title strings are not
                 // passed through Manager.Tr.
-                r.Fields.Add("SwishPayStatus", swishPayment.SwishPayment.TransType == TransactionType.Buy ? "KÖP GODKÄNT" : "RETUR GODKÄND");
+                r.Fields.Add("SwishPayStatus", swishPayment.SwishPayment.TransType == TransactionType.Payment ? "KÖP GODKÄNT" : "RETUR GODKÄND");
                 // The id is split in two halves, and an odd length gives the extra character to
                 // the second half: length 9 gives 4 and 5 characters. An empty id gives two empty
                 // halves.
@@ -302,11 +302,11 @@ namespace Dradario.Isupos.Client.Base
                 r.Fields.Add("SwishCurrency", swishPayment.SwishPayment.Currency);
                 r.Fields.Add("SwishMessage", swishPayment.SwishPayment.Message);
                 r.Fields.Add("SwishDatePaid", swishPayment.SwishPayment.DatePaid);
-                r.Fields.Add("SwishPayeeTitle", swishPayment.SwishPayment.TransType == TransactionType.Buy ? "Mottagare:" : "Avsändare:");
+                r.Fields.Add("SwishPayeeTitle", swishPayment.SwishPayment.TransType == TransactionType.Payment ? "Mottagare:" : "Avsändare:");
                 // On a return the roles are swapped. The shop side shows in clear and the customer
                 // side is always passed through MaskOut.
-                r.Fields.Add("SwishPayeeAlias", swishPayment.SwishPayment.TransType == TransactionType.Buy ? swishPayment.SwishPayment.SwishPayeeAlias : swishPayment.SwishPayment.SwishPayerAlias);
-                r.Fields.Add("SwishPayerAlias", swishPayment.SwishPayment.TransType == TransactionType.Buy ? MaskOut(swishPayment.SwishPayment.SwishPayerAlias) : MaskOut(swishPayment.SwishPayment.SwishPayeeAlias));
+                r.Fields.Add("SwishPayeeAlias", swishPayment.SwishPayment.TransType == TransactionType.Payment ? swishPayment.SwishPayment.SwishPayeeAlias : swishPayment.SwishPayment.SwishPayerAlias);
+                r.Fields.Add("SwishPayerAlias", swishPayment.SwishPayment.TransType == TransactionType.Payment ? MaskOut(swishPayment.SwishPayment.SwishPayerAlias) : MaskOut(swishPayment.SwishPayment.SwishPayeeAlias));
                 r.Fields.Add("SwishPaymentId", swishPayment.SwishPayment.SwishPaymentId);
                 // The reference halves are added only when a reference exists and are split like
                 // the order id.
@@ -325,7 +325,7 @@ namespace Dradario.Isupos.Client.Base
             {
                 var vippsDetails = vippsPayment.VippsPayment;
                 r.Fields.Add("HasVippsData", "yes");
-                r.Fields.Add("VippsPayStatus", vippsDetails.TransType == TransactionType.Buy ? Manager.Tr("KÖP GODKÄNT") : Manager.Tr("RETUR GODKÄND"));
+                r.Fields.Add("VippsPayStatus", vippsDetails.TransType == TransactionType.Payment ? Manager.Tr("KÖP GODKÄNT") : Manager.Tr("RETUR GODKÄND"));
                 // The halves are split as for Swish: an odd length puts the extra character in the
                 // second half.
                 r.Fields.Add("VippsOrderId1", vippsDetails.OrderId.Substring(0, vippsDetails.OrderId.Length / 2));
@@ -349,7 +349,7 @@ namespace Dradario.Isupos.Client.Base
             {
                 var nbnplDetails = soldatixBnplPayment.SoldatixBnplPayment;
                 r.Fields.Add("HasNbnplData", "yes");
-                r.Fields.Add("NbnplPayStatus", nbnplDetails.TransType == TransactionType.Buy ? Manager.Tr("KÖP GODKÄNT") : Manager.Tr("RETUR GODKÄND"));
+                r.Fields.Add("NbnplPayStatus", nbnplDetails.TransType == TransactionType.Payment ? Manager.Tr("KÖP GODKÄNT") : Manager.Tr("RETUR GODKÄND"));
                 // The reference halves are absent when there is no reference and are split as for
                 // Swish.
                 if (!String.IsNullOrWhiteSpace(nbnplDetails.OrderReference))

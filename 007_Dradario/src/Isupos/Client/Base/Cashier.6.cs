@@ -78,7 +78,7 @@ namespace Dradario.Isupos.Client.Base
 				Dictionary<string, decimal> tOrderSum = new Dictionary<string, decimal>();
 				// Only ticket rows that belong to a group and have no TicketOrderRef yet are
 				// booked, so rows already tied to an order are not booked twice.
-				foreach (ReceiptArticleEntry receiptArticle in DS.CurrentReceipt.Articles.Where(e => e.TicketType == TicketTypeEnum.Ticket && !string.IsNullOrWhiteSpace(e.GroupGuid) && string.IsNullOrWhiteSpace(e.TicketOrderRef)))
+				foreach (ReceiptArticleEntry receiptArticle in DS.CurrentReceipt.Articles.Where(e => e.TicketType == TicketTypeEnum.NonReservation && !string.IsNullOrWhiteSpace(e.GroupGuid) && string.IsNullOrWhiteSpace(e.TicketOrderRef)))
 					{
 					// The article number is added once per unit, so a row with Quantity 3 adds it
 					// three times. With a decimal quantity the loop rounds up: 2.5 runs for i = 0,
@@ -110,7 +110,7 @@ namespace Dradario.Isupos.Client.Base
 						// This uses the same filter as the booking loop, limited to this group, so
 						// the returned order reference is written only to the rows that were just
 						// booked.
-						foreach (ReceiptArticleEntry receiptArticle in DS.CurrentReceipt.Articles.Where(e => e.TicketType == TicketTypeEnum.Ticket && e.GroupGuid == key && string.IsNullOrWhiteSpace(e.TicketOrderRef)))
+						foreach (ReceiptArticleEntry receiptArticle in DS.CurrentReceipt.Articles.Where(e => e.TicketType == TicketTypeEnum.NonReservation && e.GroupGuid == key && string.IsNullOrWhiteSpace(e.TicketOrderRef)))
 							{
 							receiptArticle.V3OrderOrigin = tOrderResp.OriginNumber;
 							receiptArticle.V3OrderOriginType = tOrderResp.OriginType;
@@ -152,7 +152,7 @@ namespace Dradario.Isupos.Client.Base
 				foreach (ReceiptArticleEntry article in DS.CurrentReceipt.Articles)
 					{
 					//Register cards in ordinance list if they are personal or central.
-					if (article.CardType != CardTypeEnum.NotSet)
+					if (article.CardType != CardTypeEnum.None)
 						{
 						// Rows without a card type are not sent to the central list.
 						RegisterCardInCentral(article, DS.CurrentReceipt.CustomerNumber);
@@ -348,7 +348,7 @@ namespace Dradario.Isupos.Client.Base
 				}
 
 			//Skriv ut extra kvitto för varje retursedel
-			foreach (ReceiptArticleEntry article in DS.CurrentReceipt.Articles.Where(e => e.ArticleType == ArticleTypeEnum.Credit))
+			foreach (ReceiptArticleEntry article in DS.CurrentReceipt.Articles.Where(e => e.ArticleType == ArticleTypeEnum.CashRefundSlip))
 				{
 				List<ReceiptDocument.CardDataField> recieptInfo = new List<ReceiptDocument.CardDataField>();
 				// The entries with an empty name and value are blank lines on the slip, spacing

@@ -46,7 +46,7 @@ namespace Dradario.Isupos.Client.Base
             r.Fields.Add("ReceiptTotalVat", receipt.TotalVat);
             r.Fields.Add("ReceiptArticleCount", receipt.Articles.Count);
             // Only the first exchange payment is used. Zero is printed when there is none.
-            r.Fields.Add("ReceiptExchange", receipt.Payments.FirstOrDefault(w => w.PaymentType == PaymentType.Exchange)?.Amount ?? 0.0M);
+            r.Fields.Add("ReceiptExchange", receipt.Payments.FirstOrDefault(w => w.PaymentType == PaymentType.Change)?.Amount ?? 0.0M);
             r.Fields.Add("ReceiptRounding", receipt.Rounding?.Amount ?? 0.0M);
 
             // Only the name is optional. The customer number below is always added, null when
@@ -101,7 +101,7 @@ namespace Dradario.Isupos.Client.Base
             r.Fields.Add("CashierRegisterID", GetSettingString("PosSerialNumber"));
             r.Fields.Add("ControlBoxID", receipt.ControlUnit?.UnitId);
 
-            Payment cardPayment = receipt.Payments.FirstOrDefault(y => y.PaymentType == PaymentType.CardPayment);
+            Payment cardPayment = receipt.Payments.FirstOrDefault(y => y.PaymentType == PaymentType.BankCardPayment);
             if (cardPayment != null)
             {
                 r.Fields.Add("CardMerchantId", cardPayment.BankCardTransaction.MerchantId);
@@ -162,7 +162,7 @@ namespace Dradario.Isupos.Client.Base
                 }
             }
 
-            var receiptFooterText = receipt.TextRows.FirstOrDefault(textRow => textRow.RowType == TextRowType.FooterText)?.Text;
+            var receiptFooterText = receipt.TextRows.FirstOrDefault(textRow => textRow.RowType == TextRowType.Footer)?.Text;
             // Only the first footer text row is used, and an empty string keeps the field present
             // for the template.
             r.Fields.Add("___!!footerText@@", receiptFooterText ?? String.Empty);
@@ -170,7 +170,7 @@ namespace Dradario.Isupos.Client.Base
 
             // Status text is chosen by the sign of the amount: zero or positive counts as a
             // purchase, negative as a return.
-            Payment SwishPam = receipt.Payments.FirstOrDefault(e => e.PaymentType == PaymentType.SwishPayment);
+            Payment SwishPam = receipt.Payments.FirstOrDefault(e => e.PaymentType == PaymentType.Swish);
             if (SwishPam != null)
             {
                 r.Fields.Add("HasSwishData", "yes");
@@ -189,7 +189,7 @@ namespace Dradario.Isupos.Client.Base
 
             // A match requires both the BankCard type and "Vipps" in the name. The name comparison
             // is case-sensitive.
-            Payment VippsPam = receipt.Payments.FirstOrDefault(e => e.PaymentType == PaymentType.BankCard && e.Name.Contains("Vipps"));
+            Payment VippsPam = receipt.Payments.FirstOrDefault(e => e.PaymentType == PaymentType.BankCardPayment && e.Name.Contains("Vipps"));
             if (VippsPam != null)
             {
                 r.Fields.Add("HasVippsData", "yes");
@@ -200,7 +200,7 @@ namespace Dradario.Isupos.Client.Base
                 r.Fields.Add("VippsCurrency", "NOK");
             }
 
-            Payment NbnplPam = receipt.Payments.FirstOrDefault(e => e.PaymentType == PaymentType.Na);
+            Payment NbnplPam = receipt.Payments.FirstOrDefault(e => e.PaymentType == PaymentType.SoldatixBNPL);
             if (NbnplPam != null)
             {
                 r.Fields.Add("HasNbnplData", "yes");

@@ -191,6 +191,120 @@ namespace Dradario.Isupos.Client.Base
             }
         }
 
+
+        /// <summary>
+        /// Masks a card number or alias for printing: the first four and last two characters stay
+        /// visible when it is long enough; shorter values are starred.
+        /// </summary>
+        private static string MaskOut(string data)
+        {
+            if (String.IsNullOrWhiteSpace(data))
+                return "";
+            if (data.Length < 4)
+                return new string('*', data.Length);
+            if (data.Length < 8)
+                return new string('*', data.Length) + data.Substring(data.Length - 2, 2);
+            return data.Substring(0, 4) + new string('*', data.Length - 6) + data.Substring(data.Length - 2, 2);
+        }
+
+        /// <summary>Prints the customer's receipt, with the store's signature copy when the payment needs one.</summary>
+        public static PrinterInfo PrintReceipt(int receiptNumber, bool printSignCopy)
+        {
+            return PrintReceipt(receiptNumber, 0M, printSignCopy, false);
+        }
+
+        /// <summary>
+        /// Prints a stored receipt on the receipt printer (A4 printers through A4ReceiptPrinter),
+        /// then the store's signature copy when asked. Returns the printer used, null when there is none.
+        /// </summary>
+        public static PrinterInfo PrintReceipt(int receiptNumber, decimal creditLeft, bool printSignCopy, bool forcePrint)
+        {
+            PrinterInfo printerInfo = ReceiptPrinter.GetReceiptPrinter();
+            if (printerInfo?.PrinterName == null)
+                return null;
+            ReceiptEntry receiptEntry = DS.ReceiptDatastore.GetReceiptEntry(receiptNumber, CurrentLegal);
+            if (printerInfo.PrinterType == PrinterType.A4)
+            {
+                new Modules.PrintGenerating.A4ReceiptPrinter(receiptEntry, printerInfo.PrinterName).Build(Modules.PrintGenerating.ReceiptTemplate.Normal).Print();
+            }
+            else
+            {
+                CashDrawerWatchdog?.SuspendWatchdog();
+                try
+                {
+                    WaitForPrinterQueue(printerInfo.PrinterName);
+                    XmlDocument xmlDoc = new XmlDocument();
+                    xmlDoc.Load("templates\\ReceiptTemplate_" + ReceiptTemplateSuffix(printerInfo.PrinterType) + ".xml");
+                    ReceiptDocument receiptDocument = new ReceiptDocument(printerInfo.PrinterName, xmlDoc, string.Format(Manager.Tr("Kvitto {0}"), receiptNumber));
+                    receiptDocument.LogoFile = ReceiptPrinter.LogoFilename;
+                    receiptDocument.LogoMaxHeight = ReceiptPrinter.LogoMaxHeight;
+                    receiptDocument.LogoMaxWidth = ReceiptPrinter.LogoMaxWidth;
+                    AddPrintFields(receiptDocument, receiptEntry, ReceiptPrinter.PrintCustomerName);
+                    AddReceiptFields(receiptDocument, receiptEntry);
+                    AddPaymentFields(receiptDocument, receiptEntry);
+                    AddVatSummaryFields(receiptDocument, receiptEntry);
+                    receiptDocument.Fields.Add("CreditLeft", creditLeft);
+                    receiptDocument.IsLicenced = !LIC.IsDemoLicense;
+                    receiptDocument.Print();
+                }
+                finally
+                {
+                    CashDrawerWatchdog?.ResumeWatchdog();
+                }
+            }
+            if (printSignCopy)
+                PrintReceiptStoreSign(receiptNumber, forcePrint, printerInfo);
+            return printerInfo;
+        }
+
+        /// <summary>The receipt's rows, with their discounts, for the template's article table.</summary>
+        private static void AddReceiptFields(ReceiptDocument r, ReceiptEntry receipt)
+        {
+            foreach (ReceiptArticleEntry article in receipt.Articles)
+            {
+                r.Articles.Add(new ReceiptDocument.Article
+                {
+                    ArticleGuid = article.ParentGuid,
+                    Name = article.Name,
+                    Description = article.Description,
+                    ArticleNumber = article.ArticleNumber,
+                    Quantity = article.Quantity,
+                    Price = article.NetPrice,
+                    Discount = article.DiscountSum,
+                    TotalPrice = article.NetPriceSum,
+                    ArticleExtraText = article.Text
+                });
+            }
+            foreach (DiscountEntry discount in receipt.Discount)
+                r.Discounts.Add(new ReceiptDocument.Discount { Name = discount.Name, Amount = discount.TotalDiscount });
+        }
+
+        /// <summary>Each payment under its name (the alias the till gives it), and the change.</summary>
+        private static void AddPaymentFields(ReceiptDocument r, ReceiptEntry receipt)
+        {
+            foreach (ReceiptPayment payment in receipt.Payments.Where(p => p.Amount != 0))
+                r.Payments.Add(new ReceiptDocument.Payment { Name = string.IsNullOrEmpty(payment.Name) ? Manager.Tr(payment.PaymentType.ToString()) : payment.Name, Amount = payment.Amount });
+            r.Fields.Add("Exchange", receipt.Exchange);
+        }
+
+        /// <summary>VAT per rate: the VAT, and the sums with and without it.</summary>
+        private static void AddVatSummaryFields(ReceiptDocument r, ReceiptEntry receipt)
+        {
+            r.VatSummary = receipt.TotalVAT.Keys.Select(vat => new ReceiptDocument.VatSummaryField
+            {
+                Vat = vat,
+                VatSum = receipt.TotalVatForVat(vat),
+                SumIncVat = receipt.TotalAmountIncVatForVat(vat),
+                SumExVat = receipt.TotalAmountIncVatForVat(vat) - receipt.TotalVatForVat(vat)
+            }).ToList();
+        }
+
+        /// <summary>The card terminal's merchant slip rows, for the store's copies.</summary>
+        private static void AddMerchantCardDataFields(ReceiptDocument r, ReceiptEntry receipt)
+        {
+            r.CardDataFields = (receipt.MerchantCardReceiptData ?? new List<CardReceiptDataEntry>())
+                .Select(d => new ReceiptDocument.CardDataField { Name = d.Name, Value = d.Data }).ToList();
+        }
         #endregion
     }
 }

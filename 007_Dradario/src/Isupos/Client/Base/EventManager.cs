@@ -39,7 +39,7 @@ namespace Dradario.Isupos.Client.Base
                 Data.Journal.EventEntry eventEntry = new Data.Journal.EventEntry
                 {
                     EventText = eventText,
-                    Context = Data.Journal.JournalContext.ApplicationEvent,
+                    Context = Data.Journal.JournalContext.CommonEntity,
                     EventType = Data.Journal.LorbeDorEventType.ApplicationStart,
                     Timestamp = DateTime.Now
                 };
@@ -63,7 +63,7 @@ namespace Dradario.Isupos.Client.Base
                 Data.Journal.EventEntry eventEntry = new Data.Journal.EventEntry
                 {
                     EventText = eventText,
-                    Context = Data.Journal.JournalContext.ApplicationEvent,
+                    Context = Data.Journal.JournalContext.CommonEntity,
                     EventType = Data.Journal.LorbeDorEventType.ApplicationEnd,
                     Timestamp = DateTime.Now
                 };
@@ -94,13 +94,13 @@ namespace Dradario.Isupos.Client.Base
                 Data.Journal.LorbeDorEventType lorbeDorEventType = Data.Journal.LorbeDorEventType.SalesReceipt;
                 // The event type follows the amount type worked out in CreateTransactionEntry. A
                 // receipt with any returned article is logged as a credit memo receipt.
-                if (entry.AmountType == Data.Journal.TransactionAmountType.CreditMemo)
-                    lorbeDorEventType = Data.Journal.LorbeDorEventType.CreditMemoReceipt;
+                if (entry.AmountType == Data.Journal.TransactionAmountType.Debit)
+                    lorbeDorEventType = Data.Journal.LorbeDorEventType.ReturnReceipt;
 
                 Data.Journal.EventEntry eventEntry = new Data.Journal.EventEntry
                 {
                     EventText = eventText,
-                    Context = Data.Journal.JournalContext.Transaction,
+                    Context = Data.Journal.JournalContext.LegalEntity,
                     EventType = lorbeDorEventType,
                     Timestamp = DateTime.Now,
                     Legal = entry.Legal ?? "",
@@ -137,7 +137,7 @@ namespace Dradario.Isupos.Client.Base
                 Data.Journal.EventEntry eventEntry = new Data.Journal.EventEntry
                 {
                     EventText = eventText,
-                    Context = Data.Journal.JournalContext.Transaction,
+                    Context = Data.Journal.JournalContext.LegalEntity,
                     EventType = Data.Journal.LorbeDorEventType.CopyReceipt,
                     Timestamp = DateTime.Now,
                     Legal = Cashier.CurrentLegal ?? "",
@@ -170,8 +170,8 @@ namespace Dradario.Isupos.Client.Base
                 Data.Journal.EventEntry eventEntry = new Data.Journal.EventEntry
                 {
                     EventText = eventText,
-                    Context = Data.Journal.JournalContext.ApplicationEvent,
-                    EventType = Data.Journal.LorbeDorEventType.DrawerOpen,
+                    Context = Data.Journal.JournalContext.CommonEntity,
+                    EventType = Data.Journal.LorbeDorEventType.OpenCashDrawer,
                     Timestamp = DateTime.Now,
                     Legal = Cashier.CurrentLegal ?? "",
                     Username = username
@@ -202,8 +202,8 @@ namespace Dradario.Isupos.Client.Base
                 Data.Journal.EventEntry eventEntry = new Data.Journal.EventEntry
                 {
                     EventText = eventText,
-                    Context = Data.Journal.JournalContext.ApplicationEvent,
-                    EventType = Data.Journal.LorbeDorEventType.DrawerClose,
+                    Context = Data.Journal.JournalContext.CommonEntity,
+                    EventType = Data.Journal.LorbeDorEventType.CloseCashDrawer,
                     Timestamp = DateTime.Now,
                     Legal = Cashier.CurrentLegal ?? "",
                     Username = username
@@ -234,8 +234,8 @@ namespace Dradario.Isupos.Client.Base
                 Data.Journal.EventEntry eventEntry = new Data.Journal.EventEntry
                 {
                     EventText = eventText,
-                    Context = Data.Journal.JournalContext.Transaction,
-                    EventType = Data.Journal.LorbeDorEventType.Login,
+                    Context = Data.Journal.JournalContext.LegalEntity,
+                    EventType = Data.Journal.LorbeDorEventType.UserLogin,
                     Timestamp = DateTime.Now,
                     Legal = Cashier.CurrentLegal ?? "",
                     Username = username
@@ -263,8 +263,8 @@ namespace Dradario.Isupos.Client.Base
                 Data.Journal.EventEntry eventEntry = new Data.Journal.EventEntry
                 {
                     EventText = eventText,
-                    Context = Data.Journal.JournalContext.ApplicationEvent,
-                    EventType = Data.Journal.LorbeDorEventType.LoginFailed,
+                    Context = Data.Journal.JournalContext.CommonEntity,
+                    EventType = Data.Journal.LorbeDorEventType.FailedLogin,
                     Timestamp = DateTime.Now,
                     Legal = "",
                     Username = username
@@ -295,8 +295,8 @@ namespace Dradario.Isupos.Client.Base
                 Data.Journal.EventEntry eventEntry = new Data.Journal.EventEntry
                 {
                     EventText = eventText,
-                    Context = Data.Journal.JournalContext.Transaction,
-                    EventType = Data.Journal.LorbeDorEventType.Logout,
+                    Context = Data.Journal.JournalContext.LegalEntity,
+                    EventType = Data.Journal.LorbeDorEventType.UserLogout,
                     Timestamp = DateTime.Now,
                     Legal = Cashier.CurrentLegal ?? "",
                     Username = username
@@ -327,7 +327,7 @@ namespace Dradario.Isupos.Client.Base
                 Data.Journal.EventEntry eventEntry = new Data.Journal.EventEntry
                 {
                     EventText = eventText,
-                    Context = Data.Journal.JournalContext.Transaction,
+                    Context = Data.Journal.JournalContext.LegalEntity,
                     EventType = Data.Journal.LorbeDorEventType.XReport,
                     Timestamp = DateTime.Now,
                     Legal = Cashier.CurrentLegal ?? "",
@@ -369,7 +369,7 @@ namespace Dradario.Isupos.Client.Base
                 Data.Journal.EventEntry eventEntry = new Data.Journal.EventEntry
                 {
                     EventText = eventText,
-                    Context = Data.Journal.JournalContext.Transaction,
+                    Context = Data.Journal.JournalContext.LegalEntity,
                     EventType = Data.Journal.LorbeDorEventType.ZReport,
                     Timestamp = DateTime.Now,
                     Legal = Cashier.CurrentLegal ?? "",
@@ -410,7 +410,7 @@ namespace Dradario.Isupos.Client.Base
                 Data.Journal.EventEntry eventEntry = new Data.Journal.EventEntry
                 {
                     EventText = eventText,
-                    Context = Data.Journal.JournalContext.Transaction,
+                    Context = Data.Journal.JournalContext.LegalEntity,
                     EventType = Data.Journal.LorbeDorEventType.CopyZReport,
                     Timestamp = DateTime.Now,
                     Legal = Cashier.CurrentLegal ?? "",
@@ -442,7 +442,7 @@ namespace Dradario.Isupos.Client.Base
                 Data.Journal.EventEntry eventEntry = new Data.Journal.EventEntry
                 {
                     EventText = eventText,
-                    Context = Data.Journal.JournalContext.Transaction,
+                    Context = Data.Journal.JournalContext.LegalEntity,
                     EventType = Data.Journal.LorbeDorEventType.ExportJournal,
                     Timestamp = DateTime.Now,
                     Legal = Cashier.CurrentLegal ?? "",
@@ -474,8 +474,8 @@ namespace Dradario.Isupos.Client.Base
                 Data.Journal.EventEntry eventEntry = new Data.Journal.EventEntry
                 {
                     EventText = eventText,
-                    Context = Data.Journal.JournalContext.Transaction,
-                    EventType = Data.Journal.LorbeDorEventType.SuspendReceipt,
+                    Context = Data.Journal.JournalContext.LegalEntity,
+                    EventType = Data.Journal.LorbeDorEventType.SuspendTransaction,
                     Timestamp = DateTime.Now,
                     Legal = Cashier.CurrentLegal ?? "",
                     Username = username
@@ -506,8 +506,8 @@ namespace Dradario.Isupos.Client.Base
                 Data.Journal.EventEntry eventEntry = new Data.Journal.EventEntry
                 {
                     EventText = eventText,
-                    Context = Data.Journal.JournalContext.Transaction,
-                    EventType = Data.Journal.LorbeDorEventType.ResumeReceipt,
+                    Context = Data.Journal.JournalContext.LegalEntity,
+                    EventType = Data.Journal.LorbeDorEventType.ResumeTransaction,
                     Timestamp = DateTime.Now,
                     Legal = Cashier.CurrentLegal ?? "",
                     Username = username
@@ -538,7 +538,7 @@ namespace Dradario.Isupos.Client.Base
                 Data.Journal.EventEntry eventEntry = new Data.Journal.EventEntry
                 {
                     EventText = eventText,
-                    Context = Data.Journal.JournalContext.Transaction,
+                    Context = Data.Journal.JournalContext.LegalEntity,
                     EventType = Data.Journal.LorbeDorEventType.DisposeReceipt,
                     Timestamp = DateTime.Now,
                     Legal = Cashier.CurrentLegal ?? "",
@@ -570,7 +570,7 @@ namespace Dradario.Isupos.Client.Base
                 Data.Journal.EventEntry eventEntry = new Data.Journal.EventEntry
                 {
                     EventText = eventText,
-                    Context = Data.Journal.JournalContext.Transaction,
+                    Context = Data.Journal.JournalContext.LegalEntity,
                     EventType = Data.Journal.LorbeDorEventType.AbortTransaction,
                     Timestamp = DateTime.Now,
                     Legal = Cashier.CurrentLegal ?? "",
@@ -602,8 +602,8 @@ namespace Dradario.Isupos.Client.Base
                 Data.Journal.EventEntry eventEntry = new Data.Journal.EventEntry
                 {
                     EventText = eventText,
-                    Context = Data.Journal.JournalContext.Transaction,
-                    EventType = Data.Journal.LorbeDorEventType.CashfloatIn,
+                    Context = Data.Journal.JournalContext.LegalEntity,
+                    EventType = Data.Journal.LorbeDorEventType.CashFloatIn,
                     Timestamp = DateTime.Now,
                     Legal = Cashier.CurrentLegal ?? "",
                     Username = username
@@ -634,8 +634,8 @@ namespace Dradario.Isupos.Client.Base
                 Data.Journal.EventEntry eventEntry = new Data.Journal.EventEntry
                 {
                     EventText = eventText,
-                    Context = Data.Journal.JournalContext.Transaction,
-                    EventType = Data.Journal.LorbeDorEventType.CashfloatOut,
+                    Context = Data.Journal.JournalContext.LegalEntity,
+                    EventType = Data.Journal.LorbeDorEventType.CashFloatOut,
                     Timestamp = DateTime.Now,
                     Legal = Cashier.CurrentLegal ?? "",
                     Username = username
@@ -666,7 +666,7 @@ namespace Dradario.Isupos.Client.Base
                 Data.Journal.EventEntry eventEntry = new Data.Journal.EventEntry
                 {
                     EventText = eventText,
-                    Context = Data.Journal.JournalContext.Transaction,
+                    Context = Data.Journal.JournalContext.LegalEntity,
                     EventType = Data.Journal.LorbeDorEventType.PriceChange,
                     Timestamp = DateTime.Now,
                     Legal = Cashier.CurrentLegal ?? "",
@@ -687,11 +687,11 @@ namespace Dradario.Isupos.Client.Base
             {
                 ReceiptEntry receipt = Cashier.GetCurrentReceipt();
 
-                var amountType = Data.Journal.TransactionAmountType.SalesReceipt;
+                var amountType = Data.Journal.TransactionAmountType.Credit;
                 // A receipt counts as a credit memo as soon as one article is marked as returned.
                 // This holds even if other articles are ordinary sales.
                 if (receipt.Articles.Count(e => e.ReturnedArticle == true ) > 0)
-                    amountType = Data.Journal.TransactionAmountType.CreditMemo;
+                    amountType = Data.Journal.TransactionAmountType.Debit;
 
                 // Chains this sale to the receipt before it by reading the stored signature for
                 // the same legal value at ReceiptNumber - 1. For receipt 42 that is the signature
@@ -711,7 +711,7 @@ namespace Dradario.Isupos.Client.Base
                 {
                     ReceiptNumber = receipt.ReceiptNumber,
                     Legal = receipt.Legal,
-                    TransactionType = Data.Journal.LorbeDorTransactionType.Sales,
+                    TransactionType = Data.Journal.LorbeDorTransactionType.CashSale,
                     Username = receipt.TransactionCompletedBy,
                     Timestamp = receipt.TransactionCompletedTime.Value,
                     AmountType = amountType,
