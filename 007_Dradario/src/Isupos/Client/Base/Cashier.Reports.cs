@@ -2,21 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Dradario.Isupos.Client.Base.Data.Fortnox;
 using Dradario.Isupos.Client.Base.Data.Receipt;
 using Dradario.Isupos.Client.Base.Data.Reports;
 using Dradario.Isupos.Client.Base.Modules;
 using Dradario.Isupos.Client.Base.Modules.EOD;
 using Dradario.Isupos.Client.ReceiptPrinting;
-using Dradario.Isupos.CentralAPI;
-using Dradario.Isupos.CentralAPI.Model;
 
 namespace Dradario.Isupos.Client.Base
 {
     /// <summary>
     /// The day reports: the X report (a look at the day so far, nothing stored) and the Z report
     /// (end of day: stored with the next report number, the receipt range and the period counters
-    /// closed, journalled, sent to Central's voucher accounting when that is on), per company.
+    /// closed, journalled, sent to Central's voucher accounting when that is on), per company; invoice copies.
     /// </summary>
     public partial class Cashier
     {
@@ -225,6 +222,27 @@ namespace Dradario.Isupos.Client.Base
         }
 
         /// <summary>
+        /// A copy of an invoice for the customer, laid out on A4 and printed on the document
+        /// printer.
+        /// </summary>
+        public static void PrintInvoice(int invoiceNumber)
+        {
+            PrintInvoice(invoiceNumber, Modules.PrintGenerating.ReceiptTemplate.Invoice);
+        }
+
+        /// <summary>The store's copy of an invoice (A4, document printer).</summary>
+        public static void PrintInvoiceStoreCopy(int invoiceNumber)
+        {
+            PrintInvoice(invoiceNumber, Modules.PrintGenerating.ReceiptTemplate.InvoiceStore);
+        }
+
+        private static void PrintInvoice(int invoiceNumber, Modules.PrintGenerating.ReceiptTemplate template)
+        {
+            ReceiptEntry invoice = DS.ReceiptDatastore.GetInvoiceEntry(invoiceNumber, CurrentLegal);
+            new Modules.PrintGenerating.A4ReceiptPrinter(invoice, ReceiptPrinter.GetReportPrinter().PrinterName).Build(template).Print();
+        }
+
+        /// <summary>
         /// With Central's voucher accounting on, the end-of-day report (receipts section and the
         /// report's voucher) is sent to Central through the EOD file cache.
         /// </summary>
@@ -250,44 +268,6 @@ namespace Dradario.Isupos.Client.Base
                 // The Z report is closed and stored already; a failed export is only logged.
                 log.Error("Unable to send the end-of-day report to Central.", e);
             }
-        }
-
-        /// <summary>
-        /// Closes the Fortnox order a receipt was made from: the order number with the receipt's
-        /// article rows is posted to Central's Fortnox route.
-        /// </summary>
-        private static void CloseFortnoxOrder(int orderNumber, List<ReceiptArticleEntry> articles)
-        {
-            if (Central == null)
-            {
-                throw new Exception("Central is not available.");
-            }
-
-            FortnoxCloseOrderEntry close = new FortnoxCloseOrderEntry();
-            close.Order.OrderNumber = orderNumber;
-            foreach (ReceiptArticleEntry a in articles)
-            {
-                close.Order.Articles.Add(new FortnoxOrderArticleEntry
-                {
-                    VatIncluded = true,
-                    ArticleNumber = a.ArticleNumber,
-                    ArticleName = a.Name,
-                    Quantity = a.Quantity,
-                    DeliveredQuantity = a.Quantity,
-                    Price = a.Quantity == 0 ? a.PriceSumIncVat : a.PriceSumIncVat / a.Quantity,
-                    Vat = a.Vat,
-                    TotalPrice = a.PriceSumIncVat,
-                });
-            }
-
-            CentralTask task = new CentralTask<FortnoxOrderEntry>();
-            task.RequestURI = string.Format("api/fortnox/1/order/{0}/close", orderNumber);
-            task.ExecuteAfter = DateTime.Now;
-            task.IsRecurring = false;
-            task.Data = new CentralTaskData() { Data = close };
-            task.OperationType = CentralTaskOperationType.Post;
-            task.OnErrorAfterExecution = (x) => log.ErrorFormat("Fortnox order {0} was not closed.", orderNumber);
-            Central.AddTask(task);
         }
     }
 }
