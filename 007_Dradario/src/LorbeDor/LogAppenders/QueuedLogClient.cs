@@ -1,75 +1,78 @@
-using log4net.Appender;
-using log4net.Core;
 using System;
 using System.Collections.Generic;
-using System.Linq;
+using log4net.Appender;
+using log4net.Core;
 
 namespace LorbeDor.LogAppenders
 {
     /// <summary>
-    /// Holds log events until a sender takes them (Apps logging sets one with SetSender). A batch
-    /// the sender refuses stays queued for the next flush; the queue keeps the newest MaxQueued.
+    /// Holds log events until a sender takes them (the Apps log service). A batch the sender
+    /// refuses stays queued for the next flush.
     /// </summary>
     public class QueuedLogClient
     {
-        private const int MaxQueued = 5000;
-        private readonly List<LoggingEvent> queue = new List<LoggingEvent>();
-        private readonly object sync = new object();
-        private Func<List<LoggingEvent>, bool> sender;
+        private const int BatchSize = 100;
+        private const int MaxQueued = 10000;
 
         public static QueuedLogClient Instance { get; } = new QueuedLogClient();
 
+        private readonly List<LoggingEvent> _queue = new List<LoggingEvent>();
+        private readonly object _lock = new object();
+        private Func<List<LoggingEvent>, bool> _sender;
+
         public void SetSender(Func<List<LoggingEvent>, bool> sender)
         {
-            this.sender = sender;
+            _sender = sender;
         }
 
-        public void Add(LoggingEvent loggingEvent)
+        public void Enqueue(LoggingEvent loggingEvent)
         {
-            lock (sync)
+            bool full;
+            lock (_lock)
             {
-                queue.Add(loggingEvent);
-                if (queue.Count > MaxQueued)
-                    queue.RemoveRange(0, queue.Count - MaxQueued);
+                // The oldest events go first when nothing takes the queue for a long time.
+                if (_queue.Count >= MaxQueued)
+                    _queue.RemoveAt(0);
+                _queue.Add(loggingEvent);
+                full = _queue.Count >= BatchSize;
             }
+            if (full)
+                FlushQueue();
         }
 
-        /// <summary>Hands everything queued to the sender; what it refuses stays queued.</summary>
+        /// <summary>Hands everything queued to the sender, batch by batch, until one is refused.</summary>
         public void FlushQueue()
         {
-            var send = sender;
-            if (send == null)
+            Func<List<LoggingEvent>, bool> sender = _sender;
+            if (sender == null)
                 return;
-            List<LoggingEvent> batch;
-            lock (sync)
+            while (true)
             {
-                batch = queue.ToList();
-                queue.Clear();
+                List<LoggingEvent> batch;
+                lock (_lock)
+                {
+                    if (_queue.Count == 0)
+                        return;
+                    batch = _queue.GetRange(0, Math.Min(BatchSize, _queue.Count));
+                    _queue.RemoveRange(0, batch.Count);
+                }
+                if (!sender(batch))
+                {
+                    lock (_lock)
+                        _queue.InsertRange(0, batch);
+                    return;
+                }
             }
-            if (batch.Count == 0)
-                return;
-            bool sent;
-            try
-            {
-                sent = send(batch);
-            }
-            catch
-            {
-                sent = false;
-            }
-            if (!sent)
-                lock (sync)
-                    queue.InsertRange(0, batch);
         }
     }
 
-    /// <summary>log4net appender (named in the log configuration) that queues events on QueuedLogClient.</summary>
+    /// <summary>The log4net appender that feeds QueuedLogClient.</summary>
     public class QueuedLogAppender : AppenderSkeleton
     {
         protected override void Append(LoggingEvent loggingEvent)
         {
             loggingEvent.Fix = FixFlags.All;
-            QueuedLogClient.Instance.Add(loggingEvent);
+            QueuedLogClient.Instance.Enqueue(loggingEvent);
         }
     }
 }
