@@ -119,6 +119,28 @@ namespace Dradario.Isupos.Client.Base
             new SingleArticleSynchronizer().Load(articleNumber);
         }
 
+        /// <summary>Lets the screen and its messages run while the caller waits for the central server.</summary>
+        public static void EaseThePain()
+        {
+            Application.DoEvents();
+        }
+
+        /// <summary>Creates an order in Apps (an invoice draft sent as an Apps order); the answer is logged.</summary>
+        public static void CreateOrderInCentral(Data.Order.OrderEntry order)
+        {
+            if (Central == null || order == null)
+                return;
+            Central.AddTask(new CentralTask<string>
+            {
+                RequestURI = "api/order",
+                ExecuteAfter = DateTime.Now,
+                OperationType = CentralTaskOperationType.Post,
+                Data = new CentralTaskData { Data = order },
+                OnOKAfterExecution = x => log.InfoFormat("Order for customer {0} created in Apps.", order.MemberNo),
+                OnErrorAfterExecution = x => log.ErrorFormat("Unable to create order for customer {0} in Apps: {1}", order.MemberNo, x.TaskResult?.Content)
+            });
+        }
+
         /// <summary>A value card sold on the receipt is created in, or topped up on, the central card list.</summary>
         private static void RegisterCardInCentral(ReceiptArticleEntry article, string customerNumber)
         {

@@ -4,7 +4,6 @@ using Dradario.Lagerkoll.CentralServiceLibrary;
 using Dradario.Isupos.Client.Base;
 using Dradario.Isupos.Client.Base.Data.Article;
 using Dradario.Isupos.Client.Base.Data.Common;
-using Dradario.Isupos.Client.Base.Data.Transaction;
 
 namespace Dradario.Isupos.Client.Base.Modules
 {

@@ -315,7 +315,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ArticleSet
 
 				OnOKAfterExecution = x =>
 				{
-					x.TaskResult.Result.ForEach(e =>
+					((List<string>)x.TaskResult.Result).ForEach(e =>
 					{
 						this.LoadArticleSet(e);
 					});
@@ -375,7 +375,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ArticleSet
 
 				OnOKAfterExecution = x =>
 				{
-					List<string> data = x.TaskResult.Result;
+					List<string> data = (List<string>)x.TaskResult.Result;
 					this.CleanUp(data);
 				},
 
@@ -422,7 +422,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ArticleSet
 				IsRecurring = false,
 				OnOKAfterExecution = x =>
 				{
-					var set = x.TaskResult.Result;
+					var set = (ArticleSet)x.TaskResult.Result;
 					log.DebugFormat("ArticleSet {0} successfully updates from Central.", articleNumber);
 					this.AddSetToDataStore(set);
 				},
