@@ -1,0 +1,283 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using Dradario.Isupos.Client.Base;
+using Dradario.Isupos.Client.Base.Data.Article;
+using Dradario.Isupos.Client.Base.Data.Central;
+using Dradario.Isupos.Client.Base.Data.Receipt;
+using Dradario.Isupos.Client.Base.Data.Settings;
+using Dradario.Isupos.Client.Base.Data.User;
+using Dradario.Isupos.Client.Base.Modules;
+using Dradario.Isupos.Client.Base.Modules.ArticleUpdater;
+using Dradario.Isupos.Client.Base.Modules.Orders;
+using Dradario.Isupos.Client.Base.Modules.ReceiptSender;
+using FenviFen.LicenseHandler;
+using Newtonsoft.Json.Linq;
+using StandIns;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The till's links to the central server, against the central stand-in: article sync, receipt
+    /// sending, a booking order turned into a receipt and closed, a customer found by number and the
+    /// refused client registration. The cashier runs behind its start gates on a datastore kept in
+    /// memory (settings, articles, users).
+    /// </summary>
+    [Collection("WinForms")]
+    public class CentralLinkTests : IDisposable
+    {
+        private readonly CentralServer central = new CentralServer();
+        private readonly ConcurrentDictionary<string, object> settings = new ConcurrentDictionary<string, object>();
+        private readonly ConcurrentDictionary<string, CentralArticleEntry> articles = new ConcurrentDictionary<string, CentralArticleEntry>();
+        private readonly string dataPath = Path.Combine(Path.GetTempPath(), "central-" + Guid.NewGuid().ToString("N"));
+
+        public CentralLinkTests()
+        {
+            Directory.CreateDirectory(dataPath);
+            var ds = new Datastore
+            {
+                MatrixButtonDatastore = InMemory<IMatrixButtonDatastore>.Create((name, args) =>
+                {
+                    if (name == "GetSetting")
+                        return settings.TryGetValue((string)args[0], out var value) ? new SettingsEntry { Key = (string)args[0], Value = value } : null;
+                    if (name == "SetSetting")
+                        settings[((SettingsEntry)args[0]).Key] = ((SettingsEntry)args[0]).Value;
+                    return null;
+                }),
+                ArticleDatastore = InMemory<IArticleDatastore>.Create((name, args) =>
+                {
+                    if (name == "UpsertBulk")
+                        foreach (CentralArticleEntry a in (ICollection<CentralArticleEntry>)args[0])
+                            articles[a.ArticleNumber] = a;
+                    if (name == "Upsert")
+                        articles[((CentralArticleEntry)args[0]).ArticleNumber] = (CentralArticleEntry)args[0];
+                    if (name == "GetArticleEntry" && args[0] is string number && articles.TryGetValue(number, out var stored))
+                        return new ArticleEntry { ArticleNumber = stored.ArticleNumber, Name = stored.Name, NetPrice = stored.PriceIncVat, Vat = stored.Vat };
+                    return null;
+                }),
+                UserDatastore = InMemory<IUserDatastore>.Create((name, args) => null),
+                ReceiptDatastore = InMemory<IReceiptDatastore>.Create((name, args) =>
+                {
+                    if (name != "NewReceiptEntry")
+                        return null;
+                    var receipt = new ReceiptEntry(Cashier.DS.CurrentUser.Username) { Legal = (string)args[0] };
+                    receipt.GetCurrentUserEntry += () => Cashier.DS.CurrentUser;
+                    return receipt;
+                }),
+                CurrentUser = new UserEntry("kassa") { Firstname = "Kim", Lastname = "Kassa", Guid = Guid.NewGuid().ToString() },
+            };
+            Cashier.DS = ds;
+            Cashier.LIC = new ISULicense();
+            Cashier.CommonAppDataPath = dataPath;
+            Cashier.InternetChecked = true;
+            Cashier.HasInternet = true;
+            settings["CentralServiceActive"] = true;
+            settings["CentralServiceUrl"] = central.Url;
+            settings["CentralServiceUsername"] = "till";
+            settings["CentralServicePassword"] = "secret";
+            settings["EnableCentralCustomers"] = true;
+            settings["CashierNumber"] = "1";
+            settings["CompanyName"] = "Butiken AB";
+            Cashier.Central = null;
+            Cashier.StartCentralAPI();
+        }
+
+        public void Dispose()
+        {
+            Cashier.Central?.ClearQueue();
+            Cashier.Central?.Stop();
+            Cashier.Central = null;
+            central.Dispose();
+        }
+
+        private static JObject CentralArticle(string number, string name, decimal price) => new JObject
+        {
+            ["ArticleNumber"] = number, ["Name"] = name, ["PriceIncVat"] = price, ["Vat"] = 25,
+            ["Active"] = true, ["IsActive"] = true, ["InfoUpdateTime"] = DateTime.Now,
+        };
+
+        private static bool WaitFor(Func<bool> done, int seconds)
+        {
+            for (var end = DateTime.Now.AddSeconds(seconds); DateTime.Now < end; Thread.Sleep(100))
+            {
+                Application.DoEvents();
+                if (done())
+                    return true;
+            }
+            return done();
+        }
+
+        [Fact]
+        public void ArticleSyncBringsTheServersArticlesIntoTheDatastore()
+        {
+            central.Articles["1001"] = CentralArticle("1001", "Kaffe", 25M);
+            central.Articles["1002"] = CentralArticle("1002", "Bulle", 18M);
+
+            ArticleSynchronizer.Start();
+            try
+            {
+                Assert.True(WaitFor(() => articles.Count >= 2, 40));
+            }
+            finally
+            {
+                ArticleSynchronizer.Stop();
+            }
+            Assert.Equal(new[] { "1001", "1002" }, articles.Keys.OrderBy(k => k));
+            Assert.Equal("Bulle", articles["1002"].Name);
+            // The next sync asks only for what changed after the newest article it got.
+            Assert.True((DateTime)settings[ArticleLoader.LAST_UPDATED_SETTING] > DateTime.MinValue);
+        }
+
+        [Fact]
+        public void CompletedReceiptIsSentAndTheServerHoldsIt()
+        {
+            var receipt = new ReceiptEntry("kassa");
+            receipt.AddArticle(new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", NetPrice = 25M, Vat = 25M }, 2);
+            receipt.PaymentCashAmount = 50M;
+            receipt.ReceiptNumber = 17;
+            receipt.Refresh();
+            receipt.GetCurrentUserEntry += () => Cashier.DS.CurrentUser;
+            receipt.Status = ReceiptEntryStatus.TransactionComplete;
+
+            ReceiptSenderManager.Start();
+            try
+            {
+                ReceiptSenderManager.SendReceipt(ReceiptMapper.GetReceipt(receipt));
+                Assert.True(WaitFor(() => central.Receipts.Any(), 20));
+            }
+            finally
+            {
+                ReceiptSenderManager.Stop();
+            }
+            JObject sent = central.Receipts.Single();
+            Assert.Equal(17, (int)sent["ReceiptNumber"]);
+            Assert.Equal("1", (string)sent["Origin"]);
+            // The queue file is gone once the server took the receipt.
+            Assert.True(WaitFor(() => !Directory.GetFiles(ReceiptQueueList.CachePath).Any(f => !f.EndsWith("index.rql")), 5));
+        }
+
+        [Fact]
+        public void BookingOrderBecomesTheReceiptAndIsClosedWhenTheReceiptIsDone()
+        {
+            central.Articles["2001"] = CentralArticle("2001", "Klippning", 300M);
+            string guid = Guid.NewGuid().ToString();
+            central.BookingOrders[guid] = new JObject
+            {
+                ["Guid"] = guid, ["OrderNumber"] = 41, ["State"] = 2, ["PaymentStatus"] = 1,
+                ["Rows"] = new JArray(new JObject
+                {
+                    ["ArticleNumber"] = "2001", ["ArticleName"] = "Klippning", ["Quantity"] = 1,
+                    ["UnitAmountExclVatExclDiscount"] = 240M, ["UnitAmountInclVatExclDiscount"] = 300M,
+                    ["TotalAmountInclVatInclDiscount"] = 300M, ["TotalDiscountAmount"] = 0M,
+                }),
+            };
+            Cashier.UI = new CashUI();
+            Cashier.DiscountManager = new Dradario.Isupos.Client.Base.Modules.Discount.DiscountManager();
+            Cashier.CampaignManager = new Dradario.Isupos.Client.Base.Modules.Discount.CampaignManager();
+            Cashier.ArticleSetManager = new Dradario.Isupos.Client.Base.Modules.ArticleSet.ArticleSetManager();
+            Cashier.NewReceipt();
+            try
+            {
+                // Run off the screen's thread, as the order dialog's work is; the screen keeps pumping.
+                var closing = System.Threading.Tasks.Task.Run(() => BookingOrderManager.CloseOrder(guid));
+                Assert.True(WaitFor(() => closing.IsCompleted, 30));
+                Assert.True(closing.Result);
+
+                ReceiptEntry receipt = Cashier.GetCurrentReceipt();
+                Assert.Equal("2001", receipt.Articles.Single().ArticleNumber);
+                Assert.Equal(41, ((Dradario.Isupos.Client.Base.Data.WebAPI.BookingOrderEntry)receipt.V3Orders.Single()).OrderNumber);
+                Assert.Equal(2, (int)central.BookingOrders[guid]["State"]);
+
+                // Completing the receipt runs the action the order left on it.
+                receipt.V3OrderReceiptCompleteAction(receipt);
+                Assert.True(WaitFor(() => (int)central.BookingOrders[guid]["State"] == 3, 10));
+            }
+            finally
+            {
+                Cashier.UI.Dispose();
+                Cashier.UI = null;
+            }
+        }
+
+        [Fact]
+        public void CustomerIsFoundByNumberOnTheServer()
+        {
+            central.Customers["5501"] = new JObject { ["CustomerNumber"] = "5501", ["Name"] = "Anna Andersson", ["City"] = "Umeå" };
+
+            CustomerEntry found = new CentralOnlineCustomerConnector().GetCustomer("5501");
+            CustomerEntry missing = new CentralOnlineCustomerConnector().GetCustomer("5502");
+
+            Assert.Equal("5501", found.CustomerNumber);
+            Assert.Equal("Anna Andersson", found.Name);
+            Assert.Equal("", missing.CustomerNumber);
+            Assert.False(missing.Enable);
+        }
+
+        [Fact]
+        public void RefusedRegistrationLocksTheTillAndTellsTheCashier()
+        {
+            string shown = null;
+            var closer = new Thread(() =>
+            {
+                // The message box the code shows ("Kassan är låst!") is found and closed, as a cashier would.
+                WaitFor(() => Application.OpenForms.Cast<Form>().Any(f => f.Text == "Kassan är låst!"), 20);
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Kassan är låst!");
+                if (box != null)
+                {
+                    shown = box.Text;
+                    box.Invoke(new MethodInvoker(box.Close));
+                }
+            }) { IsBackground = true };
+            closer.Start();
+
+            var main = (Dradario.Isupos.Client.Base.Main)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Dradario.Isupos.Client.Base.Main));
+            var registered = (Dradario.Isupos.CentralAPI.Central)typeof(Dradario.Isupos.Client.Base.Main)
+                .GetMethod("RegisterClient", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main, null);
+            try
+            {
+                Assert.True(WaitFor(() => settings.TryGetValue("__isLockedDown", out var locked) && (bool)locked, 20));
+                closer.Join(20000);
+            }
+            finally
+            {
+                registered.ClearQueue();
+                registered.Stop();
+            }
+            Assert.Equal("Kassan är låst!", shown);
+            // The Fortnox authority is refused too.
+            Assert.True(WaitFor(() => settings.TryGetValue("EnableFortnoxOrder", out var fortnox) && !(bool)fortnox, 10));
+        }
+
+        /// <summary>An interface answered by one function of (method name, arguments); unknown calls give the default.</summary>
+        private class InMemory<T> : RealProxy
+        {
+            private readonly Func<string, object[], object> answer;
+
+            private InMemory(Func<string, object[], object> answer) : base(typeof(T))
+            {
+                this.answer = answer;
+            }
+
+            public static T Create(Func<string, object[], object> answer) => (T)new InMemory<T>(answer).GetTransparentProxy();
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                var method = (MethodInfo)call.MethodBase;
+                object result = answer(method.Name, call.Args);
+                if (result == null && method.ReturnType.IsValueType && method.ReturnType != typeof(void))
+                    result = Activator.CreateInstance(method.ReturnType);
+                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+            }
+        }
+    }
+}
