@@ -216,6 +216,9 @@ namespace Dradario.Isupos.CentralAPI
     /// <summary>JSON as the central server reads and writes it.</summary>
     public static class Util
     {
+        /// <summary>Culture name of the language the till runs in, set at start (Main).</summary>
+        public static string Language { get; set; }
+
         public static string ToJson(object data)
         {
             return JsonConvert.SerializeObject(data);

@@ -17,6 +17,7 @@ using FenviFen.Cashier;
 using FenviFen.LicenseHandler;
 using FenviFen.WebAPI;
 using log4net;
+using LorbeDor.Client.AutoRecovery;
 using LorbeDor.Integration.Baxi.Lib;
 using LorbeDor.Signing;
 using System;

@@ -258,7 +258,7 @@ namespace Dradario.Isupos.Client.Base
         {
             // Shown is raised only the first time the form is displayed, so the order cache is
             // started once for each CashUI instance.
-            ServeItFileCache.ServeItOrderCache.AutoStart();
+            Modules.ServeItFileCache.ServeItOrderCache.AutoStart();
         }
 
 

@@ -135,6 +135,13 @@ namespace Dradario.Isupos.Client.Base
             return result;
         }
 
+        /// <summary>A receipt is only completed by a signed-in user.</summary>
+        private static void VerifyUserAndStoreType()
+        {
+            if (DS.CurrentUser == null)
+                throw new Exception(Manager.Tr("Ingen användare är inloggad."));
+        }
+
         #region Printing
 
         /// <summary>The template size a receipt printer type prints with.</summary>
@@ -304,6 +311,31 @@ namespace Dradario.Isupos.Client.Base
         {
             r.CardDataFields = (receipt.MerchantCardReceiptData ?? new List<CardReceiptDataEntry>())
                 .Select(d => new ReceiptDocument.CardDataField { Name = d.Name, Value = d.Data }).ToList();
+        }
+
+        /// <summary>Prints one booked ticket of a ticket order on the receipt printer.</summary>
+        private static void PrintTicket(Data.WebAPI.TicketEntry ticket, string customerName, int? orderNumber, string externalReference, string articleName, Data.Settings.TicketEventType eventType)
+        {
+            PrinterInfo printer = ReceiptPrinter.GetReceiptPrinter();
+            if (printer?.PrinterName == null)
+                return;
+            var rows = new List<ReceiptDocument.CardDataField>
+            {
+                new ReceiptDocument.CardDataField { Name = Manager.Tr("Evenemang"), Value = ticket.EventName ?? "", Bold = true },
+                new ReceiptDocument.CardDataField { Name = Manager.Tr("Biljett"), Value = ticket.TicketName ?? articleName ?? "" },
+                new ReceiptDocument.CardDataField { Name = Manager.Tr("Typ"), Value = eventType.ToString() },
+                new ReceiptDocument.CardDataField { Name = Manager.Tr("Sektion"), Value = ticket.Section ?? "" },
+                new ReceiptDocument.CardDataField { Name = Manager.Tr("Rad"), Value = ticket.Row ?? "" },
+                new ReceiptDocument.CardDataField { Name = Manager.Tr("Plats"), Value = ticket.Seat ?? "" },
+                new ReceiptDocument.CardDataField { Name = Manager.Tr("Insläpp"), Value = ticket.EntranceTime.ToString("g") },
+                new ReceiptDocument.CardDataField { Name = Manager.Tr("Pris"), Value = ticket.Price.ToString("C") },
+                new ReceiptDocument.CardDataField { Name = Manager.Tr("Kund"), Value = customerName ?? "" },
+                new ReceiptDocument.CardDataField { Name = Manager.Tr("Order"), Value = orderNumber?.ToString() ?? "" },
+                new ReceiptDocument.CardDataField { Name = Manager.Tr("Referens"), Value = externalReference ?? "" },
+                new ReceiptDocument.CardDataField { Name = Manager.Tr("Streckkod"), Value = ticket.Barcode ?? "" },
+                new ReceiptDocument.CardDataField { Name = "", Value = ticket.Information ?? "" }
+            };
+            PrintSlip(printer, "ticket", Manager.Tr("Biljett") + " " + (ticket.SerialNumber ?? ""), rows);
         }
         #endregion
     }
