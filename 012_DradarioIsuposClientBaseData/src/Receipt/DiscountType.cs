@@ -7,7 +7,10 @@ namespace Dradario.Isupos.Client.Base.Data.Receipt
     public enum DiscountType
     {
         Percent,
-        Amount
+        Amount,
+        // Labels of the campaign and article-set discounts, whose amount is their own.
+        ReceiptArticle,
+        ARTICLESET
     }
 
     public enum DiscountTypeEnum

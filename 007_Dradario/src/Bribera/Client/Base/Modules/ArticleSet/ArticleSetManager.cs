@@ -71,7 +71,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ArticleSet
 			// Returns true only when the set should be added as its own line with hidden parts;
 			// non-set articles always pass. When the parts are added as normal articles instead,
 			// it returns false so the caller does not add the set line itself.
-			if (article.ArticleType == ArticleTypeEnum.SET)
+			if (article.ArticleType == ArticleTypeEnum.ArticleSet)
 			{
 				if (ArticleSetData.ContainsKey(article.ArticleNumber))
 				{
@@ -218,9 +218,9 @@ namespace Dradario.Isupos.Client.Base.Modules.ArticleSet
 
 		public void HandleSet(ArticleEntry article, ReceiptArticleEntry rArt, bool isReturn)
 		{
-			if (article.ArticleType == ArticleTypeEnum.SET)
+			if (article.ArticleType == ArticleTypeEnum.ArticleSet)
 			{
-				rArt.ArticleSetPrintOption = ArticleSetReceiptPrintOption.HideArticles;
+				rArt.ArticleSetPrintOption = ArticleSetReceiptPrintOption.PrintSetPrice;
                 rArt.IsArticleSetArticle = true;
 
                 // Unlike ValidateSet, an unknown set is not an error here; the line is already
@@ -232,7 +232,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ArticleSet
 
 				// Nested set parts are skipped; every known alternative number of a normal part
 				// becomes a hidden part with the part's quantity and price.
-				foreach (var setPart in set.ArticleSetParts.Where(x => x.Type == ArticleSetPartType.NORMAL))
+				foreach (var setPart in set.ArticleSetParts.Where(x => x.Type == ArticleSetPartType.Article))
 				{
 					decimal price = setPart.Price;
 					decimal qua = setPart.Quantity;
@@ -275,7 +275,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ArticleSet
 			bool sendAllAsArticles = false;
 			if (ArticleSetData.ContainsKey(artNum))
 			{
-				sendAllAsArticles = ArticleSetData[artNum].PricePrintOption == ArticleSetReceiptPrintOption.HideArticles;
+				sendAllAsArticles = ArticleSetData[artNum].PricePrintOption == ArticleSetReceiptPrintOption.PrintSetPrice;
 			}
 			return sendAllAsArticles;
 		}
@@ -546,7 +546,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ArticleSet
                         // update article in datastore
 
                         var tmpArtEntry = Cashier.DS.ArticleDatastore.GetArticleEntry(a.ArticleNumber);
-                        if (tmpArtEntry != null && tmpArtEntry.DatastoreId > 0 && tmpArtEntry.ArticleType == ArticleTypeEnum.SET)
+                        if (tmpArtEntry != null && tmpArtEntry.DatastoreId > 0 && tmpArtEntry.ArticleType == ArticleTypeEnum.ArticleSet)
                         {
                             var totalPrice = s.ArticleSetParts.Sum(e => e.TotalPrice);
                             tmpArtEntry.NetPrice = totalPrice;
@@ -725,7 +725,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ArticleSet
 
 		public bool MatchSetParts(string filterText, ArticleEntry article)
 		{
-			if (article.ArticleType != ArticleTypeEnum.SET || !ArticleSetData.ContainsKey(article.ArticleNumber))
+			if (article.ArticleType != ArticleTypeEnum.ArticleSet || !ArticleSetData.ContainsKey(article.ArticleNumber))
 			{
 				return false;
 			}

@@ -407,18 +407,18 @@ namespace Dradario.Isupos.Client.Base.Modules.QuickButtons
         {
             // The event type comes only from the parent id prefix. With no match it stays Event.
             string parentId = (group.ParentId ?? "").ToLower();
-            TicketEventType ticketEventType = TicketEventType.Event;
+            TicketEventType ticketEventType = TicketEventType.NorticEvent;
             if (parentId.StartsWith("event_"))
             {
-                ticketEventType = TicketEventType.Event;
+                ticketEventType = TicketEventType.NorticEvent;
             } 
             else if (parentId.StartsWith("travel_"))
             {
-                ticketEventType = TicketEventType.Travel;
+                ticketEventType = TicketEventType.NorticTravel;
             } 
             else if (parentId.StartsWith("travelgroup_"))
             {
-                ticketEventType = TicketEventType.TravelGroup;
+                ticketEventType = TicketEventType.NorticTravelGroup;
             }
 
             return new MatrixButtonEntry()
@@ -443,21 +443,21 @@ namespace Dradario.Isupos.Client.Base.Modules.QuickButtons
         private MatrixButtonEntry GetTravelBookingButton(Group group)
         {
             string parentId = (group.ParentId ?? "").ToLower();
-            TicketEventType ticketEventType = TicketEventType.Event;
+            TicketEventType ticketEventType = TicketEventType.NorticEvent;
             // Own id is checked before the parent id, and the prefixes are tried in the order
             // event, travel, travelgroup. Because "travelgroup_" does not start with "travel_",
             // each prefix is distinct.
             if (group.Id.ToLower().StartsWith("event_") || parentId.StartsWith("event_"))
             {
-                ticketEventType = TicketEventType.Event;
+                ticketEventType = TicketEventType.NorticEvent;
             }
             else if (group.Id.ToLower().StartsWith("travel_") || parentId.StartsWith("travel_"))
             {
-                ticketEventType = TicketEventType.Travel;
+                ticketEventType = TicketEventType.NorticTravel;
             }
             else if (group.Id.ToLower().StartsWith("travelgroup_") || parentId.StartsWith("travelgroup_"))
             {
-                ticketEventType = TicketEventType.TravelGroup;
+                ticketEventType = TicketEventType.NorticTravelGroup;
             }
 
             return new MatrixButtonEntry()

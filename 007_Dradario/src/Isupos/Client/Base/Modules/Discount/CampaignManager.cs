@@ -2,6 +2,8 @@ using Dradario.Isupos.CentralAPI.Model;
 using Dradario.Isupos.Client.Base.Data.Campaigns;
 using Dradario.Isupos.Client.Base.Data.Receipt;
 using FenviFen;
+using campaign = FenviFen.campaign;
+using ArticleTypeEnum = Dradario.Isupos.Client.Base.Data.Article.ArticleTypeEnum;
 using FenviFen.WebAPI;
 using System;
 using System.Collections.Generic;
@@ -353,11 +355,11 @@ namespace Dradario.Isupos.Client.Base.Modules.Discount
             // listed article types. Other types are left out of the total.
             decimal otherCampaignTotal = r.Articles.AsQueryable()
                 .Where(x => !artsInCampaigns.Contains(x.ArticleNumber) && (
-                        x.ArticleType == articles.ArticleType.Article
-                        || x.ArticleType == articles.ArticleType.DepositIncrease
-                        || x.ArticleType == articles.ArticleType.DepositDecrease
-                        || x.ArticleType == articles.ArticleType.Unknown
-                        || x.ArticleType == articles.ArticleType.AccountTopUp
+                        x.ArticleType == ArticleTypeEnum.Goods
+                        || x.ArticleType == ArticleTypeEnum.Prepay
+                        || x.ArticleType == ArticleTypeEnum.CashRefundSlip
+                        || x.ArticleType == ArticleTypeEnum.Undefined
+                        || x.ArticleType == ArticleTypeEnum.ValueCard
                     )
                 )
                 .Sum(x => x.PriceSumIncVat);

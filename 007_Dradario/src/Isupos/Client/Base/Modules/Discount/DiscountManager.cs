@@ -107,12 +107,12 @@ namespace Dradario.Isupos.Client.Base.Modules.Discount
                 }
                 else
                 {
-                    ReceiptArticleEntry vArt = r.VirtualArticleList.FirstOrDefault(x => x.ArticleType == ArticleTypeEnum.VirtualArticles && campaignDisc.ArticleRefs.Contains(x.ArticleGuid));
+                    ReceiptArticleEntry vArt = r.VirtualArticleList.FirstOrDefault(x => x.ArticleType == ArticleTypeEnum.ArticleSet && campaignDisc.ArticleRefs.Contains(x.ArticleGuid));
                     if (vArt != null)
                     {
                         // Direct cast: a SetDiscount entry whose Id matches the virtual article
                         // must be an ArticleSetDiscountEntry, or this throws.
-                        ArticleSetDiscountEntry vAdiscount = (ArticleSetDiscountEntry)r.Discount.Where(x => x.EntryType == DiscountEntryType.SetDiscount && x.Id == vArt.ArticleGuid).FirstOrDefault();
+                        ArticleSetDiscountEntry vAdiscount = (ArticleSetDiscountEntry)r.Discount.Where(x => x.EntryType == DiscountEntryType.ArticleSet && x.Id == vArt.ArticleGuid).FirstOrDefault();
 
                         if (vAdiscount != null)
                         {

@@ -71,7 +71,7 @@ namespace Dradario.Isupos.Client.Base.Modules.Tickets.Nortic
         private string GetBookerUrl(string tag, string eventId, TicketEventType eventType)
         {
             var travelUrl = Cashier.AppsTicketOrder.Credentials?.Endpoint + "/cashier/travel/?api_key=" + Cashier.AppsTicketOrder.Credentials?.Password + "&tag=" + tag;
-            if (eventType != TicketEventType.travel)
+            if (eventType != TicketEventType.NorticTravel)
             {
                 return Cashier.AppsTicketOrder.Credentials?.Endpoint + "/cashier/show/" + eventId + "?api_key=" + Cashier.AppsTicketOrder.Credentials?.Password + "&tag=" + tag;
             }
