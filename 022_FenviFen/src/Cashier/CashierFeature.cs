@@ -8,6 +8,5 @@ namespace FenviFen.Cashier
         public bool IsEnabled { get; set; }
         public string ProductName { get; set; }
         public string ShortName { get; set; }
-        public System.Collections.Generic.Dictionary<string, string> ExtraInformation { get; set; } = new System.Collections.Generic.Dictionary<string, string>();
     }
 }

@@ -13,12 +13,6 @@ namespace Dradario.Isupos.Client.Base
         /// <summary>The cash machine; null when the till has none.</summary>
         public static Dradario.Bribera.Client.Component.CashGuard.Integration CashGuard { get; set; }
 
-        /// <summary>The Swish feature of the till (off until a feature is saved).</summary>
-        public static CashierFeature SwishPayment => GetSetting("Integration.Swish.CashierFeature", new CashierFeature { IsEnabled = false, ProductName = "", ShortName = "" });
-
-        /// <summary>The Vipps feature of the till; its ExtraInformation carries the service's options.</summary>
-        public static CashierFeature VippsPayment => GetSetting("Integration.Vipps.CashierFeature", new CashierFeature { IsEnabled = false, ProductName = "", ShortName = "" });
-
         /// <summary>The Soldatix pay-later feature of the till.</summary>
         public static CashierFeature SoldatixBnpl => Modules.ExternalPayments.SoldatixBnpl.SoldatixBnplSettings.CashierFeature;
 
