@@ -1,4 +1,5 @@
 using System;
+using FenviFen.Cashier;
 using Dradario.Isupos.Client.Base.Modules;
 using Dradario.Isupos.Client.Base.Modules.BabsCreditCardPayment;
 
@@ -11,6 +12,9 @@ namespace Dradario.Isupos.Client.Base
     {
         /// <summary>The cash machine; null when the till has none.</summary>
         public static Dradario.Bribera.Client.Component.CashGuard.Integration CashGuard { get; set; }
+
+        /// <summary>The Soldatix pay-later feature of the till.</summary>
+        public static CashierFeature SoldatixBnpl => Modules.ExternalPayments.SoldatixBnpl.SoldatixBnplSettings.CashierFeature;
 
         /// <summary>
         /// The day's closing on every active card terminal (the card Z report). The Babs closing
