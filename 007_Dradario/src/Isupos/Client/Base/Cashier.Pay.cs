@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using Dradario.Isupos.Client.ReceiptPrinting;
 using FenviFen.Cashier;
 using Dradario.Isupos.Client.Base.Modules;
 using Dradario.Isupos.Client.Base.Modules.BabsCreditCardPayment;
@@ -34,6 +37,21 @@ namespace Dradario.Isupos.Client.Base
                 BaxiTerminal.CloseBatch(print);
             if (Modules.ExternalPayments.MonetPlus.Settings.Enabled)
                 new Modules.ExternalPayments.MonetPlus.Terminal().CloseBatch(print);
+        }
+
+        /// <summary>
+        /// Prints a card terminal's slip or report (rows of field and data) on the given receipt
+        /// printer, or on the till's receipt printer when none is given, and returns the printer
+        /// used (null when the till has none), so a following slip can go to the same one.
+        /// </summary>
+        public static PrinterInfo PrintCardZReport(List<CardZReportEntry> rows, PrinterInfo printer, string documentName)
+        {
+            printer = printer ?? ReceiptPrinter.GetReceiptPrinter();
+            if (rows == null || rows.Count == 0 || printer?.PrinterName == null)
+                return printer;
+            var fields = rows.Select(r => new ReceiptDocument.CardDataField { Name = r.Field ?? "", Value = r.Data ?? "" }).ToList();
+            PrintSlip(printer, "card", Manager.Tr(documentName), fields);
+            return printer;
         }
     }
 }
