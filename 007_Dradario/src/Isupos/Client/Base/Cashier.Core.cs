@@ -155,43 +155,6 @@ namespace Dradario.Isupos.Client.Base
             get { return OverrideCurrentLegal ? OverrideLegalWith ?? "" : CurrentUserLegal; }
         }
 
-        /// <summary>
-        /// Company and receipt text of the current legal entity: a sub-company's own entries, the
-        /// main company's settings otherwise.
-        /// </summary>
-        public static class Legal
-        {
-            private static SubLegalEntity Sub { get { return SubLegal.Manager[CurrentLegal]; } }
-
-            private static string Value(Func<SubLegalEntity, string> sub, string key)
-            {
-                SubLegalEntity entity = Sub;
-                return entity != null ? sub(entity) : GetSettingString(key);
-            }
-
-            public static string CompanyName { get { return Value(e => e.CompanyName, "CompanyName"); } }
-            public static string CompanyOrgNr { get { return Value(e => e.CompanyOrgNr, "CompanyOrgNr"); } }
-            public static string CompanyAddressLine1 { get { return Value(e => e.CompanyAddressLine1, "CompanyAddressLine1"); } }
-            public static string CompanyAddressLine2 { get { return Value(e => e.CompanyAddressLine2, "CompanyAddressLine2"); } }
-            public static string CompanyPostalCode { get { return Value(e => e.CompanyPostalCode, "CompanyPostalCode"); } }
-            public static string CompanyCity { get { return Value(e => e.CompanyCity, "CompanyCity"); } }
-            public static string CompanyPhone { get { return Value(e => e.CompanyPhone, "CompanyPhone"); } }
-            public static string CompanyFax { get { return Value(e => e.CompanyFax, "CompanyFax"); } }
-            public static string CompanyHomePage { get { return Value(e => e.CompanyHomePage, "CompanyHomePage"); } }
-            public static string ReceiptHeaderLine1 { get { return Value(e => e.ReceiptHeaderLine1, "ReceiptHeaderLine1"); } }
-            public static string ReceiptHeaderLine2 { get { return Value(e => e.ReceiptHeaderLine2, "ReceiptHeaderLine2"); } }
-            public static string ReceiptHeaderLine3 { get { return Value(e => e.ReceiptHeaderLine3, "ReceiptHeaderLine3"); } }
-            public static string ReceiptHeaderLine4 { get { return Value(e => e.ReceiptHeaderLine4, "ReceiptHeaderLine4"); } }
-            public static string ReceiptHeaderLine5 { get { return Value(e => e.ReceiptHeaderLine5, "ReceiptHeaderLine5"); } }
-            public static string ReceiptFooterLine1 { get { return Value(e => e.ReceiptFooterLine1, "ReceiptFooterLine1"); } }
-            public static string ReceiptFooterLine2 { get { return Value(e => e.ReceiptFooterLine2, "ReceiptFooterLine2"); } }
-            public static string ReceiptFooterLine3 { get { return Value(e => e.ReceiptFooterLine3, "ReceiptFooterLine3"); } }
-            public static string ReceiptFooterLine4 { get { return Value(e => e.ReceiptFooterLine4, "ReceiptFooterLine4"); } }
-            public static string ReceiptFooterLine5 { get { return Value(e => e.ReceiptFooterLine5, "ReceiptFooterLine5"); } }
-            /// <summary>The register's own number; one register serves every entity.</summary>
-            public static string CashierNumber { get { return GetSettingString("CashierNumber"); } }
-        }
-
         #endregion
 
         #region Database
@@ -389,5 +352,42 @@ namespace Dradario.Isupos.Client.Base
                 return "";
             return text.Split(new[] { "\r\n", "\n" }, StringSplitOptions.None)[0];
         }
+    }
+
+    /// <summary>
+    /// Company and receipt text of the current legal entity: a sub-company's own entries, the
+    /// main company's settings otherwise.
+    /// </summary>
+    public static class Legal
+    {
+        private static SubLegalEntity Sub { get { return SubLegal.Manager[Cashier.CurrentLegal]; } }
+
+        private static string Value(Func<SubLegalEntity, string> sub, string key)
+        {
+            SubLegalEntity entity = Sub;
+            return entity != null ? sub(entity) : Cashier.GetSettingString(key);
+        }
+
+        public static string CompanyName { get { return Value(e => e.CompanyName, "CompanyName"); } }
+        public static string CompanyOrgNr { get { return Value(e => e.CompanyOrgNr, "CompanyOrgNr"); } }
+        public static string CompanyAddressLine1 { get { return Value(e => e.CompanyAddressLine1, "CompanyAddressLine1"); } }
+        public static string CompanyAddressLine2 { get { return Value(e => e.CompanyAddressLine2, "CompanyAddressLine2"); } }
+        public static string CompanyPostalCode { get { return Value(e => e.CompanyPostalCode, "CompanyPostalCode"); } }
+        public static string CompanyCity { get { return Value(e => e.CompanyCity, "CompanyCity"); } }
+        public static string CompanyPhone { get { return Value(e => e.CompanyPhone, "CompanyPhone"); } }
+        public static string CompanyFax { get { return Value(e => e.CompanyFax, "CompanyFax"); } }
+        public static string CompanyHomePage { get { return Value(e => e.CompanyHomePage, "CompanyHomePage"); } }
+        public static string ReceiptHeaderLine1 { get { return Value(e => e.ReceiptHeaderLine1, "ReceiptHeaderLine1"); } }
+        public static string ReceiptHeaderLine2 { get { return Value(e => e.ReceiptHeaderLine2, "ReceiptHeaderLine2"); } }
+        public static string ReceiptHeaderLine3 { get { return Value(e => e.ReceiptHeaderLine3, "ReceiptHeaderLine3"); } }
+        public static string ReceiptHeaderLine4 { get { return Value(e => e.ReceiptHeaderLine4, "ReceiptHeaderLine4"); } }
+        public static string ReceiptHeaderLine5 { get { return Value(e => e.ReceiptHeaderLine5, "ReceiptHeaderLine5"); } }
+        public static string ReceiptFooterLine1 { get { return Value(e => e.ReceiptFooterLine1, "ReceiptFooterLine1"); } }
+        public static string ReceiptFooterLine2 { get { return Value(e => e.ReceiptFooterLine2, "ReceiptFooterLine2"); } }
+        public static string ReceiptFooterLine3 { get { return Value(e => e.ReceiptFooterLine3, "ReceiptFooterLine3"); } }
+        public static string ReceiptFooterLine4 { get { return Value(e => e.ReceiptFooterLine4, "ReceiptFooterLine4"); } }
+        public static string ReceiptFooterLine5 { get { return Value(e => e.ReceiptFooterLine5, "ReceiptFooterLine5"); } }
+        /// <summary>The register's own number; one register serves every entity.</summary>
+        public static string CashierNumber { get { return Cashier.GetSettingString("CashierNumber"); } }
     }
 }

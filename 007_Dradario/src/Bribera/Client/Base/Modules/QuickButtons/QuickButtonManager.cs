@@ -92,7 +92,7 @@ namespace Dradario.Isupos.Client.Base.Modules.QuickButtons
                 Cashier.DS.MatrixButtonDatastore.Store(new()
                 {
                     Active = true,
-                    Function = MatrixButtonFunctionEnum.EnforceNoTicketRegisterOnWeb,
+                    Function = MatrixButtonFunctionEnum.AutogenPlaceholder,
                     Width = 120,
                     Height = 120,
                     FontSize = 12,
@@ -366,7 +366,7 @@ namespace Dradario.Isupos.Client.Base.Modules.QuickButtons
             return new MatrixButtonEntry()
             {
                 Name = group.Name,
-                Function = MatrixButtonFunctionEnum.LoadQuickButtons,
+                Function = MatrixButtonFunctionEnum.Group,
                 ButtonData = group.Id,
                 FontSize = Template.FontSize,
                 Width = Template.Width,
@@ -388,7 +388,7 @@ namespace Dradario.Isupos.Client.Base.Modules.QuickButtons
             return new MatrixButtonEntry()
             {
                 Name = article.Name,
-                Function = MatrixButtonFunctionEnum.AddArticle,
+                Function = MatrixButtonFunctionEnum.Article,
                 ButtonData = article.ArticleNumber,
                 FontSize = Template.FontSize,
                 Width = Template.Width,
@@ -424,7 +424,7 @@ namespace Dradario.Isupos.Client.Base.Modules.QuickButtons
             return new MatrixButtonEntry()
             {
                 Name = Dradario.Bribera.Translation.Manager.Tr("Öppna biljettbokare"),
-                Function = MatrixButtonFunctionEnum.OpenTicketBooker,
+                Function = MatrixButtonFunctionEnum.AutogenTicketBooking,
                 ButtonData = group.Id,
                 FontSize = Template.FontSize,
                 Width = Template.Width,
@@ -463,7 +463,7 @@ namespace Dradario.Isupos.Client.Base.Modules.QuickButtons
             return new MatrixButtonEntry()
             {
                 Name = group.Name,
-                Function = MatrixButtonFunctionEnum.OpenTicketBooker,
+                Function = MatrixButtonFunctionEnum.AutogenTicketBooking,
                 ButtonData = group.Id,
                 FontSize = Template.FontSize,
                 Width = Template.Width,

@@ -13,7 +13,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using Customer = Dradario.Isupos.Client.Base.Data.WebAPI.Receipts.Customer;
-using Legal = Dradario.Isupos.Client.Base.Cashier.Legal;
+using Legal = Dradario.Isupos.Client.Base.Legal;
 
 namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
 {
