@@ -346,7 +346,7 @@ namespace Dradario.Isupos.Client.Base
             if (!int.TryParse(transIdString, out transId)) return;
             var transaction = Cashier.DS.ReportDatastore.GetJournalTransactionById(transId);
             if (transaction == null) return;
-            var receipt = Cashier.DS.ReceiptDatastore.GetReceiptEntry(transaction.ReceiptNumber);
+            var receipt = Cashier.DS.ReceiptDatastore.GetReceiptEntry(transaction.ReceiptNumber, transaction.Legal ?? "");
             if (receipt == null) return;
 
             // The receipt is refreshed before any totals, articles or payments are read from it,
@@ -710,7 +710,7 @@ namespace Dradario.Isupos.Client.Base
             // cover only those that were found.
             for (int i = fromReceipt; i <= toReceipt; i++)
             {
-                var receipt = Cashier.DS.ReceiptDatastore.GetReceiptEntry(i);
+                var receipt = Cashier.DS.ReceiptDatastore.GetReceiptEntry(i, eodReport.Legal ?? "");
                 if (receipt != null)
                 {
                     receipt.Refresh();
