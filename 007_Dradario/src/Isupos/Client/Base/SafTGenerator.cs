@@ -201,8 +201,8 @@ namespace Dradario.Isupos.Client.Base
                 };
 
                 // The event type is stored as the enum name and matched against LorbeDorEventType
-                // names, so journal event types whose names match ReceiptNo, CreditNoteNo,
-                // XReportNo or ZReportNo are handled here. Any other type is exported as a plain
+                // names, so journal event types whose names match SalesReceipt, ReturnReceipt,
+                // XReport or ZReport are handled here. Any other type is exported as a plain
                 // event.
                 switch (saftEvent.eventType = entry.EventType.ToString())
                 {
@@ -559,8 +559,8 @@ namespace Dradario.Isupos.Client.Base
                     continue;
                 }
 
-                // Every event type other than ReceiptNo is treated as a return. This method is
-                // only reached from the ReceiptNo and CreditNoteNo cases.
+                // Every event type other than SalesReceipt is treated as a return. This method is
+                // only reached from the SalesReceipt and ReturnReceipt cases.
                 string lineType = eventType == LorbeDorEventType.SalesReceipt ? "ArticleSale" : "ArticleReturn";
                 if (ticketLines.Count(e => e.basicID == lineType) == 0)
                 {
