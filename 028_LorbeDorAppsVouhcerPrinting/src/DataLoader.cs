@@ -34,6 +34,12 @@ namespace LorbeDor.Apps.Vouhcer.Printing
 
         private HttpClient client = new HttpClient();
 
+        /// <summary>
+        /// Apps.Url is the HUB's host name, reached over https; a setting that carries its own
+        /// scheme, such as http://127.0.0.1:5000 for a HUB on this machine, is used as it is.
+        /// </summary>
+        private static string AppsUrl => ApplicationSettings.Instance.Apps.Url?.Contains("://") == true ? ApplicationSettings.Instance.Apps.Url : "https://" + ApplicationSettings.Instance.Apps.Url;
+
 
         /// <summary>
         /// Synchronized with JailHouseLock
@@ -172,7 +178,7 @@ namespace LorbeDor.Apps.Vouhcer.Printing
                 // GetAsync(...).Result blocks this worker thread until the hub answers; failures
                 // surface wrapped in an AggregateException, which is why the handler below digs
                 // into InnerException.
-                response = client.GetAsync("https://" + ApplicationSettings.Instance.Apps.Url + "/api/order/updated/" + lastTimestamp).Result; // Blocking call!
+                response = client.GetAsync(AppsUrl + "/api/order/updated/" + lastTimestamp).Result; // Blocking call!
             }
             catch (Exception e)
             {
@@ -255,7 +261,7 @@ namespace LorbeDor.Apps.Vouhcer.Printing
         public OrderDto GetOrder(int orderNumber)
         {
             OrderDto order = null;
-            HttpResponseMessage response = client.GetAsync($"https://{ApplicationSettings.Instance.Apps.Url}/api/order/{orderNumber}").Result;
+            HttpResponseMessage response = client.GetAsync($"{AppsUrl}/api/order/{orderNumber}").Result;
 
             if (response.IsSuccessStatusCode)
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.IO;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -18,9 +19,12 @@ namespace LorbeDor.Apps.Vouhcer.Printing
         static void Main()
         {
             // Only one instance of this application
-            Mutex mutex = new Mutex(true, "Global\\LorbeDor.Apps.Vouhcer.Printing", out bool createdNew);
-            // The mutex name is Global, so a second copy exits here even when started from another
-            // Windows session, and it never shows any window.
+            // A named mutex is kept inside its own process under Mono, so the one instance holds a
+            // lock on a file in the machine-wide data folder instead: a second copy, from any
+            // session, exits here and never shows any window.
+            FileStream mutex = new FileStream(ApplicationSettings.DataPath + "\\LorbeDor.Apps.Vouhcer.Printing.lock", FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+            bool createdNew = true;
+            try { mutex.Lock(0, 1); } catch (IOException) { createdNew = false; }
             if (!createdNew)
             {
                 mutex.Close();
