@@ -8,13 +8,11 @@ namespace Dradario.Isupos.OrderVoucher.VoucherPrinting
 {
     /// <summary>
     /// The voucher (order ticket) of one order for one printer: the order's head, then the articles
-    /// sent to that printer, then the order's internal note. Laid out in millimetres on the 72 mm
-    /// printable width of an 80 mm roll; a voucher longer than the page goes on over more pages.
+    /// sent to that printer, then the order's internal note, one line each, in the printer's default
+    /// unit (hundredths of an inch); a voucher longer than the page goes on over more pages.
     /// </summary>
     public class VoucherDocument : PrintDocument
     {
-        private const float PrintWidth = 72f;
-
         private readonly List<(string Text, Font Font)> lines = new List<(string Text, Font Font)>();
         private readonly Brush brush = new SolidBrush(Color.Black);
         private int nextLine;
@@ -70,17 +68,14 @@ namespace Dradario.Isupos.OrderVoucher.VoucherPrinting
         {
             base.OnPrintPage(e);
 
-            e.Graphics.PageUnit = GraphicsUnit.Millimeter;
-            e.Graphics.PageScale = 1f;
-            // PageBounds are in hundredths of an inch.
-            float pageHeight = e.PageBounds.Height * 0.254f;
+            float pageHeight = e.PageBounds.Height;
             float yPos = 0f;
 
             while (nextLine < lines.Count)
             {
                 var line = lines[nextLine];
-                var text = string.IsNullOrEmpty(line.Text) ? " " : line.Text;
-                float height = e.Graphics.MeasureString(text, line.Font, new SizeF(PrintWidth, pageHeight)).Height;
+                // Each line moves down by the height of its own font.
+                float height = line.Font.GetHeight(e.Graphics);
 
                 if (yPos > 0f && yPos + height > pageHeight)
                 {
@@ -88,7 +83,7 @@ namespace Dradario.Isupos.OrderVoucher.VoucherPrinting
                     return;
                 }
 
-                e.Graphics.DrawString(text, line.Font, brush, new RectangleF(0f, yPos, PrintWidth, height));
+                e.Graphics.DrawString(line.Text, line.Font, brush, 0f, yPos);
                 yPos += height;
                 nextLine++;
             }
