@@ -18,6 +18,8 @@ namespace FenviFen.Article {
 
     public enum ArticleSetPartType {
         Article,
-        ArticleProductModel
+        ArticleProductModel,
+        // A part that is itself a set; the till refuses sets nested this way (ArticleSetManager).
+        SET
     }
 }

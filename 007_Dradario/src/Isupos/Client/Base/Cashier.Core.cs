@@ -220,6 +220,22 @@ namespace Dradario.Isupos.Client.Base
                 UI.Enabled = true;
         }
 
+        private static readonly HashSet<Base.Lock.LockType> lockTypes = new HashSet<Base.Lock.LockType>();
+
+        /// <summary>Locks the screen for a named reason; a second lock for the same reason adds nothing.</summary>
+        public static void Lock(Base.Lock.LockType type)
+        {
+            if (lockTypes.Add(type))
+                Lock();
+        }
+
+        /// <summary>Releases the lock taken for that reason, if it is held.</summary>
+        public static void Unlock(Base.Lock.LockType type)
+        {
+            if (lockTypes.Remove(type))
+                Unlock();
+        }
+
         /// <summary>Unlocks whatever nesting is left, e.g. after a failed payment.</summary>
         private static void UnlockNice()
         {
@@ -389,5 +405,16 @@ namespace Dradario.Isupos.Client.Base
         public static string ReceiptFooterLine5 { get { return Value(e => e.ReceiptFooterLine5, "ReceiptFooterLine5"); } }
         /// <summary>The register's own number; one register serves every entity.</summary>
         public static string CashierNumber { get { return Cashier.GetSettingString("CashierNumber"); } }
+        public static string PaypointBAX { get { return Value(e => e.PaypointBAX, "PaypointBAX"); } }
+    }
+
+    /// <summary>Why the cashier screen is locked, when the lock belongs to one device or dialog.</summary>
+    public class Lock
+    {
+        public enum LockType
+        {
+            /// <summary>The PayPoint terminal shows its own dialog.</summary>
+            PAYPOINT_TERMINAL_ID
+        }
     }
 }

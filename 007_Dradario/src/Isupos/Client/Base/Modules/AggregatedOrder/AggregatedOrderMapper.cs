@@ -44,7 +44,7 @@ namespace Dradario.Isupos.Client.Base.Modules.AggregatedOrder
             aggOrder.Guid = receipt.AggregatedOrderId;
             // Records which user and which till last changed the order, so other tills can show
             // it.
-            aggOrder.LastUpdatedBy = Cashier.DS.CurrentUser.Fullname + " - " + Dradario.Bribera.Translation.Manager.Tr( "Kassa" ) + " " + Cashier.Legal.CashierNumber;
+            aggOrder.LastUpdatedBy = Cashier.DS.CurrentUser.Fullname + " - " + Dradario.Bribera.Translation.Manager.Tr( "Kassa" ) + " " + Legal.CashierNumber;
             // Clearing the lock releases the order for other tills when it is written back.
             aggOrder.LockedBy = null;
             aggOrder.AggregatedOrderState = AggregatedOrderState.Active;
