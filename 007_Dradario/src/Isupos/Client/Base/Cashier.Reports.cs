@@ -101,16 +101,24 @@ namespace Dradario.Isupos.Client.Base
         /// </summary>
         public static ReportEntry GenerateNewZReportForLegal(string legal, bool print)
         {
+            // The report, its receipt range and its counters follow the user's legal entity
+            // (CurrentUserLegal), so another company is closed as a user of that company.
+            Data.User.UserEntry user = DS.CurrentUser;
             bool overrideBefore = OverrideCurrentLegal;
             string legalBefore = OverrideLegalWith;
             try
             {
+                if ((user?.Legal ?? "") != (legal ?? ""))
+                {
+                    DS.CurrentUser = new Data.User.UserEntry(user?.Username ?? "AUTOMATIC") { Legal = legal ?? "" };
+                }
                 OverrideLegalWith = legal ?? "";
                 OverrideCurrentLegal = true;
                 return GenerateNewZReport(print, GetSetting<bool>("ZReportPreferedPrinter", true));
             }
             finally
             {
+                DS.CurrentUser = user;
                 OverrideLegalWith = legalBefore;
                 OverrideCurrentLegal = overrideBefore;
             }
