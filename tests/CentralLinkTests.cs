@@ -42,6 +42,21 @@ namespace Tests
 
         public CentralLinkTests()
         {
+            SetUpCashier(settings, articles, dataPath, central.Url);
+        }
+
+        /// <summary>
+        /// The cashier behind its start gates: VAT and rounding as the program sets them at start,
+        /// a datastore kept in memory, a till without licence key, and the central settings
+        /// pointing at the stand-in.
+        /// </summary>
+        private static void SetUpCashier(ConcurrentDictionary<string, object> settings, ConcurrentDictionary<string, CentralArticleEntry> articles, string dataPath, string url)
+        {
+            ArticleEntry.UseAccountCodesOnArticles = true;
+            ArticleEntry.Vat0 = 0M;
+            ArticleEntry.Vat1 = 25M;
+            ArticleEntry.Vat2 = 12M;
+            ReceiptEntry.RoundingType = 1;
             Directory.CreateDirectory(dataPath);
             var ds = new Datastore
             {
@@ -76,12 +91,12 @@ namespace Tests
                 CurrentUser = new UserEntry("kassa") { Firstname = "Kim", Lastname = "Kassa", Guid = Guid.NewGuid().ToString() },
             };
             Cashier.DS = ds;
-            Cashier.LIC = new ISULicense();
+            Cashier.LIC = new ISULicense("", "");   // no key: a demo till, as behind the start gate
             Cashier.CommonAppDataPath = dataPath;
             Cashier.InternetChecked = true;
             Cashier.HasInternet = true;
             settings["CentralServiceActive"] = true;
-            settings["CentralServiceUrl"] = central.Url;
+            settings["CentralServiceUrl"] = url;
             settings["CentralServiceUsername"] = "till";
             settings["CentralServicePassword"] = "secret";
             settings["EnableCentralCustomers"] = true;
@@ -161,8 +176,8 @@ namespace Tests
             JObject sent = central.Receipts.Single();
             Assert.Equal(17, (int)sent["ReceiptNumber"]);
             Assert.Equal("1", (string)sent["Origin"]);
-            // The queue file is gone once the server took the receipt.
-            Assert.True(WaitFor(() => !Directory.GetFiles(ReceiptQueueList.CachePath).Any(f => !f.EndsWith("index.rql")), 5));
+            // The receipt leaves the send queue once the server took it.
+            Assert.True(WaitFor(() => ReceiptQueueList.Instance.Queue.Count == 0, 5));
         }
 
         [Fact]
@@ -187,8 +202,8 @@ namespace Tests
             Cashier.NewReceipt();
             try
             {
-                // Run off the screen's thread, as the order dialog's work is; the screen keeps pumping.
-                var closing = System.Threading.Tasks.Task.Run(() => BookingOrderManager.CloseOrder(guid));
+                // Started on the screen's thread, as the order dialog does; the screen keeps pumping.
+                var closing = BookingOrderManager.CloseOrder(guid);
                 Assert.True(WaitFor(() => closing.IsCompleted, 30));
                 Assert.True(closing.Result);
 
@@ -225,36 +240,66 @@ namespace Tests
         [Fact]
         public void RefusedRegistrationLocksTheTillAndTellsTheCashier()
         {
-            string shown = null;
-            var closer = new Thread(() =>
-            {
-                // The message box the code shows ("Kassan är låst!") is found and closed, as a cashier would.
-                WaitFor(() => Application.OpenForms.Cast<Form>().Any(f => f.Text == "Kassan är låst!"), 20);
-                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Kassan är låst!");
-                if (box != null)
-                {
-                    shown = box.Text;
-                    box.Invoke(new MethodInvoker(box.Close));
-                }
-            }) { IsBackground = true };
-            closer.Start();
-
-            var main = (Dradario.Isupos.Client.Base.Main)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Dradario.Isupos.Client.Base.Main));
-            var registered = (Dradario.Isupos.CentralAPI.Central)typeof(Dradario.Isupos.Client.Base.Main)
-                .GetMethod("RegisterClient", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main, null);
+            // The refusal ends the application (Application.Exit), so it runs in its own domain.
+            AppDomain domain = AppDomain.CreateDomain("registration", null, AppDomain.CurrentDomain.SetupInformation);
+            string[] result;
             try
             {
-                Assert.True(WaitFor(() => settings.TryGetValue("__isLockedDown", out var locked) && (bool)locked, 20));
-                closer.Join(20000);
+                var run = (RegistrationRun)domain.CreateInstanceAndUnwrap(typeof(RegistrationRun).Assembly.FullName, typeof(RegistrationRun).FullName);
+                result = run.Register(central.Url, dataPath);
             }
             finally
             {
-                registered.ClearQueue();
-                registered.Stop();
+                AppDomain.Unload(domain);
             }
-            Assert.Equal("Kassan är låst!", shown);
-            // The Fortnox authority is refused too.
-            Assert.True(WaitFor(() => settings.TryGetValue("EnableFortnoxOrder", out var fortnox) && !(bool)fortnox, 10));
+
+            Assert.Equal("True", result[0]);            // __isLockedDown
+            Assert.Equal("Kassan är låst!", result[1]); // the message the code shows
+            Assert.Equal("False", result[2]);           // EnableFortnoxOrder: that authority is refused too
+            Assert.Contains("GET /api/authority", central.Calls);
+        }
+
+        /// <summary>Main.RegisterClient against the stand-in, in the domain it is made in.</summary>
+        public class RegistrationRun : MarshalByRefObject
+        {
+            public string[] Register(string url, string dataPath)
+            {
+                var settings = new ConcurrentDictionary<string, object>();
+                SetUpCashier(settings, new ConcurrentDictionary<string, CentralArticleEntry>(), dataPath, url);
+                Cashier.Central?.Stop();
+                string shown = null;
+                var closer = new Thread(() =>
+                {
+                    // The message box the code shows is found and closed, as a cashier would.
+                    WaitFor(() => Application.OpenForms.Cast<Form>().Any(f => f.Text == "Kassan är låst!"), 20);
+                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Kassan är låst!");
+                    if (box != null)
+                    {
+                        shown = box.Text;
+                        box.Invoke(new MethodInvoker(box.Close));
+                    }
+                }) { IsBackground = true };
+                closer.Start();
+
+                var main = (Dradario.Isupos.Client.Base.Main)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Dradario.Isupos.Client.Base.Main));
+                var registered = (Dradario.Isupos.CentralAPI.Central)typeof(Dradario.Isupos.Client.Base.Main)
+                    .GetMethod("RegisterClient", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main, null);
+                try
+                {
+                    WaitFor(() => settings.ContainsKey("__isLockedDown"), 20);
+                    closer.Join(20000);
+                    WaitFor(() => settings.ContainsKey("EnableFortnoxOrder"), 10);
+                }
+                finally
+                {
+                    registered.ClearQueue();
+                    registered.Stop();
+                }
+                object locked, fortnox;
+                settings.TryGetValue("__isLockedDown", out locked);
+                settings.TryGetValue("EnableFortnoxOrder", out fortnox);
+                return new[] { Convert.ToString(locked), shown, Convert.ToString(fortnox) };
+            }
         }
 
         /// <summary>An interface answered by one function of (method name, arguments); unknown calls give the default.</summary>
