@@ -208,16 +208,15 @@ namespace Dradario.Isupos.Client.Base
         public static void Lock(int level = 0)
         {
             lockLevel++;
-            if (UI != null && !UI.IsDisposed)
-                UI.Enabled = false;
+            SetScreenEnabled(false);
         }
 
         public static void Unlock(int level = 0)
         {
             if (lockLevel > 0)
                 lockLevel--;
-            if (lockLevel == 0 && UI != null && !UI.IsDisposed)
-                UI.Enabled = true;
+            if (lockLevel == 0)
+                SetScreenEnabled(true);
         }
 
         private static readonly HashSet<Base.Lock.LockType> lockTypes = new HashSet<Base.Lock.LockType>();
@@ -234,6 +233,17 @@ namespace Dradario.Isupos.Client.Base
         {
             if (lockTypes.Remove(type))
                 Unlock();
+        }
+
+        /// <summary>Enables or disables the cashier screen on its own thread.</summary>
+        private static void SetScreenEnabled(bool enabled)
+        {
+            if (UI == null || UI.IsDisposed)
+                return;
+            if (UI.InvokeRequired)
+                UI.BeginInvoke((Action)(() => UI.Enabled = enabled));
+            else
+                UI.Enabled = enabled;
         }
 
         /// <summary>Unlocks whatever nesting is left, e.g. after a failed payment.</summary>
