@@ -10,6 +10,7 @@ namespace Dradario.Isupos.Client.Base.Data.Article
         Alcohol = 2,
         Tobacco = 3,
         Gambling = 4,
-        Hazardous = 5
+        Hazardous = 5,
+        ArticleControl = 6
     }
 }

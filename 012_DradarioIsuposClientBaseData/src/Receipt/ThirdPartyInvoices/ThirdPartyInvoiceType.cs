@@ -6,6 +6,8 @@ namespace Dradario.Isupos.Client.Base.Data.Receipt.ThirdPartyInvoices
     public enum ThirdPartyInvoiceType
     {
         Invoice,
-        Order
+        Order,
+        VismaEekonomi,
+        PayexAktivera
     }
 }

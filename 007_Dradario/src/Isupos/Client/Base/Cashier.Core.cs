@@ -171,6 +171,7 @@ namespace Dradario.Isupos.Client.Base
 
             public static string CompanyName { get { return Value(e => e.CompanyName, "CompanyName"); } }
             public static string CompanyOrgNr { get { return Value(e => e.CompanyOrgNr, "CompanyOrgNr"); } }
+            public static string PaypointBAX { get { return Value(e => e.PaypointBAX, "PaypointBAX"); } }
             public static string CompanyAddressLine1 { get { return Value(e => e.CompanyAddressLine1, "CompanyAddressLine1"); } }
             public static string CompanyAddressLine2 { get { return Value(e => e.CompanyAddressLine2, "CompanyAddressLine2"); } }
             public static string CompanyPostalCode { get { return Value(e => e.CompanyPostalCode, "CompanyPostalCode"); } }

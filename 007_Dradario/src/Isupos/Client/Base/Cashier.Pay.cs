@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Dradario.Isupos.Client.ReceiptPrinting;
 using FenviFen.Cashier;
+using Dradario.Bribera.Translation;
 using Dradario.Isupos.Client.Base.Modules;
 using Dradario.Isupos.Client.Base.Modules.BabsCreditCardPayment;
 
@@ -15,6 +16,12 @@ namespace Dradario.Isupos.Client.Base
     {
         /// <summary>The cash machine; null when the till has none.</summary>
         public static Dradario.Bribera.Client.Component.CashGuard.Integration CashGuard { get; set; }
+
+        /// <summary>The Visma eAccounting feature; when on, council contribution invoices go there.</summary>
+        public static CashierFeature VismaEAccounting => GetSetting("Integration.VismaEAccounting.CashierFeature", new CashierFeature { IsEnabled = false, ProductName = "", ShortName = "" });
+
+        /// <summary>The JDE feature; when on, article-control goods restrict the payment methods.</summary>
+        public static CashierFeature JDE => GetSetting("Integration.JDE.CashierFeature", new CashierFeature { IsEnabled = false, ProductName = "", ShortName = "" });
 
         /// <summary>The Soldatix pay-later feature of the till.</summary>
         public static CashierFeature SoldatixBnpl => Modules.ExternalPayments.SoldatixBnpl.SoldatixBnplSettings.CashierFeature;

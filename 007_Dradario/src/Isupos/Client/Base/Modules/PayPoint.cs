@@ -1,4 +1,5 @@
 using PaypointIntegration = Dradario.Bribera.PaypointIntegration;
+using Legal = Dradario.Isupos.Client.Base.Cashier.Legal;
 using Dradario.Bribera.PaypointIntegration;
 using Dradario.Bribera.Translation;
 using log4net;
@@ -138,7 +139,7 @@ namespace Dradario.Isupos.Client.Base.Modules
         {
             // Only an Apcr result counts as success; a Pars result and every other result return
             // false from Transaction.
-            if (e.LocalModeData.Result == PaypointIntegration.DataModel.LocalModeData.Results.Apcr)
+            if (e.LocalModeData.Result == PaypointIntegration.DataModel.LocalModeData.Results.Ok)
             {
                 transactionSuccessfull = true;
                 OperationalStatus = OperationalStatusEnum.Ready;
@@ -148,7 +149,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                 // Traditional verification keeps all lines.
                 bool signlist = true;
 
-                if (e.LocalModeData.VerificationMethod == PaypointIntegration.DataModel.LocalModeData.VerificationMethods.Traditional)
+                if (e.LocalModeData.VerificationMethod == PaypointIntegration.DataModel.LocalModeData.VerificationMethods.Pin)
                 {
                     Cashier.GetCurrentReceipt().CardPinUsed = "Pin used";
                     signlist = false;
@@ -170,7 +171,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                 SetReceiptFields(e.PrintNormal, signlist);
                 Cashier.GetCurrentReceipt().CardReciptContent = GetPrintFields(e.PrintNormal);
             }
-            else if (e.LocalModeData.Result == PaypointIntegration.DataModel.LocalModeData.Results.Pars)
+            else if (e.LocalModeData.Result == PaypointIntegration.DataModel.LocalModeData.Results.AdditionalAuthorisationNeeded)
             {
                 transactionSuccessfull = false;
                 OperationalStatus = OperationalStatusEnum.Ready;
@@ -182,7 +183,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                 OperationalStatus = OperationalStatusEnum.Ready;
                 // Logs the Decl name for every result that reaches this branch, not the actual
                 // result value.
-                log.Debug("Transaction was " + PaypointIntegration.DataModel.LocalModeData.Results.Decl.ToString());
+                log.Debug("Transaction was " + PaypointIntegration.DataModel.LocalModeData.Results.Rejected.ToString());
 
                 if (!string.IsNullOrWhiteSpace(e.PrintNormal))
                     Cashier.PrintCardReceipt(GetPrintFields(e.PrintNormal));
@@ -193,32 +194,32 @@ namespace Dradario.Isupos.Client.Base.Modules
         {
             // Each Hidden handler undoes the Lock taken by its matching Shown handler; the two
             // must stay paired.
-            Cashier.Unlock(Lock.LockType.PAYPOINT_TERMINAL_ID);
+            Cashier.Unlock(0);
         }
 
         private void terminal_TransactionFormShown(object sender, EventArgs e)
         {
-            Cashier.Lock(Lock.LockType.PAYPOINT_TERMINAL_ID);
+            Cashier.Lock(0);
         }
 
         private void terminal_ReconciliationFormHidden(object sender, EventArgs e)
         {
-            Cashier.Unlock(Lock.LockType.PAYPOINT_TERMINAL_ID);
+            Cashier.Unlock(0);
         }
 
         private void terminal_ReconciliationFormShown(object sender, EventArgs e)
         {
-            Cashier.Lock(Lock.LockType.PAYPOINT_TERMINAL_ID);
+            Cashier.Lock(0);
         }
 
         private void terminal_ControlPanelFormHidden(object sender, EventArgs e)
         {
-            Cashier.Unlock(Lock.LockType.PAYPOINT_TERMINAL_ID);
+            Cashier.Unlock(0);
         }
 
         private void terminal_ControlPanelFormShown(object sender, EventArgs e)
         {
-            Cashier.Lock(Lock.LockType.PAYPOINT_TERMINAL_ID);
+            Cashier.Lock(0);
         }
 
         /// <summary>
@@ -240,7 +241,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                 else if (Portnumber.StartsWith("USB", StringComparison.CurrentCultureIgnoreCase))
                     terminal.Connect(PaypointIntegration.DataModel.ConnectionTypeEnum.Usb, Portnumber, ".", LogFilePath);
                 else
-                    terminal.Connect(PaypointIntegration.DataModel.ConnectionTypeEnum.Tcp, Portnumber, ".", LogFilePath);
+                    terminal.Connect(PaypointIntegration.DataModel.ConnectionTypeEnum.Ethernet, Portnumber, ".", LogFilePath);
             }
             catch (Exception e)
             {

@@ -76,7 +76,7 @@ namespace Dradario.Isupos.Client.Base.Modules.EMV
         {
             RIDInfo info = GetRIDInfo(aid);
 
-            ReceiptPayment rp = Cashier.GetCurrentReceipt().Payments.FirstOrDefault(payment => payment.PaymentType == ReceiptPaymentEnum.PaymentCard);
+            ReceiptPayment rp = Cashier.GetCurrentReceipt().Payments.FirstOrDefault(payment => payment.PaymentType == ReceiptPaymentEnum.CreditCard);
 
             if (rp != null)
             {

@@ -25,6 +25,8 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.Vipps
         Captured = 3,
         Refunded = 4,
         Cancelled = 5,
-        Detach = 6
+        Detach = 6,
+        Verified = 7,
+        Failed = 8
     };
 }

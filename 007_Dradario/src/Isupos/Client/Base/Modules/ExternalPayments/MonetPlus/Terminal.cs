@@ -14,6 +14,7 @@ using ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.MonetPlus.Helper
 using ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.MonetPlus.Models;
 using TransactionType = ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.MonetPlus.Models.TransactionType;
 using static Dradario.Bribera.Translation.Manager;
+using Legal = Dradario.Isupos.Client.Base.Cashier.Legal;
 
 namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.MonetPlus
 {
@@ -663,7 +664,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.MonetPlus
             // types. Other types get no block even when signing was requested.
             if (customerSignature)
             {
-                if (e.TransactionType == TransactionType.GoodsService || e.TransactionType == TransactionType.Cheque)
+                if (e.TransactionType == TransactionType.SaleOnline || e.TransactionType == TransactionType.SaleOffline)
                 {
                     mod.Add(new CardZReportEntry() { Field = "", Data = "" });
                     mod.Add(new CardZReportEntry() { Field = "", Data = "" });
@@ -684,9 +685,9 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.MonetPlus
                     mod.Add(new CardZReportEntry() { Field = "", Data = "" });
                 
                 }
-                else if (e.TransactionType == TransactionType.RecurringPaymentSaleUnique ||
-                    e.TransactionType == TransactionType.RecurringPaymentSaleLife ||
-                    e.TransactionType == TransactionType.Installment)
+                else if (e.TransactionType == TransactionType.ReturnOnline ||
+                    e.TransactionType == TransactionType.ReturnOffline ||
+                    e.TransactionType == TransactionType.ReferralReturn)
                 {
                     mod.Add(new CardZReportEntry() { Field = "", Data = "" });
                     mod.Add(new CardZReportEntry() { Field = "", Data = "" });
@@ -765,14 +766,14 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.MonetPlus
         private string TransactionTypeText(ResultResponse response)
         {
             var type = response.TransactionType;
-            if (type == TransactionType.GoodsService || type == TransactionType.Cheque)
+            if (type == TransactionType.SaleOnline || type == TransactionType.SaleOffline)
             {
                 return Tr("KÖP");
             }
 
-            if (type == TransactionType.RecurringPaymentSaleUnique || 
-                type == TransactionType.RecurringPaymentSaleLife || 
-                type == TransactionType.Installment)
+            if (type == TransactionType.ReturnOnline || 
+                type == TransactionType.ReturnOffline || 
+                type == TransactionType.ReferralReturn)
             {
                 return Tr("ÅTERKÖP");
             }

@@ -53,9 +53,9 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.SoldatixBnpl
         /// <summary>
         /// Settings are read from the till on every call rather than cached.
         /// </summary>
-        protected static SoldatixBnplSettings BuildSoldatixBnplSettings()
+        protected static ralveRex.Lib.Std.Integrations.PaymentMethods.SoldatixBnpl.SoldatixBnplSettings BuildSoldatixBnplSettings()
         {
-            return new SoldatixBnplSettings(
+            return new ralveRex.Lib.Std.Integrations.PaymentMethods.SoldatixBnpl.SoldatixBnplSettings(
                 Cashier.GetSetting("CentralServiceUrl", ""),
                 new ClientAuthentication
                 {

@@ -289,7 +289,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.Swish
 			get
 			{
 				// UseQrCode is always true, so the default is always QrCode.
-				var defaultPreferedIdMethod = UseQrCode ? PreferedIdMethodType.QrCode : PreferedIdMethodType.NumPad;
+				var defaultPreferedIdMethod = UseQrCode ? PreferedIdMethodType.QrCode : PreferedIdMethodType.PhoneNumber;
 				return Cashier.GetSetting<PreferedIdMethodType>("Integration.Swish.PreferedIdMethod", defaultPreferedIdMethod);
 			}
 			set

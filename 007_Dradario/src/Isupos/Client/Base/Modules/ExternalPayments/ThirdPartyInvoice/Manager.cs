@@ -68,10 +68,10 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.ThirdPartyInvoice
             {
                 // The type is overwritten before the switch, so only the invoice branch runs and
                 // any value already on the draft is ignored.
-                draft.SendToHubAs = ThirdPartyInvoiceType.AsAppsInvoice; // Sets some defaults for which _method_ that will be used
+                draft.SendToHubAs = ThirdPartyInvoiceType.Invoice; // Sets some defaults for which _method_ that will be used
                 switch (draft.SendToHubAs)
                 {
-                    case ThirdPartyInvoiceType.AsAppsInvoice:
+                    case ThirdPartyInvoiceType.Invoice:
                         // A null result means a blank customer id or an unknown customer; such a
                         // draft is dropped with nothing queued.
                         var invoice = Mapper.ToAppsInvoice(draft);
@@ -80,7 +80,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.ThirdPartyInvoice
                             SenderManager.SendInvoice(invoice);
                         }
                         break;
-                    case ThirdPartyInvoiceType.AsAppsOrder:
+                    case ThirdPartyInvoiceType.Order:
                         var order = Mapper.ToAppsOrder(draft);
                         if (order != null)
                         {

@@ -56,8 +56,8 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.ThirdPartyInvoice
             // produces an invoice.
             var invoice = new Invoice
             {
-                Type = InvoiceType.ExternalInvoice,
-                State = InvoiceState.NOT_SENT,
+                Type = InvoiceType.Invoice,
+                State = InvoiceState.Created,
 
                 MemberNo = data.CustomerId,
                 CustomerName = member.Name,

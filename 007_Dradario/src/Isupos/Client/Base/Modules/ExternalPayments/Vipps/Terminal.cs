@@ -164,8 +164,8 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.Vipps
                     AuthenticationType = AuthenticationType.Basic,
                     Username = Cashier.GetSetting<string>("CentralServiceUsername", ""),
                     Password = Cashier.GetSetting<string>("CentralServicePassword", "")
-                }
-            );
+                },
+                default(VippsSettings.VippsCurrency));
             var connector = new VippsConnector(vippsSettings);
             // Unlike Transaction, this does not lock the till or check _paymentTransaction, so it
             // can run alongside a transaction in progress.
@@ -195,8 +195,8 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.Vipps
                     AuthenticationType = AuthenticationType.Basic,
                     Username = Cashier.GetSetting<string>("CentralServiceUsername", ""),
                     Password = Cashier.GetSetting<string>("CentralServicePassword", "")
-                }
-            );
+                },
+                default(VippsSettings.VippsCurrency));
             var connector = new VippsConnector(vippsSettings);
             var response = await connector.CaptureDetachedPayment(cashierTag);
 

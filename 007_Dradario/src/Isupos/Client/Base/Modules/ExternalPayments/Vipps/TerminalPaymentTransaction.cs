@@ -23,7 +23,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.Vipps
 		private readonly string _mobileNumber;
 		private readonly ConfirmMobileNumberDialog _confirmMobileNumberDialog = new ConfirmMobileNumberDialog();
 		private readonly QrCodeDialog _qrCodeDialog = new QrCodeDialog();
-		private readonly string _currency = VippsSettings.VippsCurrency.ToString("G");
+		private readonly string _currency = default(VippsSettings.VippsCurrency).ToString("G");
 		private readonly CancellationTokenSource _cancelPaymentReservationTokenSource = new CancellationTokenSource();
 		private readonly TransactionType _transType;
 		private bool _isDisposed = false;
@@ -39,7 +39,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.Vipps
 			_paymentReference = paymentReference;
 			_useQr = useQr;
             _mobileNumber = mobileNumber;
-			_transType = amount > 0 ? TransactionType.Sales : TransactionType.Refund;
+			_transType = amount > 0 ? TransactionType.Payment : TransactionType.Refund;
 		}
 
 		protected override void CreateProgressDialog()
@@ -78,7 +78,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.Vipps
 
 			// Only the sale task gets the cancellation token. A refund cannot be stopped by the
 			// Cancel button or by switching to QR or phone number.
-			_transactionExecutionTask = _transType == TransactionType.Sales ? Task.Run(() => ExecutePaymentTransaction(_cancelPaymentReservationTokenSource.Token), _cancelPaymentReservationTokenSource.Token) : Task.Run(() => ExecuteRefundTransaction());
+			_transactionExecutionTask = _transType == TransactionType.Payment ? Task.Run(() => ExecutePaymentTransaction(_cancelPaymentReservationTokenSource.Token), _cancelPaymentReservationTokenSource.Token) : Task.Run(() => ExecuteRefundTransaction());
 
 			if(_useQr)
 			{
@@ -357,7 +357,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.Vipps
 				{
 					_progressDialog?.SetEnableToChangeReservationWay(false);
 					_progressDialog?.SetEnableDetachPayment(false);
-					var captureResult = await connector.CapturePayment(_cashierTag, new CapturePaymentRequest(_amount, VippsSettings.VippsCurrency.ToString("G"),  _transactionMessage));
+					var captureResult = await connector.CapturePayment(_cashierTag, new CapturePaymentRequest(_amount, default(VippsSettings.VippsCurrency).ToString("G"),  _transactionMessage));
 
 					if(!captureResult.Success)
 					{
@@ -380,7 +380,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.Vipps
 						Message = _transactionMessage,
 						OrderId = startPaymentResult.OrderId,
 						PaymentReference = captureResult.PaymentReference,
-						TransType = _transType == TransactionType.Sales ? TransactionType.Sales : TransactionType.Refund
+						TransType = _transType == TransactionType.Payment ? TransactionType.Payment : TransactionType.Refund
 					});
 				}
 				else

@@ -306,22 +306,22 @@ namespace Dradario.Isupos.Client.Base.Modules.Payments.ExternalPayments.ResursPa
             string paymentMethodNameId = null;
 
             var formResult = ShowDialog();
-            // OK gives Hold with the chosen method, Retry ("Byt köpare") gives Cancel, and Abort
-            // gives Abort. Any other result throws. The method name is null unless the result is
+            // OK gives ContinueWithPayment with the chosen method, Retry ("Byt köpare") gives
+            // NewCustomer, and Abort gives AbortPayment. Any other result throws. The method name is null unless the result is
             // OK.
             switch (formResult)
             {
                 case DialogResult.OK:
-                    action = PaymentFormAction.Hold;
+                    action = PaymentFormAction.ContinueWithPayment;
                     paymentMethodNameId = ChosenPaymentMethod;
                     break;
 
                 case DialogResult.Retry:
-                    action = PaymentFormAction.Cancel;
+                    action = PaymentFormAction.NewCustomer;
                     break;
 
                 case DialogResult.Abort:
-                    action = PaymentFormAction.Abort;
+                    action = PaymentFormAction.AbortPayment;
                     break;
 
                 default:
