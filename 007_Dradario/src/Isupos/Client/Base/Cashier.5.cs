@@ -121,7 +121,7 @@ namespace Dradario.Isupos.Client.Base
 
                             // Success requires both an Ok call result and an Approved payment
                             // status; a null payment result counts as failure.
-                            if ( swishTerminal.Transaction( payment, e.RepurchaseSwishPayment.SwishPayerAlias, e.RepurchaseSwishPayment.CashierTag, true ) == Modules.ExternalPayments.Swish.Terminal.ServiceClient.TransactionReturns.Ok && swishTerminal.PaymentResult?.ResultStatus == ralveRex.Lib.Std.Integrations.PaymentMethods.Swish.Models.ResultStatus.Approved )
+                            if ( swishTerminal.Transaction( payment, e.RepurchaseSwishPayment.SwishPayerAlias, e.RepurchaseSwishPayment.CashierTag, true ) == Modules.ExternalPayments.Swish.CancelationReason.None && swishTerminal.PaymentResult?.ResultStatus == ralveRex.Lib.Std.Integrations.PaymentMethods.Swish.Models.ResultStatus.Approved )
                             {
 
                             }
