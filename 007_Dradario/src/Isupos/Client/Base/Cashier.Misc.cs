@@ -44,16 +44,6 @@ namespace Dradario.Isupos.Client.Base
             get { return GetSetting("Integration.Vipps.CashierFeature", new CashierPaymentFeature()); }
         }
 
-        public static CashierFeature JDE
-        {
-            get { return GetSetting("Integration.JDE.CashierFeature", new CashierFeature()); }
-        }
-
-        public static CashierFeature VismaEAccounting
-        {
-            get { return GetSetting("Integration.VismaEAccounting.CashierFeature", new CashierFeature()); }
-        }
-
         public static AppsIntegration AppsTicketOrder
         {
             get { return GetSetting<AppsIntegration>("Integration.AppsTicketOrder", null); }

@@ -11,7 +11,7 @@ using Dradario.Isupos.Client.Base.Modules.EMV;
 using log4net;
 using System.Reflection;
 using Tr = Dradario.Bribera.Translation.Manager;
-using Legal = Dradario.Isupos.Client.Base.Cashier.Legal;
+using Legal = Dradario.Isupos.Client.Base.Legal;
 
 namespace Dradario.Isupos.Client.Base.Modules
 {

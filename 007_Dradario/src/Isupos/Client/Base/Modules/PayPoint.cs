@@ -1,5 +1,5 @@
 using PaypointIntegration = Dradario.Bribera.PaypointIntegration;
-using Legal = Dradario.Isupos.Client.Base.Cashier.Legal;
+using Legal = Dradario.Isupos.Client.Base.Legal;
 using Dradario.Bribera.PaypointIntegration;
 using Dradario.Bribera.Translation;
 using log4net;

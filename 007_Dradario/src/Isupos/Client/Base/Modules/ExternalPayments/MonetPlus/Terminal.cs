@@ -14,7 +14,7 @@ using ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.MonetPlus.Helper
 using ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.MonetPlus.Models;
 using TransactionType = ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.MonetPlus.Models.TransactionType;
 using static Dradario.Bribera.Translation.Manager;
-using Legal = Dradario.Isupos.Client.Base.Cashier.Legal;
+using Legal = Dradario.Isupos.Client.Base.Legal;
 
 namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.MonetPlus
 {
