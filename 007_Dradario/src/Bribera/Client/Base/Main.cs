@@ -216,6 +216,7 @@ namespace Dradario.Isupos.Client.Base
       Cashier.PayworksTerminal = new PayworksTerminal();
       Cashier.BelrirexTerminal = new BelrirexTerminal();
       Cashier.BaxiTerminal = new BaxiTerminal();
+      Cashier.StartCashGuard();
       Cashier.IsUpdatingFromVisma = false;
       Cashier.IsExitingApplication = false;
       Cashier.CashDrawerWatchdog = new Dradario.Isupos.Client.Base.Modules.DrawerWatchdog.DrawerHandler();

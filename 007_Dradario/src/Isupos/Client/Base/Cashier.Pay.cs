@@ -17,6 +17,20 @@ namespace Dradario.Isupos.Client.Base
         /// <summary>The cash machine; null when the till has none.</summary>
         public static Dradario.Bribera.Client.Component.CashGuard.Integration CashGuard { get; set; }
 
+        /// <summary>
+        /// Connects the cash machine at start when the till has one (setting EnableCashGuard, on
+        /// the port CashGuardPort); the register number identifies the till to it.
+        /// </summary>
+        public static void StartCashGuard()
+        {
+            if (!GetSetting<bool>("EnableCashGuard", false))
+                return;
+            string register = GetSettingString("CashierNumber");
+            CashGuard = new Dradario.Bribera.Client.Component.CashGuard.Integration(GetSettingString("CashGuardPort"), register, register);
+            CashGuard.Init();
+            CashGuard.AsyncLogin();
+        }
+
         /// <summary>The Visma eAccounting feature; when on, council contribution invoices go there.</summary>
         public static CashierFeature VismaEAccounting => GetSetting("Integration.VismaEAccounting.CashierFeature", new CashierFeature { IsEnabled = false, ProductName = "", ShortName = "" });
 
