@@ -28,9 +28,14 @@ namespace Dradario.Isupos.Client.Base
         };
 
         /// <summary>
-        /// Central's voucher accounting; off until the register is told otherwise.
+        /// Central's voucher accounting (the end-of-day voucher booked in an accounting system),
+        /// a cashier feature like the other integrations; off until it is set.
         /// </summary>
-        public static Modules.VoucherExport.VoucherAccounting CentralVoucherAccounting { get; set; } = new Modules.VoucherExport.VoucherAccounting();
+        public static FenviFen.Cashier.CashierFeature CentralVoucherAccounting
+        {
+            get { return GetSetting("Integration.CentralVoucherAccounting.CashierFeature", new FenviFen.Cashier.CashierFeature { IsEnabled = false, ProductName = "", ShortName = "" }); }
+            set { SetSetting("Integration.CentralVoucherAccounting.CashierFeature", value); }
+        }
 
         /// <summary>
         /// Builds the X report of the current user's company from the receipts after the last Z
