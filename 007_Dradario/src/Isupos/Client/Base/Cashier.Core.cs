@@ -112,9 +112,12 @@ namespace Dradario.Isupos.Client.Base
             return GetSetting(key);
         }
 
+        /// <summary>Stores a setting; the datastore's entry for the key is updated, or made when there is none.</summary>
         public static void SetSetting(string key, object value)
         {
-            DS.MatrixButtonDatastore.SetSetting(new SettingsEntry { Key = SettingKey(key), Value = value });
+            SettingsEntry entry = DS.MatrixButtonDatastore.GetSetting(SettingKey(key)) ?? new SettingsEntry { Key = SettingKey(key) };
+            entry.Value = value;
+            DS.MatrixButtonDatastore.SetSetting(entry);
         }
 
         public static void SetSettingIfNotExists(string key, object value)
