@@ -104,5 +104,11 @@ namespace Dradario.Isupos.Client.Base
             warningSound = new SoundPlayer(file);
             warningSound.LoadAsync();
         }
+
+        /// <summary>Every article of the register, for the article lists.</summary>
+        public static List<ArticleEntry> GetArticleList()
+        {
+            return DS.ArticleDatastore.GetArticleEntryList();
+        }
     }
 }
