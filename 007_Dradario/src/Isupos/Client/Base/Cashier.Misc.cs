@@ -110,5 +110,48 @@ namespace Dradario.Isupos.Client.Base
         {
             return DS.ArticleDatastore.GetArticleEntryList();
         }
+            /// <summary>Set when the last article update from Visma failed.</summary>
+        public static bool HasUpdatingFromVismaError { get; private set; }
+
+        /// <summary>Raised when an article update from Visma starts or ends.</summary>
+        public static event EventHandler UpdatingFromVismaChanged;
+
+        /// <summary>
+        /// Updates, in the background, the name and price of every article of the register from
+        /// Visma; one update runs at a time.
+        /// </summary>
+        public static void UpdateArticlesFromVisma()
+        {
+            if (IsUpdatingFromVisma || VismaWcf == null)
+                return;
+            IsUpdatingFromVisma = true;
+            HasUpdatingFromVismaError = false;
+            UpdatingFromVismaChanged?.Invoke(null, EventArgs.Empty);
+            new System.Threading.Thread(() =>
+            {
+                try
+                {
+                    foreach (ArticleEntry article in DS.ArticleDatastore.GetArticleEntryList())
+                    {
+                        var visma = VismaWcf.ArticleGet(article.ArticleNumber);
+                        if (visma.Status != Dradario.Isupos.ISUVisma.ServiceLibrary.ResultStatusEnum.OK)
+                            continue;
+                        article.Name = visma.Name;
+                        article.NetPrice = visma.PriceIncVat;
+                        DS.ArticleDatastore.Store(article);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    log.Error("Updating the articles from Visma failed.", ex);
+                    HasUpdatingFromVismaError = true;
+                }
+                finally
+                {
+                    IsUpdatingFromVisma = false;
+                    UpdatingFromVismaChanged?.Invoke(null, EventArgs.Empty);
+                }
+            }) { IsBackground = true }.Start();
+        }
     }
 }

@@ -337,6 +337,32 @@ namespace Dradario.Isupos.Client.Base
             };
             PrintSlip(printer, "ticket", Manager.Tr("Biljett") + " " + (ticket.SerialNumber ?? ""), rows);
         }
+
+        /// <summary>Prints the open receipt as a pro-forma slip (not a receipt) and journals it.</summary>
+        public static void PrintOngoingReceipt(ReceiptEntry receipt)
+        {
+            PrinterInfo printer = ReceiptPrinter.GetReceiptPrinter();
+            if (printer?.PrinterName == null)
+                return;
+            WritePrintingOngoingReceipt(receipt);
+            CashDrawerWatchdog?.SuspendWatchdog();
+            try
+            {
+                WaitForPrinterQueue(printer.PrinterName);
+                XmlDocument xmlDoc = new XmlDocument();
+                xmlDoc.Load("templates\\ReceiptTemplate_" + ReceiptTemplateSuffix(printer.PrinterType) + "_ongoing.xml");
+                ReceiptDocument document = new ReceiptDocument(printer.PrinterName, xmlDoc, Manager.Tr("Ej kvitto"));
+                AddPrintFields(document, receipt, ReceiptPrinter.PrintCustomerName);
+                AddReceiptFields(document, receipt);
+                AddVatSummaryFields(document, receipt);
+                document.IsLicenced = !LIC.IsDemoLicense;
+                document.PrintNonReceipt();
+            }
+            finally
+            {
+                CashDrawerWatchdog?.ResumeWatchdog();
+            }
+        }
         #endregion
     }
 }
