@@ -28,9 +28,14 @@ namespace Dradario.Isupos.Client.Base
         };
 
         /// <summary>
-        /// Central's voucher accounting; off until the register is told otherwise.
+        /// Central's voucher accounting (the end-of-day voucher booked in an accounting system),
+        /// a cashier feature like the other integrations; off until it is set.
         /// </summary>
-        public static Modules.VoucherExport.VoucherAccounting CentralVoucherAccounting { get; set; } = new Modules.VoucherExport.VoucherAccounting();
+        public static FenviFen.Cashier.CashierFeature CentralVoucherAccounting
+        {
+            get { return GetSetting("Integration.CentralVoucherAccounting.CashierFeature", new FenviFen.Cashier.CashierFeature { IsEnabled = false, ProductName = "", ShortName = "" }); }
+            set { SetSetting("Integration.CentralVoucherAccounting.CashierFeature", value); }
+        }
 
         /// <summary>
         /// Builds the X report of the current user's company from the receipts after the last Z
@@ -101,16 +106,24 @@ namespace Dradario.Isupos.Client.Base
         /// </summary>
         public static ReportEntry GenerateNewZReportForLegal(string legal, bool print)
         {
+            // The report, its receipt range and its counters follow the user's legal entity
+            // (CurrentUserLegal), so another company is closed as a user of that company.
+            Data.User.UserEntry user = DS.CurrentUser;
             bool overrideBefore = OverrideCurrentLegal;
             string legalBefore = OverrideLegalWith;
             try
             {
+                if ((user?.Legal ?? "") != (legal ?? ""))
+                {
+                    DS.CurrentUser = new Data.User.UserEntry(user?.Username ?? "AUTOMATIC") { Legal = legal ?? "" };
+                }
                 OverrideLegalWith = legal ?? "";
                 OverrideCurrentLegal = true;
                 return GenerateNewZReport(print, GetSetting<bool>("ZReportPreferedPrinter", true));
             }
             finally
             {
+                DS.CurrentUser = user;
                 OverrideLegalWith = legalBefore;
                 OverrideCurrentLegal = overrideBefore;
             }
