@@ -114,7 +114,11 @@ namespace Dradario.Isupos.Client.Base
 
         public static void SetSetting(string key, object value)
         {
-            DS.MatrixButtonDatastore.SetSetting(new SettingsEntry { Key = SettingKey(key), Value = value });
+            // The stored entry is updated: a new entry with the same key would be a second row
+            // that GetSetting never finds.
+            SettingsEntry entry = DS.MatrixButtonDatastore.GetSetting(SettingKey(key));
+            entry.Value = value;
+            DS.MatrixButtonDatastore.SetSetting(entry);
         }
 
         public static void SetSettingIfNotExists(string key, object value)
