@@ -112,11 +112,10 @@ namespace Dradario.Isupos.Client.Base
             return GetSetting(key);
         }
 
+        /// <summary>Stores a setting; the datastore's entry for the key is updated, or made when there is none.</summary>
         public static void SetSetting(string key, object value)
         {
-            // The stored entry is updated: a new entry with the same key would be a second row
-            // that GetSetting never finds.
-            SettingsEntry entry = DS.MatrixButtonDatastore.GetSetting(SettingKey(key));
+            SettingsEntry entry = DS.MatrixButtonDatastore.GetSetting(SettingKey(key)) ?? new SettingsEntry { Key = SettingKey(key) };
             entry.Value = value;
             DS.MatrixButtonDatastore.SetSetting(entry);
         }

@@ -44,16 +44,6 @@ namespace Dradario.Isupos.Client.Base
             get { return GetSetting("Integration.Vipps.CashierFeature", new CashierPaymentFeature()); }
         }
 
-        public static CashierFeature JDE
-        {
-            get { return GetSetting("Integration.JDE.CashierFeature", new CashierFeature()); }
-        }
-
-        public static CashierFeature VismaEAccounting
-        {
-            get { return GetSetting("Integration.VismaEAccounting.CashierFeature", new CashierFeature()); }
-        }
-
         public static AppsIntegration AppsTicketOrder
         {
             get { return GetSetting<AppsIntegration>("Integration.AppsTicketOrder", null); }
@@ -113,6 +103,12 @@ namespace Dradario.Isupos.Client.Base
                 return;
             warningSound = new SoundPlayer(file);
             warningSound.LoadAsync();
+        }
+
+        /// <summary>Every article of the register, for the article lists.</summary>
+        public static List<ArticleEntry> GetArticleList()
+        {
+            return DS.ArticleDatastore.GetArticleEntryList();
         }
     }
 }
