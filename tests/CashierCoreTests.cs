@@ -1,0 +1,148 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Dradario.Isupos.Client.Base;
+using Dradario.Isupos.Client.Base.Data.Article;
+using Dradario.Isupos.Client.Base.Data.CashExchange;
+using Dradario.Isupos.Client.Base.Data.Receipt;
+using Dradario.Isupos.Client.Base.Modules.Discount;
+using FenviFen.LicenseHandler;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The sale of part 007 behind the start gates: the real Cashier on a fresh datastore
+    /// (Fentelor's SQLite + ESENT stores in a temp folder), its default administrator "1"/"1",
+    /// two articles (coffee 25.00 at 12 %, cake 40.00 at 12 %) and part 010's none-control-unit,
+    /// which answers a control code made of org number, receipt number and total.
+    /// </summary>
+    [Collection("Cashier")]
+    public class CashierCoreTests : IDisposable
+    {
+        private readonly string dir;
+
+        public CashierCoreTests()
+        {
+            dir = Path.Combine(Path.GetTempPath(), "cashier-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            // Fentelor's datastore (part 004), named at run time so this file builds before 004 joins.
+            Type type = Type.GetType("Fentelor.DbManager.Datastore, Fentelor.DbManager", true);
+            Cashier.DS = (Datastore)Activator.CreateInstance(type, dir);
+            Cashier.ConnectToDatabase();
+            Cashier.CommonAppDataPath = dir;
+            Cashier.LIC = new ISULicense("", "5566778899");
+            typeof(Main).GetMethod("PresetSettings", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            typeof(Main).GetMethod("PresetAccountSettings", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            Cashier.SetSetting("CompanyOrgNr", "5566778899");
+            Cashier.SetSetting("CashierNumber", "1");
+            Cashier.SetVatAndAccounts();
+            ReceiptEntry.RoundingType = LocaleManager.RoundingType;
+            Cashier.CB = new Dradario.Isupos.Client.ControlBox.NoneControlBox();
+            Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", GroupName = "Fika", NetPrice = 25.00M, Vat = 12M });
+            Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "2002", Name = "Kaka", GroupName = "Fika", NetPrice = 40.00M, Vat = 12M });
+        }
+
+        public void Dispose()
+        {
+            Cashier.DS.CurrentUser = null;
+            Cashier.DisconnectFromDatabase();
+            try { Directory.Delete(dir, true); } catch (IOException) { }
+        }
+
+        private static void LoginAndNewReceipt()
+        {
+            Cashier.Login("1", "1");
+            Cashier.NewReceipt();
+        }
+
+        [Fact]
+        public void LogsInWithTheRightPasswordOnlyAndLogsOut()
+        {
+            Cashier.Login("1", "fel");
+            Assert.Null(Cashier.DS.CurrentUser);
+
+            Cashier.Login("1", "1");
+            Assert.Equal("1", Cashier.DS.CurrentUser.Username);
+
+            Cashier.Logout();
+            Assert.Null(Cashier.DS.CurrentUser);
+        }
+
+        [Fact]
+        public void RingsUpArticlesWithADiscountAndTakesCashWithChange()
+        {
+            LoginAndNewReceipt();
+            Cashier.AddArticleToCurrentReceipt("1001", 2M, false);
+            Cashier.AddArticleToCurrentReceipt("2002", 1M, false);
+            ReceiptEntry receipt = Cashier.GetCurrentReceipt();
+            receipt.Discount.Add(new ReceiptDiscountEntry { DiscountType = DiscountType.Percent, Value = 10M, Name = "Rabatt 10 %", Note = "" });
+            new DiscountManager().RecalculateDiscount(receipt);
+
+            Assert.Equal(2, receipt.Articles.Count);
+            Assert.Equal(81.00M, receipt.TotalNetPrice);
+            Assert.Equal(81.00M, Cashier.StillToPay(false));
+
+            receipt.PaymentCashAmount = 100M;
+            Assert.Equal(0M, Cashier.StillToPay(false));
+            Assert.Equal(19.00M, receipt.Exchange);
+        }
+
+        [Fact]
+        public void AnUnknownArticleNumberAddsNothing()
+        {
+            LoginAndNewReceipt();
+
+            Assert.Null(Cashier.AddArticleToCurrentReceipt("9999", 1M, false));
+            Assert.Empty(Cashier.GetCurrentReceipt().Articles);
+        }
+
+        [Fact]
+        public void APaymentShortOfTheTotalLeavesTheRestToPay()
+        {
+            LoginAndNewReceipt();
+            Cashier.AddArticleToCurrentReceipt("2002", 1M, false);
+            Cashier.GetCurrentReceipt().PaymentCashAmount = 30M;
+
+            Assert.Equal(10.00M, Cashier.StillToPay(false));
+        }
+
+        [Fact]
+        public void AStoredReceiptGetsItsNumberAndTheControlUnitsCode()
+        {
+            LoginAndNewReceipt();
+            Cashier.AddArticleToCurrentReceipt("1001", 1M, false);
+            ReceiptEntry receipt = Cashier.GetCurrentReceipt();
+            receipt.PaymentCashAmount = 25M;
+
+            Cashier.DS.ReceiptDatastore.Store(receipt);
+
+            Assert.Equal(1, receipt.ReceiptNumber);
+            Assert.Equal("5566778899-1-25", receipt.ControlID);
+            Assert.Equal(25.00M, Cashier.GetReceipt(1).TotalNetPrice);
+        }
+
+        [Fact]
+        public void ARefundedArticleLeavesAnAmountToPayBack()
+        {
+            LoginAndNewReceipt();
+            Cashier.AddArticleToCurrentReceipt("1001", 1M, true);
+
+            Assert.Equal(-25.00M, Cashier.StillToPay(true));
+            Assert.Equal(0M, Cashier.StillToPay(false));
+        }
+
+        [Fact]
+        public void CashInIsKeptInTheFloatAndTheCashExchangeStore()
+        {
+            Cashier.Login("1", "1");
+
+            Assert.Equal(100M, Cashier.RegisterCash(100M));
+
+            CashExchangeEntry entry = Cashier.DS.CashExchangeDatastore.GetAllUnaccounted().Single();
+            Assert.Equal(CashExchangeEntry.CashExchangeEntryType.CashIn, entry.Type);
+            Assert.Equal(100M, entry.Amount);
+        }
+    }
+}
