@@ -153,6 +153,29 @@ namespace Tests
         }
 
         [Fact]
+        public void ArticleOnTheOpenReceiptIsHeldBackFromTheSync()
+        {
+            central.Articles["1001"] = CentralArticle("1001", "Kaffe", 27M);
+            central.Articles["1002"] = CentralArticle("1002", "Bulle", 18M);
+            Cashier.DS.CurrentReceipt = new ReceiptEntry("kassa");
+            Cashier.DS.CurrentReceipt.AddArticle(new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", NetPrice = 25M, Vat = 25M }, 1);
+
+            ArticleSynchronizer.Start();
+            try
+            {
+                Assert.True(WaitFor(() => articles.ContainsKey("1002"), 40));
+                // 1001 waits in a file of its own until the receipt is done.
+                Assert.True(WaitFor(() => DatabaseUpdater.PendingCount == 1, 5));
+            }
+            finally
+            {
+                ArticleSynchronizer.Stop();
+                Cashier.DS.CurrentReceipt = null;
+            }
+            Assert.False(articles.ContainsKey("1001"));
+        }
+
+        [Fact]
         public void CompletedReceiptIsSentAndTheServerHoldsIt()
         {
             var receipt = new ReceiptEntry("kassa");
@@ -178,6 +201,45 @@ namespace Tests
             Assert.Equal("1", (string)sent["Origin"]);
             // The receipt leaves the send queue once the server took it.
             Assert.True(WaitFor(() => ReceiptQueueList.Instance.Queue.Count == 0, 5));
+        }
+
+        [Fact]
+        public void ReceiptTheServerRefusesStaysQueuedForALaterRetry()
+        {
+            central.RefuseReceipts = true;
+            var receipt = new ReceiptEntry("kassa");
+            receipt.AddArticle(new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", NetPrice = 25M, Vat = 25M }, 1);
+            receipt.PaymentCashAmount = 25M;
+            receipt.ReceiptNumber = 18;
+            receipt.Refresh();
+            receipt.GetCurrentUserEntry += () => Cashier.DS.CurrentUser;
+            receipt.Status = ReceiptEntryStatus.TransactionComplete;
+
+            ReceiptSenderManager.Start();
+            try
+            {
+                ReceiptSenderManager.SendReceipt(ReceiptMapper.GetReceipt(receipt));
+                Assert.True(WaitFor(() => central.Calls.Contains("POST /api/receipt") && ReceiptQueueList.Instance.Queue?.FirstOrDefault()?.NextRetry != null, 20));
+            }
+            finally
+            {
+                ReceiptSenderManager.Stop();
+            }
+            Assert.Empty(central.Receipts);
+            // The first retry waits a minute.
+            Assert.True(ReceiptQueueList.Instance.Queue.Single().NextRetry > DateTime.Now.AddSeconds(30));
+        }
+
+        [Fact]
+        public void CustomerLookupWithCentralCustomersOffAsksNothing()
+        {
+            central.Customers["5501"] = new JObject { ["CustomerNumber"] = "5501", ["Name"] = "Anna Andersson" };
+            settings["EnableCentralCustomers"] = false;
+
+            CustomerEntry entry = new CentralOnlineCustomerConnector().GetCustomer("5501");
+
+            Assert.Equal("", entry.CustomerNumber);
+            Assert.DoesNotContain(central.Calls, c => c.Contains("customers"));
         }
 
         [Fact]

@@ -29,6 +29,8 @@ namespace StandIns
         public ConcurrentQueue<JObject> Receipts { get; } = new ConcurrentQueue<JObject>();
         /// <summary>Bodies posted to the other routes (control unit, logs, EOD), by route.</summary>
         public ConcurrentQueue<KeyValuePair<string, string>> Posted { get; } = new ConcurrentQueue<KeyValuePair<string, string>>();
+        /// <summary>Set by a run to have receipts refused (the server answers 503), as when it is down.</summary>
+        public bool RefuseReceipts { get; set; }
         /// <summary>Every request as "METHOD path".</summary>
         public ConcurrentQueue<string> Calls { get; } = new ConcurrentQueue<string>();
 
@@ -62,6 +64,8 @@ namespace StandIns
                         : (200, new JObject { ["Success"] = true, ["ArticleNumber"] = article["ArticleNumber"], ["Article"] = article }.ToString());
                 }
 
+                if (method == "POST" && route == "api/receipt" && RefuseReceipts)
+                    return (503, new JObject { ["Message"] = "Service unavailable" }.ToString());
                 if (method == "POST" && route == "api/receipt")
                 {
                     var receipt = JObject.Parse(body);
