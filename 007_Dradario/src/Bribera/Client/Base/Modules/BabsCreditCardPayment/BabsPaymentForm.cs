@@ -94,9 +94,15 @@ namespace Dradario.Isupos.Client.Base.Modules.BabsCreditCardPayment
                 action();
         }
 
+        /// <summary>The operation starts once the dialog's message loop runs, so the terminal's answer can close it.</summary>
         protected override void OnShown(EventArgs e)
         {
             base.OnShown(e);
+            BeginInvoke((MethodInvoker)StartOperation);
+        }
+
+        private void StartOperation()
+        {
             ResultText = null;
             BabsPaylink.CustomerReceipt = new Receipt { Type = ReceiptType.Customer };
             BabsPaylink.MerchantReceipt = new Receipt { Type = ReceiptType.Merchant };
