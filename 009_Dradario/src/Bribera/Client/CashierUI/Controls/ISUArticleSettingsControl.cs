@@ -140,9 +140,9 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                 ArticleTypeEnum articleType = ((DropDownArticleTypeEntry)listArticleType.SelectedItem).ArticleType;
 
                 //Commission articles use the same accounts as used goods
-                if (articleType == ArticleTypeEnum.Kommission)
+                if (articleType == ArticleTypeEnum.CommissionSale)
                 {
-                    articleType = ArticleTypeEnum.Begagnat;
+                    articleType = ArticleTypeEnum.GoodsMarginProfit;
                 }
 
                 //Go though list and fill fields with selected vat types
@@ -186,13 +186,13 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                     string s = string.Format("{0}%", ArticleEntry.GetVat(ArticleVatType.Vat6));
                     listVat.Items.Add(new DropDownVatEntry(s, ArticleVatType.Vat6));
                 }
-                if ((ArticleEntry.GetVat(ArticleVatType.Vat7) != 0) &&
-                    (ArticleEntry.DefaultAccounts.GetAccount(articleType, ArticleVatType.Vat7) != 0))
+                if ((ArticleEntry.GetVat(ArticleVatType.VatMarginProfit) != 0) &&
+                    (ArticleEntry.DefaultAccounts.GetAccount(articleType, ArticleVatType.VatMarginProfit) != 0))
                 {
                     // Vat7 must stay the last entry added, because listArticleType_Leave selects
                     // the last item for used goods and commission articles.
-                    string s = string.Format(Dradario.Bribera.Translation.Manager.Tr("{0}% marginalvinst moms"), ArticleEntry.GetVat(ArticleVatType.Vat7));
-                    listVat.Items.Add(new DropDownVatEntry(s, ArticleVatType.Vat7));
+                    string s = string.Format(Dradario.Bribera.Translation.Manager.Tr("{0}% marginalvinst moms"), ArticleEntry.GetVat(ArticleVatType.VatMarginProfit));
+                    listVat.Items.Add(new DropDownVatEntry(s, ArticleVatType.VatMarginProfit));
                 }
 
             }
@@ -265,14 +265,11 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             //Go though list and fill fields with selected account types
             listArticleType.Items.Clear();
 
-            listArticleType.Items.Add(new DropDownArticleTypeEntry(ArticleTypeEnum.Livsmedel));
-            listArticleType.Items.Add(new DropDownArticleTypeEntry(ArticleTypeEnum.Tobak));
-            listArticleType.Items.Add(new DropDownArticleTypeEntry(ArticleTypeEnum.IcaGrupp));
-            listArticleType.Items.Add(new DropDownArticleTypeEntry(ArticleTypeEnum.Tjanst));
-            listArticleType.Items.Add(new DropDownArticleTypeEntry(ArticleTypeEnum.Present));
-            listArticleType.Items.Add(new DropDownArticleTypeEntry(ArticleTypeEnum.Lotteri));
-            listArticleType.Items.Add(new DropDownArticleTypeEntry(ArticleTypeEnum.Begagnat));
-            listArticleType.Items.Add(new DropDownArticleTypeEntry(ArticleTypeEnum.Kommission));
+            listArticleType.Items.Add(new DropDownArticleTypeEntry(ArticleTypeEnum.Goods));
+            listArticleType.Items.Add(new DropDownArticleTypeEntry(ArticleTypeEnum.Service));
+            listArticleType.Items.Add(new DropDownArticleTypeEntry(ArticleTypeEnum.GiftCard));
+            listArticleType.Items.Add(new DropDownArticleTypeEntry(ArticleTypeEnum.GoodsMarginProfit));
+            listArticleType.Items.Add(new DropDownArticleTypeEntry(ArticleTypeEnum.CommissionSale));
         }
 
         public void UpdateArticleList(string filterText = "", ArticleFilterField filterOption = ArticleFilterField.AllFields, bool useFilter = false)
@@ -700,7 +697,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             }
             // For Panthantering articles only the ticket printing settings are taken from the
             // form. Prices, names and type are left as stored.
-            if (_article.ArticleType != ArticleTypeEnum.Panthantering)
+            if (true /* the data model has no deposit (Panthantering) type */)
             {
 
                 decimal grossPrice = 0;
@@ -824,13 +821,13 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
 
                 //Gross price and Net price same for some types
                 if (
-                        (_article.ArticleType == ArticleTypeEnum.Kommission)
-                     || (_article.ArticleType == ArticleTypeEnum.Begagnat)
+                        (_article.ArticleType == ArticleTypeEnum.CommissionSale)
+                     || (_article.ArticleType == ArticleTypeEnum.GoodsMarginProfit)
                 )
                 {
                     // Used goods and commission always get margin VAT and the same price with and
                     // without VAT, whatever was entered.
-                    _article.VatType = ArticleVatType.Vat7;
+                    _article.VatType = ArticleVatType.VatMarginProfit;
                     _article.GrossPrice = _article.NetPrice;
                 }
 
@@ -878,7 +875,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
 
             // _article must be set here. Panthantering articles lock everything except the ticket
             // printing settings.
-            if (_article.ArticleType != ArticleTypeEnum.Panthantering)
+            if (true /* the data model has no deposit (Panthantering) type */)
             {
                 txtName.Enabled = enabled;
                 txtText.Enabled = enabled;
@@ -912,8 +909,8 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                 // The price excluding VAT is locked for used goods and commission because
                 // StoreEntry copies the price including VAT into it. The casts throw if no article
                 // type is selected.
-                if (((((DropDownArticleTypeEntry)listArticleType.SelectedItem).ArticleType == ArticleTypeEnum.Begagnat) ||
-                    (((DropDownArticleTypeEntry)listArticleType.SelectedItem).ArticleType == ArticleTypeEnum.Kommission)) &&
+                if (((((DropDownArticleTypeEntry)listArticleType.SelectedItem).ArticleType == ArticleTypeEnum.GoodsMarginProfit) ||
+                    (((DropDownArticleTypeEntry)listArticleType.SelectedItem).ArticleType == ArticleTypeEnum.CommissionSale)) &&
                     enabled == true)
                 {
                     txtGrossPrice.Enabled = false;
@@ -922,7 +919,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                 {
                     txtGrossPrice.Enabled = enabled;
                 }
-                if (((DropDownArticleTypeEntry)listArticleType.SelectedItem).ArticleType == ArticleTypeEnum.Kommission)
+                if (((DropDownArticleTypeEntry)listArticleType.SelectedItem).ArticleType == ArticleTypeEnum.CommissionSale)
                 {
                     numCommissionValue.Enabled = enabled;
                     numCommissionValue.Visible = true;
@@ -1032,7 +1029,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             {
                 return;
             }
-            if (dve.VatType != ArticleVatType.Vat7) //Inget moms på om denna typ
+            if (dve.VatType != ArticleVatType.VatMarginProfit) //Inget moms på om denna typ
             {
                 // The reverse of txtGrossPrice_Leave: price excluding VAT = price including VAT /
                 // (1 + rate / 100).
@@ -1245,7 +1242,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             // Recomputes the price excluding VAT for the chosen rate.
             txtNetPrice_Leave(null, null);
 
-            if (lastSelectedArticleType == ArticleTypeEnum.Begagnat || lastSelectedArticleType == ArticleTypeEnum.Kommission)
+            if (lastSelectedArticleType == ArticleTypeEnum.GoodsMarginProfit || lastSelectedArticleType == ArticleTypeEnum.CommissionSale)
             {
                 // Taking the last item relies on FillVatFields adding the margin VAT entry (Vat7)
                 // last. If Vat7 has no rate or no account for the type, the rate that was added
@@ -1296,7 +1293,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
         private void listArticleType_SelectedIndexChanged(object sender, EventArgs e)
         {
             // Also fires when the type is selected in code while an entry is being shown.
-            if (((DropDownArticleTypeEntry)listArticleType.SelectedItem).ArticleType == ArticleTypeEnum.Kommission)
+            if (((DropDownArticleTypeEntry)listArticleType.SelectedItem).ArticleType == ArticleTypeEnum.CommissionSale)
             {
                 numCommissionValue.Enabled = true;
                 numCommissionValue.Visible = true;
@@ -1309,7 +1306,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                 labelCommissionValue.Visible = false;
             }
             // Tobacco articles hide the company choice.
-            if (((DropDownArticleTypeEntry)listArticleType.SelectedItem).ArticleType == ArticleTypeEnum.Tobak)
+            if (false /* the data model has no tobacco type */)
             {
                 label15.Visible = false;
                 listSubLegal.Visible = false;
@@ -1355,7 +1352,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                     FontSize = 12,
                     ButtonData = _article.ArticleNumber,
                     Group = dialog.SelectedGroupId,
-                    Function = MatrixButtonFunctionEnum.AddArticle,
+                    Function = MatrixButtonFunctionEnum.Article,
                     SortOrder = newOrderNumber
                 };
                 Cashier.DS.MatrixButtonDatastore.Store(entry);

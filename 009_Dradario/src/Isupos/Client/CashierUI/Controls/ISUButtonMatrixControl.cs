@@ -115,7 +115,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls {
 
         private void functionButton_Click(object sender, EventArgs e) {
             var pressedButton = (MatrixButton)sender;
-            if (pressedButton.Function == Base.Data.Settings.MatrixButtonFunctionEnum.ShowGroup) {
+            if (pressedButton.Function == Base.Data.Settings.MatrixButtonFunctionEnum.Group) {
 
                 // The depth is raised before the name is stored, so levelNames[level] is the page
                 // just opened and levelNames[level - 1] is the one behind it. For example, root,
@@ -139,13 +139,13 @@ namespace Dradario.Isupos.Client.CashierUI.Controls {
                 } else {
                     btnOnLevelUp.Visible = false;
                 }
-            } else if (pressedButton.Function == Base.Data.Settings.MatrixButtonFunctionEnum.AddArticle) {
+            } else if (pressedButton.Function == Base.Data.Settings.MatrixButtonFunctionEnum.Article) {
                 AddArticle(pressedButton.Command);
-            } else if (pressedButton.Function == Base.Data.Settings.MatrixButtonFunctionEnum.SetArticleText) {
+            } else if (pressedButton.Function == Base.Data.Settings.MatrixButtonFunctionEnum.ArticleText) {
                 SetArticleText(pressedButton.Command);
-            } else if (pressedButton.Function == Base.Data.Settings.MatrixButtonFunctionEnum.SetReceiptText) {
+            } else if (pressedButton.Function == Base.Data.Settings.MatrixButtonFunctionEnum.ReceiptText) {
                 SetReceiptText(pressedButton.Command);
-            } else if (pressedButton.Function == Base.Data.Settings.MatrixButtonFunctionEnum.DiscountReceipt) {
+            } else if (pressedButton.Function == Base.Data.Settings.MatrixButtonFunctionEnum.DiscountAll) {
                 // Convert.ToDecimal parses with the current culture. A command that doesn't parse,
                 // or an exception raised inside the handler, is swallowed, and the press then does
                 // nothing.
@@ -153,17 +153,17 @@ namespace Dradario.Isupos.Client.CashierUI.Controls {
                     DiscountReceipt(Convert.ToDecimal(pressedButton.Command));
                 } catch {
                 }
-            } else if (pressedButton.Function == Base.Data.Settings.MatrixButtonFunctionEnum.DiscountUndiscountedArticles) {
+            } else if (pressedButton.Function == Base.Data.Settings.MatrixButtonFunctionEnum.DiscountLastAndAlike) {
                 try {
                     DiscountUndiscountedArticles(Convert.ToDecimal(pressedButton.Command));
                 } catch {
                 }
-            } else if (pressedButton.Function == Base.Data.Settings.MatrixButtonFunctionEnum.DiscountLastArticle) {
+            } else if (pressedButton.Function == Base.Data.Settings.MatrixButtonFunctionEnum.DiscountLast) {
                 try {
                     DiscountLastArticle(Convert.ToDecimal(pressedButton.Command));
                 } catch {
                 }
-            } else if (pressedButton.Function == Base.Data.Settings.MatrixButtonFunctionEnum.Checkin) {
+            } else if (pressedButton.Function == Base.Data.Settings.MatrixButtonFunctionEnum.CentralCheckin) {
                 // The number is sent to the central service only on OK. On failure the service's
                 // message and status are shown to the cashier.
                 var dialog = new TextKeyboardDialog();
@@ -180,7 +180,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls {
                     }
                     dialog.Dispose();
                 }
-            } else if (pressedButton.Function == Base.Data.Settings.MatrixButtonFunctionEnum.Checkout) {
+            } else if (pressedButton.Function == Base.Data.Settings.MatrixButtonFunctionEnum.CentralCheckout) {
                 var dialog = new TextKeyboardDialog();
                 dialog.MessageText = Manager.Tr("Ange personnummer för att checka ut");
                 dialog.FilterText = "";
@@ -195,7 +195,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls {
                     }
                     dialog.Dispose();
                 }
-            } else if (pressedButton.Function == Base.Data.Settings.MatrixButtonFunctionEnum.SetTableMarker) {
+            } else if (pressedButton.Function == Base.Data.Settings.MatrixButtonFunctionEnum.TableMarker) {
                 // An empty command asks for the table number in a dialog prefilled with the
                 // current one. Otherwise the command itself is the table number. Returning to the
                 // root also refreshes the label.
@@ -230,36 +230,36 @@ namespace Dradario.Isupos.Client.CashierUI.Controls {
             if (barcode == "") return false;
             foreach (var buttonItem in _buttons) {
                 if (buttonItem.Barcode == barcode) {
-                    if (buttonItem.Function == Base.Data.Settings.MatrixButtonFunctionEnum.ShowGroup) {
+                    if (buttonItem.Function == Base.Data.Settings.MatrixButtonFunctionEnum.Group) {
                         BuildButtomMatrix(buttonItem.ButtonData);
                         return true;
-                    } else if (buttonItem.Function == Base.Data.Settings.MatrixButtonFunctionEnum.AddArticle) {
+                    } else if (buttonItem.Function == Base.Data.Settings.MatrixButtonFunctionEnum.Article) {
                         AddArticle(buttonItem.ButtonData);
                         return true;
-                    } else if (buttonItem.Function == Base.Data.Settings.MatrixButtonFunctionEnum.SetArticleText) {
+                    } else if (buttonItem.Function == Base.Data.Settings.MatrixButtonFunctionEnum.ArticleText) {
                         SetArticleText(buttonItem.ButtonData);
                         return true;
-                    } else if (buttonItem.Function == Base.Data.Settings.MatrixButtonFunctionEnum.SetReceiptText) {
+                    } else if (buttonItem.Function == Base.Data.Settings.MatrixButtonFunctionEnum.ReceiptText) {
                         SetReceiptText(buttonItem.ButtonData);
                         return true;
-                    } else if (buttonItem.Function == Base.Data.Settings.MatrixButtonFunctionEnum.DiscountReceipt) {
+                    } else if (buttonItem.Function == Base.Data.Settings.MatrixButtonFunctionEnum.DiscountAll) {
                         // If the value doesn't parse, the search continues with later entries that
                         // have the same barcode.
                         try {
                             DiscountReceipt(Convert.ToDecimal(buttonItem.ButtonData));
                             return true;
                         } catch { }
-                    } else if (buttonItem.Function == Base.Data.Settings.MatrixButtonFunctionEnum.DiscountUndiscountedArticles) {
+                    } else if (buttonItem.Function == Base.Data.Settings.MatrixButtonFunctionEnum.DiscountLastAndAlike) {
                         try {
                             DiscountUndiscountedArticles(Convert.ToDecimal(buttonItem.ButtonData));
                             return true;
                         } catch { }
-                    } else if (buttonItem.Function == Base.Data.Settings.MatrixButtonFunctionEnum.DiscountLastArticle) {
+                    } else if (buttonItem.Function == Base.Data.Settings.MatrixButtonFunctionEnum.DiscountLast) {
                         try {
                             DiscountLastArticle(Convert.ToDecimal(buttonItem.ButtonData));
                             return true;
                         } catch { }
-                    } else if (buttonItem.Function == Base.Data.Settings.MatrixButtonFunctionEnum.SetTableMarker) {
+                    } else if (buttonItem.Function == Base.Data.Settings.MatrixButtonFunctionEnum.TableMarker) {
                         Cashier.DS.CurrentReceipt.TableMarker = buttonItem.ButtonData;
                     }
                 }

@@ -18,6 +18,7 @@ using log4net;
 
 #endregion
 
+using ReceiptEntry = Dradario.Isupos.Client.Base.Data.Receipt.ReceiptEntry;
 namespace Dradario.Isupos.Client.CashierUI.Controls
 {
     public class ISUParkReceiptControl : UserControl
@@ -187,7 +188,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                                 receipt.Receipt.DatastoreId = 0; //Local datastore will mess things up!
 
                                 //It is not really paused, just in central
-                                receipt.Receipt.Status = ReceiptEntryStatus.Ongoing;
+                                receipt.Receipt.Status = ReceiptEntryStatus.Working;
                                 // Articles come separately in the warehouse entry. They are
                                 // reattached and pointed back at their receipt before the
                                 // amount-changed subscribers are reconnected.
@@ -305,7 +306,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             if ((bool)Cashier.GetSetting("CentralServiceActive") && (bool)Cashier.GetSetting("CentralParkedReceiptWarehousing"))
             {
                 Cashier.DS.CurrentReceipt.PauseNote = note;
-                Cashier.DS.CurrentReceipt.Status = ReceiptEntryStatus.Paused;
+                Cashier.DS.CurrentReceipt.Status = ReceiptEntryStatus.Hold;
                 var pw = new ParkedReceiptWarehouseEntry
                              {
                                  Receipt = Cashier.DS.CurrentReceipt,
@@ -539,7 +540,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                             // The receipt is rebuilt as on resume but never made current, so it is
                             // only printed.
                             receipt.Receipt.DatastoreId = 0; //Local datastore will mess things up!
-                            receipt.Receipt.Status = ReceiptEntryStatus.Ongoing;
+                            receipt.Receipt.Status = ReceiptEntryStatus.Working;
                             receipt.Receipt.Articles = receipt.Articles;
                             receipt.Receipt.ReconnectAmmountChangedEventSubscribers();
                             receipt.Receipt.GetCurrentUserEntry += CurrentUser;

@@ -22,6 +22,8 @@ using Dradario.Isupos.Client.Base.Data.GroupedSales;
 using log4net;
 using Dradario.Lagerkoll.CentralServiceLibrary;
 
+using ReceiptEntry = Dradario.Isupos.Client.Base.Data.Receipt.ReceiptEntry;
+using ReceiptArticleEntry = Dradario.Isupos.Client.Base.Data.Receipt.ReceiptArticleEntry;
 namespace Dradario.Isupos.Client.CashierUI.Controls
 {
     public partial class ISUSalesViewControl : UserControl
@@ -117,7 +119,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             int selectedPayment = isuPaymentList1.GetSelectedPayment();
             {
                 // Remove previous GiftCard
-                if (selectedPayment >= 0 && receipt.Payments[selectedPayment].PaymentType == ReceiptPaymentEnum.GiftCard)
+                if (selectedPayment >= 0 && receipt.Payments[selectedPayment].PaymentType == ReceiptPaymentEnum.ExternalGiftCard)
                 {
                     isuPaymentList1.RemoveSelectedPayment();
                 }
@@ -126,7 +128,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                     receipt.Payments.Add(new ReceiptPayment()
                     {
                         Amount = (decimal)numericKeyboardControl1.DataValue,
-                        PaymentType = ReceiptPaymentEnum.GiftCard,
+                        PaymentType = ReceiptPaymentEnum.ExternalGiftCard,
                         Reference = ""
                     });
                     StillToPay(true);
@@ -136,7 +138,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                     receipt.Payments.Add(new ReceiptPayment()
                     {
                         Amount = StillToPay(true),
-                        PaymentType = ReceiptPaymentEnum.GiftCard,
+                        PaymentType = ReceiptPaymentEnum.ExternalGiftCard,
                         Reference = ""
                     });
                 }
@@ -146,7 +148,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                     receipt.Payments.Add(new ReceiptPayment()
                     {
                         Amount = -(decimal)numericKeyboardControl1.DataValue,
-                        PaymentType = ReceiptPaymentEnum.GiftCard,
+                        PaymentType = ReceiptPaymentEnum.ExternalGiftCard,
                         Reference = ""
                     });
                     StillToPay(true);
@@ -156,7 +158,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                     receipt.Payments.Add(new ReceiptPayment()
                     {
                         Amount = StillToPay(true),
-                        PaymentType = ReceiptPaymentEnum.GiftCard,
+                        PaymentType = ReceiptPaymentEnum.ExternalGiftCard,
                         Reference = ""
                     });
                 }
@@ -240,11 +242,11 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             // leave it as it was.
             switch (CardType)
             {
-                case ReceiptPaymentEnum.Internal:
+                case ReceiptPaymentEnum.InternalGiftCard:
                     Cashier.LCD.ShowPayment(Manager.Tr("Presentkort"), receipt.PaymentIntermalGiftCard,
                         receipt.TotalNetPrice);
                     break;
-                case ReceiptPaymentEnum.PrePayment:
+                case ReceiptPaymentEnum.Prepay:
                     Cashier.LCD.ShowPayment(Manager.Tr("Handpenning"), receipt.PaymentPrepay,
                         receipt.TotalNetPrice);
                     break;
@@ -271,7 +273,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             int selectedPayment = isuPaymentList1.GetSelectedPayment();
             {
                 // Remove previous GiftCard
-                if (selectedPayment >= 0 && receipt.Payments[selectedPayment].PaymentType == ReceiptPaymentEnum.Internal)
+                if (selectedPayment >= 0 && receipt.Payments[selectedPayment].PaymentType == ReceiptPaymentEnum.InternalGiftCard)
                 {
                     isuPaymentList1.RemoveSelectedPayment();
                 }
@@ -280,7 +282,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                     receipt.Payments.Add(new ReceiptPayment()
                     {
                         Amount = (decimal)numericKeyboardControl1.DataValue,
-                        PaymentType = ReceiptPaymentEnum.Internal,
+                        PaymentType = ReceiptPaymentEnum.InternalGiftCard,
                         Reference = ""
                     });
                     StillToPay(true);
@@ -290,7 +292,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                     receipt.Payments.Add(new ReceiptPayment()
                     {
                         Amount = StillToPay(true),
-                        PaymentType = ReceiptPaymentEnum.Internal,
+                        PaymentType = ReceiptPaymentEnum.InternalGiftCard,
                         Reference = ""
                     });
                 }
@@ -299,7 +301,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                     receipt.Payments.Add(new ReceiptPayment()
                     {
                         Amount = -(decimal)numericKeyboardControl1.DataValue,
-                        PaymentType = ReceiptPaymentEnum.Internal,
+                        PaymentType = ReceiptPaymentEnum.InternalGiftCard,
                         Reference = ""
                     });
                     StillToPay(true);
@@ -309,7 +311,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                     receipt.Payments.Add(new ReceiptPayment()
                     {
                         Amount = StillToPay(true),
-                        PaymentType = ReceiptPaymentEnum.Internal,
+                        PaymentType = ReceiptPaymentEnum.InternalGiftCard,
                         Reference = ""
                     });
                 }

@@ -53,7 +53,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
 
 			// Klarna goes through the request dialog only in sale mode; in return mode Klarna
 			// falls through to the return branch below like any own payment.
-			if( payment == ReceiptPaymentEnum.ReceiptPaymentKlarna && !ISUNumericKeyboardControl.IsReturn)   // inte i returläge
+			if( payment == ReceiptPaymentEnum.Klarna && !ISUNumericKeyboardControl.IsReturn)   // inte i returläge
 			{
 				String rcptnr = null;
 				if (!string.IsNullOrWhiteSpace(Cashier.DS.CurrentReceipt.Legal))
@@ -109,7 +109,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
 
 
 			// returläge
-			if (payment != ReceiptPaymentEnum.ReceiptPaymentKlarna || ISUNumericKeyboardControl.IsReturn)
+			if (payment != ReceiptPaymentEnum.Klarna || ISUNumericKeyboardControl.IsReturn)
 			{
                 if ((numericKeyboardControl1.DataValue != null) && (numericKeyboardControl1.DataValue > 0) && (ISUNumericKeyboardControl.IsReturn))
 				{
@@ -147,25 +147,25 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
 			decimal amount = 0;
 			switch (payment)
 			{
-				case ReceiptPaymentEnum.ReceiptPaymentOwn0:
+				case ReceiptPaymentEnum.Own0:
 					amount = receipt.PaymentOwn0;
 					// The shop's configured label is shown, falling back to the enum name when no
 					// setting exists.
 					success = Cashier.GetSetting("AccountPaymentOwn0_Label", payment.ToString());
 					break;
-				case ReceiptPaymentEnum.ReceiptPaymentOwn1:
+				case ReceiptPaymentEnum.Own1:
 					amount = receipt.PaymentOwn1;
 					success = Cashier.GetSetting("AccountPaymentOwn1_Label", payment.ToString());
 					break;
-				case ReceiptPaymentEnum.ReceiptPaymentOwn2:
+				case ReceiptPaymentEnum.Own2:
 					amount = receipt.PaymentOwn2;
 					success = Cashier.GetSetting("AccountPaymentOwn2_Label", payment.ToString());
 					break;
-				case ReceiptPaymentEnum.ReceiptPaymentOwn3:
+				case ReceiptPaymentEnum.Own3:
 					amount = receipt.PaymentOwn3;
 					success = Cashier.GetSetting("AccountPaymentOwn3_Label", payment.ToString());
 					break;
-				case ReceiptPaymentEnum.ReceiptPaymentKlarna:
+				case ReceiptPaymentEnum.Klarna:
 					amount = receipt.PaymentKlarna;
 					success = "Klarna";
 					break;
@@ -176,7 +176,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
 
 		private void numericKeyboardControl1_Klarna()
 		{
-			AddOwnPayment(ReceiptPaymentEnum.ReceiptPaymentKlarna);
+			AddOwnPayment(ReceiptPaymentEnum.Klarna);
 		}
 		#endregion
     }

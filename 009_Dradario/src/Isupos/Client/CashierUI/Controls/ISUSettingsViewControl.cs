@@ -4,9 +4,6 @@ using System.Windows.Forms;
 using Dradario.Isupos.Client.Base;
 using Dradario.Isupos.Client.Base.Printing;
 using static Dradario.Isupos.Client.Base.Cashier;
-using Dradario.Isupos.Client.CashierUI.Manager;
-using Dradario.Isupos.Client.CashierUI.Base.Data;
-using Dradario.Isupos.Client.CashierUI.Base.ExceptionHandling;
 
 namespace Dradario.Isupos.Client.CashierUI.Controls
 {

@@ -2,9 +2,6 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 
 using static Dradario.Isupos.Client.Base.Cashier;
-using Dradario.Isupos.Client.CashierUI.Manager;
-using Dradario.Isupos.Client.CashierUI.Base.Data;
-using Dradario.Isupos.Client.CashierUI.Base.ExceptionHandling;
 using Dradario.Isupos.Client.Base.Data.Receipt;
 
 namespace Dradario.Isupos.Client.CashierUI.Controls

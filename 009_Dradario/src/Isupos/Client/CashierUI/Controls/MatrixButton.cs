@@ -45,9 +45,9 @@ namespace Dradario.Isupos.Client.CashierUI.Controls {
                             foreach (var extension in extensions) {
                                 possibleFileName = string.Empty;
                                 // Artikelknapp ska endast försöka hitta bild med namnet på artikelnumret, inte heller med panelens namn. Se F16254.
-                                if (Function == Base.Data.Settings.MatrixButtonFunctionEnum.AddArticle) {
+                                if (Function == Base.Data.Settings.MatrixButtonFunctionEnum.Article) {
                                     possibleFileName = string.Format(@"{0}/{1}.{2}", imagesPath, WashFilename(Command), extension);
-                                } else if (Function == Base.Data.Settings.MatrixButtonFunctionEnum.ShowGroup) {
+                                } else if (Function == Base.Data.Settings.MatrixButtonFunctionEnum.Group) {
                                     // Group pictures are named "panel." followed by the button
                                     // text, for example panel.Drinks.png.
                                     possibleFileName = string.Format(@"{0}/panel.{1}.{2}", imagesPath, WashFilename(PanelName), extension);
@@ -94,7 +94,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls {
 
             // A FixedFiller is a disabled, borderless, transparent button that only takes up its
             // size in the flow layout. Function and Command stay unset.
-            if (function != Base.Data.Settings.MatrixButtonFunctionEnum.FixedFiller) {
+            if (function != Base.Data.Settings.MatrixButtonFunctionEnum.Spacer) {
                 this.Function = function;
                 this.Command = command;
                 this.Width = width;
@@ -115,7 +115,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls {
                     this.BackgroundImage = CashierUI.Properties.Resources.bg;
                     this.BackgroundImageLayout = ImageLayout.Stretch;
                 }
-                if (Function == Base.Data.Settings.MatrixButtonFunctionEnum.ShowGroup) {
+                if (Function == Base.Data.Settings.MatrixButtonFunctionEnum.Group) {
                     // Group buttons are bold so they stand apart from action buttons.
                     this.Font = new Font(this.Font.SystemFontName, fontSize, FontStyle.Bold);
                 } else {

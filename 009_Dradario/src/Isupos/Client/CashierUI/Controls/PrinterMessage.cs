@@ -99,7 +99,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             ArticleType = articleType;
             switch (articleType)
             {
-                case Base.Data.Article.ArticleTypeEnum.GiftCoupon:
+                case Base.Data.Article.ArticleTypeEnum.Coupon:
                     // Each label goes through Translation.Manager.Tr, so the Swedish word is the
                     // lookup key and must match the translation entries exactly.
                     Text = Translation.Manager.Tr("Kupong");
@@ -110,25 +110,25 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                 case Base.Data.Article.ArticleTypeEnum.GiftCard:
                     Text = Translation.Manager.Tr("Presentkort");
                     break;
-                case Base.Data.Article.ArticleTypeEnum.Product:
+                case Base.Data.Article.ArticleTypeEnum.Goods:
                     Text = Translation.Manager.Tr("Vara");
                     break;
-                case Base.Data.Article.ArticleTypeEnum.Advance:
+                case Base.Data.Article.ArticleTypeEnum.Prepay:
                     Text = Translation.Manager.Tr("Handpenning");
                     break;
                 case Base.Data.Article.ArticleTypeEnum.Service:
                     Text = Translation.Manager.Tr("Tjänst");
                     break;
-                case Base.Data.Article.ArticleTypeEnum.Card:
+                case Base.Data.Article.ArticleTypeEnum.ValueCard:
                     Text = Translation.Manager.Tr("Värdekort");
                     break;
-                case Base.Data.Article.ArticleTypeEnum.MarginInvoice:
+                case Base.Data.Article.ArticleTypeEnum.GoodsMarginProfit:
                     Text = Translation.Manager.Tr("Marginalvinstvara");
                     break;
-                case Base.Data.Article.ArticleTypeEnum.Commission:
+                case Base.Data.Article.ArticleTypeEnum.CommissionSale:
                     Text = Translation.Manager.Tr("Kommissionsförsäljningsvara");
                     break;
-                case Base.Data.Article.ArticleTypeEnum.Set:
+                case Base.Data.Article.ArticleTypeEnum.ArticleSet:
                     Text = Translation.Manager.Tr("Artikelset");
                     break;
                 // Any enum value without its own case, including values added later, gets the
