@@ -1,6 +1,7 @@
 using System.Windows.Forms;
 using System.Collections.Generic;
 
+using Dradario.Isupos.Client.Base;
 using static Dradario.Isupos.Client.Base.Cashier;
 using Dradario.Isupos.Client.Base.Data.Receipt;
 
