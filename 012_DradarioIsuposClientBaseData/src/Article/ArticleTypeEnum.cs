@@ -18,6 +18,14 @@ namespace Dradario.Isupos.Client.Base.Data.Article
         ArticleSet = 10,
         CashRefundSlip = 11,
         GoodsWithAccumulation = 12,
-        Undefined = 99
+        // Names the report generator also switches on (Modules/ReportGenerator.cs).
+        Article = 13,
+        MarginProfitArticle = 14,
+        NegativeMarginProfitArticle = 15,
+        NoArticle = 16,
+        Disabled = 98,
+        Undefined = 99,
+        // The central server's type 100 (Fentelor.DbManager reads the same number): removed there, kept here.
+        DeprecatedButSaved = 100
     }
 }
