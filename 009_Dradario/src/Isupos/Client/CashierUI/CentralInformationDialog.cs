@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Dradario.Isupos.UiManager.Gui;
 using Dradario.Bribera.Translation;
 using Dradario.Isupos.Client.Base;
-using Dradario.Isupos.Client.Base.Data.Menu;
 using Dradario.Isupos.Client.Base.Data.Article;
 using Dradario.Isupos.UiManager;
 using Dradario.Lagerkoll.CentralServiceLibrary;

@@ -1,14 +1,11 @@
 using Dradario.Isupos.Client.Base;
 using Dradario.Isupos.Client.Base.Data.Receipt;
-using Dradario.Isupos.Client.Base.Dialog;
-using Dradario.Isupos.Client.Base.Statistics;
 using log4net;
 using System;
 using System.Windows.Forms;
 using Dradario.Lagerkoll.WCF;
 using Dradario.Isupos.CentralAPI.Service;
 using Dradario.Isupos.CentralAPI.Entity;
-using Dradario.Isupos.Client.Base.Scale;
 using Dradario.Isupos.UiManager;
 using Dradario.Isupos.CentralAPI.Client;
 

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 
 using Dradario.Isupos.Client.Base;
-using Dradario.Isupos.Client.Base.Printing;
 using static Dradario.Isupos.Client.Base.Cashier;
 
 namespace Dradario.Isupos.Client.CashierUI.Controls
