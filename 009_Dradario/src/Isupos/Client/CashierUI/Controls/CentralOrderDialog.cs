@@ -84,7 +84,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                                 Cashier.GetCurrentReceipt().Discount.Add(new ArticleDiscountEntry
                                 {
                                     ArticleRef = receipt.Articles[indexOnReceipt].ArticleGuid,
-                                    DiscountType = DiscountType.AMOUNT,
+                                    DiscountType = DiscountType.Amount,
                                     OrginalAmount = e.RetailPrice,
                                     Value = (e.Discount / e.Quantity),
                                     ArticleNumber = receipt.Articles[indexOnReceipt].ArticleNumber,
@@ -100,7 +100,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                     if (data.Discount != 0) {
                         Cashier.GetCurrentReceipt().Discount.Add(new ReceiptDiscountEntry
                         {
-                            DiscountType = DiscountType.PERCENTAGE, Value = data.Discount,
+                            DiscountType = DiscountType.Percent, Value = data.Discount,
                             Name = string.Format("Rabatt på kvitto {0:0.##}%", data.Discount), Note = ""
                         });
                     }
