@@ -82,7 +82,7 @@ namespace Dradario.Isupos.Client.CashierUI
                 this.txtAttributeCombo.Text = "";
                 return;
             }
-            if (this.result.Status == ResultStatusEnum.OK)
+            if (this.result.Status == ResultStatusEnum.Ok)
             {
                 txtArticleName.Text = this.result.Article.Name;
                 txtArticleNumber.Text = this.result.Article.ArticleNumber;
@@ -98,7 +98,7 @@ namespace Dradario.Isupos.Client.CashierUI
                 txtProductModel.Text = this.result.Article.ProductModel;
                 txtAttributeCombo.Text = this.result.Article.AttributeCombo;
             }
-            else if (this.result.Status == ResultStatusEnum.ArticleNotFound)
+            else if (this.result.Status == ResultStatusEnum.Warning)
             {
                 this.txtArticleName.Text = "";
                 this.txtArticleNumber.Text = "";

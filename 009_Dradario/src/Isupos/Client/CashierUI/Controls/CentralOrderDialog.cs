@@ -325,7 +325,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                                 ).ToList();
                         fortnoxOrderDataGrid.DataSource = list;
                         fortnoxOrderDataGrid.ClearSelection();
-                        var origin = x.TaskResult.Headers["central-origin"];
+                        var origin = x.TaskResult.Headers.FirstOrDefault(h => string.Equals(h.Key, "central-origin", StringComparison.OrdinalIgnoreCase)).Value;
                         if (string.IsNullOrWhiteSpace(origin))
                             fortnoxOrderTab.Text = "Ordrar";
                         else

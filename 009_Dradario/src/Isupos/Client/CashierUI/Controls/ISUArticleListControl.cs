@@ -141,7 +141,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             // ExternalMonitor is null when no external display is attached.
             if (Base.Modules.VGADisplay.ExternalMonitor != null)
             {
-                Base.Modules.VGADisplay.ExternalMonitor.ResetToStatus(Isupos.Client.Base.Modules.StatusEnum.Weighing);
+                Base.Modules.VGADisplay.ExternalMonitor.ResetToStatus(Isupos.Client.Base.Modules.StatusEnum.Working);
             }
 
             // A null, zero or negative DataValue falls back to quantity 1. For example, 2.5 adds

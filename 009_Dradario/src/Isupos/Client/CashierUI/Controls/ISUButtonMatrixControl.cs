@@ -173,7 +173,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls {
                 DialogResult res = dialog.ShowDialog();
                 if (res == DialogResult.OK) {
                     var result = Cashier.CentralWcf.Checkin(dialog.FilterText);
-                    if (result.Status != Lagerkoll.CentralServiceLibrary.ResultStatusEnum.Success) {
+                    if (result.Status != Lagerkoll.CentralServiceLibrary.ResultStatusEnum.Ok) {
                         MessageBox.Show(Manager.Tr("Det gick inte att checka in.") + Environment.NewLine + Environment.NewLine + Manager.Tr("Felmeddelande från Central") + ": " + result.Message + " (" + result.Status + ")");
                     } else {
                         MessageBox.Show(Manager.Tr("Du har nu checkat in."));
@@ -188,7 +188,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls {
                 DialogResult res = dialog.ShowDialog();
                 if (res == DialogResult.OK) {
                     var result = Cashier.CentralWcf.Checkout(dialog.FilterText);
-                    if (result.Status != Lagerkoll.CentralServiceLibrary.ResultStatusEnum.Success) {
+                    if (result.Status != Lagerkoll.CentralServiceLibrary.ResultStatusEnum.Ok) {
                         MessageBox.Show(Manager.Tr("Det gick inte att checka ut.") + Environment.NewLine + Environment.NewLine + Manager.Tr("Felmeddelande från Central") + ": " + result.Message + " (" + result.Status + ")");
                     } else {
                         MessageBox.Show(Manager.Tr("Du har nu checkat ut."));

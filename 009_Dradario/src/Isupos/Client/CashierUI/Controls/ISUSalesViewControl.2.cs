@@ -168,7 +168,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
         {
             // Without the central service, internal gift cards are handled locally with no card
             // lookup.
-            if (!Cashier.GetSetting("CentralServiceActive"))
+            if (!(bool)Cashier.GetSetting("CentralServiceActive"))
             {
                 OwnGiftCardNoCentral();
                 return;
@@ -328,14 +328,14 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                 {
                     //if central service is active / sync articles is active, check to see if we should delete pending ID in syncservice,
                     //and unmark the pending id field in article list
-                    bool cwf = Cashier.GetSetting("CentralServiceActive");
+                    bool cwf = (bool)Cashier.GetSetting("CentralServiceActive");
                     // The parked copy on the central service must be deleted before the local
                     // receipt is dropped. A failure throws and leaves the receipt and the cancel
                     // counter untouched.
-                    if (cwf && Cashier.GetSetting("CentralParkedReceiptWarehousing") && Cashier.DS.CurrentReceipt.CentalEntryId > 0)
+                    if (cwf && (bool)Cashier.GetSetting("CentralParkedReceiptWarehousing") && Cashier.DS.CurrentReceipt.CentalEntryId > 0)
                     {
                         Result deleteResult = Cashier.CentralWcf.DeleteWarehouseDataEntry(Cashier.DS.CurrentReceipt.CentalEntryId);
-                        if (deleteResult.Status != ResultStatusEnum.OK)
+                        if (deleteResult.Status != ResultStatusEnum.Ok)
                         {
                             throw new Exception(Manager.Tr("Kan inte ta bort parkerat kvitto från Central") + "\n\n" + Manager.Tr("Felmeddelande") + ": " + deleteResult.Message);
                         }
@@ -344,7 +344,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
 
                     // Counts cancelled receipts in a setting that defaults to 0, so the first
                     // cancel stores 1.
-                    decimal receiptCancel = Cashier.GetSetting("__receiptCancel", 0);
+                    decimal receiptCancel = Cashier.GetSetting("__receiptCancel", 0M);
                     Cashier.SetSetting("__receiptCancel", ++receiptCancel);
                     numericKeyboardControl1.AlternativeButtons(false);
                     // Cash already fed into the CashGuard is returned only when the device exists

@@ -17,7 +17,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
     {
       if (VGADisplay.ExternalMonitor != null)
       {
-        VGADisplay.ExternalMonitor.ResetToStatus(StatusEnum.ReceiptClosed);
+        VGADisplay.ExternalMonitor.ResetToStatus(StatusEnum.Finish);
       }
 
       // Checked before the guard is set, so a CashGuard error blocks closing without leaving
@@ -57,7 +57,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             // close before money moves on a card.
             AskPaymentStatus cashGuardStatus = Cashier.CashGuard.AskPayout(-receipt.Exchange);
 
-            if (cashGuardStatus.Status == CashGuardStatusEnum.OutOfFunds)
+            if (cashGuardStatus.Status == CashGuardStatusEnum.MissingMeans)
             {
               //Inte tillräckligt med pengar för betalning.
               MessageBox.Show(String.Format(
@@ -85,7 +85,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             AskPaymentStatus cashGuardStatus =
               Cashier.CashGuard.AskPayout(receipt.PaymentCashAmount);
 
-            if (cashGuardStatus.Status == CashGuardStatusEnum.OutOfFunds)
+            if (cashGuardStatus.Status == CashGuardStatusEnum.MissingMeans)
             {
               //Inte tillräckligt med pengar för betalning.
               MessageBox.Show(String.Format(
@@ -286,7 +286,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             log.Debug("Invoking Payworks Transaction");
             bool transactionOK =
               Cashier.PayworksTerminal.Transaction(
-              creditCardAmount + creditCardCashBack);
+              creditCardAmount + creditCardCashBack, receipt.Legal);
 
             log.Debug("Payworks Transaction invokation return with a: " + transactionOK.ToString());
             if (!transactionOK)
@@ -362,7 +362,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
               Cashier.CashGuard.Pay(totalWithoutDep, "n/a", false, false);
 
             // A CashGuard failure here is only shown. The receipt is still completed.
-            if (cashStatus.Status != PaymentStatusEnum.OK)
+            if (cashStatus.Status != PaymentStatusEnum.Ok)
             {
               MessageBox.Show(
                 Translation.Manager.Tr("Meddelande från CashGuard") + ": " +
@@ -389,7 +389,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
               PaymentStatus cashStatus =
                 Cashier.CashGuard.Pay(-receipt.Exchange, "n/a", false, false);
 
-              if (cashStatus.Status != PaymentStatusEnum.OK)
+              if (cashStatus.Status != PaymentStatusEnum.Ok)
               {
                 MessageBox.Show(
                   Translation.Manager.Tr("Meddelande från CashGuard") + ": " +
@@ -576,7 +576,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
 
       if (VGADisplay.ExternalMonitor != null)
       {
-        VGADisplay.ExternalMonitor.ResetToStatus(StatusEnum.LogoIdle);
+        VGADisplay.ExternalMonitor.ResetToStatus(StatusEnum.Closed);
       }
 
       // Called last, after the receipt, payment list and customer tab are all reset.
@@ -589,7 +589,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
     /// </summary>
     private void isuPaymentButtonControl1_CheckButtonClicked()
     {
-      Cashier.CampaignManager.ApplyCampaigns();
+      Cashier.CampaignManager.ApplyCampaigns(Cashier.GetCurrentReceipt());
       numericKeyboardControl1_Check();
     }
 
