@@ -12,7 +12,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
 		{
 			InitializeComponent();
 			// Non-administrators keep only the printer, receipt-details and about tabs.
-			if (!CurrentUser.IsAdmin)
+			if (!DS.CurrentUser.IsAdmin)
 			{
 				tabPane.TabPages.Remove(tabIntegrations);
 				tabPane.TabPages.Remove(tabCentral);

@@ -1,0 +1,178 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using Dradario.Isupos.Client.Base.Data.Article;
+using Dradario.Isupos.Client.Base.Data.Receipt;
+using Dradario.Isupos.Client.Base.Modules.PrintGenerating;
+using log4net;
+using static Dradario.Bribera.Translation.Manager;
+using VismaResultStatus = Dradario.Isupos.ISUVisma.ServiceLibrary.ResultStatusEnum;
+using CentralArticle = Dradario.Lagerkoll.CentralServiceLibrary.ArticleEntry;
+using CentralResultStatus = Dradario.Lagerkoll.CentralServiceLibrary.ResultStatusEnum;
+
+namespace Dradario.Isupos.Client.Base
+{
+    /// <summary>
+    /// Cashier members only the cashier's screens (part 009) call: the article list, the Visma
+    /// price update, sending an edited article to the central service, and printing invoices,
+    /// open receipts (bills) and order vouchers.
+    /// </summary>
+    public partial class Cashier
+    {
+        private static readonly ILog uiLog = LogManager.GetLogger("Cashier.CashierUI");
+
+        /// <summary>Every article of the till, for the article lists.</summary>
+        public static List<ArticleEntry> GetArticleList()
+        {
+            return DS.ArticleDatastore.GetArticleEntryList();
+        }
+
+        #region Visma
+        /// <summary>Raised when a Visma update starts or ends (IsUpdatingFromVisma changed).</summary>
+        public static event EventHandler UpdatingFromVismaChanged;
+
+        /// <summary>True when the last Visma update failed for some article.</summary>
+        public static bool HasUpdatingFromVismaError { get; private set; }
+
+        /// <summary>
+        /// Updates the name and price of every article from Visma, in the background. A second
+        /// call while an update runs does nothing.
+        /// </summary>
+        public static void UpdateArticlesFromVisma()
+        {
+            if (IsUpdatingFromVisma)
+                return;
+            IsUpdatingFromVisma = true;
+            HasUpdatingFromVismaError = false;
+            UpdatingFromVismaChanged?.Invoke(null, EventArgs.Empty);
+            new Thread(() =>
+            {
+                try
+                {
+                    foreach (ArticleEntry article in DS.ArticleDatastore.GetArticleEntryList())
+                    {
+                        var result = VismaWcf.ArticleGet(article.ArticleNumber);
+                        if (result == null || result.Status != VismaResultStatus.OK)
+                        {
+                            HasUpdatingFromVismaError = true;
+                            continue;
+                        }
+                        article.Name = result.Name;
+                        article.NetPrice = result.PriceIncVat;
+                        DS.ArticleDatastore.Store(article);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    uiLog.Error("Visma article update failed", ex);
+                    HasUpdatingFromVismaError = true;
+                }
+                finally
+                {
+                    IsUpdatingFromVisma = false;
+                    UpdatingFromVismaChanged?.Invoke(null, EventArgs.Empty);
+                }
+            }) { IsBackground = true, Name = "VismaArticleUpdate" }.Start();
+        }
+        #endregion
+
+        /// <summary>
+        /// Sends an article edited at the till to the central service (when it is active): as an
+        /// update when the service knows it, else as a new article.
+        /// </summary>
+        public static void UpdateArticleInCentral(ArticleEntry article)
+        {
+            if (!GetSetting<bool>("CentralServiceActive", false) || CentralWcf == null)
+                return;
+            CentralArticle entry = new CentralArticle()
+            {
+                ArticleNumber = article.ArticleNumber,
+                Name = article.Name,
+                Description = article.Description,
+                Unit = article.Unit,
+                PriceIncVat = article.NetPrice,
+                CostPrice = article.CostPrice,
+                Barcode = article.Barcode,
+                GroupName = article.GroupName,
+                ProductModel = article.ProductModel,
+                VatRateDec = article.Vat,
+                ArticleType = (int)article.ArticleType,
+                CommissionValue = article.CommissionValue,
+                Active = article.Active,
+                IsActive = article.Active,
+                LastModified = DateTime.Now
+            };
+            string cashierName = DS.CurrentUser?.Fullname ?? "";
+            Dradario.Lagerkoll.CentralServiceLibrary.Result result = CentralWcf.UpdateArticle(entry, cashierName);
+            if (result == null || result.Status != CentralResultStatus.Ok)
+                result = CentralWcf.AddArticle(entry, cashierName);
+            if (result == null || result.Status != CentralResultStatus.Ok)
+                uiLog.Warn("Article " + article.ArticleNumber + " not stored in central: " + result?.Message);
+        }
+
+        #region Printing
+        private static string ReportPrinterName()
+        {
+            string name = GetSettingString("ReportPrinterName");
+            return string.IsNullOrWhiteSpace(name) ? ReceiptPrinter.GetReceiptPrinter().PrinterName : name;
+        }
+
+        /// <summary>Prints a stored invoice basis (A4) on the report printer.</summary>
+        public static void PrintInvoice(int invoiceNumber)
+        {
+            ReceiptEntry invoice = DS.ReceiptDatastore.GetInvoiceEntry(invoiceNumber, CurrentLegal);
+            new A4ReceiptPrinter(invoice, ReportPrinterName()).Build(ReceiptTemplate.Invoice).Print();
+        }
+
+        /// <summary>Prints the store's copy of a stored invoice basis.</summary>
+        public static void PrintInvoiceStoreCopy(int invoiceNumber)
+        {
+            ReceiptEntry invoice = DS.ReceiptDatastore.GetInvoiceEntry(invoiceNumber, CurrentLegal);
+            new A4ReceiptPrinter(invoice, ReportPrinterName()).Build(ReceiptTemplate.InvoiceStore).Print();
+        }
+
+        /// <summary>Prints an open (parked or current) receipt as a bill on the receipt printer.</summary>
+        public static void PrintOngoingReceipt(ReceiptEntry receipt)
+        {
+            new A4ReceiptPrinter(receipt, ReceiptPrinter.GetReceiptPrinter().PrinterName).Build(ReceiptTemplate.Note).Print();
+        }
+
+        /// <summary>
+        /// Prints the order vouchers of a receipt: every row whose article has a voucher printer
+        /// goes to that printer (setting VoucherPrinterName1..5), with the note on top, as many
+        /// copies as the article asks for. With <paramref name="onlyNew"/> rows already sent are
+        /// skipped.
+        /// </summary>
+        public static void PrintVouchers(ReceiptEntry receipt, string note, bool onlyNew)
+        {
+            var byPrinter = new Dictionary<string, List<string>>();
+            foreach (ReceiptArticleEntry row in receipt.Articles)
+            {
+                if (onlyNew && row.VoucherPrinted)
+                    continue;
+                ArticleEntry article = DS.ArticleDatastore.GetArticleEntry(row.ArticleNumber);
+                if (article == null || article.VoucherPrinter == VoucherPrinterEnum.None)
+                    continue;
+                string printer = GetSettingString("VoucherPrinterName" + (int)article.VoucherPrinter);
+                if (string.IsNullOrWhiteSpace(printer))
+                    continue;
+                if (!byPrinter.ContainsKey(printer))
+                    byPrinter[printer] = new List<string>();
+                for (int i = 0; i < Math.Max(1, article.VoucherCopies); i++)
+                    byPrinter[printer].Add(string.Format("{0} x {1}", row.Quantity.ToString("0.###"), row.Name));
+                row.VoucherPrinted = true;
+            }
+            foreach (var printer in byPrinter)
+            {
+                var lines = new List<string>();
+                if (!string.IsNullOrWhiteSpace(receipt.TableMarker))
+                    lines.Add(Tr("Bord") + " #" + receipt.TableMarker);
+                if (!string.IsNullOrWhiteSpace(note))
+                    lines.Add(note);
+                lines.AddRange(printer.Value);
+                PrintLines(printer.Key, Tr("Bong"), lines);
+            }
+        }
+        #endregion
+    }
+}
