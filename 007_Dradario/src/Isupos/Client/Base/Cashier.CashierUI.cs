@@ -14,8 +14,7 @@ namespace Dradario.Isupos.Client.Base
 {
     /// <summary>
     /// Cashier members only the cashier's screens (part 009) call: the article list, the Visma
-    /// price update, sending an edited article to the central service, and printing invoices,
-    /// open receipts (bills) and order vouchers.
+    /// price update, sending an edited article to the central service, and printing open receipts (bills) and order vouchers (invoices: Cashier.Reports).
     /// </summary>
     public partial class Cashier
     {
@@ -111,26 +110,6 @@ namespace Dradario.Isupos.Client.Base
         }
 
         #region Printing
-        private static string ReportPrinterName()
-        {
-            string name = GetSettingString("ReportPrinterName");
-            return string.IsNullOrWhiteSpace(name) ? ReceiptPrinter.GetReceiptPrinter().PrinterName : name;
-        }
-
-        /// <summary>Prints a stored invoice basis (A4) on the report printer.</summary>
-        public static void PrintInvoice(int invoiceNumber)
-        {
-            ReceiptEntry invoice = DS.ReceiptDatastore.GetInvoiceEntry(invoiceNumber, CurrentLegal);
-            new A4ReceiptPrinter(invoice, ReportPrinterName()).Build(ReceiptTemplate.Invoice).Print();
-        }
-
-        /// <summary>Prints the store's copy of a stored invoice basis.</summary>
-        public static void PrintInvoiceStoreCopy(int invoiceNumber)
-        {
-            ReceiptEntry invoice = DS.ReceiptDatastore.GetInvoiceEntry(invoiceNumber, CurrentLegal);
-            new A4ReceiptPrinter(invoice, ReportPrinterName()).Build(ReceiptTemplate.InvoiceStore).Print();
-        }
-
         /// <summary>Prints an open (parked or current) receipt as a bill on the receipt printer.</summary>
         public static void PrintOngoingReceipt(ReceiptEntry receipt)
         {
