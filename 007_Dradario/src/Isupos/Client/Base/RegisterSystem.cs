@@ -14,7 +14,7 @@ namespace Dradario.Isupos.Client.Base
     /// The registration form StartUI runs instead of the till when there is no valid licence key
     /// (CashUI.RegisterForm). The till is registered with the vendor: the company's organisation
     /// number and the vendor account are sent to the vendor's registration service (the web API at
-    /// setting CentralServiceUrl, "api/registration"). Only a licence key the service answers with,
+    /// setting CentralServiceUrl, "api/register"). Only a licence key the service answers with,
     /// and that ISULicense accepts for the same organisation number, is stored; everything else is
     /// shown as a refusal. The form makes no key itself.
     /// </summary>
@@ -64,7 +64,7 @@ namespace Dradario.Isupos.Client.Base
                 message = Translation.Manager.Tr("Ingen registreringstjänst är angiven");
                 return null;
             }
-            string url = baseUrl.TrimEnd('/') + "/api/registration";
+            string url = baseUrl.TrimEnd('/') + "/api/register";
 
             string body = JsonConvert.SerializeObject(new
             {
