@@ -214,7 +214,6 @@ namespace Dradario.Isupos.Client.CashierUI
             Controls.Add(mainPanel);
             Controls.Add(menuPanel);
             ClientSize = new Size(1024, 620);
-            TopMost = false;
             StartPosition = FormStartPosition.CenterScreen;
             Name = "CashUI";
             Text = "LorbeDor Kassa";

@@ -23,10 +23,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
 
         public ISUAbout()
         {
-            panel2 = new Panel() { Name = "panel2", Dock = DockStyle.Fill, Padding = new Padding(20) };
-            TableLayoutPanel table = new TableLayoutPanel() { Name = "table", Dock = DockStyle.Top, ColumnCount = 2, Height = 220 };
-            table.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 220));
-            table.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
+            panel2 = new Panel() { Name = "panel2", Dock = DockStyle.Fill };
             label27 = Value("label27");
             label27.Font = new Font(Font.FontFamily, 14F, FontStyle.Bold);
             versionNumber = Value("versionNumber");
@@ -34,13 +31,15 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             labelControlBoxId = Value("labelControlBoxId");
             LicenseNumLabel = Value("LicenseNumLabel");
             LicenseValidToLabel = Value("LicenseValidToLabel");
-            Row(table, "", label27);
-            Row(table, "Version", versionNumber);
-            Row(table, "Serienummer", PosSerialNumberLabel);
-            Row(table, "Kontrollenhet", labelControlBoxId);
-            Row(table, "Licensnummer", LicenseNumLabel);
-            Row(table, "Licensen gäller till", LicenseValidToLabel);
-            panel2.Controls.Add(table);
+            // The value labels sit directly in panel2: Translation.Manager recognises them by
+            // that path and leaves their text alone.
+            int y = 20;
+            Row("", label27, ref y);
+            Row("Version", versionNumber, ref y);
+            Row("Serienummer", PosSerialNumberLabel, ref y);
+            Row("Kontrollenhet", labelControlBoxId, ref y);
+            Row("Licensnummer", LicenseNumLabel, ref y);
+            Row("Licensen gäller till", LicenseValidToLabel, ref y);
             Controls.Add(panel2);
             Name = "ISUAbout";
         }
@@ -50,10 +49,12 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             return new Label() { Name = name, AutoSize = false, Width = 500, Height = 28 };
         }
 
-        private static void Row(TableLayoutPanel table, string caption, Label value)
+        private void Row(string caption, Label value, ref int y)
         {
-            table.Controls.Add(new Label() { Text = caption == "" ? "" : Translation.Manager.Tr(caption), AutoSize = false, Width = 210, Height = 28 });
-            table.Controls.Add(value);
+            panel2.Controls.Add(new Label() { Text = caption == "" ? "" : Translation.Manager.Tr(caption), AutoSize = false, Location = new Point(20, y), Size = new Size(210, 28) });
+            value.Location = new Point(240, y);
+            panel2.Controls.Add(value);
+            y += 34;
         }
 
         public void LoadInformation()
