@@ -92,7 +92,7 @@ namespace Dradario.Isupos.Client.Base.Modules.QuickButtons
                 Cashier.DS.MatrixButtonDatastore.Store(new()
                 {
                     Active = true,
-                    Function = MatrixButtonFunctionEnum.EnforceNoTicketRegisterOnWeb,
+                    Function = MatrixButtonFunctionEnum.AutogenPlaceholder,
                     Width = 120,
                     Height = 120,
                     FontSize = 12,
@@ -366,7 +366,7 @@ namespace Dradario.Isupos.Client.Base.Modules.QuickButtons
             return new MatrixButtonEntry()
             {
                 Name = group.Name,
-                Function = MatrixButtonFunctionEnum.LoadQuickButtons,
+                Function = MatrixButtonFunctionEnum.Group,
                 ButtonData = group.Id,
                 FontSize = Template.FontSize,
                 Width = Template.Width,
@@ -388,7 +388,7 @@ namespace Dradario.Isupos.Client.Base.Modules.QuickButtons
             return new MatrixButtonEntry()
             {
                 Name = article.Name,
-                Function = MatrixButtonFunctionEnum.AddArticle,
+                Function = MatrixButtonFunctionEnum.Article,
                 ButtonData = article.ArticleNumber,
                 FontSize = Template.FontSize,
                 Width = Template.Width,
@@ -407,24 +407,24 @@ namespace Dradario.Isupos.Client.Base.Modules.QuickButtons
         {
             // The event type comes only from the parent id prefix. With no match it stays Event.
             string parentId = (group.ParentId ?? "").ToLower();
-            TicketEventType ticketEventType = TicketEventType.Event;
+            TicketEventType ticketEventType = TicketEventType.NorticEvent;
             if (parentId.StartsWith("event_"))
             {
-                ticketEventType = TicketEventType.Event;
+                ticketEventType = TicketEventType.NorticEvent;
             } 
             else if (parentId.StartsWith("travel_"))
             {
-                ticketEventType = TicketEventType.Travel;
+                ticketEventType = TicketEventType.NorticTravel;
             } 
             else if (parentId.StartsWith("travelgroup_"))
             {
-                ticketEventType = TicketEventType.TravelGroup;
+                ticketEventType = TicketEventType.NorticTravelGroup;
             }
 
             return new MatrixButtonEntry()
             {
                 Name = Dradario.Bribera.Translation.Manager.Tr("Öppna biljettbokare"),
-                Function = MatrixButtonFunctionEnum.OpenTicketBooker,
+                Function = MatrixButtonFunctionEnum.AutogenTicketBooking,
                 ButtonData = group.Id,
                 FontSize = Template.FontSize,
                 Width = Template.Width,
@@ -443,27 +443,27 @@ namespace Dradario.Isupos.Client.Base.Modules.QuickButtons
         private MatrixButtonEntry GetTravelBookingButton(Group group)
         {
             string parentId = (group.ParentId ?? "").ToLower();
-            TicketEventType ticketEventType = TicketEventType.Event;
+            TicketEventType ticketEventType = TicketEventType.NorticEvent;
             // Own id is checked before the parent id, and the prefixes are tried in the order
             // event, travel, travelgroup. Because "travelgroup_" does not start with "travel_",
             // each prefix is distinct.
             if (group.Id.ToLower().StartsWith("event_") || parentId.StartsWith("event_"))
             {
-                ticketEventType = TicketEventType.Event;
+                ticketEventType = TicketEventType.NorticEvent;
             }
             else if (group.Id.ToLower().StartsWith("travel_") || parentId.StartsWith("travel_"))
             {
-                ticketEventType = TicketEventType.Travel;
+                ticketEventType = TicketEventType.NorticTravel;
             }
             else if (group.Id.ToLower().StartsWith("travelgroup_") || parentId.StartsWith("travelgroup_"))
             {
-                ticketEventType = TicketEventType.TravelGroup;
+                ticketEventType = TicketEventType.NorticTravelGroup;
             }
 
             return new MatrixButtonEntry()
             {
                 Name = group.Name,
-                Function = MatrixButtonFunctionEnum.OpenTicketBooker,
+                Function = MatrixButtonFunctionEnum.AutogenTicketBooking,
                 ButtonData = group.Id,
                 FontSize = Template.FontSize,
                 Width = Template.Width,
