@@ -49,6 +49,12 @@ namespace Dradario.Isupos.Client.CashierUI
         public override void PostInitializer()
         {
             base.PostInitializer();
+            // An expired licence does not open the till: only registering anew is offered.
+            if (Cashier.LIC != null && !string.IsNullOrEmpty(Cashier.LIC.LicenseKey) && Cashier.LIC.ExpiredLicense)
+            {
+                ShowLicenseExpired();
+                return;
+            }
             if (Cashier.DS != null && Cashier.DS.CurrentUser != null)
                 ShowSalesView();
             else
@@ -81,6 +87,21 @@ namespace Dradario.Isupos.Client.CashierUI
             // The views hold the logged-in user's rights, so they are made again at the next log-in.
             DropView(ref ISUSettingsViewControl);
             ShowLogin();
+        }
+
+        public void ShowLicenseExpired()
+        {
+            menuPanel.Visible = false;
+            Panel expired = new Panel() { Name = "licenseExpiredPanel", Dock = DockStyle.Fill };
+            expired.Controls.Add(new Label()
+            {
+                Name = "lblLicenseExpired", Location = new Point(60, 60), Size = new Size(500, 60),
+                Text = Translation.Manager.Tr(string.IsNullOrEmpty(Cashier.LIC.ErrorMessage) ? "Licensen har gått ut." : Cashier.LIC.ErrorMessage)
+            });
+            Button register = new Button() { Name = "btnRegister", Text = Translation.Manager.Tr("Registrera"), Location = new Point(60, 130), Size = new Size(220, 44) };
+            register.Click += (s, e) => { using (Form form = RegisterForm()) form.ShowDialog(this); };
+            expired.Controls.Add(register);
+            ShowInMainPanel(expired);
         }
 
         public void ShowLogin()
@@ -147,7 +168,7 @@ namespace Dradario.Isupos.Client.CashierUI
 
         private void ShowInMainPanel(Control view)
         {
-            if (view != loginPanel)
+            if (view == ISUSalesViewControl || view == ISUSettingsViewControl || view == ISUParkReceiptControl || view == ISUCloseDayControl)
             {
                 menuPanel.Visible = true;
                 lblUser.Text = Cashier.DS?.CurrentUser?.Fullname ?? "";
