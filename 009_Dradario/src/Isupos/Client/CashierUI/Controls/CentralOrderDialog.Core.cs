@@ -286,6 +286,30 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
         }
         #endregion
 
+        #region Bookings
+        private ServiceOrderInfoEntry SelectedBooking()
+        {
+            return bookingDataGrid.SelectedRows.Count == 0 ? null : (ServiceOrderInfoEntry)bookingDataGrid.SelectedRows[0].DataBoundItem;
+        }
+
+        /// <summary>A booking is a service order: its receipt is made the same way.</summary>
+        private void bookingCreateReceipt_Click(object sender, EventArgs e)
+        {
+            ServiceOrderInfoEntry info = SelectedBooking();
+            if (info == null) return;
+            Cashier.GetCurrentReceipt().CustomerName = info.CustomerName;
+            LoadServiceOrderAndCreateReceipt(info.OrderNumber.ToString());
+        }
+
+        private void bookingCancel_Click(object sender, EventArgs e)
+        {
+            ServiceOrderInfoEntry info = SelectedBooking();
+            if (info == null) return;
+            if (MessageBox.Show(Translation.Manager.Tr("Vill du verkligen makulera order nr") + " #" + info.OrderNumber, Translation.Manager.Tr("Bekräfta makulering"), MessageBoxButtons.YesNo) == DialogResult.Yes)
+                CancelBooking(info.OrderNumber.ToString());
+        }
+        #endregion
+
         #region Designer
         private static DataGridView Grid(string name, EventHandler<DataGridViewCellEventArgs> cellClick = null, EventHandler selectionChanged = null)
         {
@@ -375,9 +399,10 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             bookingCustomerNameText = Field(bookingDetails, "Kund", "bookingCustomerNameText");
             bookingTotalIncVatText = Field(bookingDetails, "Totalt", "bookingTotalIncVatText");
             bookingTotalVatText = Field(bookingDetails, "Moms", "bookingTotalVatText");
-            bookingCreateReceipt = Key("Skapa kvitto", "bookingCreateReceipt", CreateReceiptFromServiceOrder_Click);
+            bookingCreateReceipt = Key("Skapa kvitto", "bookingCreateReceipt", bookingCreateReceipt_Click);
             bookingCreateReceipt.Enabled = false;
-            bookingTab = Tab("bookingTab", "Bokningar", bookingDataGrid, bookingArticleDataGrid, bookingDetails, bookingCreateReceipt);
+            bookingTab = Tab("bookingTab", "Bokningar", bookingDataGrid, bookingArticleDataGrid, bookingDetails, bookingCreateReceipt,
+                Key("Makulera", "bookingCancel", bookingCancel_Click));
 
             fortnoxOrderDataGrid = Grid("fortnoxOrderDataGrid", fortnoxOrderDataGrid_CellClick);
             fortnoxOrderArticleGrid = Grid("fortnoxOrderArticleGrid");
