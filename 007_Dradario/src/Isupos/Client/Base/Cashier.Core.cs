@@ -208,16 +208,42 @@ namespace Dradario.Isupos.Client.Base
         public static void Lock(int level = 0)
         {
             lockLevel++;
-            if (UI != null && !UI.IsDisposed)
-                UI.Enabled = false;
+            SetScreenEnabled(false);
         }
 
         public static void Unlock(int level = 0)
         {
             if (lockLevel > 0)
                 lockLevel--;
-            if (lockLevel == 0 && UI != null && !UI.IsDisposed)
-                UI.Enabled = true;
+            if (lockLevel == 0)
+                SetScreenEnabled(true);
+        }
+
+        private static readonly HashSet<Base.Lock.LockType> lockTypes = new HashSet<Base.Lock.LockType>();
+
+        /// <summary>Locks the screen for a named reason; a second lock for the same reason adds nothing.</summary>
+        public static void Lock(Base.Lock.LockType type)
+        {
+            if (lockTypes.Add(type))
+                Lock();
+        }
+
+        /// <summary>Releases the lock taken for that reason, if it is held.</summary>
+        public static void Unlock(Base.Lock.LockType type)
+        {
+            if (lockTypes.Remove(type))
+                Unlock();
+        }
+
+        /// <summary>Enables or disables the cashier screen on its own thread.</summary>
+        private static void SetScreenEnabled(bool enabled)
+        {
+            if (UI == null || UI.IsDisposed)
+                return;
+            if (UI.InvokeRequired)
+                UI.BeginInvoke((Action)(() => UI.Enabled = enabled));
+            else
+                UI.Enabled = enabled;
         }
 
         /// <summary>Unlocks whatever nesting is left, e.g. after a failed payment.</summary>
@@ -389,5 +415,16 @@ namespace Dradario.Isupos.Client.Base
         public static string ReceiptFooterLine5 { get { return Value(e => e.ReceiptFooterLine5, "ReceiptFooterLine5"); } }
         /// <summary>The register's own number; one register serves every entity.</summary>
         public static string CashierNumber { get { return Cashier.GetSettingString("CashierNumber"); } }
+        public static string PaypointBAX { get { return Value(e => e.PaypointBAX, "PaypointBAX"); } }
+    }
+
+    /// <summary>Why the cashier screen is locked, when the lock belongs to one device or dialog.</summary>
+    public class Lock
+    {
+        public enum LockType
+        {
+            /// <summary>The PayPoint terminal shows its own dialog.</summary>
+            PAYPOINT_TERMINAL_ID
+        }
     }
 }
