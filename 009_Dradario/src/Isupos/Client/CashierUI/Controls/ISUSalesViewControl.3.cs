@@ -4,10 +4,7 @@ using log4net;
 using System;
 using System.Windows.Forms;
 using Dradario.Lagerkoll.WCF;
-using Dradario.Isupos.CentralAPI.Service;
-using Dradario.Isupos.CentralAPI.Entity;
 using Dradario.Isupos.UiManager;
-using Dradario.Isupos.CentralAPI.Client;
 
 namespace Dradario.Isupos.Client.CashierUI.Controls
 {
