@@ -77,6 +77,9 @@ namespace Dradario.Isupos.Client.CashierUI
             }
             lblLoginStatus.Text = "";
             txtPassword.Text = "";
+            // The first log-in opens the receipt the cashier rings up on.
+            if (Cashier.DS.CurrentReceipt == null)
+                Cashier.NewReceipt();
             ShowSalesView();
             return true;
         }

@@ -608,7 +608,9 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
         private void articleList_RowEnter(object sender, DataGridViewCellEventArgs e)
         {
             // Column 0 is the hidden Id column bound to DatastoreId. RowEnter can also fire while
-            // the grid is being rebound, so this can run during UpdateArticleList.
+            // the grid is being rebound, so this can run during UpdateArticleList (under Mono
+            // before the row's cells have their values: the row is then shown on the next enter).
+            if (articleList[0, e.RowIndex].Value == null) return;
             int datastoreId = (int)articleList[0, e.RowIndex].Value;
 
             ShowSelectedEntry(datastoreId);

@@ -33,7 +33,6 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             this.ArticleDataGrid.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
             | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
-            this.ArticleDataGrid.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.DisplayedCells;
             this.ArticleDataGrid.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
             this.ArticleDataGrid.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] {
             this.DatastoreId,
@@ -42,6 +41,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             this.NetPrice,
             this.Vat,
             this.Barcode});
+            this.ArticleDataGrid.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.DisplayedCells;
             this.ArticleDataGrid.EditMode = System.Windows.Forms.DataGridViewEditMode.EditProgrammatically;
             this.ArticleDataGrid.Location = new System.Drawing.Point(0, 0);
             this.ArticleDataGrid.MultiSelect = false;

@@ -33,7 +33,6 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             Button b = new Button() { Name = name, Text = Translation.Manager.Tr(text), Size = new Size(130, 40) };
             b.Click += click;
             Keys.Controls.Add(b);
-            Keys.Controls.SetChildIndex(lblStatus, Keys.Controls.Count - 1);
             return b;
         }
 
