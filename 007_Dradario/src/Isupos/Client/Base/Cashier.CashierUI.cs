@@ -1,79 +1,22 @@
 using System;
 using System.Collections.Generic;
-using System.Threading;
 using Dradario.Isupos.Client.Base.Data.Article;
 using Dradario.Isupos.Client.Base.Data.Receipt;
-using Dradario.Isupos.Client.Base.Modules.PrintGenerating;
 using log4net;
 using static Dradario.Bribera.Translation.Manager;
-using VismaResultStatus = Dradario.Isupos.ISUVisma.ServiceLibrary.ResultStatusEnum;
 using CentralArticle = Dradario.Lagerkoll.CentralServiceLibrary.ArticleEntry;
 using CentralResultStatus = Dradario.Lagerkoll.CentralServiceLibrary.ResultStatusEnum;
 
 namespace Dradario.Isupos.Client.Base
 {
     /// <summary>
-    /// Cashier members only the cashier's screens (part 009) call: the article list, the Visma
-    /// price update, sending an edited article to the central service, and printing open receipts (bills) and order vouchers (invoices: Cashier.Reports).
+    /// Cashier members only the cashier's screens (part 009) call: sending an edited article to
+    /// the central service and printing order vouchers (the article list, Visma update and bill
+    /// printing are in Cashier.Misc/Sale, invoices in Cashier.Reports).
     /// </summary>
     public partial class Cashier
     {
         private static readonly ILog uiLog = LogManager.GetLogger("Cashier.CashierUI");
-
-        /// <summary>Every article of the till, for the article lists.</summary>
-        public static List<ArticleEntry> GetArticleList()
-        {
-            return DS.ArticleDatastore.GetArticleEntryList();
-        }
-
-        #region Visma
-        /// <summary>Raised when a Visma update starts or ends (IsUpdatingFromVisma changed).</summary>
-        public static event EventHandler UpdatingFromVismaChanged;
-
-        /// <summary>True when the last Visma update failed for some article.</summary>
-        public static bool HasUpdatingFromVismaError { get; private set; }
-
-        /// <summary>
-        /// Updates the name and price of every article from Visma, in the background. A second
-        /// call while an update runs does nothing.
-        /// </summary>
-        public static void UpdateArticlesFromVisma()
-        {
-            if (IsUpdatingFromVisma)
-                return;
-            IsUpdatingFromVisma = true;
-            HasUpdatingFromVismaError = false;
-            UpdatingFromVismaChanged?.Invoke(null, EventArgs.Empty);
-            new Thread(() =>
-            {
-                try
-                {
-                    foreach (ArticleEntry article in DS.ArticleDatastore.GetArticleEntryList())
-                    {
-                        var result = VismaWcf.ArticleGet(article.ArticleNumber);
-                        if (result == null || result.Status != VismaResultStatus.OK)
-                        {
-                            HasUpdatingFromVismaError = true;
-                            continue;
-                        }
-                        article.Name = result.Name;
-                        article.NetPrice = result.PriceIncVat;
-                        DS.ArticleDatastore.Store(article);
-                    }
-                }
-                catch (Exception ex)
-                {
-                    uiLog.Error("Visma article update failed", ex);
-                    HasUpdatingFromVismaError = true;
-                }
-                finally
-                {
-                    IsUpdatingFromVisma = false;
-                    UpdatingFromVismaChanged?.Invoke(null, EventArgs.Empty);
-                }
-            }) { IsBackground = true, Name = "VismaArticleUpdate" }.Start();
-        }
-        #endregion
 
         /// <summary>
         /// Sends an article edited at the till to the central service (when it is active): as an
@@ -110,12 +53,6 @@ namespace Dradario.Isupos.Client.Base
         }
 
         #region Printing
-        /// <summary>Prints an open (parked or current) receipt as a bill on the receipt printer.</summary>
-        public static void PrintOngoingReceipt(ReceiptEntry receipt)
-        {
-            new A4ReceiptPrinter(receipt, ReceiptPrinter.GetReceiptPrinter().PrinterName).Build(ReceiptTemplate.Note).Print();
-        }
-
         /// <summary>
         /// Prints the order vouchers of a receipt: every row whose article has a voucher printer
         /// goes to that printer (setting VoucherPrinterName1..5), with the note on top, as many
