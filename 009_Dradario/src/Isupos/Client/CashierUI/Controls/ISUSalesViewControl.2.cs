@@ -2,26 +2,21 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using Dradario.Isupos.Client.Base;
-using Dradario.Isupos.Client.Base.Display;
-using Dradario.Isupos.Client.Base.Data.KeyboardMatrix;
 using Dradario.Isupos.Client.CashierUI.Controls;
 using Dradario.Isupos.Client.Base.Data.Article;
 using Dradario.Isupos.Client.Base.Data.Receipt;
-using Dradario.Isupos.Client.Base.Connectivity;
 using Dradario.Isupos.Client.Base.Data;
 using Dradario.Isupos.Client.Base.Modules;
 using UIManagerBase.Display;
 using Dradario.Isupos.Client.CashierUI.Dialogs;
-using Dradario.Isupos.Client.Base.Data.Kitchen;
-using Dradario.Isupos.Client.Base.Data.Receipt.TransactionData;
 using Dradario.Bribera.Translation;
 using UIManagerBase.Dialogs;
 using Dradario.Illicium.Base;
-using Dradario.Isupos.Client.Base.Data.Database;
-using Dradario.Isupos.Client.Base.Data.GroupedSales;
 using log4net;
 using Dradario.Lagerkoll.CentralServiceLibrary;
 
+using ReceiptEntry = Dradario.Isupos.Client.Base.Data.Receipt.ReceiptEntry;
+using ReceiptArticleEntry = Dradario.Isupos.Client.Base.Data.Receipt.ReceiptArticleEntry;
 namespace Dradario.Isupos.Client.CashierUI.Controls
 {
     public partial class ISUSalesViewControl : UserControl
@@ -117,7 +112,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             int selectedPayment = isuPaymentList1.GetSelectedPayment();
             {
                 // Remove previous GiftCard
-                if (selectedPayment >= 0 && receipt.Payments[selectedPayment].PaymentType == ReceiptPaymentEnum.GiftCard)
+                if (selectedPayment >= 0 && receipt.Payments[selectedPayment].PaymentType == ReceiptPaymentEnum.ExternalGiftCard)
                 {
                     isuPaymentList1.RemoveSelectedPayment();
                 }
@@ -126,7 +121,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                     receipt.Payments.Add(new ReceiptPayment()
                     {
                         Amount = (decimal)numericKeyboardControl1.DataValue,
-                        PaymentType = ReceiptPaymentEnum.GiftCard,
+                        PaymentType = ReceiptPaymentEnum.ExternalGiftCard,
                         Reference = ""
                     });
                     StillToPay(true);
@@ -136,7 +131,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                     receipt.Payments.Add(new ReceiptPayment()
                     {
                         Amount = StillToPay(true),
-                        PaymentType = ReceiptPaymentEnum.GiftCard,
+                        PaymentType = ReceiptPaymentEnum.ExternalGiftCard,
                         Reference = ""
                     });
                 }
@@ -146,7 +141,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                     receipt.Payments.Add(new ReceiptPayment()
                     {
                         Amount = -(decimal)numericKeyboardControl1.DataValue,
-                        PaymentType = ReceiptPaymentEnum.GiftCard,
+                        PaymentType = ReceiptPaymentEnum.ExternalGiftCard,
                         Reference = ""
                     });
                     StillToPay(true);
@@ -156,7 +151,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                     receipt.Payments.Add(new ReceiptPayment()
                     {
                         Amount = StillToPay(true),
-                        PaymentType = ReceiptPaymentEnum.GiftCard,
+                        PaymentType = ReceiptPaymentEnum.ExternalGiftCard,
                         Reference = ""
                     });
                 }
@@ -173,7 +168,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
         {
             // Without the central service, internal gift cards are handled locally with no card
             // lookup.
-            if (!Cashier.GetSetting("CentralServiceActive"))
+            if (!(bool)Cashier.GetSetting("CentralServiceActive"))
             {
                 OwnGiftCardNoCentral();
                 return;
@@ -240,11 +235,11 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             // leave it as it was.
             switch (CardType)
             {
-                case ReceiptPaymentEnum.Internal:
+                case ReceiptPaymentEnum.InternalGiftCard:
                     Cashier.LCD.ShowPayment(Manager.Tr("Presentkort"), receipt.PaymentIntermalGiftCard,
                         receipt.TotalNetPrice);
                     break;
-                case ReceiptPaymentEnum.PrePayment:
+                case ReceiptPaymentEnum.Prepay:
                     Cashier.LCD.ShowPayment(Manager.Tr("Handpenning"), receipt.PaymentPrepay,
                         receipt.TotalNetPrice);
                     break;
@@ -271,7 +266,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             int selectedPayment = isuPaymentList1.GetSelectedPayment();
             {
                 // Remove previous GiftCard
-                if (selectedPayment >= 0 && receipt.Payments[selectedPayment].PaymentType == ReceiptPaymentEnum.Internal)
+                if (selectedPayment >= 0 && receipt.Payments[selectedPayment].PaymentType == ReceiptPaymentEnum.InternalGiftCard)
                 {
                     isuPaymentList1.RemoveSelectedPayment();
                 }
@@ -280,7 +275,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                     receipt.Payments.Add(new ReceiptPayment()
                     {
                         Amount = (decimal)numericKeyboardControl1.DataValue,
-                        PaymentType = ReceiptPaymentEnum.Internal,
+                        PaymentType = ReceiptPaymentEnum.InternalGiftCard,
                         Reference = ""
                     });
                     StillToPay(true);
@@ -290,7 +285,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                     receipt.Payments.Add(new ReceiptPayment()
                     {
                         Amount = StillToPay(true),
-                        PaymentType = ReceiptPaymentEnum.Internal,
+                        PaymentType = ReceiptPaymentEnum.InternalGiftCard,
                         Reference = ""
                     });
                 }
@@ -299,7 +294,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                     receipt.Payments.Add(new ReceiptPayment()
                     {
                         Amount = -(decimal)numericKeyboardControl1.DataValue,
-                        PaymentType = ReceiptPaymentEnum.Internal,
+                        PaymentType = ReceiptPaymentEnum.InternalGiftCard,
                         Reference = ""
                     });
                     StillToPay(true);
@@ -309,7 +304,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                     receipt.Payments.Add(new ReceiptPayment()
                     {
                         Amount = StillToPay(true),
-                        PaymentType = ReceiptPaymentEnum.Internal,
+                        PaymentType = ReceiptPaymentEnum.InternalGiftCard,
                         Reference = ""
                     });
                 }
@@ -333,14 +328,14 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                 {
                     //if central service is active / sync articles is active, check to see if we should delete pending ID in syncservice,
                     //and unmark the pending id field in article list
-                    bool cwf = Cashier.GetSetting("CentralServiceActive");
+                    bool cwf = (bool)Cashier.GetSetting("CentralServiceActive");
                     // The parked copy on the central service must be deleted before the local
                     // receipt is dropped. A failure throws and leaves the receipt and the cancel
                     // counter untouched.
-                    if (cwf && Cashier.GetSetting("CentralParkedReceiptWarehousing") && Cashier.DS.CurrentReceipt.CentalEntryId > 0)
+                    if (cwf && (bool)Cashier.GetSetting("CentralParkedReceiptWarehousing") && Cashier.DS.CurrentReceipt.CentalEntryId > 0)
                     {
                         Result deleteResult = Cashier.CentralWcf.DeleteWarehouseDataEntry(Cashier.DS.CurrentReceipt.CentalEntryId);
-                        if (deleteResult.Status != ResultStatusEnum.OK)
+                        if (deleteResult.Status != ResultStatusEnum.Ok)
                         {
                             throw new Exception(Manager.Tr("Kan inte ta bort parkerat kvitto från Central") + "\n\n" + Manager.Tr("Felmeddelande") + ": " + deleteResult.Message);
                         }
@@ -349,7 +344,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
 
                     // Counts cancelled receipts in a setting that defaults to 0, so the first
                     // cancel stores 1.
-                    decimal receiptCancel = Cashier.GetSetting("__receiptCancel", 0);
+                    decimal receiptCancel = Cashier.GetSetting("__receiptCancel", 0M);
                     Cashier.SetSetting("__receiptCancel", ++receiptCancel);
                     numericKeyboardControl1.AlternativeButtons(false);
                     // Cash already fed into the CashGuard is returned only when the device exists

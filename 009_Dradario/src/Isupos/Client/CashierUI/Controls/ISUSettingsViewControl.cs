@@ -2,11 +2,7 @@ using System;
 using System.Windows.Forms;
 
 using Dradario.Isupos.Client.Base;
-using Dradario.Isupos.Client.Base.Printing;
 using static Dradario.Isupos.Client.Base.Cashier;
-using Dradario.Isupos.Client.CashierUI.Manager;
-using Dradario.Isupos.Client.CashierUI.Base.Data;
-using Dradario.Isupos.Client.CashierUI.Base.ExceptionHandling;
 
 namespace Dradario.Isupos.Client.CashierUI.Controls
 {
@@ -16,7 +12,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
 		{
 			InitializeComponent();
 			// Non-administrators keep only the printer, receipt-details and about tabs.
-			if (!CurrentUser.IsAdmin)
+			if (!DS.CurrentUser.IsAdmin)
 			{
 				tabPane.TabPages.Remove(tabIntegrations);
 				tabPane.TabPages.Remove(tabCentral);
