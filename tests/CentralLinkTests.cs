@@ -191,6 +191,9 @@ namespace Tests
             {
                 ReceiptSenderManager.SendReceipt(ReceiptMapper.GetReceipt(receipt));
                 Assert.True(WaitFor(() => central.Receipts.Any(), 20));
+                // The receipt leaves the send queue once the server took it (the worker must still
+                // run then: Stop aborts it, maybe between the upload and the removal).
+                Assert.True(WaitFor(() => ReceiptQueueList.Instance.Queue.Count == 0, 5));
             }
             finally
             {
@@ -199,8 +202,6 @@ namespace Tests
             JObject sent = central.Receipts.Single();
             Assert.Equal(17, (int)sent["ReceiptNumber"]);
             Assert.Equal("1", (string)sent["Origin"]);
-            // The receipt leaves the send queue once the server took it.
-            Assert.True(WaitFor(() => ReceiptQueueList.Instance.Queue.Count == 0, 5));
         }
 
         [Fact]
