@@ -11,6 +11,9 @@ using Dradario.Isupos.Client.Base.Modules.BabsCreditCardPayment;
 using StandIns;
 using Xunit;
 using Pax = Dradario.Isupos.Client.Base.Modules.CardPayments.PAX;
+using MonetPlus = Dradario.Isupos.Client.Base.Modules.ExternalPayments.MonetPlus;
+using Bnpl = Dradario.Isupos.Client.Base.Modules.ExternalPayments.SoldatixBnpl;
+using Dradario.Isupos.Client.Base.Data.WebAPI.AggregatedOrders;
 using Council = Dradario.Isupos.Client.Base.Modules.Payments.ExternalPayments.ServeITCouncilContribution;
 
 namespace Tests
@@ -103,6 +106,47 @@ namespace Tests
                 finally
                 {
                     ServicePointManager.ServerCertificateValidationCallback -= trust;
+                }
+            }
+        }
+
+        [Fact]
+        public void MonetPlusSaleGoesThroughTheTerminalDialog()
+        {
+            using (var terminal = new MonetPlusTerminal())
+            {
+                MonetPlus.Settings.Enabled = true;
+                MonetPlus.Settings.TerminalAddress = terminal.Address;
+                MonetPlus.Settings.SecureString = terminal.SecureString;
+                MonetPlus.Settings.CurrencyCode = 752;
+
+                Assert.True(new MonetPlus.Terminal().Transaction(123.45m, 0, 0));
+                Assert.NotNull(Cashier.GetCurrentReceipt().CardReciptContent);
+
+            }
+        }
+
+        [Fact]
+        public void SoldatixPayLaterIsBookedForTheParkedOrderAndARefusedCreditFails()
+        {
+            using (var central = new CentralSoldatixBnpl())
+            {
+                Set("CentralServiceUrl", central.BaseUrl);
+                Set("CentralServiceUsername", "till");
+                Set("CentralServicePassword", "secret");
+                Bnpl.TerminalPaymentTransaction.PollInterval = TimeSpan.FromMilliseconds(50);
+
+                using (var terminal = new Bnpl.Terminal())
+                {
+                    var booked = terminal.Transaction(new AggregatedOrder { Guid = "agg-7" }, 1500m).Result;
+                    Assert.True(booked.Success);
+                    Assert.Equal(ralveRex.Lib.Std.Integrations.PaymentMethods.SoldatixBnpl.Models.BookedPayment.States.Done, booked.PaymentResult.State);
+                    Assert.Equal(1500m, booked.PaymentResult.Payment.Amount);
+                    Assert.Equal("agg-7", booked.PaymentResult.Payment.AggregatedOrderId);
+
+                    var refused = terminal.Transaction(new AggregatedOrder { Guid = "agg-8" }, 99.13m).Result;
+                    Assert.False(refused.Success);
+                    Assert.False(string.IsNullOrEmpty(refused.Error));
                 }
             }
         }

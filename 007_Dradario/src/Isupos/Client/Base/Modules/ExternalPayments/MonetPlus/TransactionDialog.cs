@@ -91,7 +91,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.MonetPlus
             lock (endLock)
             {
                 if (endedApproved.HasValue)
-                    CloseEnded();
+                    BeginInvoke((MethodInvoker)CloseEnded);
             }
         }
     }
