@@ -20,18 +20,13 @@ using Dradario.Isupos.Client.Base.Data.WebAPI;
 using Dradario.Isupos.Client.Base.LicenseHandler;
 using Dradario.Isupos.Client.Base.Modules;
 using Dradario.Isupos.Client.Base.Modules.AggregatedOrder;
-using Dradario.Isupos.Client.Base.Modules.CashGuardService;
 using Dradario.Isupos.Client.Base.Modules.DrawerWatchdog;
 using Dradario.Isupos.Client.Base.Modules.ExternalPayments;
-using Dradario.Isupos.Client.Base.Modules.ExternalPayments.Baxi;
 using Dradario.Isupos.Client.Base.Modules.ExternalPayments.MonetPlus;
-using Dradario.Isupos.Client.Base.Modules.ExternalPayments.PayPoint;
-using Dradario.Isupos.Client.Base.Modules.ExternalPayments.Payworks;
 using Dradario.Isupos.Client.Base.Modules.ExternalPayments.ThirdPartyInvoice;
 using Dradario.Isupos.Client.Base.Modules.Orders;
 using Dradario.Isupos.Client.Base.Modules.PrintGenerating;
 using Dradario.Isupos.Client.Base.Modules.ReceiptSender;
-using Dradario.Isupos.Client.Base.Modules.ServeIT;
 using Dradario.Isupos.Client.ReceiptPrinting;
 using Dradario.Isupos.Client.ReceiptPrinting.v2;
 using Dradario.Isupos.Client.ReceiptPrinting.v2.Model;
@@ -170,7 +165,7 @@ namespace Dradario.Isupos.Client.Base
 			DS.CurrentReceipt.PaymentNote = note;
 
 			//Update card.name from card.account mapping
-			foreach (ReceiptPayment cardPayment in DS.CurrentReceipt.Payments.Where(payment => payment.PaymentType == ReceiptPaymentEnum.Card))
+			foreach (ReceiptPayment cardPayment in DS.CurrentReceipt.Payments.Where(payment => payment.PaymentType == ReceiptPaymentEnum.CreditCard))
 				{
 				// Card payments without an account fall back to the configured card account, 1920
 				// by default, so the name lookup below always has an account to match.
