@@ -14,11 +14,12 @@ using Dradario.Isupos.Client.CashierUI;
 
 namespace Dradario.Isupos.Client.Bootstrap
 {
-    class Program
+    public class Program
     {
 	    private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 	    
 	    protected Dradario.Isupos.Client.Base.Main main;
+	    private string file;
 
 	    [STAThread]
 	    static void Main(string[] args)
@@ -34,8 +35,9 @@ namespace Dradario.Isupos.Client.Bootstrap
 		    }
 	    }
 
-	    public Program(string param)
+	    public Program(string param, string file = null)
 	    {
+		    this.file = file;
 		    // These must run before any window is created; SetCompatibleTextRenderingDefault
 		    // throws once a window exists.
 		    Application.EnableVisualStyles();
@@ -128,6 +130,7 @@ namespace Dradario.Isupos.Client.Bootstrap
 		    //Start program
 		    main = new Dradario.Isupos.Client.Base.Main();
 		    main.SetBootstrapVersion(displayversion, version.Revision.ToString(), shortversion);
+		    main.SetAppDataPath(path);
 			
 			Dradario.Isupos.Client.CashierUI.CashUI cui = new Dradario.Isupos.Client.CashierUI.CashUI();
             // The datastore opens under the resolved path, so the folder choice above must come
@@ -139,11 +142,18 @@ namespace Dradario.Isupos.Client.Bootstrap
         	StartApplication(param);
 	    }
 
+	    // "postinstall" starts nothing here: the folder and language set-up in Bootstrap is its job.
 	    private void StartApplication(string param) {
 		    if (param == "cli") {
 			    main.StartCLI();
 		    } else if (param == "ui") {
 			    main.StartUI();
+		    } else if (param == "who") {
+			    main.StartWhoAmI();
+		    } else if (param == "dbexport" || param == "dump") {
+			    main.StartDbExport(file, param == "dump");
+		    } else if (param == "dbimport") {
+			    main.StartDbImport(file);
 		    }
 	    }
     }
