@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using Dradario.Isupos.Client.Base.Data.Receipt;
 
 namespace Dradario.Isupos.Client.Base
@@ -63,7 +62,7 @@ namespace Dradario.Isupos.Client.Base
         private static void Pay()
         {
             ReceiptEntry receipt = Cashier.GetCurrentReceipt();
-            receipt.Payments.Add(new ReceiptPayment { Amount = receipt.TotalNetPrice - receipt.Payments.Sum(p => p.Amount), PaymentType = ReceiptPaymentEnum.Cash, Reference = "" });
+            receipt.Payments.Add(new ReceiptPayment { Amount = Cashier.StillToPay(false), PaymentType = ReceiptPaymentEnum.Cash, Reference = "" });
             if (!Cashier.CompleteCurrentReceipt(""))
                 return;
             Console.WriteLine("{0} {1:0.00}", receipt.ReceiptNumber, receipt.TotalNetPrice);
