@@ -19,7 +19,7 @@ namespace Dradario.Isupos.Client.Base
         }
 
         /// <summary>
-        /// Reads lines until "quit" or the end of input: "login USER PASSWORD", "logout", "pay" (cash
+        /// Reads lines until "quit" or the end of input: "login USER [PASSWORD]", "logout", "pay" (cash
         /// for what is left, then the receipt is completed and a new one begun); any other line is
         /// an article number, added once to the receipt.
         /// </summary>
@@ -35,9 +35,9 @@ namespace Dradario.Isupos.Client.Base
                     continue;
                 try
                 {
-                    if (words[0] == "login" && words.Length == 3)
+                    if (words[0] == "login" && words.Length >= 2)
                     {
-                        Cashier.Login(words[1], words[2]);
+                        Cashier.Login(words[1], words.Length > 2 ? words[2] : "");
                         Console.WriteLine(Cashier.DS.CurrentUser?.Username ?? "-");
                     }
                     else if (words[0] == "logout")
