@@ -155,43 +155,6 @@ namespace Dradario.Isupos.Client.Base
             get { return OverrideCurrentLegal ? OverrideLegalWith ?? "" : CurrentUserLegal; }
         }
 
-        /// <summary>
-        /// Company and receipt text of the current legal entity: a sub-company's own entries, the
-        /// main company's settings otherwise.
-        /// </summary>
-        public static class Legal
-        {
-            private static SubLegalEntity Sub { get { return SubLegal.Manager[CurrentLegal]; } }
-
-            private static string Value(Func<SubLegalEntity, string> sub, string key)
-            {
-                SubLegalEntity entity = Sub;
-                return entity != null ? sub(entity) : GetSettingString(key);
-            }
-
-            public static string CompanyName { get { return Value(e => e.CompanyName, "CompanyName"); } }
-            public static string CompanyOrgNr { get { return Value(e => e.CompanyOrgNr, "CompanyOrgNr"); } }
-            public static string CompanyAddressLine1 { get { return Value(e => e.CompanyAddressLine1, "CompanyAddressLine1"); } }
-            public static string CompanyAddressLine2 { get { return Value(e => e.CompanyAddressLine2, "CompanyAddressLine2"); } }
-            public static string CompanyPostalCode { get { return Value(e => e.CompanyPostalCode, "CompanyPostalCode"); } }
-            public static string CompanyCity { get { return Value(e => e.CompanyCity, "CompanyCity"); } }
-            public static string CompanyPhone { get { return Value(e => e.CompanyPhone, "CompanyPhone"); } }
-            public static string CompanyFax { get { return Value(e => e.CompanyFax, "CompanyFax"); } }
-            public static string CompanyHomePage { get { return Value(e => e.CompanyHomePage, "CompanyHomePage"); } }
-            public static string ReceiptHeaderLine1 { get { return Value(e => e.ReceiptHeaderLine1, "ReceiptHeaderLine1"); } }
-            public static string ReceiptHeaderLine2 { get { return Value(e => e.ReceiptHeaderLine2, "ReceiptHeaderLine2"); } }
-            public static string ReceiptHeaderLine3 { get { return Value(e => e.ReceiptHeaderLine3, "ReceiptHeaderLine3"); } }
-            public static string ReceiptHeaderLine4 { get { return Value(e => e.ReceiptHeaderLine4, "ReceiptHeaderLine4"); } }
-            public static string ReceiptHeaderLine5 { get { return Value(e => e.ReceiptHeaderLine5, "ReceiptHeaderLine5"); } }
-            public static string ReceiptFooterLine1 { get { return Value(e => e.ReceiptFooterLine1, "ReceiptFooterLine1"); } }
-            public static string ReceiptFooterLine2 { get { return Value(e => e.ReceiptFooterLine2, "ReceiptFooterLine2"); } }
-            public static string ReceiptFooterLine3 { get { return Value(e => e.ReceiptFooterLine3, "ReceiptFooterLine3"); } }
-            public static string ReceiptFooterLine4 { get { return Value(e => e.ReceiptFooterLine4, "ReceiptFooterLine4"); } }
-            public static string ReceiptFooterLine5 { get { return Value(e => e.ReceiptFooterLine5, "ReceiptFooterLine5"); } }
-            /// <summary>The register's own number; one register serves every entity.</summary>
-            public static string CashierNumber { get { return GetSettingString("CashierNumber"); } }
-        }
-
         #endregion
 
         #region Database
@@ -245,16 +208,42 @@ namespace Dradario.Isupos.Client.Base
         public static void Lock(int level = 0)
         {
             lockLevel++;
-            if (UI != null && !UI.IsDisposed)
-                UI.Enabled = false;
+            SetScreenEnabled(false);
         }
 
         public static void Unlock(int level = 0)
         {
             if (lockLevel > 0)
                 lockLevel--;
-            if (lockLevel == 0 && UI != null && !UI.IsDisposed)
-                UI.Enabled = true;
+            if (lockLevel == 0)
+                SetScreenEnabled(true);
+        }
+
+        private static readonly HashSet<Base.Lock.LockType> lockTypes = new HashSet<Base.Lock.LockType>();
+
+        /// <summary>Locks the screen for a named reason; a second lock for the same reason adds nothing.</summary>
+        public static void Lock(Base.Lock.LockType type)
+        {
+            if (lockTypes.Add(type))
+                Lock();
+        }
+
+        /// <summary>Releases the lock taken for that reason, if it is held.</summary>
+        public static void Unlock(Base.Lock.LockType type)
+        {
+            if (lockTypes.Remove(type))
+                Unlock();
+        }
+
+        /// <summary>Enables or disables the cashier screen on its own thread.</summary>
+        private static void SetScreenEnabled(bool enabled)
+        {
+            if (UI == null || UI.IsDisposed)
+                return;
+            if (UI.InvokeRequired)
+                UI.BeginInvoke((Action)(() => UI.Enabled = enabled));
+            else
+                UI.Enabled = enabled;
         }
 
         /// <summary>Unlocks whatever nesting is left, e.g. after a failed payment.</summary>
@@ -388,6 +377,54 @@ namespace Dradario.Isupos.Client.Base
             if (string.IsNullOrEmpty(text))
                 return "";
             return text.Split(new[] { "\r\n", "\n" }, StringSplitOptions.None)[0];
+        }
+    }
+
+    /// <summary>
+    /// Company and receipt text of the current legal entity: a sub-company's own entries, the
+    /// main company's settings otherwise.
+    /// </summary>
+    public static class Legal
+    {
+        private static SubLegalEntity Sub { get { return SubLegal.Manager[Cashier.CurrentLegal]; } }
+
+        private static string Value(Func<SubLegalEntity, string> sub, string key)
+        {
+            SubLegalEntity entity = Sub;
+            return entity != null ? sub(entity) : Cashier.GetSettingString(key);
+        }
+
+        public static string CompanyName { get { return Value(e => e.CompanyName, "CompanyName"); } }
+        public static string CompanyOrgNr { get { return Value(e => e.CompanyOrgNr, "CompanyOrgNr"); } }
+        public static string CompanyAddressLine1 { get { return Value(e => e.CompanyAddressLine1, "CompanyAddressLine1"); } }
+        public static string CompanyAddressLine2 { get { return Value(e => e.CompanyAddressLine2, "CompanyAddressLine2"); } }
+        public static string CompanyPostalCode { get { return Value(e => e.CompanyPostalCode, "CompanyPostalCode"); } }
+        public static string CompanyCity { get { return Value(e => e.CompanyCity, "CompanyCity"); } }
+        public static string CompanyPhone { get { return Value(e => e.CompanyPhone, "CompanyPhone"); } }
+        public static string CompanyFax { get { return Value(e => e.CompanyFax, "CompanyFax"); } }
+        public static string CompanyHomePage { get { return Value(e => e.CompanyHomePage, "CompanyHomePage"); } }
+        public static string ReceiptHeaderLine1 { get { return Value(e => e.ReceiptHeaderLine1, "ReceiptHeaderLine1"); } }
+        public static string ReceiptHeaderLine2 { get { return Value(e => e.ReceiptHeaderLine2, "ReceiptHeaderLine2"); } }
+        public static string ReceiptHeaderLine3 { get { return Value(e => e.ReceiptHeaderLine3, "ReceiptHeaderLine3"); } }
+        public static string ReceiptHeaderLine4 { get { return Value(e => e.ReceiptHeaderLine4, "ReceiptHeaderLine4"); } }
+        public static string ReceiptHeaderLine5 { get { return Value(e => e.ReceiptHeaderLine5, "ReceiptHeaderLine5"); } }
+        public static string ReceiptFooterLine1 { get { return Value(e => e.ReceiptFooterLine1, "ReceiptFooterLine1"); } }
+        public static string ReceiptFooterLine2 { get { return Value(e => e.ReceiptFooterLine2, "ReceiptFooterLine2"); } }
+        public static string ReceiptFooterLine3 { get { return Value(e => e.ReceiptFooterLine3, "ReceiptFooterLine3"); } }
+        public static string ReceiptFooterLine4 { get { return Value(e => e.ReceiptFooterLine4, "ReceiptFooterLine4"); } }
+        public static string ReceiptFooterLine5 { get { return Value(e => e.ReceiptFooterLine5, "ReceiptFooterLine5"); } }
+        /// <summary>The register's own number; one register serves every entity.</summary>
+        public static string CashierNumber { get { return Cashier.GetSettingString("CashierNumber"); } }
+        public static string PaypointBAX { get { return Value(e => e.PaypointBAX, "PaypointBAX"); } }
+    }
+
+    /// <summary>Why the cashier screen is locked, when the lock belongs to one device or dialog.</summary>
+    public class Lock
+    {
+        public enum LockType
+        {
+            /// <summary>The PayPoint terminal shows its own dialog.</summary>
+            PAYPOINT_TERMINAL_ID
         }
     }
 }
