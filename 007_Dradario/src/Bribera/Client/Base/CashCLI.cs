@@ -55,6 +55,7 @@ namespace Dradario.Isupos.Client.Base
         public void Start()
         {
             Cashier.DS.Connect();
+            Cashier.SetVatAndAccounts();
             try
             {
                 output.WriteLine("Type 'help' for the commands.");
