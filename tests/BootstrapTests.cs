@@ -1,0 +1,102 @@
+using System;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Threading;
+using Dradario.Isupos.Client.Base;
+using Dradario.Isupos.Client.Base.Data.Article;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The start modes (parts 021/023): the command line's own line, and the console till and
+    /// who-am-I the way the bootstrap joins them (Main with the ESENT datastore on a data folder).
+    /// </summary>
+    public class BootstrapTests
+    {
+        private static string Run(Action start, string input = "")
+        {
+            TextWriter savedOut = Console.Out;
+            TextReader savedIn = Console.In;
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            var output = new StringWriter();
+            try
+            {
+                Console.SetOut(output);
+                Console.SetIn(new StringReader(input));
+                start();
+            }
+            finally
+            {
+                Console.SetOut(savedOut);
+                Console.SetIn(savedIn);
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+            return output.ToString();
+        }
+
+        /// <summary>Main on the ESENT datastore of a new data folder, as the bootstrap sets it up; the seed runs on that datastore first.</summary>
+        private static Main MainOn(Action seed)
+        {
+            string dataFolder = Path.Combine(Path.GetTempPath(), "p021-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dataFolder);
+            var datastore = new Dradario.Isupos.Client.EsentDatastore.Datastore(dataFolder);
+            Cashier.DS = datastore;
+            Cashier.ConnectToDatabase();
+            seed();
+            Cashier.DisconnectFromDatabase();
+
+            var main = new Main();
+            main.SetAppDataPath(dataFolder);
+            main.SetAssembly(ModuleTypeEnum.DataStorage, datastore);
+            return main;
+        }
+
+        [Fact]
+        public void StatusPrintsItsLineAndFileModesWithoutAFileStartNothing()
+        {
+            var main = Type.GetType("Cli.Program, Cli").GetMethod("Main", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            Assert.Equal("I will have a hellest next week! Neither hell nor heller, just hellest" + Environment.NewLine,
+                Run(() => main.Invoke(null, new object[] { new[] { "-status" } })));
+            Assert.Equal("", Run(() => main.Invoke(null, new object[] { new[] { "-export" } })));
+        }
+
+        [Fact]
+        public void WhoAmIPrintsTheTillsIdentityFromItsSettings()
+        {
+            Main main = MainOn(() =>
+            {
+                Cashier.SetSetting("CompanyName", "Hörnbutiken");
+                Cashier.SetSetting("CashierNumber", 3);
+            });
+
+            string output = Run(main.StartWhoAmI);
+
+            Assert.Contains("Company: Hörnbutiken", output);
+            Assert.Contains("Cashier number: 3", output);
+            Assert.Contains("Licence: none", output);
+        }
+
+        [Fact]
+        public void ConsoleTillRingsUpAfterLoginAndClosingNeedsAReceiptPrinter()
+        {
+            Main main = MainOn(() =>
+            {
+                Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", NetPrice = 25M, Vat = 0.12M });
+                Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1002", Name = "Bulle", NetPrice = 15M, Vat = 0.12M });
+            });
+
+            string output = Run(main.StartCLI, "add 1001\nlogin svc_superuser\nadd 1001\nadd 1002\nadd 4711\npay cash 40\ncomplete\nquit\n");
+
+            Assert.Contains("Log in first", output);
+            Assert.Contains("Logged in as svc_superuser", output);
+            Assert.Contains("Total 40.00", output);
+            Assert.Contains("Unknown article 4711", output);
+            Assert.Contains("Left to pay 0.00, change 0.00", output);
+            // A fresh till has no receipt printer set up: the close stops with the code's own
+            // message and the receipt stays open.
+            Assert.Contains("Error: Ingen kontakt med kvittoskrivaren!", output);
+        }
+    }
+}
