@@ -6,6 +6,7 @@ using Dradario.Isupos.Client.Base;
 using Dradario.Isupos.Client.Base.Data.Article;
 using Dradario.Isupos.Client.Base.Data.CashExchange;
 using Dradario.Isupos.Client.Base.Data.Receipt;
+using Dradario.Isupos.Client.Base.Data.Reports;
 using Dradario.Isupos.Client.Base.Modules.Discount;
 using FenviFen.LicenseHandler;
 using Xunit;
@@ -49,6 +50,17 @@ namespace Tests
             Cashier.DS.CurrentUser = null;
             Cashier.DisconnectFromDatabase();
             try { Directory.Delete(dir, true); } catch (IOException) { }
+        }
+
+        /// <summary>The receipt printer is the CUPS-PDF queue ReceiptPDF (stubs/cups-pdf-printer.sh).</summary>
+        private static void ReceiptPrinterIsACupsQueue()
+        {
+            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!File.Exists(Path.Combine(dir.FullName, "stubs", "cups-pdf-printer.sh")))
+                dir = dir.Parent;
+            var p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("bash", Path.Combine(dir.FullName, "stubs", "cups-pdf-printer.sh") + " ReceiptPDF") { UseShellExecute = false });
+            p.WaitForExit();
+            Cashier.ReceiptPrinter.Name1 = "ReceiptPDF";
         }
 
         private static void LoginAndNewReceipt()
@@ -121,6 +133,26 @@ namespace Tests
             Assert.Equal(1, receipt.ReceiptNumber);
             Assert.Equal("5566778899-1-25", receipt.ControlID);
             Assert.Equal(25.00M, Cashier.GetReceipt(1).TotalNetPrice);
+        }
+
+        [Fact]
+        public void ACompletedReceiptIsStoredWithItsControlCodeJournalledCountedAndPrinted()
+        {
+            ReceiptPrinterIsACupsQueue();
+            LoginAndNewReceipt();
+            Cashier.AddArticleToCurrentReceipt("1001", 2M, false);
+            Cashier.AddArticleToCurrentReceipt("2002", 1M, false);
+            Cashier.GetCurrentReceipt().PaymentCashAmount = 100M;
+
+            Assert.True(Cashier.CompleteCurrentReceipt(""));
+
+            ReceiptEntry stored = Cashier.GetReceipt(1);
+            Assert.Equal(90.00M, stored.TotalNetPrice);
+            Assert.Equal("5566778899-1-90", stored.ControlID);
+            JournalEntry line = Cashier.DS.ReportDatastore.GetJournalList(DateTime.Today, DateTime.Now.AddMinutes(1), Cashier.CurrentLegal).Single(j => j.Event == "FÖRSÄLJNING");
+            Assert.Contains("Kvitto=1 ", line.Information);
+            Assert.Contains("Kontrollkod=5566778899-1-90", line.Information);
+            Assert.Equal(90.00M, Cashier.GetSetting<decimal>("__grandSales"));
         }
 
         [Fact]
