@@ -16,7 +16,7 @@ namespace Tests
     /// <summary>
     /// The sale of part 007 behind the start gates: the real Cashier on a fresh datastore
     /// (Fentelor's SQLite + ESENT stores in a temp folder), its default administrator "1"/"1",
-    /// two articles (coffee 25.00 at 12 %, cake 40.00 at 12 %) and part 010's none-control-unit,
+    /// two articles (coffee 25.00 at 25 %, cake 40.00 at 25 %) and part 010's none-control-unit,
     /// which answers a control code made of org number, receipt number and total.
     /// </summary>
     [Collection("Cashier")]
@@ -41,8 +41,8 @@ namespace Tests
             Cashier.SetVatAndAccounts();
             ReceiptEntry.RoundingType = LocaleManager.RoundingType;
             Cashier.CB = new Dradario.Isupos.Client.ControlBox.NoneControlBox();
-            Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", GroupName = "Fika", NetPrice = 25.00M, Vat = 12M });
-            Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "2002", Name = "Kaka", GroupName = "Fika", NetPrice = 40.00M, Vat = 12M });
+            Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", GroupName = "Fika", NetPrice = 25.00M, Vat = 25M });
+            Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "2002", Name = "Kaka", GroupName = "Fika", NetPrice = 40.00M, Vat = 25M });
         }
 
         public void Dispose()
@@ -91,14 +91,24 @@ namespace Tests
             ReceiptEntry receipt = Cashier.GetCurrentReceipt();
             receipt.Discount.Add(new ReceiptDiscountEntry { DiscountType = DiscountType.Percent, Value = 10M, Name = "Rabatt 10 %", Note = "" });
             new DiscountManager().RecalculateDiscount(receipt);
+            receipt.Refresh();
 
             Assert.Equal(2, receipt.Articles.Count);
             Assert.Equal(81.00M, receipt.TotalNetPrice);
+            Assert.Equal(16.20M, receipt.TotalVATSum);
             Assert.Equal(81.00M, Cashier.StillToPay(false));
 
             receipt.PaymentCashAmount = 100M;
             Assert.Equal(0M, Cashier.StillToPay(false));
             Assert.Equal(19.00M, receipt.Exchange);
+
+            // An amount off the receipt takes that amount, VAT included.
+            receipt.Discount.Clear();
+            receipt.Discount.Add(new ReceiptDiscountEntry { DiscountType = DiscountType.Amount, Value = 10M, Name = "Rabatt 10 kr", Note = "" });
+            new DiscountManager().RecalculateDiscount(receipt);
+            receipt.Refresh();
+            Assert.Equal(80.00M, receipt.TotalNetPrice);
+            Assert.Equal(16.00M, receipt.TotalVATSum);
         }
 
         [Fact]
@@ -153,6 +163,30 @@ namespace Tests
             Assert.Contains("Kvitto=1 ", line.Information);
             Assert.Contains("Kontrollkod=5566778899-1-90", line.Information);
             Assert.Equal(90.00M, Cashier.GetSetting<decimal>("__grandSales"));
+        }
+
+        [Fact]
+        public void AParkedReceiptIsKeptAndResumedWithItsRows()
+        {
+            LoginAndNewReceipt();
+            Cashier.AddArticleToCurrentReceipt("1001", 2M, false);
+
+            // Parking and taking up again as the park view (part 009) does.
+            Cashier.DS.ReceiptDatastore.PauseReceiptEntry(Cashier.DS.CurrentReceipt, "Bord 4", Cashier.CurrentLegal);
+            Cashier.WriteReceiptPausedInJournal();
+            Cashier.NewReceipt();
+            Assert.Empty(Cashier.GetCurrentReceipt().Articles);
+            ReceiptEntry parked = Cashier.DS.ReceiptDatastore.GetPausedReceiptEntryList(DateTime.Today.AddDays(-365), DateTime.Today.AddDays(1), Cashier.CurrentLegal).Single();
+            Assert.Equal("Bord 4", parked.PauseNote);
+
+            Cashier.DS.CurrentReceipt = Cashier.DS.ReceiptDatastore.ActivateReceiptEntry(parked.DatastoreId);
+            Cashier.WriteReceiptResumedInJournal();
+
+            Assert.Equal("1001", Cashier.GetCurrentReceipt().Articles.Single().ArticleNumber);
+            Assert.Equal(50.00M, Cashier.GetCurrentReceipt().TotalNetPrice);
+            Assert.Empty(Cashier.DS.ReceiptDatastore.GetPausedReceiptEntryList(DateTime.Today.AddDays(-365), DateTime.Today.AddDays(1), Cashier.CurrentLegal));
+            var events = Cashier.DS.ReportDatastore.GetJournalList(DateTime.Today, DateTime.Now.AddMinutes(1), Cashier.CurrentLegal).Select(j => j.Event);
+            Assert.Equal(new[] { "PARKERA KVITTO", "HÄMTA KVITTO" }, events.Where(e => e.Contains("KVITTO")));
         }
 
         [Fact]

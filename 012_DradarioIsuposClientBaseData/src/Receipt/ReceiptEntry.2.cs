@@ -1999,9 +1999,12 @@ namespace Dradario.Isupos.Client.Base.Data.Receipt
 			_totalVATSum = 0.00M;
 			_rounding = 0M;
 
-			// Percent receipt discounts are summed into one rate. Two 10 % receipt discounts
-			// become 20 % applied once to each article's remaining amount, not 10 % applied twice.
-			decimal equalDivDisc = _discounts.Where(x => x is ReceiptDiscountEntry && x.DiscountType == DiscountType.Percent).Sum(y => y.Value);
+			// Receipt discounts are summed into one rate, an amount off as the share of the total it
+			// takes. Two 10 % receipt discounts become 20 % applied once to each article's
+			// remaining amount, not 10 % applied twice.
+			decimal equalDivDisc = _discounts.OfType<ReceiptDiscountEntry>().Sum(y => y.DiscountType == DiscountType.Amount
+				? (y.ReceiptTotalAmount == 0 ? 0 : y.TotalDiscount * 100 / y.ReceiptTotalAmount)
+				: y.DiscountType == DiscountType.Percent ? y.Value : 0);
 
 			foreach (ReceiptArticleEntry article in _articles)
 			{

@@ -56,12 +56,22 @@ namespace Dradario.Isupos.Client.Base
         }
 
         /// <summary>
-        /// Gives the articles their default bookkeeping accounts from the settings
+        /// Gives the articles their VAT rates from the settings "Vat0".."Vat6", "VatMarginProfit"
+        /// and "DefaultVatType", and their default bookkeeping accounts from the settings
         /// "AccountSale{type}{vat}" (e.g. AccountSaleGoodsVat1), "AccountSale{type}" and
         /// "Account{type}" (margin-profit goods).
         /// </summary>
         public static void SetVatAndAccounts()
         {
+            ArticleEntry.Vat0 = GetSetting<decimal>("Vat0");
+            ArticleEntry.Vat1 = GetSetting<decimal>("Vat1");
+            ArticleEntry.Vat2 = GetSetting<decimal>("Vat2");
+            ArticleEntry.Vat3 = GetSetting<decimal>("Vat3");
+            ArticleEntry.Vat4 = GetSetting<decimal>("Vat4");
+            ArticleEntry.Vat5 = GetSetting<decimal>("Vat5");
+            ArticleEntry.Vat6 = GetSetting<decimal>("Vat6");
+            ArticleEntry.VatMarginProfit = GetSetting<decimal>("VatMarginProfit");
+            ArticleEntry.DefaultVatType = (ArticleVatType)GetSetting<int>("DefaultVatType", (int)ArticleVatType.Vat3);
             ArticleEntry.UseAccountCodesOnArticles = UseAccountCodesOnArticles;
             var accounts = new AccountTranslation();
             foreach (ArticleTypeEnum type in Enum.GetValues(typeof(ArticleTypeEnum)))

@@ -223,14 +223,17 @@ namespace Dradario.Isupos.Client.Base.Modules.Discount
                 // discounts, not other receipt discounts.
                 decimal previousDiscounts = r.Discount.Where(x => !(x is ReceiptDiscountEntry)).Sum(y => y.TotalDiscount);
                 rde.ReceiptTotalAmount = r.TotalNetPriceNoDiscount - previousDiscounts;
-            
+                // An amount off is spread over the lines as the share of the total it takes.
+                decimal percent = rde.DiscountType == DiscountType.Amount
+                    ? (rde.ReceiptTotalAmount == 0 ? 0 : rde.TotalDiscount * 100 / rde.ReceiptTotalAmount)
+                    : rde.Value;
 
 
                 foreach (ReceiptArticleEntry a in articles)
                 {
                     // Rounded per line to two places, so the line amounts can differ slightly from
                     // the percentage of the receipt total.
-                    decimal disc = Math.Round((a.NetPriceSum - a.DiscountSum) * ((decimal)rde.Value/ (decimal)100),2);
+                    decimal disc = Math.Round((a.NetPriceSum - a.DiscountSum) * (percent / (decimal)100),2);
                     a.DiscountSum += disc;
                     a.DiscountInfo.Add(new DiscountInformation() { Name = string.Format("{0}{1}", rde.DiscountType, rde.EntryType), Amount = disc });
                 }
