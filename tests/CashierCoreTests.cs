@@ -166,6 +166,20 @@ namespace Tests
         }
 
         [Fact]
+        public void WithoutAReceiptPrinterTheReceiptStaysOpenAndUnstored()
+        {
+            LoginAndNewReceipt();
+            Cashier.AddArticleToCurrentReceipt("1001", 1M, false);
+            Cashier.GetCurrentReceipt().PaymentCashAmount = 25M;
+
+            Exception ex = Assert.Throws<Exception>(() => Cashier.CompleteCurrentReceipt(""));
+
+            Assert.StartsWith("Ingen kontakt med kvittoskrivaren!", ex.Message);
+            Assert.Equal(0, Cashier.GetCurrentReceipt().ReceiptNumber);
+            Assert.Null(Cashier.GetReceipt(1));
+        }
+
+        [Fact]
         public void AParkedReceiptIsKeptAndResumedWithItsRows()
         {
             LoginAndNewReceipt();
