@@ -131,21 +131,6 @@ namespace Tests
         }
 
         [Fact]
-        public void AStoredReceiptGetsItsNumberAndTheControlUnitsCode()
-        {
-            LoginAndNewReceipt();
-            Cashier.AddArticleToCurrentReceipt("1001", 1M, false);
-            ReceiptEntry receipt = Cashier.GetCurrentReceipt();
-            receipt.PaymentCashAmount = 25M;
-
-            Cashier.DS.ReceiptDatastore.Store(receipt);
-
-            Assert.Equal(1, receipt.ReceiptNumber);
-            Assert.Equal("5566778899-1-25", receipt.ControlID);
-            Assert.Equal(25.00M, Cashier.GetReceipt(1).TotalNetPrice);
-        }
-
-        [Fact]
         public void ACompletedReceiptIsStoredWithItsControlCodeJournalledCountedAndPrinted()
         {
             ReceiptPrinterIsACupsQueue();
