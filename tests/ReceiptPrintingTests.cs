@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
-using System.Drawing.Imaging;
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
 using System.Xml;
 using Dradario.Isupos.Client.ReceiptPrinting;
 using Xunit;
@@ -34,6 +37,24 @@ namespace Tests
 
         private const float Dpi = 96f;
 
+        private static readonly string Root = FindRoot();
+
+        private static string FindRoot()
+        {
+            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!File.Exists(Path.Combine(dir.FullName, "stubs", "cups-pdf-printer.sh")))
+                dir = dir.Parent;
+            return dir.FullName;
+        }
+
+        private static string Run(string file, string arguments)
+        {
+            var p = Process.Start(new ProcessStartInfo(file, arguments) { UseShellExecute = false, RedirectStandardOutput = true });
+            string output = p.StandardOutput.ReadToEnd();
+            p.WaitForExit();
+            return output;
+        }
+
         private static ReceiptDocument NewReceipt(string extraElement = "", string template = Template)
         {
             var xml = new XmlDocument();
@@ -56,16 +77,11 @@ namespace Tests
             return r;
         }
 
-        /// <summary>
-        /// The page drawn through the document's own PrintPreview path into a bitmap. The canvas is
-        /// wider and longer than the 72 mm receipt: under Mono, libgdiplus draws an image at its
-        /// pixel count in page units (mm) instead of at its physical size, so the QR code and the
-        /// barcode come out larger than on paper.
-        /// </summary>
+        /// <summary>The page drawn through the document's own PrintPreview path into a bitmap.</summary>
         private static Bitmap Render(ReceiptDocument r)
         {
             float heightMm = LaidOutHeight(r);
-            var page = new Bitmap((int)(280 / 25.4f * Dpi), (int)((heightMm + 160) / 25.4f * Dpi));
+            var page = new Bitmap((int)(80 / 25.4f * Dpi), (int)((heightMm + 10) / 25.4f * Dpi));
             page.SetResolution(Dpi, Dpi);
             using (var g = Graphics.FromImage(page))
             {
@@ -102,29 +118,46 @@ namespace Tests
                 return r.PrintPreview(g);
         }
 
+        /// <summary>
+        /// The receipt printed to the CUPS-PDF printer stand-in (stubs/cups-pdf-printer.sh): its text is read
+        /// back from the PDF, and its QR code and barcode from the page rendered at the printer's 203 dpi.
+        /// </summary>
         [Fact]
-        public void LaysOutReceiptWithArticlesPaymentQrAndBarcode()
+        public void PrintsReceiptWithArticlesPaymentQrAndBarcode()
         {
+            Run("bash", Path.Combine(Root, "stubs", "cups-pdf-printer.sh") + " ReceiptPDF");
+            var pdfDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
+            var before = Directory.Exists(pdfDir) ? Directory.GetFiles(pdfDir, "*.pdf") : new string[0];
+
             var receipt = NewReceipt();
-            using (var page = Render(receipt))
+            receipt.PrinterName = "ReceiptPDF";
+            receipt.Print();
+
+            // The job is the new PDF with the receipt's text (other tests print to the same folder).
+            string pdf = null, text = null;
+            for (var until = DateTime.Now.AddSeconds(30); pdf == null && DateTime.Now < until; Thread.Sleep(250))
+                foreach (var file in Directory.Exists(pdfDir) ? Directory.GetFiles(pdfDir, "*.pdf").Except(before) : new string[0])
+                {
+                    // (the PDF's text has the font's "ff" ligature)
+                    text = Run("pdftotext", "-layout \"" + file + "\" -").Replace("\ufb00", "ff");
+                    if (text.Contains("Kaffebaren AB")) { pdf = file; break; }
+                }
+            Assert.NotNull(pdf);
+            var lines = text.Split('\n').Select(l => Regex.Replace(l.Trim(), @"\s+", " ")).ToList();
+            Assert.Contains("KVITTO", lines);
+            Assert.Contains("Kaffebaren AB", lines);
+            Assert.Contains("Kaffe 32.50", lines);
+            Assert.Contains("Kanelbulle 25.00", lines);
+            Assert.Contains("Totalt 57.50", lines);
+            Assert.Contains("Kontant 57.50", lines);
+
+            var png = Path.Combine(Path.GetTempPath(), "receipt-" + Guid.NewGuid().ToString("N"));
+            Run("pdftoppm", "-r 203 -singlefile -png \"" + pdf + "\" \"" + png + "\"");
+            using (var page = new Bitmap(png + ".png"))
             {
-                page.Save("/tmp/receipt.png", ImageFormat.Png);
                 Assert.Equal("R0001700042", Read(page, BarcodeFormat.CODE_128));
                 Assert.Equal("R0001700042", Read(page, BarcodeFormat.QR_CODE));
             }
-
-            // Under Mono the text itself does not land where the code puts it (libgdiplus ignores
-            // the millimetre page unit in DrawString), so the lines are checked in the layout:
-            // the two articles and the payment each take one row of the same height.
-            float full = LaidOutHeight(receipt);
-            var noPayment = NewReceipt();
-            noPayment.Payments.Clear();
-            var noRows = NewReceipt();
-            noRows.Payments.Clear();
-            noRows.Articles.Clear();
-            float row = full - LaidOutHeight(noPayment);
-            Assert.True(row > 0);
-            Assert.Equal(3 * row, full - LaidOutHeight(noRows), 3);
         }
 
         [Fact]

@@ -1,17 +1,20 @@
 /* Stand-in for the text entry points of libgdiplus (Mono's System.Drawing back end) on a graphics whose page
  * unit is a physical one (millimetre, inch, point, document). libgdiplus 6.1 draws and measures text there as
- * if the page unit were pixels: text lands at the millimetre coordinates taken as pixels, at its 96-dpi size,
- * and a layout rectangle in millimetres clips it away. These wrappers draw and measure such text through the
- * same device mapping that libgdiplus does honour: page unit Pixel, the page-unit scale appended to the world
- * transform, and the font re-made in World units at its size in page units. Results then come back in page
- * units. Mono's "gdiplus" DllImport reaches this library through the dllmap in gdiplusfix.config (MONO_CONFIG);
- * it links against the real libgdiplus, so every other Gdip* call resolves there. */
+ * if the page unit were device units: text lands at the millimetre coordinates taken as pixels, at its 96-dpi
+ * size, and a layout rectangle in millimetres clips it away; an image drawn at a point takes its pixel count in
+ * millimetres. These wrappers draw and measure such text through what libgdiplus does honour, the world
+ * transform: page unit Pixel, the page unit moved into the world transform, and the font re-made in World
+ * units; results come back in page units. An image drawn at a point is drawn into the rectangle of its
+ * physical size. Mono's "gdiplus" DllImport reaches this library through the dllmap in gdiplusfix.config
+ * (MONO_CONFIG, written by stubs/build.sh); it links against the real libgdiplus, so every other Gdip* call
+ * resolves there. */
 #define _GNU_SOURCE
 #include <dlfcn.h>
 
 typedef int GpStatus;
 typedef struct { float X, Y, Width, Height; } RectF;
 enum { UnitWorld, UnitDisplay, UnitPixel, UnitPoint, UnitInch, UnitDocument, UnitMillimeter };
+enum { MatrixOrderPrepend, MatrixOrderAppend };
 
 GpStatus GdipGetPageUnit(void *g, int *unit);
 GpStatus GdipGetPageScale(void *g, float *scale);
@@ -35,6 +38,14 @@ GpStatus GdipGetImageHorizontalResolution(void *image, float *dpi);
 GpStatus GdipGetImageVerticalResolution(void *image, float *dpi);
 GpStatus GdipDrawImageRect(void *g, void *image, float x, float y, float width, float height);
 
+/* The real libgdiplus function of the name this library also exports. */
+static void *real(const char *name) {
+  static void *gdiplus;
+  if (!gdiplus) gdiplus = dlopen("libgdiplus.so.0", RTLD_NOW | RTLD_LOCAL);
+  return dlsym(gdiplus, name);
+}
+
+/* Inches in one page unit; 0 for the units that need no mending. */
 static float inches(int unit) {
   switch (unit) {
   case UnitPoint: return 1.0f / 72;
@@ -45,14 +56,45 @@ static float inches(int unit) {
   }
 }
 
-/* Switches g to pixels with the page unit moved into the world transform, so that a world unit of the text
- * call is one device pixel (*k of them to a page unit, as libgdiplus lays text out on whole units), and makes
- * *world the font at its size in those units; returns 0 (nothing changed) where the page unit is already
- * device or world units. */
+/* Printing: Mono draws a page on the PostScript graphics that libgdiplus hands out as the printer's HDC
+ * (GdipCreateFromHDC gives back that same graphics). Text there is laid out in the PostScript surface's own
+ * unit, the point, whatever resolution the graphics reports, and clipped to the layout rectangle in page unit
+ * Point. Those graphics are kept here while they live. */
+static void *printers[16];
+
+static int printer(void *g) {
+  for (int i = 0; i < 16; i++)
+    if (printers[i] == g) return 1;
+  return 0;
+}
+
+GpStatus GdipCreateFromHDC(void *hdc, void **g) {
+  static GpStatus (*create)(void *, void **);
+  if (!create) create = (GpStatus (*)(void *, void **))real("GdipCreateFromHDC");
+  GpStatus r = create(hdc, g);
+  if (r == 0 && *g == hdc && !printer(hdc))
+    for (int i = 0; i < 16; i++)
+      if (!printers[i]) { printers[i] = hdc; break; }
+  return r;
+}
+
+GpStatus GdipDeleteGraphics(void *g) {
+  static GpStatus (*delete)(void *);
+  if (!delete) delete = (GpStatus (*)(void *))real("GdipDeleteGraphics");
+  for (int i = 0; i < 16; i++)
+    if (printers[i] == g) printers[i] = 0;
+  return delete(g);
+}
+
+/* Switches g to the unit its text is laid out in (pixels; points on a printer) with the page unit moved into
+ * the world transform, so that a world unit of the text call is one such unit (*k of them to a page unit, as
+ * libgdiplus lays text out on whole units), and makes *world the font at its size in those units; returns 0
+ * (nothing changed) where the page unit is already device or world units. */
 static int enter(void *g, void *font, unsigned int *state, void **world, float *k) {
-  int pageUnit, fontUnit, style; float pageScale, dpiX, dpiY, size;
+  int pageUnit, fontUnit, style; float pageScale, dpiX = 72, dpiY = 72, size;
   if (GdipGetPageUnit(g, &pageUnit) || inches(pageUnit) == 0) return 0;
-  GdipGetPageScale(g, &pageScale); GdipGetDpiX(g, &dpiX); GdipGetDpiY(g, &dpiY);
+  GdipGetPageScale(g, &pageScale);
+  if (!printer(g)) { GdipGetDpiX(g, &dpiX); GdipGetDpiY(g, &dpiY); }
   GdipGetFontUnit(font, &fontUnit); GdipGetFontSize(font, &size); GdipGetFontStyle(font, &style);
   float page = inches(pageUnit) * pageScale;
   *k = dpiY * page;
@@ -64,16 +106,11 @@ static int enter(void *g, void *font, unsigned int *state, void **world, float *
   }
   GdipDeleteFontFamily(family);
   GdipSaveGraphics(g, state);
-  GdipSetPageUnit(g, UnitPixel);
+  GdipSetPageUnit(g, printer(g) ? UnitPoint : UnitPixel);
   GdipSetPageScale(g, 1.0f);
-  GdipScaleWorldTransform(g, 1 / *k, 1 / *k, 0 /* MatrixOrderPrepend */);
-  GdipScaleWorldTransform(g, dpiX * page, dpiY * page, 1 /* MatrixOrderAppend */);
+  GdipScaleWorldTransform(g, 1 / *k, 1 / *k, MatrixOrderPrepend);
+  GdipScaleWorldTransform(g, dpiX * page, dpiY * page, MatrixOrderAppend);
   return 1;
-}
-
-static RectF scaled(const RectF *r, float k) {
-  RectF s = { r->X * k, r->Y * k, r->Width * k, r->Height * k };
-  return s;
 }
 
 static void leave(void *g, unsigned int state, void *world) {
@@ -81,15 +118,14 @@ static void leave(void *g, unsigned int state, void *world) {
   GdipDeleteFont(world);
 }
 
+static RectF scaled(const RectF *r, float k) {
+  RectF s = { r->X * k, r->Y * k, r->Width * k, r->Height * k };
+  return s;
+}
+
 typedef GpStatus (*DrawString)(void *, const unsigned short *, int, void *, const RectF *, void *, void *);
 typedef GpStatus (*MeasureString)(void *, const unsigned short *, int, void *, const RectF *, void *, RectF *, int *,
                                   int *);
-
-static void *real(const char *name) {
-  static void *gdiplus;
-  if (!gdiplus) gdiplus = dlopen("libgdiplus.so.0", RTLD_NOW | RTLD_LOCAL);
-  return dlsym(gdiplus, name);
-}
 
 GpStatus GdipDrawString(void *g, const unsigned short *s, int len, void *font, const RectF *layout, void *format,
                         void *brush) {
@@ -117,16 +153,13 @@ GpStatus GdipMeasureString(void *g, const unsigned short *s, int len, void *font
   return r;
 }
 
-/* An image drawn at a point takes its physical size (pixels over its resolution); libgdiplus 6.1 takes its
- * pixel count in page units instead. */
 GpStatus GdipDrawImage(void *g, void *image, float x, float y) {
   int pageUnit; unsigned int width, height; float pageScale, dpiX, dpiY;
   if (!g || !image || GdipGetPageUnit(g, &pageUnit) || inches(pageUnit) == 0 || GdipGetImageWidth(image, &width) ||
       GdipGetImageHeight(image, &height) || GdipGetImageHorizontalResolution(image, &dpiX) ||
       GdipGetImageVerticalResolution(image, &dpiY) || dpiX <= 0 || dpiY <= 0) {
-    typedef GpStatus (*DrawImage)(void *, void *, float, float);
-    static DrawImage draw;
-    if (!draw) draw = (DrawImage)real("GdipDrawImage");
+    static GpStatus (*draw)(void *, void *, float, float);
+    if (!draw) draw = (GpStatus (*)(void *, void *, float, float))real("GdipDrawImage");
     return draw(g, image, x, y);
   }
   GdipGetPageScale(g, &pageScale);
