@@ -3,7 +3,7 @@
  * if the page unit were device units: text lands at the millimetre coordinates taken as pixels, at its 96-dpi
  * size, and a layout rectangle in millimetres clips it away; an image drawn at a point takes its pixel count in
  * millimetres. These wrappers draw and measure such text through what libgdiplus does honour, the world
- * transform: page unit Pixel, the page unit moved into the world transform, and the font re-made in World
+ * transform: page unit Pixel (Point on a printer), the page unit moved into the world transform, the font in World
  * units; results come back in page units. An image drawn at a point is drawn into the rectangle of its
  * physical size. Mono's "gdiplus" DllImport reaches this library through the dllmap in gdiplusfix.config
  * (MONO_CONFIG, written by stubs/build.sh); it links against the real libgdiplus, so every other Gdip* call
