@@ -1,0 +1,234 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using CashGuardDevice;
+using Dradario.Isupos.Client.Base;
+using Dradario.Isupos.Client.Base.Data.Article;
+using Dradario.Isupos.Client.Base.Data.Receipt;
+using Dradario.Isupos.Client.Base.Modules;
+using Dradario.Isupos.Client.Base.Modules.BabsCreditCardPayment;
+using FenviFen.LicenseHandler;
+using Stubs;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Cash and card payments through part 007's Cashier.CloseReceipt behind the start gates: the
+    /// Cashier on a fresh datastore (as CashierCoreTests), one payment module switched on by its
+    /// setting and pointed at its stand-in on this machine. Articles: coffee 25.00 and a cake at
+    /// 99.13, the amount the card stand-ins decline (ending in 13 öre).
+    /// </summary>
+    [Collection("Cashier")]
+    public class CardPaymentsTests : IDisposable
+    {
+        private readonly string dir;
+        private readonly List<string> messages = new List<string>();
+
+        public CardPaymentsTests()
+        {
+            dir = Path.Combine(Path.GetTempPath(), "cards-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            Type type = Type.GetType("Fentelor.DbManager.Datastore, Fentelor.DbManager", true);
+            Cashier.DS = (Datastore)Activator.CreateInstance(type, dir);
+            Cashier.ConnectToDatabase();
+            Cashier.CommonAppDataPath = dir;
+            Cashier.LIC = new ISULicense("", "5566778899");
+            typeof(Main).GetMethod("PresetSettings", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            typeof(Main).GetMethod("PresetAccountSettings", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            Cashier.SetSetting("CompanyOrgNr", "5566778899");
+            Cashier.SetSetting("CashierNumber", "1");
+            Cashier.SetVatAndAccounts();
+            ReceiptEntry.RoundingType = LocaleManager.RoundingType;
+            Cashier.CB = new Dradario.Isupos.Client.ControlBox.NoneControlBox();
+            Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", GroupName = "Fika", NetPrice = 25.00M, Vat = 12M });
+            Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "2002", Name = "Tårta", GroupName = "Fika", NetPrice = 99.13M, Vat = 12M });
+            Cashier.Login("1", "1");
+        }
+
+        public void Dispose()
+        {
+            Cashier.CashGuard = null;
+            Cashier.DS.CurrentUser = null;
+            Cashier.DisconnectFromDatabase();
+            try { Directory.Delete(dir, true); } catch (IOException) { }
+        }
+
+        private static readonly MethodInfo closeReceipt = typeof(Cashier).GetMethod("CloseReceipt", BindingFlags.NonPublic | BindingFlags.Static);
+        private static readonly FieldInfo messageText = typeof(MessageBox).GetNestedType("MessageBoxForm", BindingFlags.NonPublic)?.GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+
+        /// <summary>
+        /// A new receipt with one article (a returned one for a refund) paid by the given kind.
+        /// </summary>
+        private static ReceiptEntry Receipt(string article, bool isReturn, Action<ReceiptEntry, decimal> pay)
+        {
+            Cashier.NewReceipt();
+            Cashier.AddArticleToCurrentReceipt(article, 1M, isReturn);
+            ReceiptEntry receipt = Cashier.GetCurrentReceipt();
+            pay(receipt, receipt.TotalNetPrice);
+            return receipt;
+        }
+
+        private static ReceiptEntry Card(string article, bool isReturn = false) =>
+            Receipt(article, isReturn, (r, total) => r.PaymentCreditCardAmount = total);
+
+        /// <summary>
+        /// Cashier.CloseReceipt as the sale view calls it. The message boxes it shows are read and
+        /// closed, as a cashier would, by a timer of this thread (a modal box runs its messages).
+        /// </summary>
+        private void Close(bool isReturn = false)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                {
+                    messages.Add((string)messageText.GetValue(box));
+                    box.Close();
+                }
+            };
+            timer.Start();
+            try
+            {
+                var task = (Task)closeReceipt.Invoke(null, new object[] { isReturn });
+                while (!task.IsCompleted)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(20);
+                }
+                task.GetAwaiter().GetResult();
+            }
+            finally
+            {
+                timer.Stop();
+                timer.Dispose();
+            }
+        }
+
+        /// <summary>The receipt was stored (and a new one started); its terminal text as one string.</summary>
+        private static string Completed(ReceiptEntry receipt)
+        {
+            Assert.True(receipt.ReceiptNumber > 0, "receipt not completed");
+            Assert.NotSame(receipt, Cashier.GetCurrentReceipt());
+            ReceiptEntry stored = Cashier.GetReceipt(receipt.ReceiptNumber);
+            Assert.Equal(receipt.TotalNetPrice, stored.TotalNetPrice);
+            return string.Join("\n", (stored.CardReciptContent ?? receipt.CardReciptContent ?? new List<Dradario.Isupos.Client.ReceiptPrinting.CardZReportEntry>())
+                .Select(r => r.Field + r.Data));
+        }
+
+        /// <summary>The receipt is still the open one and its card share is cleared.</summary>
+        private static void StillOpen(ReceiptEntry receipt)
+        {
+            Assert.Same(receipt, Cashier.GetCurrentReceipt());
+            Assert.Equal(0, receipt.ReceiptNumber);
+            Assert.Equal(0M, receipt.PaymentCreditCardAmount);
+        }
+
+        private const int RTLD_NOW = 2, RTLD_GLOBAL = 0x100;
+
+        [DllImport("libdl.so.2")]
+        private static extern IntPtr dlopen(string file, int mode);
+
+        [Fact]
+        public void CashWithTheCashMachineGivesChangeRefusesWithoutMeansAndPaysBackARefund()
+        {
+            string folder = Path.GetDirectoryName(new Uri(typeof(CardPaymentsTests).Assembly.CodeBase).LocalPath);
+            Assert.NotEqual(IntPtr.Zero, dlopen(Path.Combine(folder, "libcglogics.so"), RTLD_NOW | RTLD_GLOBAL));
+            StandIn.Setup(0M);
+            Cashier.SetSetting("EnableCashGuard", true);
+            Cashier.SetSetting("CashGuardPort", "ttyS0");
+            Cashier.StartCashGuard();
+            Assert.True(Cashier.CashGuard.IsLoggedOn);
+
+            // No cash for change in the machine: the change of 25.00 cannot be paid out.
+            StandIn.Insert(50M);
+            ReceiptEntry receipt = Receipt("1001", false, (r, total) => r.PaymentCashAmount = 50M);
+            Close();
+            Assert.Same(receipt, Cashier.GetCurrentReceipt());
+            Assert.StartsWith("Det saknas medel i CashGuard för att kunna betala ut", messages.Single());
+
+            StandIn.Setup(500M);
+            StandIn.Insert(50M);
+            Close();
+            Completed(receipt);
+            Assert.Equal(0M, Cashier.CashGuard.InsertedAmount);
+            Assert.Equal(25M, Cashier.GetSetting<decimal>("__currentCash"));
+
+            // A refund: the machine pays the 25.00 back.
+            receipt = Receipt("1001", true, (r, total) => r.PaymentCashAmount = total);
+            Close(true);
+            Completed(receipt);
+            Assert.Equal(0M, Cashier.GetSetting<decimal>("__currentCash"));
+            Assert.Single(messages);
+        }
+
+        [Fact]
+        public void BabsApprovesWithTheTerminalsReceiptDeclinesWithItsMessageAndRefunds()
+        {
+            Cashier.SetSetting("BabsActive", true);
+            Cashier.SetSetting("BabsUseLan", true);
+            Cashier.SetSetting("BabsLanAddress", "127.0.0.1");
+            Cashier.SetSetting("BabsLanPort", 2000);
+            using (Cashier.CTerm = new BabsPaymentForm())
+            {
+                ReceiptEntry receipt = Card("1001");
+                Close();
+                string slip = Completed(receipt);
+                Assert.Contains("BELOPP 25.00", slip);
+                Assert.Contains("GODKÄND", slip);
+
+                receipt = Card("2002");
+                Close();
+                StillOpen(receipt);
+                Assert.Equal("Kortbetalning genomfördes ej", messages.Single());
+
+                receipt = Card("1001", true);
+                Close(true);
+                Assert.Contains("RETUR", Completed(receipt));
+                Cashier.CTerm.Cleanup();
+            }
+        }
+
+        [Fact]
+        public void WestIntApprovesWithTheTerminalsReceiptDeclinesAndRefunds()
+        {
+            using (var standIn = new WestIntTerminalStandIn())
+            {
+                Cashier.SetSetting("WestActive", true);
+                Cashier.SetSetting("WestTerminalIp", "127.0.0.1");
+                Cashier.SetSetting("WestTerminalPort", standIn.Port.ToString());
+                Cashier.SetSetting("WestPOIID", "POI1");
+                Cashier.SetSetting("WestTxnAddress", "txn.local");
+                Cashier.SetSetting("WestConfigAddress", "config.local");
+                Cashier.WestTerminal = new WestInt();
+                Cashier.WestTerminal.Connect();
+                for (int i = 0; i < 200 && Cashier.WestTerminal.OperationalStatus != OperationalStatusEnum.Ready; i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(50);
+                }
+
+                ReceiptEntry receipt = Card("1001");
+                Close();
+                string slip = Completed(receipt);
+                Assert.Contains("KÖP 25.00 SEK", slip);
+                Assert.Contains("GODKÄNT", slip);
+
+                receipt = Card("2002");
+                Close();
+                StillOpen(receipt);
+
+                receipt = Card("1001", true);
+                Close(true);
+                Assert.Contains("RETUR 25.00 SEK", Completed(receipt));
+                Cashier.WestTerminal.Disconnect();
+            }
+        }
+    }
+}
