@@ -47,9 +47,22 @@ namespace Tests
             Cashier.SetVatAndAccounts();
             ReceiptEntry.RoundingType = LocaleManager.RoundingType;
             Cashier.CB = new Dradario.Isupos.Client.ControlBox.NoneControlBox();
+            Cashier.CashDrawerWatchdog = new Dradario.Isupos.Client.Base.Modules.DrawerWatchdog.DrawerHandler();
             Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", GroupName = "Fika", NetPrice = 25.00M, Vat = 12M });
             Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "2002", Name = "Tårta", GroupName = "Fika", NetPrice = 99.13M, Vat = 12M });
             Cashier.Login("1", "1");
+            ReceiptPrinterIsACupsQueue();
+        }
+
+        /// <summary>The receipt printer is the CUPS-PDF queue ReceiptPDF (stubs/cups-pdf-printer.sh).</summary>
+        private static void ReceiptPrinterIsACupsQueue()
+        {
+            var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!File.Exists(Path.Combine(root.FullName, "stubs", "cups-pdf-printer.sh")))
+                root = root.Parent;
+            var p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("bash", Path.Combine(root.FullName, "stubs", "cups-pdf-printer.sh") + " ReceiptPDF") { UseShellExecute = false });
+            p.WaitForExit();
+            Cashier.ReceiptPrinter.Name1 = "ReceiptPDF";
         }
 
         public void Dispose()
