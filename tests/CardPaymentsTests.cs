@@ -92,29 +92,32 @@ namespace Tests
             Receipt(article, isReturn, (r, total) => r.PaymentCreditCardAmount = total);
 
         /// <summary>
-        /// Cashier.CloseReceipt as the sale view calls it. The message boxes it shows are read and
-        /// closed, as a cashier would, by a timer of this thread (a modal box runs its messages).
+        /// Cashier.CloseReceipt as the sale view calls it, then the window messages until this
+        /// thread's windows are gone (and <paramref name="until"/> holds). The message boxes shown
+        /// meanwhile, here or on a terminal library's window thread, are read and closed, as a
+        /// cashier would, by a timer of this thread (a modal box runs its messages).
         /// </summary>
-        private void Close(bool isReturn = false)
+        private void Close(bool isReturn = false, Action cashier = null, Func<bool> until = null)
         {
             var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            var closed = new HashSet<Form>();
             timer.Tick += (s, e) =>
             {
-                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                cashier?.Invoke();
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible && closed.Add(f)).ToList())
                 {
                     messages.Add((string)messageText.GetValue(box));
-                    box.Close();
+                    if (box.InvokeRequired)
+                        box.BeginInvoke(new MethodInvoker(box.Close));
+                    else
+                        box.Close();
                 }
             };
             timer.Start();
             try
             {
                 var task = (Task)closeReceipt.Invoke(null, new object[] { isReturn });
-                while (!task.IsCompleted)
-                {
-                    Application.DoEvents();
-                    Thread.Sleep(20);
-                }
+                WaitFor(() => task.IsCompleted && !OwnForms().Any(f => f.Visible) && (until == null || until()));
                 task.GetAwaiter().GetResult();
             }
             finally
@@ -123,6 +126,9 @@ namespace Tests
                 timer.Dispose();
             }
         }
+
+        /// <summary>The open windows of this thread (tests of other collections may have theirs).</summary>
+        private static IEnumerable<Form> OwnForms() => Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired);
 
         /// <summary>The receipt was stored (and a new one started); its terminal text as one string.</summary>
         private static string Completed(ReceiptEntry receipt)
@@ -142,6 +148,20 @@ namespace Tests
             Assert.Equal(0, receipt.ReceiptNumber);
             Assert.Equal(0M, receipt.PaymentCreditCardAmount);
         }
+
+        /// <summary>Runs the window messages until the condition holds (20 s at most).</summary>
+        private static void WaitFor(Func<bool> condition)
+        {
+            for (int i = 0; i < 400 && !condition(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+            Assert.True(condition(), "still waiting");
+        }
+
+        private static T Field<T>(object module, string name) =>
+            (T)module.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(module);
 
         private const int RTLD_NOW = 2, RTLD_GLOBAL = 0x100;
 
@@ -164,7 +184,7 @@ namespace Tests
             ReceiptEntry receipt = Receipt("1001", false, (r, total) => r.PaymentCashAmount = 50M);
             Close();
             Assert.Same(receipt, Cashier.GetCurrentReceipt());
-            Assert.StartsWith("Det saknas medel i CashGuard för att kunna betala ut", messages.Single());
+            Assert.StartsWith("Det saknas medel i CashGuard för att kunna betala ut", Assert.Single(messages));
 
             StandIn.Setup(500M);
             StandIn.Insert(50M);
@@ -199,7 +219,7 @@ namespace Tests
                 receipt = Card("2002");
                 Close();
                 StillOpen(receipt);
-                Assert.Equal("Kortbetalning genomfördes ej", messages.Single());
+                Assert.Equal(new[] { "Kortbetalning genomfördes ej" }, messages);
 
                 receipt = Card("1001", true);
                 Close(true);
@@ -242,6 +262,150 @@ namespace Tests
                 Assert.Contains("RETUR 25.00 SEK", Completed(receipt));
                 Cashier.WestTerminal.Disconnect();
             }
+        }
+    
+        [Fact]
+        public void PayPointApprovesWithTheTerminalsReceiptDeclinesAndRefunds()
+        {
+            Environment.SetEnvironmentVariable("PAYPOINT_DRIVER", typeof(PayPointTerminal.Terminal).AssemblyQualifiedName);
+            PayPointTerminal.Terminal.DeclineFrom = 5000;
+            try
+            {
+                Cashier.SetSetting("PaypointActive", true);
+                Cashier.SetSetting("PaypointPort", "COM1");
+                Cashier.SetSetting("PaypointBAX", "4455667");
+                Cashier.PaypointTerminal = new PayPoint();
+                bool connected = false;
+                Field<Dradario.Bribera.PaypointIntegration.PaypointIntegration>(Cashier.PaypointTerminal, "terminal").Connected += (s, e) => connected = true;
+                Cashier.PaypointTerminal.Connect();
+                WaitFor(() => connected);
+
+                ReceiptEntry receipt = Card("1001");
+                Close();
+                Assert.Contains("25.00", Completed(receipt));
+
+                // The terminal's window tells of the decline on its own thread.
+                receipt = Card("2002");
+                Close(until: () => messages.Count > 0);
+                StillOpen(receipt);
+                Assert.Equal(new[] { "Nekad" }, messages);
+
+                receipt = Card("1001", true);
+                Close(true);
+                Assert.Contains("25.00", Completed(receipt));
+                Assert.Single(messages);
+                Cashier.PaypointTerminal.Disconnect();
+            }
+            finally
+            {
+                PayPointTerminal.Terminal.DeclineFrom = null;
+            }
+        }
+
+        [Fact]
+        public void PayworksApprovesWithTheTerminalsReceiptDeclinesAndRefundsWithThePin()
+        {
+            using (var server = PayworksPayServer.PayServerStandIn.Start("13"))
+            {
+                Cashier.SetSetting("PayworksActive", true);
+                Cashier.SetSetting("PayworksServerHost", server.Host);
+                Cashier.SetSetting("PayworksServerPort", server.Port);
+                Cashier.SetSetting("PayworksCardReaderID", "READER01");
+                Cashier.SetSetting("PayworksTestEnvironment", true);
+                Cashier.SetSetting("PayworksMerchantID", "M-1");
+                Cashier.SetSetting("PayworksMerchantKey", "K-1");
+                Cashier.SetSetting("PayworksRefundPin", "4321");
+                Cashier.SetSetting("PayworksAutoBindTerminal", false);
+                Dradario.Isupos.PayworksLib.Terminal.SetCurrency("SEK");
+                Cashier.PayworksTerminal = new PayworksTerminal();
+                Cashier.PayworksTerminal.Connect();
+
+                ReceiptEntry receipt = Card("1001");
+                Close();
+                string slip = Completed(receipt);
+                Assert.Contains("25.00", slip);
+                Assert.Contains("GODKÄND", slip);
+
+                receipt = Card("2002");
+                Close();
+                StillOpen(receipt);
+
+                // The cashier types the refund PIN into the terminal's window.
+                receipt = Card("1001", true);
+                Close(true, () =>
+                {
+                    var form = OwnForms().FirstOrDefault(f => f.Name == "PayworksTransactionForm" && f.Visible);
+                    var pin = form?.Controls.Find("_refundPin", true).FirstOrDefault();
+                    if (pin != null && pin.Visible && pin.Text == "")
+                    {
+                        pin.Text = "4321";
+                        ((Button)form.Controls.Find("_pinOk", true)[0]).PerformClick();
+                    }
+                });
+                Assert.Contains("GODKÄND", Completed(receipt));
+                Assert.Empty(messages);
+                Cashier.PayworksTerminal.Disconnect();
+            }
+        }
+
+        [Fact]
+        public void BelrirexApprovesWithTheTerminalsReceiptDeclinesAndRefunds()
+        {
+            using (var standIn = new BelrirexTerminalStandIn())
+            {
+                Cashier.SetSetting("BelrirexActive", true);
+                Cashier.SetSetting("BelrirexUseSerial", false);
+                Cashier.SetSetting("BelrirexIP", "127.0.0.1");
+                Cashier.SetSetting("BelrirexPort", standIn.Port);
+                Cashier.BelrirexTerminal = new BelrirexTerminal();
+                Cashier.BelrirexTerminal.Connect();
+
+                ReceiptEntry receipt = Card("1001");
+                Close();
+                Assert.Contains("TRANSAKTION GENOMFÖRD", Completed(receipt));
+                Assert.Equal("KÖP GODKÄNT", receipt.CardMisc1);
+                Assert.Equal("25.00", receipt.CardMisc3);
+
+                receipt = Card("2002");
+                Close();
+                StillOpen(receipt);
+
+                receipt = Card("1001", true);
+                Close(true);
+                Assert.Contains("TRANSAKTION GENOMFÖRD", Completed(receipt));
+                Assert.Equal("RETUR GODKÄND", receipt.CardMisc1);
+                Assert.Empty(messages);
+                Cashier.BelrirexTerminal.Disconnect();
+            }
+        }
+
+        [Fact]
+        public void BaxiApprovesDeclinesAndRefunds()
+        {
+            BBS.BAXI.StandInTerminal.DeclineAmountsEndingIn = "13";
+            Cashier.SetSetting("BaxiActive", true);
+            Cashier.SetSetting("BaxiConnectionType", 1);
+            Cashier.SetSetting("PosSerialNumber", "ISU3-12-34");
+            Cashier.BootstrapMajorVersion = "3";
+            Cashier.BaxiTerminal = new BaxiTerminal();
+            Cashier.BaxiTerminal.Connect();
+            WaitFor(() => Field<bool>(Cashier.BaxiTerminal, "TerminalReady"));
+
+            ReceiptEntry receipt = Card("1001");
+            Close();
+            Completed(receipt);
+
+            WaitFor(() => Field<bool>(Cashier.BaxiTerminal, "TerminalReady"));
+            receipt = Card("2002");
+            Close();
+            StillOpen(receipt);
+
+            WaitFor(() => Field<bool>(Cashier.BaxiTerminal, "TerminalReady"));
+            receipt = Card("1001", true);
+            Close(true);
+            Completed(receipt);
+            Assert.Empty(messages);
+            Cashier.BaxiTerminal.Disconnect();
         }
     }
 }
