@@ -2,9 +2,11 @@ using System;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Dradario.Isupos.Client.Base;
 using Dradario.Isupos.Client.Base.Data.Article;
+using TeldeLorControlUnit;
 using Xunit;
 
 namespace Tests
@@ -79,24 +81,47 @@ namespace Tests
         }
 
         [Fact]
-        public void ConsoleTillRingsUpAfterLoginAndClosingNeedsAReceiptPrinter()
+        public void ConsoleTillCompletesAReceiptOfTwoArticlesThatTheDatastoreThenHolds()
         {
-            Main main = MainOn(() =>
+            Process.Start("bash", Path.Combine(FindRoot(), "stubs", "cups-pdf-printer.sh") + " BootstrapPDF").WaitForExit();
+            using (var unit = new ControlUnitStandIn("pos", "secret"))
             {
-                Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", NetPrice = 25M, Vat = 0.12M });
-                Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1002", Name = "Bulle", NetPrice = 15M, Vat = 0.12M });
-            });
+                unit.Start();
+                Main main = MainOn(() =>
+                {
+                    Cashier.SetSetting("CompanyOrgNr", "556000-1234");
+                    Cashier.SetSetting("CleanCashConnectionString", unit.ConnectionString);
+                    Cashier.SetSetting("ReceiptPrinterName", "BootstrapPDF");
+                    Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", NetPrice = 25M, Vat = 0.12M });
+                    Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1002", Name = "Bulle", NetPrice = 15M, Vat = 0.12M });
+                });
 
-            string output = Run(main.StartCLI, "add 1001\nlogin svc_superuser\nadd 1001\nadd 1002\nadd 4711\npay cash 40\ncomplete\nquit\n");
+                string output = Run(main.StartCLI, "add 1001\nlogin svc_superuser\nadd 1001\nadd 1002\nadd 4711\npay cash 50\ncomplete\nquit\n");
 
-            Assert.Contains("Log in first", output);
-            Assert.Contains("Logged in as svc_superuser", output);
-            Assert.Contains("Total 40.00", output);
-            Assert.Contains("Unknown article 4711", output);
-            Assert.Contains("Left to pay 0.00, change 0.00", output);
-            // A fresh till has no receipt printer set up: the close stops with the code's own
-            // message and the receipt stays open.
-            Assert.Contains("Error: Ingen kontakt med kvittoskrivaren!", output);
+                Assert.Contains("Log in first", output);
+                Assert.Contains("Unknown article 4711", output);
+                Assert.Contains("Left to pay 0.00, change 10.00", output);
+                Assert.Matches("Receipt 1 completed, control code [0-9A-F]{40}", output);
+                Cashier.ConnectToDatabase();
+                try
+                {
+                    var receipt = Cashier.DS.ReceiptDatastore.GetReceiptEntry(1, "");
+                    Assert.Equal(new[] { "1001", "1002" }, receipt.Articles.Select(a => a.ArticleNumber));
+                    Assert.Equal(40M, receipt.TotalNetPrice);
+                }
+                finally
+                {
+                    Cashier.DisconnectFromDatabase();
+                }
+            }
+        }
+
+        private static string FindRoot()
+        {
+            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!File.Exists(Path.Combine(dir.FullName, "stubs", "cups-pdf-printer.sh")))
+                dir = dir.Parent;
+            return dir.FullName;
         }
     }
 }

@@ -68,6 +68,10 @@ namespace Dradario.Isupos.Client.Base
     public void StartCLI()
     {
         Initialize();
+        Cashier.ConnectToDatabase();
+        PresetSettings();
+        Cashier.LIC = new ISULicense((string) Cashier.GetSetting("LicenseKey"), this.GetCompanyOrgNumber());
+        Cashier.CB = this._controlBox = this.CreateAndInitControlBox();
         var cash = new CashCLI();
         cash.Start();
     }
