@@ -83,7 +83,7 @@ namespace Tests
         [Fact]
         public void ConsoleTillCompletesAReceiptOfTwoArticlesThatTheDatastoreThenHolds()
         {
-            Process.Start("bash", Path.Combine(FindRoot(), "stubs", "cups-pdf-printer.sh") + " BootstrapPDF").WaitForExit();
+            Process.Start(new ProcessStartInfo("bash", Path.Combine(FindRoot(), "stubs", "cups-pdf-printer.sh") + " ReceiptPDF") { UseShellExecute = false }).WaitForExit();
             using (var unit = new ControlUnitStandIn("pos", "secret"))
             {
                 unit.Start();
@@ -91,7 +91,7 @@ namespace Tests
                 {
                     Cashier.SetSetting("CompanyOrgNr", "556000-1234");
                     Cashier.SetSetting("CleanCashConnectionString", unit.ConnectionString);
-                    Cashier.SetSetting("ReceiptPrinterName", "BootstrapPDF");
+                    Cashier.SetSetting("ReceiptPrinterName", "ReceiptPDF");
                     Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", NetPrice = 25M, Vat = 0.12M });
                     Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1002", Name = "Bulle", NetPrice = 15M, Vat = 0.12M });
                 });
