@@ -92,8 +92,8 @@ namespace Tests
                     Cashier.SetSetting("CompanyOrgNr", "556000-1234");
                     Cashier.SetSetting("CleanCashConnectionString", unit.ConnectionString);
                     Cashier.SetSetting("ReceiptPrinterName", "ReceiptPDF");
-                    Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", NetPrice = 25M, Vat = 0.12M });
-                    Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1002", Name = "Bulle", NetPrice = 15M, Vat = 0.12M });
+                    Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", NetPrice = 25M, Vat = 25M });
+                    Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1002", Name = "Bulle", NetPrice = 15M, Vat = 25M });
                 });
 
                 string output = Run(main.StartCLI, "add 1001\nlogin svc_superuser\nadd 1001\nadd 1002\nadd 4711\npay cash 50\ncomplete\nquit\n");

@@ -70,6 +70,8 @@ namespace Dradario.Isupos.Client.Base
         Initialize();
         Cashier.ConnectToDatabase();
         PresetSettings();
+        Dradario.Isupos.Client.Base.Data.Receipt.ReceiptEntry.RoundingType = LocaleManager.RoundingType;
+        Main.PresetAccountSettings();
         Cashier.LIC = new ISULicense((string) Cashier.GetSetting("LicenseKey"), this.GetCompanyOrgNumber());
         Cashier.CB = this._controlBox = this.CreateAndInitControlBox();
         var cash = new CashCLI();

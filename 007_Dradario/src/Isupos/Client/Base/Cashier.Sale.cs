@@ -294,15 +294,19 @@ namespace Dradario.Isupos.Client.Base
             r.Fields.Add("Exchange", receipt.Exchange);
         }
 
-        /// <summary>VAT per rate: the VAT, and the sums with and without it.</summary>
+        /// <summary>
+        /// VAT per rate: the VAT, and the sums with and without it. The VAT comes from the receipt's
+        /// rate table, which is stored with it (the rows' own VAT is not, so a stored receipt's
+        /// TotalVatForVat reads 0).
+        /// </summary>
         private static void AddVatSummaryFields(ReceiptDocument r, ReceiptEntry receipt)
         {
             r.VatSummary = receipt.TotalVAT.Keys.Select(vat => new ReceiptDocument.VatSummaryField
             {
                 Vat = vat,
-                VatSum = receipt.TotalVatForVat(vat),
+                VatSum = receipt.TotalVAT[vat],
                 SumIncVat = receipt.TotalAmountIncVatForVat(vat),
-                SumExVat = receipt.TotalAmountIncVatForVat(vat) - receipt.TotalVatForVat(vat)
+                SumExVat = receipt.TotalAmountIncVatForVat(vat) - receipt.TotalVAT[vat]
             }).ToList();
         }
 
