@@ -67,6 +67,17 @@ namespace Tests
 
         public void Dispose()
         {
+            // A terminal library's window thread may still bring up a box after its test ends.
+            for (int i = 0, quiet = 0; i < 100 && quiet < 10; i++, quiet++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(50);
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToList())
+                {
+                    quiet = 0;
+                    box.BeginInvoke(new MethodInvoker(box.Close));
+                }
+            }
             Cashier.CashGuard = null;
             Cashier.DS.CurrentUser = null;
             Cashier.DisconnectFromDatabase();
