@@ -1,7 +1,7 @@
 // Stand-in for the central server's Swish routes (the server holds the Swish certificate and talks
 // to Swish for the till): keeps the payments and refunds it is sent, answers each status poll
 // (first Created, then Paid, or Declined when the amount ends in 13 öre; a refund goes Validated,
-// then Paid), and cancels only payments it holds. Calls without an Authorization header get 401.
+// then Paid), and cancels only payments it holds. A QR payment is answered with its code as a PNG. Calls without an Authorization header get 401.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -39,7 +39,7 @@ namespace StandIns
                     _entries[tag] = new Entry { Request = req, Refund = rest == "refund" };
                     var result = new JObject { ["CashierTag"] = tag, ["Success"] = true, ["ErrorCode"] = 0 };
                     if (rest == "qrcodepayment")
-                        result["QRCode"] = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("swish:" + tag));
+                        result["QRCode"] = Picture("swish:" + tag);
                     return (200, Paged(result));
                 }
                 if (method == "POST" && rest == "cancel")
@@ -80,6 +80,20 @@ namespace StandIns
                 }
                 return (404, "");
             });
+        }
+
+        /// <summary>The code the till shows, as Swish sends it: a Base64 PNG (here a picture of the text).</summary>
+        private static string Picture(string text)
+        {
+            using (var bitmap = new System.Drawing.Bitmap(200, 200))
+            using (var g = System.Drawing.Graphics.FromImage(bitmap))
+            using (var png = new System.IO.MemoryStream())
+            {
+                g.Clear(System.Drawing.Color.White);
+                g.DrawString(text, System.Drawing.SystemFonts.DefaultFont, System.Drawing.Brushes.Black, new System.Drawing.RectangleF(0, 0, 200, 200));
+                bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+                return Convert.ToBase64String(png.ToArray());
+            }
         }
 
         private static string Paged(JObject item, string info = null) => new JObject

@@ -1,6 +1,7 @@
 // Stand-in for the central server's Vipps routes: keeps the payments it is sent (a start whose
 // amount ends in 13 öre is refused with 400), answers details with a transaction log (Initiate,
-// then Reserve on the next look-up), captures and cancels only payments it holds.
+// then Reserve on the next look-up), captures and cancels only payments it holds, and refunds only
+// what it captured.
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
@@ -52,7 +53,7 @@ namespace StandIns
                         {
                             ["success"] = true, ["errorCode"] = 0, ["cashierTag"] = parts[0],
                             ["paymentReference"] = payment.Request["PaymentReference"],
-                            ["status"] = last == "Capture" ? "CAPTURE" : last == "Cancel" ? "CANCEL" : last == "Reserve" ? "RESERVE" : "INITIATE",
+                            ["status"] = last == "Capture" ? "CAPTURE" : last == "Refund" ? "REFUND" : last == "Cancel" ? "CANCEL" : last == "Reserve" ? "RESERVE" : "INITIATE",
                             ["currency"] = payment.Request["Currency"], ["vippsOrderId"] = "vo-" + parts[0],
                             ["transactionLogHistory"] = payment.Log
                         }.ToString());
@@ -67,6 +68,18 @@ namespace StandIns
                         {
                             ["success"] = true, ["errorCode"] = 0, ["cashierTag"] = parts[0], ["paymentReference"] = payment.Request["PaymentReference"],
                             ["transactionSummary"] = new JObject { ["capturedAmount"] = payment.Captured, ["refundedAmount"] = 0, ["remainingAmountToCapture"] = (decimal)payment.Request["Amount"] - payment.Captured, ["remainingAmountToRefund"] = payment.Captured }
+                        }.ToString());
+                    }
+                    if (method == "POST" && parts[1] == "refund")
+                    {
+                        decimal amount = (decimal)JObject.Parse(body)["Amount"];
+                        if (amount > payment.Captured) return (400, new JObject { ["message"] = "Mer än draget" }.ToString());
+                        payment.Captured -= amount;
+                        payment.Log.Add(Op(payment, "Refund"));
+                        return (200, new JObject
+                        {
+                            ["success"] = true, ["errorCode"] = 0, ["cashierTag"] = parts[0], ["status"] = "Success",
+                            ["transactionSummary"] = new JObject { ["capturedAmount"] = payment.Captured + amount, ["refundedAmount"] = amount, ["remainingAmountToCapture"] = 0, ["remainingAmountToRefund"] = payment.Captured }
                         }.ToString());
                     }
                     if (method == "POST" && parts[1] == "cancel")
