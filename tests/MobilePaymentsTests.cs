@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Security;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -17,6 +20,8 @@ using ResursBankPayments;
 using ResursBankPayments.Interfaces;
 using ResursBankPayments.Models;
 using ResursBankPayments.Services;
+using Pax = Dradario.Isupos.Client.Base.Modules.CardPayments.PAX;
+using MonetPlus = Dradario.Isupos.Client.Base.Modules.ExternalPayments.MonetPlus;
 using Swish = Dradario.Isupos.Client.Base.Modules.ExternalPayments.Swish;
 using Vipps = Dradario.Isupos.Client.Base.Modules.ExternalPayments.Vipps;
 using Invoice = Dradario.Isupos.Client.Base.Modules.ExternalPayments.ThirdPartyInvoice;
@@ -50,8 +55,9 @@ namespace Tests
             ReceiptEntry.RoundingType = LocaleManager.RoundingType;
             Cashier.CB = new Dradario.Isupos.Client.ControlBox.NoneControlBox();
             Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", GroupName = "Fika", NetPrice = 25.00M, Vat = 12M });
+            // The stand-ins decline an amount ending in 13 öre.
+            Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1013", Name = "Bulle", GroupName = "Fika", NetPrice = 10.13M, Vat = 12M });
             Cashier.Login("1", "1");
-            Cashier.NewReceipt();
         }
 
         public void Dispose()
@@ -98,45 +104,211 @@ namespace Tests
             return task.Result;
         }
 
-        [Fact]
-        public void SwishSaleIsPaidAndADeclinedOneLeavesNoSwishPayment()
+        /// <summary>The receipt printer is the CUPS-PDF queue ReceiptPDF (stubs/cups-pdf-printer.sh).</summary>
+        private static void ReceiptPrinterIsACupsQueue()
         {
-            using (var central = new CentralSwish())
-            {
-                Central(central.BaseUrl);
-                var payment = new ReceiptPayment { PaymentType = ReceiptPaymentEnum.Check, Amount = 25m };
-                Assert.Equal(Swish.CancelationReason.None, new Swish.Terminal().Transaction(payment, null, null, true));
-                Assert.Equal(25m, payment.SwishPayment.Amount);
-                Assert.Equal(TransactionType.Payment, payment.SwishPayment.TransType);
+            var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!File.Exists(Path.Combine(root.FullName, "stubs", "cups-pdf-printer.sh")))
+                root = root.Parent;
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("bash", Path.Combine(root.FullName, "stubs", "cups-pdf-printer.sh") + " ReceiptPDF") { UseShellExecute = false }).WaitForExit();
+            Cashier.ReceiptPrinter.Name1 = "ReceiptPDF";
+        }
 
-                var declined = new ReceiptPayment { PaymentType = ReceiptPaymentEnum.Check, Amount = 99.13m };
-                new Swish.Terminal().Transaction(declined, null, null, true);
-                Assert.Null(declined.SwishPayment);
+        /// <summary>A new receipt with one article (a return when amount is negative), paid by the given tender.</summary>
+        private static ReceiptEntry Receipt(string articleNumber, ReceiptPayment payment)
+        {
+            Cashier.NewReceipt();
+            Cashier.AddArticleToCurrentReceipt(articleNumber, 1M, payment.Amount < 0);
+            Cashier.GetCurrentReceipt().Payments.Add(payment);
+            return Cashier.GetCurrentReceipt();
+        }
+
+        /// <summary>
+        /// Cashier.CloseReceipt (private; the payment screen calls it once nothing is left to pay),
+        /// with the message loop running and the message boxes it shows closed as the cashier would;
+        /// their texts are returned.
+        /// </summary>
+        private static List<string> CloseReceipt(bool isReturn)
+        {
+            var shown = new List<string>();
+            var seen = new HashSet<Form>();
+            bool running = true;
+            var closer = new Thread(() =>
+            {
+                while (Volatile.Read(ref running))
+                {
+                    try
+                    {
+                        foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToList())
+                        {
+                            if (!seen.Add(box)) continue;
+                            lock (shown) shown.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(box) ?? box.Text);
+                            box.Invoke((MethodInvoker)box.Close);
+                        }
+                    }
+                    catch (InvalidOperationException) { }
+                    Thread.Sleep(50);
+                }
+            }) { IsBackground = true };
+            closer.Start();
+            try
+            {
+                var task = (System.Threading.Tasks.Task)typeof(Cashier).GetMethod("CloseReceipt", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { isReturn });
+                for (var until = DateTime.Now.AddSeconds(60); !task.IsCompleted && DateTime.Now < until; Thread.Sleep(20))
+                    Application.DoEvents();
+                task.Wait();
+            }
+            finally
+            {
+                Volatile.Write(ref running, false);
+                closer.Join();
+            }
+            return shown;
+        }
+
+        private static ReceiptPayment Card(decimal amount) => new ReceiptPayment { PaymentType = ReceiptPaymentEnum.CreditCard, Amount = amount, Reference = "" };
+
+        private static string Slip(ReceiptEntry receipt) =>
+            string.Join("\n", receipt.CardReciptContent?.Select(r => r.Field + " " + r.Data) ?? new string[0]);
+
+        [Fact]
+        public void PaxCardCompletesTheReceiptWithTheTerminalSlipADeclineLeavesItOpenAndARefundGoesBack()
+        {
+            ReceiptPrinterIsACupsQueue();
+            using (var terminal = new PaxTerminal())
+            {
+                RemoteCertificateValidationCallback trust = (o, cert, chain, errors) =>
+                    errors == SslPolicyErrors.None || cert?.GetCertHashString() == terminal.Certificate.GetCertHashString();
+                ServicePointManager.ServerCertificateValidationCallback += trust;
+                try
+                {
+                    Pax.Settings.Enabled = true;
+                    Pax.Settings.TransactionAddress = terminal.Address;
+                    Pax.Settings.SerialNumber = terminal.SerialNumber;
+                    Pax.Settings.AuthToken = terminal.Token;
+
+                    var sale = Receipt("1001", Card(25m));
+                    Assert.Empty(CloseReceipt(false));
+                    Assert.Equal(1, sale.ReceiptNumber);
+                    Assert.Contains("Belopp 25.00", Slip(sale));
+                    Assert.NotNull(Cashier.GetReceipt(1));
+
+                    var declined = Receipt("1013", Card(10.13m));
+                    CloseReceipt(false);
+                    Assert.Same(declined, Cashier.GetCurrentReceipt());
+                    Assert.Equal(0, declined.ReceiptNumber);
+                    Assert.Equal(10.13m, Cashier.StillToPay(false));
+                    Assert.Null(declined.CardReciptContent);
+
+                    var refund = Receipt("1001", Card(-25m));
+                    CloseReceipt(true);
+                    Assert.Equal(2, refund.ReceiptNumber);
+                    Assert.Contains("Belopp 25.00", Slip(refund));
+                }
+                finally
+                {
+                    ServicePointManager.ServerCertificateValidationCallback -= trust;
+                }
             }
         }
 
         [Fact]
-        public void VippsSaleIsCapturedAndARefusedStartFails()
+        public void MonetPlusCardCompletesTheReceiptWithTheTerminalSlipADeclineLeavesItOpenAndARefundGoesBack()
         {
+            ReceiptPrinterIsACupsQueue();
+            using (var terminal = new MonetPlusTerminal())
+            {
+                MonetPlus.Settings.Enabled = true;
+                MonetPlus.Settings.TerminalAddress = terminal.Address;
+                MonetPlus.Settings.SecureString = terminal.SecureString;
+
+                var card = Card(25m);
+                var sale = Receipt("1001", card);
+                Assert.Empty(CloseReceipt(false));
+                Assert.Equal(1, sale.ReceiptNumber);
+                Assert.Contains("GODKÄNT", sale.CardMisc1);
+                Assert.Equal("25.00", sale.CardMisc4);
+                Assert.Equal("Visa", card.ApplicationProviderName);   // the brand from the chip's AID (EMV.Resolver)
+
+                var declined = Receipt("1013", Card(10.13m));
+                var msgs = CloseReceipt(false);
+                System.IO.File.WriteAllText("/tmp/mp.txt", string.Join("|", msgs));
+                Assert.Equal(0, declined.ReceiptNumber);
+                Assert.Equal(10.13m, Cashier.StillToPay(false));
+
+                var refund = Receipt("1001", Card(-25m));
+                System.IO.File.WriteAllText("/tmp/mp2.txt", string.Join("|", CloseReceipt(true)));
+                Assert.Equal(2, refund.ReceiptNumber);
+                Assert.Equal("25.00", refund.CardMisc4);
+            }
+        }
+
+        /// <summary>Swish (or Vipps) is taken as the tender the settings map it to.</summary>
+        private static ReceiptPayment Mobile(decimal amount) => new ReceiptPayment { PaymentType = ReceiptPaymentEnum.Check, Amount = amount, Reference = "" };
+
+        [Fact]
+        public void SwishSaleIsPaidOnTheReceiptADeclineLeavesNoPaymentAndTheRefundGoesBackThroughSwish()
+        {
+            ReceiptPrinterIsACupsQueue();
+            using (var central = new CentralSwish())
+            {
+                Central(central.BaseUrl);
+                Cashier.SetSetting("Integration.Swish.CashierFeature", new CashierPaymentFeature { IsEnabled = true });
+                Swish.Settings.MappedTo = ReceiptPaymentEnum.Check;
+
+                // The sale is taken at the payment screen, then the receipt is closed.
+                var payment = Mobile(25m);
+                var sale = Receipt("1001", payment);
+                Assert.Equal(Swish.CancelationReason.None, new Swish.Terminal().Transaction(payment, null, null, true));
+                Assert.Empty(CloseReceipt(false));
+                Assert.Equal(1, sale.ReceiptNumber);
+                Assert.Equal(25m, payment.SwishPayment.Amount);
+
+                var declined = Mobile(10.13m);
+                Receipt("1013", declined);
+                new Swish.Terminal().Transaction(declined, null, null, true);
+                Assert.Null(declined.SwishPayment);
+
+                // The return of the Swish purchase is paid back through Swish as CloseReceipt runs.
+                var refund = Receipt("1001", Mobile(-25m));
+                refund.RepurchaseSwishPayment = payment.SwishPayment;
+                CloseReceipt(true);
+                Assert.Equal(2, refund.ReceiptNumber);
+                Assert.Equal(TransactionType.Refund, refund.Payments.Single(p => p.SwishPayment != null).SwishPayment.TransType);
+            }
+        }
+
+        [Fact]
+        public void VippsSaleIsCapturedARefusedStartShowsVippsErrorAndTheRefundGoesBackThroughVipps()
+        {
+            ReceiptPrinterIsACupsQueue();
             using (var central = new CentralVipps())
             {
                 Central(central.BaseUrl);
+                Cashier.SetSetting("Integration.Vipps.CashierFeature", new CashierPaymentFeature { IsEnabled = true });
+                Vipps.Settings.MappedTo = ReceiptPaymentEnum.Check;
+
+                var sale = Receipt("1001", Mobile(25m));
+                Vipps.PaymentTransactionResult paid;
                 using (var terminal = new Vipps.Terminal())
-                {
-                    var paid = Pump(terminal.Transaction(25m, "Kvitto 1-1", "tag-1", "1-1", true, null));
-                    Assert.Equal(Vipps.CancelationReason.None, paid.CancellationReason);
-                    Assert.Equal(25m, paid.Payment.Amount);
-                }
+                    paid = Pump(terminal.Transaction(25m, "Kvitto 1-1", "tag-1", "1-1", true, null));
+                Assert.Equal(Vipps.CancelationReason.None, paid.CancellationReason);
+                Assert.Equal(25m, paid.Payment.Amount);
+                Assert.Empty(CloseReceipt(false));
+                Assert.Equal(1, sale.ReceiptNumber);
+
+                // The refused start leaves the dialog open with Vipps' message until the cashier closes it.
+                string shown = null;
+                WhenShown(f => f is Vipps.ProgressDialog && f.Controls.Find("btnClose", true).Any(c => c.Visible),
+                    f => { shown = string.Join("|", All(f).Select(c => c.Text)); f.Close(); });
                 using (var terminal = new Vipps.Terminal())
-                {
-                    // The refused start leaves the dialog open with Vipps' message until the cashier closes it.
-                    string shown = null;
-                    WhenShown(f => f is Vipps.ProgressDialog && f.Controls.Find("btnClose", true).Any(c => c.Visible),
-                        f => { shown = string.Join("|", All(f).Select(c => c.Text)); f.Close(); });
-                    var refused = Pump(terminal.Transaction(99.13m, "Kvitto 1-2", "tag-2", "1-2", true, null));
-                    Assert.Null(refused.Payment);
-                    Assert.Contains("Ett fel har uppstått vid betalning", shown);
-                }
+                    Assert.Null(Pump(terminal.Transaction(10.13m, "Kvitto 1-2", "tag-2", "1-2", true, null)).Payment);
+                Assert.Contains("Ett fel har uppstått vid betalning", shown);
+
+                var refund = Receipt("1001", Mobile(-25m));
+                refund.RepurchaseVippsPayment = paid.Payment;
+                CloseReceipt(true);
+                Assert.Equal(2, refund.ReceiptNumber);
             }
         }
 

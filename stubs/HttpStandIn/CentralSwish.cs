@@ -71,6 +71,7 @@ namespace StandIns
                         ["Status"] = status,
                         ["SwishPayeeAlias"] = "1231181189",
                         ["SwishPayerAlias"] = e.Request["MobilePhoneNumber"] ?? "46700000000",
+                        ["OrderId"] = "order-" + tag,
                         ["SwishPaymentId"] = "sp-" + tag,
                         ["SwishPaymentReference"] = "ref-" + tag
                     };
