@@ -143,7 +143,12 @@ namespace Tests
                         {
                             if (!seen.Add(box)) continue;
                             lock (shown) shown.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(box) ?? box.Text);
-                            box.Invoke((MethodInvoker)box.Close);
+                            // A question (the terminal's "does the signature match?") is answered yes.
+                            box.Invoke((MethodInvoker)(() =>
+                            {
+                                Button yes = box.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Yes" || b.Text.Replace("&", "") == "Ja");
+                                if (yes != null) yes.PerformClick(); else box.Close();
+                            }));
                         }
                     }
                     catch (InvalidOperationException) { }
@@ -231,13 +236,12 @@ namespace Tests
                 Assert.Equal("Visa", card.ApplicationProviderName);   // the brand from the chip's AID (EMV.Resolver)
 
                 var declined = Receipt("1013", Card(10.13m));
-                var msgs = CloseReceipt(false);
-                System.IO.File.WriteAllText("/tmp/mp.txt", string.Join("|", msgs));
+                CloseReceipt(false);
                 Assert.Equal(0, declined.ReceiptNumber);
                 Assert.Equal(10.13m, Cashier.StillToPay(false));
 
                 var refund = Receipt("1001", Card(-25m));
-                System.IO.File.WriteAllText("/tmp/mp2.txt", string.Join("|", CloseReceipt(true)));
+                Assert.Equal(new[] { "Stämmer kundens signatur?" }, CloseReceipt(true));
                 Assert.Equal(2, refund.ReceiptNumber);
                 Assert.Equal("25.00", refund.CardMisc4);
             }
@@ -320,6 +324,7 @@ namespace Tests
                 Cashier.SetSetting("KlarnaServerAddress", api.Url);
                 Cashier.SetSetting("KlarnaMerchantID", "m1");
                 Cashier.SetSetting("KlarnaSharedSecret", "s");
+                Cashier.NewReceipt();
                 Cashier.AddArticleToCurrentReceipt("1001", 2M, false);
                 // As the sale view's Klarna key opens it (ISUSalesViewControl.AddOwnPayment).
                 using (var dialog = new KlarnaRequestDialog { KlarnaAmount = 50m, ReceiptNumber = "1-1" })
