@@ -23,6 +23,8 @@ using ResursBankPayments.Services;
 using Pax = Dradario.Isupos.Client.Base.Modules.CardPayments.PAX;
 using MonetPlus = Dradario.Isupos.Client.Base.Modules.ExternalPayments.MonetPlus;
 using Swish = Dradario.Isupos.Client.Base.Modules.ExternalPayments.Swish;
+using Bnpl = Dradario.Isupos.Client.Base.Modules.ExternalPayments.SoldatixBnpl;
+using Dradario.Isupos.Client.Base.Data.WebAPI.AggregatedOrders;
 using Vipps = Dradario.Isupos.Client.Base.Modules.ExternalPayments.Vipps;
 using Invoice = Dradario.Isupos.Client.Base.Modules.ExternalPayments.ThirdPartyInvoice;
 
@@ -313,6 +315,29 @@ namespace Tests
                 refund.RepurchaseVippsPayment = paid.Payment;
                 CloseReceipt(true);
                 Assert.Equal(2, refund.ReceiptNumber);
+            }
+        }
+
+        [Fact]
+        public void SoldatixPayLaterIsBookedForTheParkedOrderAndARefusedCreditFails()
+        {
+            using (var central = new CentralSoldatixBnpl())
+            {
+                Central(central.BaseUrl);
+                Bnpl.TerminalPaymentTransaction.PollInterval = TimeSpan.FromMilliseconds(50);
+
+                using (var terminal = new Bnpl.Terminal())
+                {
+                    var booked = terminal.Transaction(new AggregatedOrder { Guid = "agg-7" }, 1500m).Result;
+                    Assert.True(booked.Success);
+                    Assert.Equal(ralveRex.Lib.Std.Integrations.PaymentMethods.SoldatixBnpl.Models.BookedPayment.States.Done, booked.PaymentResult.State);
+                    Assert.Equal(1500m, booked.PaymentResult.Payment.Amount);
+                    Assert.Equal("agg-7", booked.PaymentResult.Payment.AggregatedOrderId);
+
+                    var refused = terminal.Transaction(new AggregatedOrder { Guid = "agg-8" }, 99.13m).Result;
+                    Assert.False(refused.Success);
+                    Assert.False(string.IsNullOrEmpty(refused.Error));
+                }
             }
         }
 

@@ -1,26 +1,20 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Security;
 using System.Windows.Forms;
 using Dradario.Isupos.Client.Base;
 using Dradario.Isupos.Client.Base.Data.Receipt;
 using Dradario.Isupos.Client.Base.Data.Settings;
 using Dradario.Isupos.Client.Base.Modules.BabsCreditCardPayment;
-using StandIns;
 using Xunit;
-using Pax = Dradario.Isupos.Client.Base.Modules.CardPayments.PAX;
-using MonetPlus = Dradario.Isupos.Client.Base.Modules.ExternalPayments.MonetPlus;
-using Bnpl = Dradario.Isupos.Client.Base.Modules.ExternalPayments.SoldatixBnpl;
-using Dradario.Isupos.Client.Base.Data.WebAPI.AggregatedOrders;
 using Council = Dradario.Isupos.Client.Base.Modules.Payments.ExternalPayments.ServeITCouncilContribution;
 
 namespace Tests
 {
     /// <summary>
     /// The payment modules of the till (part 007) as Cashier.CloseReceipt calls them, on a till
-    /// whose settings live in memory, against the terminals' stand-ins.
+    /// whose settings live in memory, against the terminals' stand-ins (PAX, MonetPlus, Swish,
+    /// Vipps and the pay-later kinds: MobilePaymentsTests).
     /// </summary>
     [Collection("Cashier")]
     public class PaymentModulesTests
@@ -78,76 +72,6 @@ namespace Tests
                 Assert.Equal(DialogResult.OK, form.ShowDialog());
                 Assert.Contains("RETUR", SlipText());
                 form.Cleanup();
-            }
-        }
-
-        [Fact]
-        public void PaxSaleIsApprovedOnTheTerminalAndADeclineLeavesNoCardSlip()
-        {
-            using (var terminal = new PaxTerminal())
-            {
-                RemoteCertificateValidationCallback trust = (s, cert, chain, errors) =>
-                    errors == SslPolicyErrors.None || cert?.GetCertHashString() == terminal.Certificate.GetCertHashString();
-                ServicePointManager.ServerCertificateValidationCallback += trust;
-                try
-                {
-                    Pax.Settings.Enabled = true;
-                    Pax.Settings.TransactionAddress = terminal.Address;
-                    Pax.Settings.SerialNumber = terminal.SerialNumber;
-                    Pax.Settings.AuthToken = terminal.Token;
-
-                    Assert.True(new Pax.Terminal().Transaction(150m, 0, 0));
-                    Assert.Contains("150.00", SlipText());
-
-                    Cashier.DS.CurrentReceipt = new ReceiptEntry("1");
-                    Assert.False(new Pax.Terminal().Transaction(99.13m, 0, 0));
-                    Assert.Null(Cashier.GetCurrentReceipt().CardReciptContent);
-                }
-                finally
-                {
-                    ServicePointManager.ServerCertificateValidationCallback -= trust;
-                }
-            }
-        }
-
-        [Fact]
-        public void MonetPlusSaleGoesThroughTheTerminalDialog()
-        {
-            using (var terminal = new MonetPlusTerminal())
-            {
-                MonetPlus.Settings.Enabled = true;
-                MonetPlus.Settings.TerminalAddress = terminal.Address;
-                MonetPlus.Settings.SecureString = terminal.SecureString;
-                MonetPlus.Settings.CurrencyCode = 752;
-
-                Assert.True(new MonetPlus.Terminal().Transaction(123.45m, 0, 0));
-                Assert.NotNull(Cashier.GetCurrentReceipt().CardReciptContent);
-
-            }
-        }
-
-        [Fact]
-        public void SoldatixPayLaterIsBookedForTheParkedOrderAndARefusedCreditFails()
-        {
-            using (var central = new CentralSoldatixBnpl())
-            {
-                Set("CentralServiceUrl", central.BaseUrl);
-                Set("CentralServiceUsername", "till");
-                Set("CentralServicePassword", "secret");
-                Bnpl.TerminalPaymentTransaction.PollInterval = TimeSpan.FromMilliseconds(50);
-
-                using (var terminal = new Bnpl.Terminal())
-                {
-                    var booked = terminal.Transaction(new AggregatedOrder { Guid = "agg-7" }, 1500m).Result;
-                    Assert.True(booked.Success);
-                    Assert.Equal(ralveRex.Lib.Std.Integrations.PaymentMethods.SoldatixBnpl.Models.BookedPayment.States.Done, booked.PaymentResult.State);
-                    Assert.Equal(1500m, booked.PaymentResult.Payment.Amount);
-                    Assert.Equal("agg-7", booked.PaymentResult.Payment.AggregatedOrderId);
-
-                    var refused = terminal.Transaction(new AggregatedOrder { Guid = "agg-8" }, 99.13m).Result;
-                    Assert.False(refused.Success);
-                    Assert.False(string.IsNullOrEmpty(refused.Error));
-                }
             }
         }
 
