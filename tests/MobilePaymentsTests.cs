@@ -25,6 +25,8 @@ using MonetPlus = Dradario.Isupos.Client.Base.Modules.ExternalPayments.MonetPlus
 using Swish = Dradario.Isupos.Client.Base.Modules.ExternalPayments.Swish;
 using Bnpl = Dradario.Isupos.Client.Base.Modules.ExternalPayments.SoldatixBnpl;
 using Dradario.Isupos.Client.Base.Data.WebAPI.AggregatedOrders;
+using Council = Dradario.Isupos.Client.Base.Modules.Payments.ExternalPayments.ServeITCouncilContribution;
+using CouncilState = Dradario.Isupos.Client.Base.Modules.Payments.ExternalPayments.ServeITCouncilContribution.ValidateCouncilContributionPaymentState;
 using Vipps = Dradario.Isupos.Client.Base.Modules.ExternalPayments.Vipps;
 using Invoice = Dradario.Isupos.Client.Base.Modules.ExternalPayments.ThirdPartyInvoice;
 
@@ -56,7 +58,7 @@ namespace Tests
             Cashier.SetVatAndAccounts();
             ReceiptEntry.RoundingType = LocaleManager.RoundingType;
             Cashier.CB = new Dradario.Isupos.Client.ControlBox.NoneControlBox();
-            Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", GroupName = "Fika", NetPrice = 25.00M, Vat = 12M });
+            Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", GroupName = "Fika", NetPrice = 25.00M, Vat = 12M, Active = true });
             // The stand-ins decline an amount ending in 13 öre.
             Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1013", Name = "Bulle", GroupName = "Fika", NetPrice = 10.13M, Vat = 12M });
             Cashier.Login("1", "1");
@@ -420,6 +422,26 @@ namespace Tests
             });
             var invoice = Invoice.Manager.GetInvoice(draft, 25m);
             Assert.Equal("K100", invoice.CustomerId);
+        }
+
+        [Fact]
+        public void CouncilContributionIsInvoicedToTheCouncilForAChildWithinTheAges()
+        {
+            Cashier.SetSetting("Integration.CouncilContribution.Enabled", true);
+            Cashier.SetSetting("Integration.CouncilContribution.MinAge", 6);
+            Cashier.SetSetting("Integration.CouncilContribution.MaxAge", 20);
+            Cashier.SetSetting("Integration.CouncilContribution.MinAmount", 10M);
+            Cashier.SetSetting("Integration.CouncilContribution.InvoiceCustomerNumber", "K-KOMMUN");
+            Cashier.SetSetting("Integration.CouncilContribution.ArticleNumber", "1001");
+            var child = new CustomerEntry { Name = "Elev", CorporateIdentity = "20100101-0006" };
+            Assert.Equal(CouncilState.UnderMinimumAmount, Council.Manager.ValidateCouncilContributionPayment(child, 5m));
+            Assert.Equal(CouncilState.Valid, Council.Manager.ValidateCouncilContributionPayment(child, 25m));
+
+            WhenShown(f => f is Invoice.InvoiceDraftDialog, f => All(f).OfType<Button>().First(b => b.Text == "OK").PerformClick());
+            var invoice = Council.Manager.GetInvoice(child, 25m);
+            Assert.Equal("K-KOMMUN", invoice.CustomerId);
+            Assert.Equal(25m, invoice.TotalInvoiceAmount);
+            Assert.Equal("Kommunbidrag avser Elev, 20100101-0006", invoice.Articles[0].ArticleText);
         }
 
         private static System.Collections.Generic.IEnumerable<Control> All(Control c) =>
