@@ -1,34 +1,34 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Security;
-using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Dradario.Isupos.Client.Base;
 using Dradario.Isupos.Client.Base.Data.Article;
 using Dradario.Isupos.Client.Base.Data.Receipt;
-using FenviFen.LicenseHandler;
-using StandIns;
-using Xunit;
 using Dradario.Isupos.Client.Base.Data.Receipt.ThirdPartyInvoices;
+using Dradario.Isupos.Client.Base.Data.WebAPI.AggregatedOrders;
 using Dradario.Isupos.Client.Base.Modules.Payments.ExternalPayments.ResursPayment;
 using Dradario.Isupos.Client.CashierUI;
+using FenviFen.LicenseHandler;
 using ResursBankPayments;
 using ResursBankPayments.Interfaces;
 using ResursBankPayments.Models;
 using ResursBankPayments.Services;
-using Pax = Dradario.Isupos.Client.Base.Modules.CardPayments.PAX;
-using MonetPlus = Dradario.Isupos.Client.Base.Modules.ExternalPayments.MonetPlus;
-using Swish = Dradario.Isupos.Client.Base.Modules.ExternalPayments.Swish;
+using StandIns;
+using Xunit;
 using Bnpl = Dradario.Isupos.Client.Base.Modules.ExternalPayments.SoldatixBnpl;
-using Dradario.Isupos.Client.Base.Data.WebAPI.AggregatedOrders;
 using Council = Dradario.Isupos.Client.Base.Modules.Payments.ExternalPayments.ServeITCouncilContribution;
 using CouncilState = Dradario.Isupos.Client.Base.Modules.Payments.ExternalPayments.ServeITCouncilContribution.ValidateCouncilContributionPaymentState;
-using Vipps = Dradario.Isupos.Client.Base.Modules.ExternalPayments.Vipps;
 using Invoice = Dradario.Isupos.Client.Base.Modules.ExternalPayments.ThirdPartyInvoice;
+using MonetPlus = Dradario.Isupos.Client.Base.Modules.ExternalPayments.MonetPlus;
+using Pax = Dradario.Isupos.Client.Base.Modules.CardPayments.PAX;
+using Swish = Dradario.Isupos.Client.Base.Modules.ExternalPayments.Swish;
+using Vipps = Dradario.Isupos.Client.Base.Modules.ExternalPayments.Vipps;
 
 namespace Tests
 {
@@ -128,14 +128,16 @@ namespace Tests
         }
 
         /// <summary>
-        /// Cashier.CloseReceipt (private; the payment screen calls it once nothing is left to pay),
+        /// Cashier.CloseReceipt (private, with no caller in the repository: called as a payment screen
+        /// would once nothing is left to pay),
         /// with the message loop running and the message boxes it shows closed as the cashier would;
         /// their texts are returned.
         /// </summary>
         private static List<string> CloseReceipt(bool isReturn)
         {
             var shown = new List<string>();
-            var seen = new HashSet<Form>();
+            // Boxes already open (left by earlier runs' threads) are not this close's.
+            var seen = new HashSet<Form>(Application.OpenForms.Cast<Form>());
             bool running = true;
             var closer = new Thread(() =>
             {
@@ -396,7 +398,7 @@ namespace Tests
         /// <summary>The payment screen's progress window (not in the repository): records the statuses.</summary>
         private class ResursProgress : IResursPaymentTransactionDialog
         {
-            public readonly System.Collections.Generic.List<TransactionStatus> Statuses = new System.Collections.Generic.List<TransactionStatus>();
+            public readonly List<TransactionStatus> Statuses = new List<TransactionStatus>();
             public event EventHandler CancelRequested { add { } remove { } }
             public void ShowDiag() { }
             public System.Threading.Tasks.Task UpdateStatus(TransactionStatus status, TimeSpan? timeLeft = null, string url = null)
@@ -414,7 +416,7 @@ namespace Tests
             Invoice.Settings.MappedTo = ReceiptPaymentEnum.Own1;
             Assert.True(Invoice.Manager.IsThirdPartyInvoicePayment(ReceiptPaymentEnum.Own1));
 
-            var draft = new ThirdPartyInvoiceEntry { Articles = new System.Collections.Generic.List<ThirdPartyInvoiceArticleEntry>() };
+            var draft = new ThirdPartyInvoiceEntry { Articles = new List<ThirdPartyInvoiceArticleEntry>() };
             WhenShown(f => f is Invoice.InvoiceDraftDialog, f =>
             {
                 f.Controls.Cast<Control>().SelectMany(All).OfType<TextBox>().First().Text = "K100";
@@ -444,7 +446,7 @@ namespace Tests
             Assert.Equal("Kommunbidrag avser Elev, 20100101-0006", invoice.Articles[0].ArticleText);
         }
 
-        private static System.Collections.Generic.IEnumerable<Control> All(Control c) =>
+        private static IEnumerable<Control> All(Control c) =>
             new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(All));
     }
 }
