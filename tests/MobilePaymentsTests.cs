@@ -1,0 +1,452 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Security;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Dradario.Isupos.Client.Base;
+using Dradario.Isupos.Client.Base.Data.Article;
+using Dradario.Isupos.Client.Base.Data.Receipt;
+using Dradario.Isupos.Client.Base.Data.Receipt.ThirdPartyInvoices;
+using Dradario.Isupos.Client.Base.Data.WebAPI.AggregatedOrders;
+using Dradario.Isupos.Client.Base.Modules.Payments.ExternalPayments.ResursPayment;
+using Dradario.Isupos.Client.CashierUI;
+using FenviFen.LicenseHandler;
+using ResursBankPayments;
+using ResursBankPayments.Interfaces;
+using ResursBankPayments.Models;
+using ResursBankPayments.Services;
+using StandIns;
+using Xunit;
+using Bnpl = Dradario.Isupos.Client.Base.Modules.ExternalPayments.SoldatixBnpl;
+using Council = Dradario.Isupos.Client.Base.Modules.Payments.ExternalPayments.ServeITCouncilContribution;
+using CouncilState = Dradario.Isupos.Client.Base.Modules.Payments.ExternalPayments.ServeITCouncilContribution.ValidateCouncilContributionPaymentState;
+using Invoice = Dradario.Isupos.Client.Base.Modules.ExternalPayments.ThirdPartyInvoice;
+using MonetPlus = Dradario.Isupos.Client.Base.Modules.ExternalPayments.MonetPlus;
+using Pax = Dradario.Isupos.Client.Base.Modules.CardPayments.PAX;
+using Swish = Dradario.Isupos.Client.Base.Modules.ExternalPayments.Swish;
+using Vipps = Dradario.Isupos.Client.Base.Modules.ExternalPayments.Vipps;
+
+namespace Tests
+{
+    /// <summary>
+    /// The mobile and pay-later payment kinds of part 007 behind the start gates: the real Cashier on
+    /// a fresh datastore (set up as in CashierCoreTests), each kind through its module the way
+    /// Cashier.CloseReceipt (or the payment screen) calls it, against its service's stand-in.
+    /// </summary>
+    [Collection("Cashier")]
+    public class MobilePaymentsTests : IDisposable
+    {
+        private readonly string dir;
+
+        public MobilePaymentsTests()
+        {
+            dir = Path.Combine(Path.GetTempPath(), "mobile-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            Type type = Type.GetType("Fentelor.DbManager.Datastore, Fentelor.DbManager", true);
+            Cashier.DS = (Datastore)Activator.CreateInstance(type, dir);
+            Cashier.ConnectToDatabase();
+            Cashier.CommonAppDataPath = dir;
+            Cashier.LIC = new ISULicense("", "5566778899");
+            typeof(Main).GetMethod("PresetSettings", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            typeof(Main).GetMethod("PresetAccountSettings", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            Cashier.SetSetting("CompanyOrgNr", "5566778899");
+            Cashier.SetSetting("CashierNumber", "1");
+            Cashier.SetVatAndAccounts();
+            ReceiptEntry.RoundingType = LocaleManager.RoundingType;
+            Cashier.CB = new Dradario.Isupos.Client.ControlBox.NoneControlBox();
+            Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", GroupName = "Fika", NetPrice = 25.00M, Vat = 12M, Active = true });
+            // The stand-ins decline an amount ending in 13 öre.
+            Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1013", Name = "Bulle", GroupName = "Fika", NetPrice = 10.13M, Vat = 12M });
+            Cashier.Login("1", "1");
+        }
+
+        public void Dispose()
+        {
+            Cashier.DS.CurrentUser = null;
+            Cashier.DisconnectFromDatabase();
+            try { Directory.Delete(dir, true); } catch (IOException) { }
+        }
+
+        private static void Central(string url)
+        {
+            Cashier.SetSetting("CentralServiceUrl", url);
+            Cashier.SetSetting("CentralServiceUsername", "till");
+            Cashier.SetSetting("CentralServicePassword", "secret");
+        }
+
+        /// <summary>
+        /// Does, from a thread of its own, what the cashier does with the first visible form that
+        /// matches (within 30 s), as the modal dialogs block the thread that opened them.
+        /// </summary>
+        private static void WhenShown(Func<Form, bool> match, Action<Form> act)
+        {
+            new Thread(() =>
+            {
+                for (var until = DateTime.Now.AddSeconds(30); DateTime.Now < until; Thread.Sleep(50))
+                {
+                    Form form;
+                    try { form = Application.OpenForms.Cast<Form>().ToList().FirstOrDefault(f => f.Visible && match(f)); }
+                    catch (InvalidOperationException) { continue; }
+                    if (form == null) continue;
+                    form.Invoke((MethodInvoker)(() => act(form)));
+                    return;
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        private static Control Find(Control parent, string name) => parent.Controls.Find(name, true).First();
+
+        /// <summary>Runs the message loop until the task has ended.</summary>
+        private static T Pump<T>(System.Threading.Tasks.Task<T> task)
+        {
+            for (var until = DateTime.Now.AddSeconds(60); !task.IsCompleted && DateTime.Now < until; Thread.Sleep(20))
+                Application.DoEvents();
+            return task.Result;
+        }
+
+        /// <summary>The receipt printer is the CUPS-PDF queue ReceiptPDF (stubs/cups-pdf-printer.sh).</summary>
+        private static void ReceiptPrinterIsACupsQueue()
+        {
+            var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!File.Exists(Path.Combine(root.FullName, "stubs", "cups-pdf-printer.sh")))
+                root = root.Parent;
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("bash", Path.Combine(root.FullName, "stubs", "cups-pdf-printer.sh") + " ReceiptPDF") { UseShellExecute = false }).WaitForExit();
+            Cashier.ReceiptPrinter.Name1 = "ReceiptPDF";
+        }
+
+        /// <summary>A new receipt with one article (a return when amount is negative), paid by the given tender.</summary>
+        private static ReceiptEntry Receipt(string articleNumber, ReceiptPayment payment)
+        {
+            Cashier.NewReceipt();
+            Cashier.AddArticleToCurrentReceipt(articleNumber, 1M, payment.Amount < 0);
+            Cashier.GetCurrentReceipt().Payments.Add(payment);
+            return Cashier.GetCurrentReceipt();
+        }
+
+        /// <summary>
+        /// Cashier.CloseReceipt (private, with no caller in the repository: called as a payment screen
+        /// would once nothing is left to pay),
+        /// with the message loop running and the message boxes it shows closed as the cashier would;
+        /// their texts are returned.
+        /// </summary>
+        private static List<string> CloseReceipt(bool isReturn)
+        {
+            var shown = new List<string>();
+            // Boxes already open (left by earlier runs' threads) are not this close's.
+            var seen = new HashSet<Form>(Application.OpenForms.Cast<Form>());
+            bool running = true;
+            var closer = new Thread(() =>
+            {
+                while (Volatile.Read(ref running))
+                {
+                    try
+                    {
+                        foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToList())
+                        {
+                            if (!seen.Add(box)) continue;
+                            lock (shown) shown.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(box) ?? box.Text);
+                            // A question (the terminal's "does the signature match?") is answered yes.
+                            box.Invoke((MethodInvoker)(() =>
+                            {
+                                Button yes = box.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Yes" || b.Text.Replace("&", "") == "Ja");
+                                if (yes != null) yes.PerformClick(); else box.Close();
+                            }));
+                        }
+                    }
+                    catch (InvalidOperationException) { }
+                    Thread.Sleep(50);
+                }
+            }) { IsBackground = true };
+            closer.Start();
+            try
+            {
+                var task = (System.Threading.Tasks.Task)typeof(Cashier).GetMethod("CloseReceipt", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { isReturn });
+                for (var until = DateTime.Now.AddSeconds(60); !task.IsCompleted && DateTime.Now < until; Thread.Sleep(20))
+                    Application.DoEvents();
+                task.Wait();
+            }
+            finally
+            {
+                Volatile.Write(ref running, false);
+                closer.Join();
+            }
+            return shown;
+        }
+
+        private static ReceiptPayment Card(decimal amount) => new ReceiptPayment { PaymentType = ReceiptPaymentEnum.CreditCard, Amount = amount, Reference = "" };
+
+        private static string Slip(ReceiptEntry receipt) =>
+            string.Join("\n", receipt.CardReciptContent?.Select(r => r.Field + " " + r.Data) ?? new string[0]);
+
+        [Fact]
+        public void PaxCardCompletesTheReceiptWithTheTerminalSlipADeclineLeavesItOpenAndARefundGoesBack()
+        {
+            ReceiptPrinterIsACupsQueue();
+            using (var terminal = new PaxTerminal())
+            {
+                RemoteCertificateValidationCallback trust = (o, cert, chain, errors) =>
+                    errors == SslPolicyErrors.None || cert?.GetCertHashString() == terminal.Certificate.GetCertHashString();
+                ServicePointManager.ServerCertificateValidationCallback += trust;
+                try
+                {
+                    Pax.Settings.Enabled = true;
+                    Pax.Settings.TransactionAddress = terminal.Address;
+                    Pax.Settings.SerialNumber = terminal.SerialNumber;
+                    Pax.Settings.AuthToken = terminal.Token;
+
+                    var sale = Receipt("1001", Card(25m));
+                    Assert.Empty(CloseReceipt(false));
+                    Assert.Equal(1, sale.ReceiptNumber);
+                    Assert.Contains("Belopp 25.00", Slip(sale));
+                    Assert.NotNull(Cashier.GetReceipt(1));
+
+                    var declined = Receipt("1013", Card(10.13m));
+                    CloseReceipt(false);
+                    Assert.Same(declined, Cashier.GetCurrentReceipt());
+                    Assert.Equal(0, declined.ReceiptNumber);
+                    Assert.Equal(10.13m, Cashier.StillToPay(false));
+                    Assert.Null(declined.CardReciptContent);
+
+                    var refund = Receipt("1001", Card(-25m));
+                    CloseReceipt(true);
+                    Assert.Equal(2, refund.ReceiptNumber);
+                    Assert.Contains("Belopp 25.00", Slip(refund));
+                }
+                finally
+                {
+                    ServicePointManager.ServerCertificateValidationCallback -= trust;
+                }
+            }
+        }
+
+        [Fact]
+        public void MonetPlusCardCompletesTheReceiptWithTheTerminalSlipADeclineLeavesItOpenAndARefundGoesBack()
+        {
+            ReceiptPrinterIsACupsQueue();
+            using (var terminal = new MonetPlusTerminal())
+            {
+                MonetPlus.Settings.Enabled = true;
+                MonetPlus.Settings.TerminalAddress = terminal.Address;
+                MonetPlus.Settings.SecureString = terminal.SecureString;
+
+                var card = Card(25m);
+                var sale = Receipt("1001", card);
+                Assert.Empty(CloseReceipt(false));
+                Assert.Equal(1, sale.ReceiptNumber);
+                Assert.Contains("GODKÄNT", sale.CardMisc1);
+                Assert.Equal("25.00", sale.CardMisc4);
+                Assert.Equal("Visa", card.ApplicationProviderName);   // the brand from the chip's AID (EMV.Resolver)
+
+                var declined = Receipt("1013", Card(10.13m));
+                CloseReceipt(false);
+                Assert.Equal(0, declined.ReceiptNumber);
+                Assert.Equal(10.13m, Cashier.StillToPay(false));
+
+                var refund = Receipt("1001", Card(-25m));
+                Assert.Equal(new[] { "Stämmer kundens signatur?" }, CloseReceipt(true));
+                Assert.Equal(2, refund.ReceiptNumber);
+                Assert.Equal("25.00", refund.CardMisc4);
+            }
+        }
+
+        /// <summary>Swish (or Vipps) is taken as the tender the settings map it to.</summary>
+        private static ReceiptPayment Mobile(decimal amount) => new ReceiptPayment { PaymentType = ReceiptPaymentEnum.Check, Amount = amount, Reference = "" };
+
+        [Fact]
+        public void SwishSaleIsPaidOnTheReceiptADeclineLeavesNoPaymentAndTheRefundGoesBackThroughSwish()
+        {
+            ReceiptPrinterIsACupsQueue();
+            using (var central = new CentralSwish())
+            {
+                Central(central.BaseUrl);
+                Cashier.SetSetting("Integration.Swish.CashierFeature", new CashierPaymentFeature { IsEnabled = true });
+                Swish.Settings.MappedTo = ReceiptPaymentEnum.Check;
+
+                // The sale is taken at the payment screen, then the receipt is closed.
+                var payment = Mobile(25m);
+                var sale = Receipt("1001", payment);
+                Assert.Equal(Swish.CancelationReason.None, new Swish.Terminal().Transaction(payment, null, null, true));
+                Assert.Empty(CloseReceipt(false));
+                Assert.Equal(1, sale.ReceiptNumber);
+                Assert.Equal(25m, payment.SwishPayment.Amount);
+
+                var declined = Mobile(10.13m);
+                Receipt("1013", declined);
+                new Swish.Terminal().Transaction(declined, null, null, true);
+                Assert.Null(declined.SwishPayment);
+
+                // The return of the Swish purchase is paid back through Swish as CloseReceipt runs.
+                var refund = Receipt("1001", Mobile(-25m));
+                refund.RepurchaseSwishPayment = payment.SwishPayment;
+                CloseReceipt(true);
+                Assert.Equal(2, refund.ReceiptNumber);
+                Assert.Equal(TransactionType.Refund, refund.Payments.Single(p => p.SwishPayment != null).SwishPayment.TransType);
+            }
+        }
+
+        [Fact]
+        public void VippsSaleIsCapturedARefusedStartShowsVippsErrorAndTheRefundGoesBackThroughVipps()
+        {
+            ReceiptPrinterIsACupsQueue();
+            using (var central = new CentralVipps())
+            {
+                Central(central.BaseUrl);
+                Cashier.SetSetting("Integration.Vipps.CashierFeature", new CashierPaymentFeature { IsEnabled = true });
+                Vipps.Settings.MappedTo = ReceiptPaymentEnum.Check;
+
+                var sale = Receipt("1001", Mobile(25m));
+                Vipps.PaymentTransactionResult paid;
+                using (var terminal = new Vipps.Terminal())
+                    paid = Pump(terminal.Transaction(25m, "Kvitto 1-1", "tag-1", "1-1", true, null));
+                Assert.Equal(Vipps.CancelationReason.None, paid.CancellationReason);
+                Assert.Equal(25m, paid.Payment.Amount);
+                Assert.Empty(CloseReceipt(false));
+                Assert.Equal(1, sale.ReceiptNumber);
+
+                // The refused start leaves the dialog open with Vipps' message until the cashier closes it.
+                string shown = null;
+                WhenShown(f => f is Vipps.ProgressDialog && f.Controls.Find("btnClose", true).Any(c => c.Visible),
+                    f => { shown = string.Join("|", All(f).Select(c => c.Text)); f.Close(); });
+                using (var terminal = new Vipps.Terminal())
+                    Assert.Null(Pump(terminal.Transaction(10.13m, "Kvitto 1-2", "tag-2", "1-2", true, null)).Payment);
+                Assert.Contains("Ett fel har uppstått vid betalning", shown);
+
+                var refund = Receipt("1001", Mobile(-25m));
+                refund.RepurchaseVippsPayment = paid.Payment;
+                CloseReceipt(true);
+                Assert.Equal(2, refund.ReceiptNumber);
+            }
+        }
+
+        [Fact]
+        public void SoldatixPayLaterIsBookedForTheParkedOrderAndARefusedCreditFails()
+        {
+            using (var central = new CentralSoldatixBnpl())
+            {
+                Central(central.BaseUrl);
+                Bnpl.TerminalPaymentTransaction.PollInterval = TimeSpan.FromMilliseconds(50);
+
+                using (var terminal = new Bnpl.Terminal())
+                {
+                    var booked = terminal.Transaction(new AggregatedOrder { Guid = "agg-7" }, 1500m).Result;
+                    Assert.True(booked.Success);
+                    Assert.Equal(ralveRex.Lib.Std.Integrations.PaymentMethods.SoldatixBnpl.Models.BookedPayment.States.Done, booked.PaymentResult.State);
+                    Assert.Equal(1500m, booked.PaymentResult.Payment.Amount);
+                    Assert.Equal("agg-7", booked.PaymentResult.Payment.AggregatedOrderId);
+
+                    var refused = terminal.Transaction(new AggregatedOrder { Guid = "agg-8" }, 99.13m).Result;
+                    Assert.False(refused.Success);
+                    Assert.False(string.IsNullOrEmpty(refused.Error));
+                }
+            }
+        }
+
+        [Fact]
+        public void KlarnaOrderIsCreatedForTheReceiptsRows()
+        {
+            using (var api = new KlarnaApi())
+            {
+                Cashier.SetSetting("KlarnaServerAddress", api.Url);
+                Cashier.SetSetting("KlarnaMerchantID", "m1");
+                Cashier.SetSetting("KlarnaSharedSecret", "s");
+                Cashier.NewReceipt();
+                Cashier.AddArticleToCurrentReceipt("1001", 2M, false);
+                // As the sale view's Klarna key opens it (ISUSalesViewControl.AddOwnPayment).
+                using (var dialog = new KlarnaRequestDialog { KlarnaAmount = 50m, ReceiptNumber = "1-1" })
+                {
+                    dialog.ParseReceipt();
+                    WhenShown(f => f == dialog, f =>
+                    {
+                        Find(f, "Cellphone").Text = "0701234567";
+                        ((Button)Find(f, "btnOk")).PerformClick();
+                    });
+                    Assert.Equal(DialogResult.OK, dialog.ShowDialog());
+                    Assert.Equal("Created 5000", dialog.StatusResponse.Message);
+                }
+            }
+        }
+
+        [Fact]
+        public void ResursCreditIsTakenWithTheMethodTheCashierPicks()
+        {
+            using (var hub = new ResursHub())
+            {
+                var service = new ResursPaymentTransactionService(new HubCredentials(hub.Url, "pos", "secret"));
+                var customer = new PaymentCustomer(false, "19800101-0000", "NATURAL", "0701234567", "a@b.se", "Kund");
+                var order = new PaymentOrder(new[] { new PaymentOrderLine(25m, "st", 1, 12, "NORMAL", "1001", "Kaffe") }, customer);
+                var progress = new ResursProgress();
+                using (var dialog = new ResursPaymentTransactionMethodDialog(25m))
+                {
+                    WhenShown(f => f == dialog, f =>
+                    {
+                        All(f).OfType<RadioButton>().First(r => r.Text.StartsWith("Delbetalning")).PerformClick();
+                        ((CheckBox)Find(f, "approvedCreditChk")).Checked = true;
+                        ((Button)Find(f, "okBtn")).PerformClick();
+                    });
+                    var (action, id) = Pump(service.StartPayment(order, true, "kassa1", progress, dialog));
+                    Assert.Equal(PaymentFormAction.ContinueWithPayment, action);
+                    Assert.Contains(TransactionStatus.PaymentDone, progress.Statuses);
+                    Assert.True(Pump(service.StartRefund(id.Value)));
+                }
+            }
+        }
+
+        /// <summary>The payment screen's progress window (not in the repository): records the statuses.</summary>
+        private class ResursProgress : IResursPaymentTransactionDialog
+        {
+            public readonly List<TransactionStatus> Statuses = new List<TransactionStatus>();
+            public event EventHandler CancelRequested { add { } remove { } }
+            public void ShowDiag() { }
+            public System.Threading.Tasks.Task UpdateStatus(TransactionStatus status, TimeSpan? timeLeft = null, string url = null)
+            {
+                lock (Statuses) Statuses.Add(status);
+                return System.Threading.Tasks.Task.CompletedTask;
+            }
+            public void DisableCancelButton() { }
+        }
+
+        [Fact]
+        public void ThirdPartyInvoiceIsMadeOutToTheCustomerTheCashierEnters()
+        {
+            Invoice.Settings.ThirdPartyInvoiceEnabled = true;
+            Invoice.Settings.MappedTo = ReceiptPaymentEnum.Own1;
+            Assert.True(Invoice.Manager.IsThirdPartyInvoicePayment(ReceiptPaymentEnum.Own1));
+
+            var draft = new ThirdPartyInvoiceEntry { Articles = new List<ThirdPartyInvoiceArticleEntry>() };
+            WhenShown(f => f is Invoice.InvoiceDraftDialog, f =>
+            {
+                f.Controls.Cast<Control>().SelectMany(All).OfType<TextBox>().First().Text = "K100";
+                f.Controls.Cast<Control>().SelectMany(All).OfType<Button>().First(b => b.Text == "OK").PerformClick();
+            });
+            var invoice = Invoice.Manager.GetInvoice(draft, 25m);
+            Assert.Equal("K100", invoice.CustomerId);
+        }
+
+        [Fact]
+        public void CouncilContributionIsInvoicedToTheCouncilForAChildWithinTheAges()
+        {
+            Cashier.SetSetting("Integration.CouncilContribution.Enabled", true);
+            Cashier.SetSetting("Integration.CouncilContribution.MinAge", 6);
+            Cashier.SetSetting("Integration.CouncilContribution.MaxAge", 20);
+            Cashier.SetSetting("Integration.CouncilContribution.MinAmount", 10M);
+            Cashier.SetSetting("Integration.CouncilContribution.InvoiceCustomerNumber", "K-KOMMUN");
+            Cashier.SetSetting("Integration.CouncilContribution.ArticleNumber", "1001");
+            var child = new CustomerEntry { Name = "Elev", CorporateIdentity = "20100101-0006" };
+            Assert.Equal(CouncilState.UnderMinimumAmount, Council.Manager.ValidateCouncilContributionPayment(child, 5m));
+            Assert.Equal(CouncilState.Valid, Council.Manager.ValidateCouncilContributionPayment(child, 25m));
+
+            WhenShown(f => f is Invoice.InvoiceDraftDialog, f => All(f).OfType<Button>().First(b => b.Text == "OK").PerformClick());
+            var invoice = Council.Manager.GetInvoice(child, 25m);
+            Assert.Equal("K-KOMMUN", invoice.CustomerId);
+            Assert.Equal(25m, invoice.TotalInvoiceAmount);
+            Assert.Equal("Kommunbidrag avser Elev, 20100101-0006", invoice.Articles[0].ArticleText);
+        }
+
+        private static IEnumerable<Control> All(Control c) =>
+            new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(All));
+    }
+}
