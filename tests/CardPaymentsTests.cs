@@ -67,17 +67,6 @@ namespace Tests
 
         public void Dispose()
         {
-            // A terminal library's window thread may still bring up a box after its test ends.
-            for (int i = 0, quiet = 0; i < 100 && quiet < 10; i++, quiet++)
-            {
-                Application.DoEvents();
-                Thread.Sleep(50);
-                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToList())
-                {
-                    quiet = 0;
-                    box.BeginInvoke(new MethodInvoker(box.Close));
-                }
-            }
             Cashier.CashGuard = null;
             Cashier.DS.CurrentUser = null;
             Cashier.DisconnectFromDatabase();
@@ -111,7 +100,8 @@ namespace Tests
         private void Close(bool isReturn = false, Action cashier = null, Func<bool> until = null)
         {
             var timer = new System.Windows.Forms.Timer { Interval = 100 };
-            var closed = new HashSet<Form>();
+            // Boxes already open (left by earlier tests' library threads) are not this close's.
+            var closed = new HashSet<Form>(Application.OpenForms.Cast<Form>());
             timer.Tick += (s, e) =>
             {
                 cashier?.Invoke();
