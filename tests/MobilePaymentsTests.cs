@@ -15,6 +15,7 @@ using Dradario.Isupos.Client.Base.Data.WebAPI.AggregatedOrders;
 using Dradario.Isupos.Client.Base.Modules.Payments.ExternalPayments.ResursPayment;
 using Dradario.Isupos.Client.CashierUI;
 using FenviFen.LicenseHandler;
+using Newtonsoft.Json.Linq;
 using ResursBankPayments;
 using ResursBankPayments.Interfaces;
 using ResursBankPayments.Models;
@@ -323,16 +324,18 @@ namespace Tests
         }
 
         [Fact]
-        public void SoldatixPayLaterIsBookedForTheParkedOrderAndARefusedCreditFails()
+        public void SoldatixPayLaterIsBookedForTheParkedOrderARefusedCreditFailsAndTheRefundGoesBackThroughSoldatix()
         {
+            ReceiptPrinterIsACupsQueue();
             using (var central = new CentralSoldatixBnpl())
             {
                 Central(central.BaseUrl);
                 Bnpl.TerminalPaymentTransaction.PollInterval = TimeSpan.FromMilliseconds(50);
 
+                Bnpl.BnplTransactionResult booked;
                 using (var terminal = new Bnpl.Terminal())
                 {
-                    var booked = terminal.Transaction(new AggregatedOrder { Guid = "agg-7" }, 1500m).Result;
+                    booked = terminal.Transaction(new AggregatedOrder { Guid = "agg-7" }, 1500m).Result;
                     Assert.True(booked.Success);
                     Assert.Equal(ralveRex.Lib.Std.Integrations.PaymentMethods.SoldatixBnpl.Models.BookedPayment.States.Done, booked.PaymentResult.State);
                     Assert.Equal(1500m, booked.PaymentResult.Payment.Amount);
@@ -342,6 +345,21 @@ namespace Tests
                     Assert.False(refused.Success);
                     Assert.False(string.IsNullOrEmpty(refused.Error));
                 }
+
+                // The return of a Soldatix purchase is paid back through Soldatix as CloseReceipt
+                // runs, by way of a parked order on the central server.
+                Cashier.SetSetting("CentralServiceActive", true);
+                Bnpl.SoldatixBnplSettings.CashierFeature = new FenviFen.Cashier.CashierFeature { IsEnabled = true };
+                Bnpl.SoldatixBnplSettings.MappedTo = ReceiptPaymentEnum.Check;
+                var payment = Mobile(-25m);
+                var refund = Receipt("1001", payment);
+                refund.RepurchaseSoldatixBnpl = booked.PaymentResult.Payment;
+                refund.OriginalReceiptId = "receipt-1";
+                CloseReceipt(true);
+                Assert.Equal(1, refund.ReceiptNumber);
+                Assert.Equal(TransactionType.Refund, payment.SoldatixBnplPayment.TransType);
+                Assert.Equal(25m, payment.SoldatixBnplPayment.Amount);
+                Assert.Equal("InProgress", (string)central.Orders[refund.AggregatedOrderId]["AggregatedOrderState"]);
             }
         }
 
@@ -410,20 +428,49 @@ namespace Tests
         }
 
         [Fact]
-        public void ThirdPartyInvoiceIsMadeOutToTheCustomerTheCashierEnters()
+        public void ThirdPartyInvoiceIsMadeOutToTheCustomerTheCashierEntersAndSentToTheHub()
         {
-            Invoice.Settings.ThirdPartyInvoiceEnabled = true;
-            Invoice.Settings.MappedTo = ReceiptPaymentEnum.Own1;
-            Assert.True(Invoice.Manager.IsThirdPartyInvoicePayment(ReceiptPaymentEnum.Own1));
-
-            var draft = new ThirdPartyInvoiceEntry { Articles = new List<ThirdPartyInvoiceArticleEntry>() };
-            WhenShown(f => f is Invoice.InvoiceDraftDialog, f =>
+            ReceiptPrinterIsACupsQueue();
+            using (var central = new CentralServer())
             {
-                f.Controls.Cast<Control>().SelectMany(All).OfType<TextBox>().First().Text = "K100";
-                f.Controls.Cast<Control>().SelectMany(All).OfType<Button>().First(b => b.Text == "OK").PerformClick();
-            });
-            var invoice = Invoice.Manager.GetInvoice(draft, 25m);
-            Assert.Equal("K100", invoice.CustomerId);
+                Central(central.Url);
+                Cashier.SetSetting("CentralServiceActive", true);
+                Cashier.SetSetting("EnableCentralCustomers", true);
+                central.Customers["K100"] = new JObject { ["CustomerNumber"] = "K100", ["Name"] = "Kund AB" };
+                Cashier.InternetChecked = Cashier.HasInternet = true;
+                Cashier.StartCentralAPI();
+                try
+                {
+                    Invoice.Settings.ThirdPartyInvoiceEnabled = true;
+                    Invoice.Settings.MappedTo = ReceiptPaymentEnum.Own1;
+                    Assert.True(Invoice.Manager.IsThirdPartyInvoicePayment(ReceiptPaymentEnum.Own1));
+
+                    var draft = new ThirdPartyInvoiceEntry { Articles = new List<ThirdPartyInvoiceArticleEntry>() };
+                    WhenShown(f => f is Invoice.InvoiceDraftDialog, f =>
+                    {
+                        f.Controls.Cast<Control>().SelectMany(All).OfType<TextBox>().First().Text = "K100";
+                        f.Controls.Cast<Control>().SelectMany(All).OfType<Button>().First(b => b.Text == "OK").PerformClick();
+                    });
+                    var invoice = Invoice.Manager.GetInvoice(draft, 25m);
+                    Assert.Equal("K100", invoice.CustomerId);
+
+                    // The receipt paid by the invoice is completed, and the queue the program
+                    // starts (Main) sends the invoice to the hub.
+                    var receipt = Receipt("1001", new ReceiptPayment { PaymentType = ReceiptPaymentEnum.Own1, Amount = 25m, Reference = "", ThirdPartyInvoice = invoice });
+                    CloseReceipt(false);
+                    Assert.Equal(1, receipt.ReceiptNumber);
+                    Dradario.Isupos.Client.Base.Modules.ExternalPayments.ThirdPartyInvoice.InvoiceSender.SenderManager.Start();
+                    for (var until = DateTime.Now.AddSeconds(30); central.Invoices.IsEmpty && DateTime.Now < until; Thread.Sleep(100)) { }
+                    var sent = central.Invoices.Single();
+                    Assert.Equal("K100", (string)sent["MemberNo"]);
+                    Assert.Equal("Kund AB", (string)sent["CustomerName"]);
+                }
+                finally
+                {
+                    Cashier.Central?.Stop();
+                    Cashier.Central = null;
+                }
+            }
         }
 
         [Fact]

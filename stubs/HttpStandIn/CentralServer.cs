@@ -1,6 +1,6 @@
 // Stand-in for the vendor's central server ("Apps") that the till's central client talks to: it
 // holds articles, customers, cashier users and booking orders the run gives it, keeps the receipts,
-// control-unit reports and logs it is sent, and answers the client's routes from that. Client
+// control-unit reports, third-party invoices and logs it is sent, and answers the client's routes from that. Client
 // registration (api/authority) answers with a lock-down condition, and the Fortnox and licence
 // routes refuse: nothing passes a sign-in check here. The setting CentralServiceUrl points at Url.
 using System;
@@ -27,6 +27,8 @@ namespace StandIns
         public ConcurrentBag<JObject> CashierUsers { get; } = new ConcurrentBag<JObject>();
         /// <summary>Receipts sent to api/receipt, with the id given to each.</summary>
         public ConcurrentQueue<JObject> Receipts { get; } = new ConcurrentQueue<JObject>();
+        /// <summary>Invoices sent to api/invoices, with the id given to each.</summary>
+        public ConcurrentQueue<JObject> Invoices { get; } = new ConcurrentQueue<JObject>();
         /// <summary>Bodies posted to the other routes (control unit, logs, EOD), by route.</summary>
         public ConcurrentQueue<KeyValuePair<string, string>> Posted { get; } = new ConcurrentQueue<KeyValuePair<string, string>>();
         /// <summary>Set by a run to have receipts refused (the server answers 503), as when it is down.</summary>
@@ -72,6 +74,18 @@ namespace StandIns
                     receipt["Guid"] = Guid.NewGuid().ToString();
                     Receipts.Enqueue(receipt);
                     return (200, receipt.ToString());
+                }
+
+                if (method == "POST" && route == "api/invoices")
+                {
+                    var answers = new JArray();
+                    foreach (JObject invoice in JArray.Parse(body))
+                    {
+                        invoice["Id"] = Guid.NewGuid().ToString();
+                        Invoices.Enqueue(invoice);
+                        answers.Add(new JObject { ["Success"] = true, ["Id"] = invoice["Id"], ["Invoice"] = invoice });
+                    }
+                    return (200, new JObject { ["list"] = answers, ["Page"] = 0, ["Total"] = answers.Count }.ToString());
                 }
 
                 if (method == "POST" && route == "api/v2/customers/find")
