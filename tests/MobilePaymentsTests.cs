@@ -59,6 +59,8 @@ namespace Tests
             Cashier.SetVatAndAccounts();
             ReceiptEntry.RoundingType = LocaleManager.RoundingType;
             Cashier.CB = new Dradario.Isupos.Client.ControlBox.NoneControlBox();
+            // As Main makes it at start; printing pauses it.
+            Cashier.CashDrawerWatchdog = new Dradario.Isupos.Client.Base.Modules.DrawerWatchdog.DrawerHandler();
             Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", GroupName = "Fika", NetPrice = 25.00M, Vat = 12M, Active = true });
             // The stand-ins decline an amount ending in 13 öre.
             Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1013", Name = "Bulle", GroupName = "Fika", NetPrice = 10.13M, Vat = 12M });
@@ -349,17 +351,24 @@ namespace Tests
                 // The return of a Soldatix purchase is paid back through Soldatix as CloseReceipt
                 // runs, by way of a parked order on the central server.
                 Cashier.SetSetting("CentralServiceActive", true);
+                // The data folder's cache, as the start leaves it (QuickButtonManager.Init makes it
+                // before AggregatedOrderManager.Start keeps its order locks there).
+                Directory.CreateDirectory(Path.Combine(dir, "cache"));
                 Bnpl.SoldatixBnplSettings.CashierFeature = new FenviFen.Cashier.CashierFeature { IsEnabled = true };
                 Bnpl.SoldatixBnplSettings.MappedTo = ReceiptPaymentEnum.Check;
                 var payment = Mobile(-25m);
                 var refund = Receipt("1001", payment);
                 refund.RepurchaseSoldatixBnpl = booked.PaymentResult.Payment;
                 refund.OriginalReceiptId = "receipt-1";
-                CloseReceipt(true);
+                // The parked order takes the article's text rows (AggregatedOrderMapper splits the
+                // text, which it cannot do for an article without one).
+                refund.Articles[0].Text = "Bryggkaffe";
+                Assert.Empty(CloseReceipt(true));
                 Assert.Equal(1, refund.ReceiptNumber);
                 Assert.Equal(TransactionType.Refund, payment.SoldatixBnplPayment.TransType);
                 Assert.Equal(25m, payment.SoldatixBnplPayment.Amount);
-                Assert.Equal("InProgress", (string)central.Orders[refund.AggregatedOrderId]["AggregatedOrderState"]);
+                // The parked order the refund went through is removed as the receipt completes.
+                Assert.Empty(central.Orders);
             }
         }
 
