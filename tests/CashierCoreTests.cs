@@ -48,6 +48,7 @@ namespace Tests
         public void Dispose()
         {
             Cashier.DS.CurrentUser = null;
+            Cashier.CashDrawerWatchdog = null;
             Cashier.DisconnectFromDatabase();
             try { Directory.Delete(dir, true); } catch (IOException) { }
         }
@@ -148,6 +149,58 @@ namespace Tests
             Assert.Contains("Kvitto=1 ", line.Information);
             Assert.Contains("Kontrollkod=5566778899-1-90", line.Information);
             Assert.Equal(90.00M, Cashier.GetSetting<decimal>("__grandSales"));
+        }
+
+        /// <summary>The text of the new PDF in ~/PDF (the CUPS-PDF queue's folder) that shows the given text.</summary>
+        private static string PrintedPdfText(string[] before, string shows)
+        {
+            var pdfDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
+            for (var until = DateTime.Now.AddSeconds(30); DateTime.Now < until; System.Threading.Thread.Sleep(250))
+                foreach (var file in Directory.GetFiles(pdfDir, "*.pdf").Except(before))
+                {
+                    var p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("pdftotext", "-layout \"" + file + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
+                    // (the PDF's text has the font's "ff" ligature)
+                    string text = p.StandardOutput.ReadToEnd().Replace("\ufb00", "ff");
+                    p.WaitForExit();
+                    if (text.Contains(shows))
+                        return System.Text.RegularExpressions.Regex.Replace(text, @"[ \t]+", " ");
+                }
+            return null;
+        }
+
+        private static string[] PdfsNow()
+        {
+            var pdfDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
+            return Directory.Exists(pdfDir) ? Directory.GetFiles(pdfDir, "*.pdf") : new string[0];
+        }
+
+        [Fact]
+        public void TheOpenReceiptPrintsAsANotAReceiptSlipJournalledAndACompletedOneAsASignatureCopy()
+        {
+            ReceiptPrinterIsACupsQueue();
+            Cashier.CashDrawerWatchdog = new Dradario.Isupos.Client.Base.Modules.DrawerWatchdog.DrawerHandler();
+            LoginAndNewReceipt();
+            Cashier.AddArticleToCurrentReceipt("1001", 2M, false);
+            string[] before = PdfsNow();
+
+            Cashier.PrintOngoingReceipt(Cashier.GetCurrentReceipt());
+
+            JournalEntry line = Cashier.DS.ReportDatastore.GetJournalList(DateTime.Today, DateTime.Now.AddMinutes(1), Cashier.CurrentLegal).Single(j => j.Event == "UTSKRIFT NOTA");
+            Assert.Contains("[ArtNr=1001 ArtNamn=Kaffe Antal=2 ", line.Information);
+            Assert.Equal(1M, Cashier.GetSetting<decimal>("__proforma_count"));
+            string slip = PrintedPdfText(before, "EJ KVITTO");
+            Assert.NotNull(slip);
+            Assert.Contains("Kaffe 50.00", slip);
+            Assert.Contains("Att betala 50.00", slip);
+            Assert.DoesNotContain("Kontrollkod", slip);
+
+            Cashier.GetCurrentReceipt().PaymentCashAmount = 50M;
+            Assert.True(Cashier.CompleteCurrentReceipt(""));
+            before = PdfsNow();
+            Cashier.PrintReceiptStoreSign(1, true, null);
+            string copy = PrintedPdfText(before, "Kundens underskrift");
+            Assert.NotNull(copy);
+            Assert.Contains("Kaffe 50.00", copy);
         }
 
         [Fact]

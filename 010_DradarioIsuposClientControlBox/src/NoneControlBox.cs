@@ -87,9 +87,8 @@ namespace Dradario.Isupos.Client.ControlBox
 
         public string PrintableControlId(string controlId)
         {
-            // Throws NullReferenceException when controlId is null, and lowercases using the
-            // current culture.
-            return controlId.ToLower();
+            // Lowercases using the current culture; an open receipt has no control code yet (null).
+            return controlId?.ToLower();
         }
 
         public bool IsAlive(string currentLegal)
