@@ -33,44 +33,18 @@ namespace Tests
 
         public CardPaymentsTests()
         {
-            dir = Path.Combine(Path.GetTempPath(), "cards-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            Type type = Type.GetType("Fentelor.DbManager.Datastore, Fentelor.DbManager", true);
-            Cashier.DS = (Datastore)Activator.CreateInstance(type, dir);
-            Cashier.ConnectToDatabase();
-            Cashier.CommonAppDataPath = dir;
-            Cashier.LIC = new ISULicense("", "5566778899");
-            typeof(Main).GetMethod("PresetSettings", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-            typeof(Main).GetMethod("PresetAccountSettings", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-            Cashier.SetSetting("CompanyOrgNr", "5566778899");
-            Cashier.SetSetting("CashierNumber", "1");
-            Cashier.SetVatAndAccounts();
-            ReceiptEntry.RoundingType = LocaleManager.RoundingType;
-            Cashier.CB = new Dradario.Isupos.Client.ControlBox.NoneControlBox();
+            dir = Till.Open("cards",
+                new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", GroupName = "Fika", NetPrice = 25.00M, Vat = 12M },
+                new ArticleEntry { ArticleNumber = "2002", Name = "Tårta", GroupName = "Fika", NetPrice = 99.13M, Vat = 12M });
             Cashier.CashDrawerWatchdog = new Dradario.Isupos.Client.Base.Modules.DrawerWatchdog.DrawerHandler();
-            Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", GroupName = "Fika", NetPrice = 25.00M, Vat = 12M });
-            Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "2002", Name = "Tårta", GroupName = "Fika", NetPrice = 99.13M, Vat = 12M });
             Cashier.Login("1", "1");
-            ReceiptPrinterIsACupsQueue();
-        }
-
-        /// <summary>The receipt printer is the CUPS-PDF queue ReceiptPDF (stubs/cups-pdf-printer.sh).</summary>
-        private static void ReceiptPrinterIsACupsQueue()
-        {
-            var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!File.Exists(Path.Combine(root.FullName, "stubs", "cups-pdf-printer.sh")))
-                root = root.Parent;
-            var p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("bash", Path.Combine(root.FullName, "stubs", "cups-pdf-printer.sh") + " ReceiptPDF") { UseShellExecute = false });
-            p.WaitForExit();
-            Cashier.ReceiptPrinter.Name1 = "ReceiptPDF";
+            Till.ReceiptPrinterIsACupsQueue();
         }
 
         public void Dispose()
         {
             Cashier.CashGuard = null;
-            Cashier.DS.CurrentUser = null;
-            Cashier.DisconnectFromDatabase();
-            try { Directory.Delete(dir, true); } catch (IOException) { }
+            Till.Close(dir);
         }
 
         private static readonly MethodInfo closeReceipt = typeof(Cashier).GetMethod("CloseReceipt", BindingFlags.NonPublic | BindingFlags.Static);

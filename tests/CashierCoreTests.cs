@@ -26,43 +26,12 @@ namespace Tests
 
         public CashierCoreTests()
         {
-            dir = Path.Combine(Path.GetTempPath(), "cashier-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            // Fentelor's datastore (part 004), named at run time so this file builds before 004 joins.
-            Type type = Type.GetType("Fentelor.DbManager.Datastore, Fentelor.DbManager", true);
-            Cashier.DS = (Datastore)Activator.CreateInstance(type, dir);
-            Cashier.ConnectToDatabase();
-            Cashier.CommonAppDataPath = dir;
-            Cashier.LIC = new ISULicense("", "5566778899");
-            typeof(Main).GetMethod("PresetSettings", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-            typeof(Main).GetMethod("PresetAccountSettings", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-            Cashier.SetSetting("CompanyOrgNr", "5566778899");
-            Cashier.SetSetting("CashierNumber", "1");
-            Cashier.SetVatAndAccounts();
-            ReceiptEntry.RoundingType = LocaleManager.RoundingType;
-            Cashier.CB = new Dradario.Isupos.Client.ControlBox.NoneControlBox();
-            Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", GroupName = "Fika", NetPrice = 25.00M, Vat = 25M });
-            Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "2002", Name = "Kaka", GroupName = "Fika", NetPrice = 40.00M, Vat = 25M });
+            dir = Till.Open("cashier",
+                new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", GroupName = "Fika", NetPrice = 25.00M, Vat = 25M },
+                new ArticleEntry { ArticleNumber = "2002", Name = "Kaka", GroupName = "Fika", NetPrice = 40.00M, Vat = 25M });
         }
 
-        public void Dispose()
-        {
-            Cashier.DS.CurrentUser = null;
-            Cashier.CashDrawerWatchdog = null;
-            Cashier.DisconnectFromDatabase();
-            try { Directory.Delete(dir, true); } catch (IOException) { }
-        }
-
-        /// <summary>The receipt printer is the CUPS-PDF queue ReceiptPDF (stubs/cups-pdf-printer.sh).</summary>
-        private static void ReceiptPrinterIsACupsQueue()
-        {
-            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir.FullName, "stubs", "cups-pdf-printer.sh")))
-                dir = dir.Parent;
-            var p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("bash", Path.Combine(dir.FullName, "stubs", "cups-pdf-printer.sh") + " ReceiptPDF") { UseShellExecute = false });
-            p.WaitForExit();
-            Cashier.ReceiptPrinter.Name1 = "ReceiptPDF";
-        }
+        public void Dispose() => Till.Close(dir);
 
         private static void LoginAndNewReceipt()
         {
@@ -134,7 +103,7 @@ namespace Tests
         [Fact]
         public void ACompletedReceiptIsStoredWithItsControlCodeJournalledCountedAndPrinted()
         {
-            ReceiptPrinterIsACupsQueue();
+            Till.ReceiptPrinterIsACupsQueue();
             LoginAndNewReceipt();
             Cashier.AddArticleToCurrentReceipt("1001", 2M, false);
             Cashier.AddArticleToCurrentReceipt("2002", 1M, false);
@@ -177,7 +146,7 @@ namespace Tests
         [Fact]
         public void TheOpenReceiptPrintsAsANotAReceiptSlipJournalledAndACompletedOneAsASignatureCopy()
         {
-            ReceiptPrinterIsACupsQueue();
+            Till.ReceiptPrinterIsACupsQueue();
             Cashier.CashDrawerWatchdog = new Dradario.Isupos.Client.Base.Modules.DrawerWatchdog.DrawerHandler();
             LoginAndNewReceipt();
             Cashier.AddArticleToCurrentReceipt("1001", 2M, false);

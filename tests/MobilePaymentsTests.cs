@@ -45,34 +45,16 @@ namespace Tests
 
         public MobilePaymentsTests()
         {
-            dir = Path.Combine(Path.GetTempPath(), "mobile-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            Type type = Type.GetType("Fentelor.DbManager.Datastore, Fentelor.DbManager", true);
-            Cashier.DS = (Datastore)Activator.CreateInstance(type, dir);
-            Cashier.ConnectToDatabase();
-            Cashier.CommonAppDataPath = dir;
-            Cashier.LIC = new ISULicense("", "5566778899");
-            typeof(Main).GetMethod("PresetSettings", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-            typeof(Main).GetMethod("PresetAccountSettings", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-            Cashier.SetSetting("CompanyOrgNr", "5566778899");
-            Cashier.SetSetting("CashierNumber", "1");
-            Cashier.SetVatAndAccounts();
-            ReceiptEntry.RoundingType = LocaleManager.RoundingType;
-            Cashier.CB = new Dradario.Isupos.Client.ControlBox.NoneControlBox();
+            dir = Till.Open("mobile",
+                new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", GroupName = "Fika", NetPrice = 25.00M, Vat = 12M, Active = true },
+                // The stand-ins decline an amount ending in 13 öre.
+                new ArticleEntry { ArticleNumber = "1013", Name = "Bulle", GroupName = "Fika", NetPrice = 10.13M, Vat = 12M });
             // As Main makes it at start; printing pauses it.
             Cashier.CashDrawerWatchdog = new Dradario.Isupos.Client.Base.Modules.DrawerWatchdog.DrawerHandler();
-            Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", GroupName = "Fika", NetPrice = 25.00M, Vat = 12M, Active = true });
-            // The stand-ins decline an amount ending in 13 öre.
-            Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1013", Name = "Bulle", GroupName = "Fika", NetPrice = 10.13M, Vat = 12M });
             Cashier.Login("1", "1");
         }
 
-        public void Dispose()
-        {
-            Cashier.DS.CurrentUser = null;
-            Cashier.DisconnectFromDatabase();
-            try { Directory.Delete(dir, true); } catch (IOException) { }
-        }
+        public void Dispose() => Till.Close(dir);
 
         private static void Central(string url)
         {
@@ -109,16 +91,6 @@ namespace Tests
             for (var until = DateTime.Now.AddSeconds(60); !task.IsCompleted && DateTime.Now < until; Thread.Sleep(20))
                 Application.DoEvents();
             return task.Result;
-        }
-
-        /// <summary>The receipt printer is the CUPS-PDF queue ReceiptPDF (stubs/cups-pdf-printer.sh).</summary>
-        private static void ReceiptPrinterIsACupsQueue()
-        {
-            var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!File.Exists(Path.Combine(root.FullName, "stubs", "cups-pdf-printer.sh")))
-                root = root.Parent;
-            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("bash", Path.Combine(root.FullName, "stubs", "cups-pdf-printer.sh") + " ReceiptPDF") { UseShellExecute = false }).WaitForExit();
-            Cashier.ReceiptPrinter.Name1 = "ReceiptPDF";
         }
 
         /// <summary>A new receipt with one article (a return when amount is negative), paid by the given tender.</summary>
@@ -188,7 +160,7 @@ namespace Tests
         [Fact]
         public void PaxCardCompletesTheReceiptWithTheTerminalSlipADeclineLeavesItOpenAndARefundGoesBack()
         {
-            ReceiptPrinterIsACupsQueue();
+            Till.ReceiptPrinterIsACupsQueue();
             using (var terminal = new PaxTerminal())
             {
                 RemoteCertificateValidationCallback trust = (o, cert, chain, errors) =>
@@ -229,7 +201,7 @@ namespace Tests
         [Fact]
         public void MonetPlusCardCompletesTheReceiptWithTheTerminalSlipADeclineLeavesItOpenAndARefundGoesBack()
         {
-            ReceiptPrinterIsACupsQueue();
+            Till.ReceiptPrinterIsACupsQueue();
             using (var terminal = new MonetPlusTerminal())
             {
                 MonetPlus.Settings.Enabled = true;
@@ -262,7 +234,7 @@ namespace Tests
         [Fact]
         public void SwishSaleIsPaidOnTheReceiptADeclineLeavesNoPaymentAndTheRefundGoesBackThroughSwish()
         {
-            ReceiptPrinterIsACupsQueue();
+            Till.ReceiptPrinterIsACupsQueue();
             using (var central = new CentralSwish())
             {
                 Central(central.BaseUrl);
@@ -294,7 +266,7 @@ namespace Tests
         [Fact]
         public void VippsSaleIsCapturedARefusedStartShowsVippsErrorAndTheRefundGoesBackThroughVipps()
         {
-            ReceiptPrinterIsACupsQueue();
+            Till.ReceiptPrinterIsACupsQueue();
             using (var central = new CentralVipps())
             {
                 Central(central.BaseUrl);
@@ -328,7 +300,7 @@ namespace Tests
         [Fact]
         public void SoldatixPayLaterIsBookedForTheParkedOrderARefusedCreditFailsAndTheRefundGoesBackThroughSoldatix()
         {
-            ReceiptPrinterIsACupsQueue();
+            Till.ReceiptPrinterIsACupsQueue();
             using (var central = new CentralSoldatixBnpl())
             {
                 Central(central.BaseUrl);
@@ -439,7 +411,7 @@ namespace Tests
         [Fact]
         public void ThirdPartyInvoiceIsMadeOutToTheCustomerTheCashierEntersAndSentToTheHub()
         {
-            ReceiptPrinterIsACupsQueue();
+            Till.ReceiptPrinterIsACupsQueue();
             using (var central = new CentralServer())
             {
                 Central(central.Url);

@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Dradario.Isupos.Client.Base;
+using Dradario.Isupos.Client.Base.Data.Article;
+using Dradario.Isupos.Client.Base.Data.Receipt;
+using FenviFen.LicenseHandler;
+
+namespace Tests
+{
+    /// <summary>
+    /// The real Cashier of part 007 behind the start gates on a fresh datastore, as the sale tests
+    /// share it: Fentelor's SQLite + ESENT stores in a temp folder, the presets Main makes at start,
+    /// org number 5566778899, till 1, part 010's none-control-unit and the given articles.
+    /// </summary>
+    internal static class Till
+    {
+        public static string Open(string name, params ArticleEntry[] articles)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), name + "-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            // Fentelor's datastore (part 004), named at run time so this file builds before 004 joins.
+            Type type = Type.GetType("Fentelor.DbManager.Datastore, Fentelor.DbManager", true);
+            Cashier.DS = (Datastore)Activator.CreateInstance(type, dir);
+            Cashier.ConnectToDatabase();
+            Cashier.CommonAppDataPath = dir;
+            Cashier.LIC = new ISULicense("", "5566778899");
+            typeof(Main).GetMethod("PresetSettings", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            typeof(Main).GetMethod("PresetAccountSettings", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            Cashier.SetSetting("CompanyOrgNr", "5566778899");
+            Cashier.SetSetting("CashierNumber", "1");
+            Cashier.SetVatAndAccounts();
+            ReceiptEntry.RoundingType = LocaleManager.RoundingType;
+            Cashier.CB = new Dradario.Isupos.Client.ControlBox.NoneControlBox();
+            foreach (ArticleEntry article in articles)
+                Cashier.DS.ArticleDatastore.Store(article);
+            return dir;
+        }
+
+        public static void Close(string dir)
+        {
+            Cashier.DS.CurrentUser = null;
+            Cashier.CashDrawerWatchdog = null;
+            Cashier.DisconnectFromDatabase();
+            try { Directory.Delete(dir, true); } catch (IOException) { }
+        }
+
+        /// <summary>The receipt printer is the CUPS-PDF queue ReceiptPDF (stubs/cups-pdf-printer.sh).</summary>
+        public static void ReceiptPrinterIsACupsQueue()
+        {
+            var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!File.Exists(Path.Combine(root.FullName, "stubs", "cups-pdf-printer.sh")))
+                root = root.Parent;
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("bash", Path.Combine(root.FullName, "stubs", "cups-pdf-printer.sh") + " ReceiptPDF") { UseShellExecute = false }).WaitForExit();
+            Cashier.ReceiptPrinter.Name1 = "ReceiptPDF";
+        }
+    }
+}
