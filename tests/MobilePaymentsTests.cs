@@ -366,6 +366,24 @@ namespace Tests
                     Assert.Equal(DialogResult.OK, dialog.ShowDialog());
                     Assert.Equal("Created 5000", dialog.StatusResponse.Message);
                 }
+
+                // A refused order leaves the dialog open with the refusal until the cashier gives up.
+                Cashier.NewReceipt();
+                Cashier.AddArticleToCurrentReceipt("1013", 1M, false);
+                using (var dialog = new KlarnaRequestDialog { KlarnaAmount = 10.13m, ReceiptNumber = "1-2" })
+                {
+                    dialog.ParseReceipt();
+                    string shown = null;
+                    WhenShown(f => f == dialog, f =>
+                    {
+                        Find(f, "Cellphone").Text = "0701234567";
+                        ((Button)Find(f, "btnOk")).PerformClick();
+                    });
+                    WhenShown(f => f == dialog && Find(f, "btnOk").Enabled && Find(f, "Status").Text != "", f => { shown = Find(f, "Status").Text; f.Close(); });
+                    Assert.Equal(DialogResult.Cancel, dialog.ShowDialog());
+                    Assert.Equal("Unable to get Order Status", shown);
+                    Assert.Null(dialog.StatusResponse);
+                }
             }
         }
 
@@ -390,6 +408,23 @@ namespace Tests
                     Assert.Equal(PaymentFormAction.ContinueWithPayment, action);
                     Assert.Contains(TransactionStatus.PaymentDone, progress.Statuses);
                     Assert.True(Pump(service.StartRefund(id.Value)));
+                }
+
+                // A credit the hub rejects is aborted with no payment to refund.
+                var rejected = new ResursProgress();
+                using (var dialog = new ResursPaymentTransactionMethodDialog(10.13m))
+                {
+                    WhenShown(f => f == dialog, f =>
+                    {
+                        All(f).OfType<RadioButton>().First(r => r.Text.StartsWith("Faktura")).PerformClick();
+                        ((CheckBox)Find(f, "approvedCreditChk")).Checked = true;
+                        ((Button)Find(f, "okBtn")).PerformClick();
+                    });
+                    var (action, id) = Pump(service.StartPayment(new PaymentOrder(new[] { new PaymentOrderLine(10.13m, "st", 1, 12, "NORMAL", "1013", "Bulle") }, customer), true, "kassa1", rejected, dialog));
+                    Assert.Equal(PaymentFormAction.AbortPayment, action);
+                    Assert.Null(id);
+                    Assert.Contains(TransactionStatus.PaymentRejected, rejected.Statuses);
+                    Assert.DoesNotContain(TransactionStatus.PaymentDone, rejected.Statuses);
                 }
             }
         }
