@@ -1,3 +1,5 @@
+using ralveRex.Lib.Std.Data.ApiModels;
+
 namespace Dradario.Isupos.Client.Base.Data.WebAPI.AggregatedOrders
 {
     /// <summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ralveRex.Lib.Std.Data.ApiModels;
 
 namespace Dradario.Isupos.Client.Base.Data.WebAPI.Invoices
 {
