@@ -318,8 +318,10 @@ namespace Dradario.Isupos.Client.Base
         /// <summary>The control code the control unit gives the receipt, "" when no unit is in use.</summary>
         public static string GetControlID(int receiptNumber, string orgNumber)
         {
+            if (CB.DisableControlBox)
+                return "";
             Data.Receipt.ReceiptEntry receipt = DS.CurrentReceipt;
-            return CB.NewReceipt(orgNumber, receiptNumber, VatAmounts(receipt), receipt.TotalNetPrice) ?? "";
+            return CB.NewReceipt(orgNumber, receiptNumber, VatAmounts(receipt), receipt.TotalNetPrice);
         }
 
         public static string GetControlBoxIdentity(string orgNumber)
