@@ -121,7 +121,7 @@ namespace Tests
         }
 
         /// <summary>The text of the new PDF in ~/PDF (the CUPS-PDF queue's folder) that shows the given text.</summary>
-        private static string PrintedPdfText(string[] before, string shows)
+        internal static string PrintedPdfText(string[] before, string shows)
         {
             var pdfDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
             for (var until = DateTime.Now.AddSeconds(30); DateTime.Now < until; System.Threading.Thread.Sleep(250))
@@ -137,7 +137,7 @@ namespace Tests
             return null;
         }
 
-        private static string[] PdfsNow()
+        internal static string[] PdfsNow()
         {
             var pdfDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
             return Directory.Exists(pdfDir) ? Directory.GetFiles(pdfDir, "*.pdf") : new string[0];

@@ -145,6 +145,30 @@ namespace Tests
         }
 
         [Fact]
+        public void XAndZReportsPrintTheirRows()
+        {
+            Till.ReceiptPrinterIsACupsQueue("Reports29PDF");
+            string[] before = CashierCoreTests.PdfsNow();
+
+            Cashier.GenerateNewXReport(true);
+            string x = CashierCoreTests.PrintedPdfText(before, "X-Dagrapport");
+            before = CashierCoreTests.PdfsNow();
+            Cashier.GenerateNewZReport(true, true);
+            string z = CashierCoreTests.PrintedPdfText(before, "Z-Dagrapport");
+
+            foreach (string report in new[] { x, z })
+            {
+                Assert.NotNull(report);
+                Assert.Contains("5566778899", report);
+                Assert.Contains("25% 80.00 20.00 100.00", report);
+                Assert.Contains("12% 50.00 6.00 56.00", report);
+                Assert.Contains("Kontant 100.00", report);
+                Assert.Contains("Kort 56.00", report);
+                Assert.Contains("Växelkassa 500.00", report);
+            }
+        }
+
+        [Fact]
         public void SafTFileHoldsTheReceiptTransactions()
         {
             // In Norway (the SAF-T journal) each completed receipt is journalled as a signed

@@ -45,14 +45,14 @@ namespace Tests
             try { Directory.Delete(dir, true); } catch (IOException) { }
         }
 
-        /// <summary>The receipt printer is the CUPS-PDF queue ReceiptPDF (stubs/cups-pdf-printer.sh).</summary>
-        public static void ReceiptPrinterIsACupsQueue()
+        /// <summary>The receipt printer is a CUPS-PDF queue, ReceiptPDF unless named (stubs/cups-pdf-printer.sh).</summary>
+        public static void ReceiptPrinterIsACupsQueue(string queue = "ReceiptPDF")
         {
             var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
             while (!File.Exists(Path.Combine(root.FullName, "stubs", "cups-pdf-printer.sh")))
                 root = root.Parent;
-            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("bash", Path.Combine(root.FullName, "stubs", "cups-pdf-printer.sh") + " ReceiptPDF") { UseShellExecute = false }).WaitForExit();
-            Cashier.ReceiptPrinter.Name1 = "ReceiptPDF";
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("bash", Path.Combine(root.FullName, "stubs", "cups-pdf-printer.sh") + " " + queue) { UseShellExecute = false }).WaitForExit();
+            Cashier.ReceiptPrinter.Name1 = queue;
         }
     }
 }

@@ -169,8 +169,10 @@ namespace Dradario.Isupos.Client.ReceiptPrinting
 
         private static void Row(RepDoc doc, string label, string value, Font font, StringFormat left, StringFormat right)
         {
-            doc.AddCol(new RepCol(label, font, 0, 3, left));
-            doc.AddCol(new RepCol(value, font, 3, 1, right), true);
+            // Both over the whole width, the label from the left and the value from the right, so
+            // a long value (a date and time) stays on its row.
+            doc.AddCol(new RepCol(label, font, 0, 4, left));
+            doc.AddCol(new RepCol(value, font, 0, 4, right), true);
         }
 
         public void Print()
@@ -182,8 +184,11 @@ namespace Dradario.Isupos.Client.ReceiptPrinting
             pd.PrintController = new StandardPrintController();
             pd.PrintPage += (s, e) =>
             {
-                // Four equal columns over the printable width; a column spans ColWith of them.
-                float width = e.MarginBounds.Width > 0 ? e.PageBounds.Width - 10 : 280;
+                // Laid out in millimetres as a receipt is: four equal columns over the receipt
+                // printer's 72 mm print width; a column spans ColWith of them.
+                e.Graphics.PageUnit = GraphicsUnit.Millimeter;
+                e.Graphics.PageScale = 1f;
+                float width = 72f;
                 float colWidth = width / 4;
                 float y = 0;
                 foreach (RepLine line in doc.Lines)
