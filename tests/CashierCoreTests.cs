@@ -173,6 +173,76 @@ namespace Tests
         }
 
         [Fact]
+        public void ACopyOfAReceiptPrintsMarkedCountsIsJournalledAndGetsTheControlUnitsCopyCode()
+        {
+            // Main runs the till under the country's number formats (sv-SE), as the control unit's amounts expect.
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("sv-SE");
+            try
+            {
+                using (var unit = new TeldeLorControlUnit.ControlUnitStandIn("pos", "secret"))
+                {
+                    unit.Start();
+                    // The control unit the program connects at start, from its settings.
+                    Cashier.SetSetting("CleanCashConnectionString", unit.ConnectionString);
+                    Cashier.CB = (Dradario.Isupos.Client.ControlBox.IControlBox)typeof(Main)
+                        .GetMethod("CreateAndInitControlBox", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new Main(), null);
+                    Till.ReceiptPrinterIsACupsQueue("Receipts29PDF");
+                    LoginAndNewReceipt();
+                    Cashier.AddArticleToCurrentReceipt("1001", 1M, false);
+                    Cashier.GetCurrentReceipt().PaymentCashAmount = 25M;
+                    Assert.True(Cashier.CompleteCurrentReceipt(""));
+                    Cashier.NewReceipt();
+                    Cashier.AddArticleToCurrentReceipt("2002", 1M, false);
+                    Cashier.GetCurrentReceipt().PaymentCashAmount = 40M;
+                    Assert.True(Cashier.CompleteCurrentReceipt(""));
+                    Assert.Equal(1, Cashier.GetReceipt(2).PrintedCopies);
+                    string[] before = PdfsNow();
+
+                    // The close-day view's copy button.
+                    Cashier.PrintReceipt(2, false);
+
+                    Assert.Equal(2, Cashier.GetReceipt(2).PrintedCopies);
+                    JournalEntry line = Cashier.DS.ReportDatastore.GetJournalList(DateTime.Today, DateTime.Now.AddMinutes(1), Cashier.CurrentLegal).Single(j => j.Event == "KVITTOKOPIA");
+                    string code = System.Text.RegularExpressions.Regex.Match(line.Information, "Kvitto=2 .*Kontrollkod=([0-9A-F]{40})").Groups[1].Value;
+                    Assert.NotEqual("", code);
+                    Assert.NotEqual(Cashier.GetReceipt(2).ControlID, code);
+                    string copy = PrintedPdfText(before, code);
+                    Assert.NotNull(copy);
+                    Assert.Contains("KOPIA", copy);
+                    Assert.Contains("Kaka 40,00", copy);
+                    Assert.DoesNotContain(Cashier.GetReceipt(2).ControlID, copy);
+                }
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void AReceiptWithACustomerPrintsTheCustomersNameAndNumber()
+        {
+            Till.ReceiptPrinterIsACupsQueue("Receipts29PDF");
+            Cashier.ReceiptPrinter.PrintCustomerName = true;
+            LoginAndNewReceipt();
+            Cashier.AddArticleToCurrentReceipt("1001", 1M, false);
+            // As the order dialog puts the order's customer on the receipt.
+            ReceiptEntry receipt = Cashier.GetCurrentReceipt();
+            receipt.CustomerName = "Eva Svensson";
+            receipt.CustomerNumber = "K-1042";
+            receipt.PaymentCashAmount = 25M;
+            string[] before = PdfsNow();
+
+            Assert.True(Cashier.CompleteCurrentReceipt(""));
+
+            string printed = PrintedPdfText(before, "Eva Svensson");
+            Assert.NotNull(printed);
+            Assert.Contains("Kund Eva Svensson", printed);
+            Assert.Contains("Kundnr K-1042", printed);
+        }
+
+        [Fact]
         public void WithoutAReceiptPrinterTheReceiptStaysOpenAndUnstored()
         {
             LoginAndNewReceipt();

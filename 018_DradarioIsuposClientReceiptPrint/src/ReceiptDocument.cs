@@ -904,7 +904,7 @@ namespace Dradario.Isupos.Client.ReceiptPrinting
             float printHeight = currentFont.GetHeight(e.Graphics);
             RectangleF printArea = new RectangleF(
                 0f, cursorPos, this._printWidth, printHeight);
-            e.Graphics.DrawString(Translation.Manager.Tr(""), currentFont, _brush, printArea, _centerAlign);
+            e.Graphics.DrawString(Translation.Manager.Tr("KOPIA"), currentFont, _brush, printArea, _centerAlign);
             return (cursorPos + printHeight + 2f);
         }
         protected bool ValidateField(string field, string operation, string value)

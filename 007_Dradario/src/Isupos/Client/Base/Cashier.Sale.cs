@@ -222,7 +222,9 @@ namespace Dradario.Isupos.Client.Base
 
         /// <summary>
         /// Prints a stored receipt on the receipt printer (A4 printers through A4ReceiptPrinter),
-        /// then the store's signature copy when asked. Returns the printer used, null when there is none.
+        /// then the store's signature copy when asked. Each print counts in the receipt's
+        /// PrintedCopies; a receipt printed before prints as a copy, with the control unit's copy
+        /// code, and is journalled. Returns the printer used, null when there is none.
         /// </summary>
         public static PrinterInfo PrintReceipt(int receiptNumber, decimal creditLeft, bool printSignCopy, bool forcePrint)
         {
@@ -230,6 +232,14 @@ namespace Dradario.Isupos.Client.Base
             if (printerInfo?.PrinterName == null)
                 return null;
             ReceiptEntry receiptEntry = DS.ReceiptDatastore.GetReceiptEntry(receiptNumber, CurrentLegal);
+            int printedCopies = receiptEntry.PrintedCopies;
+            string copyControlId = null;
+            if (printedCopies > 0)
+            {
+                copyControlId = CB.ReceiptCopy(Legal.CompanyOrgNr, receiptNumber, receiptEntry.TotalVAT, receiptEntry.TotalNetPrice) ?? "";
+                WriteJournal("KVITTOKOPIA", string.Format("Kvitto={0} Kassa={1} Kontrollkod={2}", receiptNumber, GetSetting("CashierNumber"), copyControlId));
+                EventManager.Log.CopyReceipt(receiptNumber, "");
+            }
             if (printerInfo.PrinterType == PrinterType.A4)
             {
                 new Modules.PrintGenerating.A4ReceiptPrinter(receiptEntry, printerInfo.PrinterName).Build(Modules.PrintGenerating.ReceiptTemplate.Normal).Print();
@@ -251,14 +261,17 @@ namespace Dradario.Isupos.Client.Base
                     AddPaymentFields(receiptDocument, receiptEntry);
                     AddVatSummaryFields(receiptDocument, receiptEntry);
                     receiptDocument.Fields.Add("CreditLeft", creditLeft);
+                    if (copyControlId != null)
+                        receiptDocument.Fields["ControlID"] = CB.PrintableControlId(copyControlId);
                     receiptDocument.IsLicenced = !LIC.IsDemoLicense;
-                    receiptDocument.Print();
+                    receiptDocument.Print(printedCopies);
                 }
                 finally
                 {
                     CashDrawerWatchdog?.ResumeWatchdog();
                 }
             }
+            DS.ReceiptDatastore.AddPrintCopy(receiptNumber, CurrentLegal);
             if (printSignCopy)
                 PrintReceiptStoreSign(receiptNumber, forcePrint, printerInfo);
             return printerInfo;
