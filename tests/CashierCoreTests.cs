@@ -121,7 +121,7 @@ namespace Tests
         }
 
         /// <summary>The text of the new PDF in ~/PDF (the CUPS-PDF queue's folder) that shows the given text.</summary>
-        private static string PrintedPdfText(string[] before, string shows)
+        internal static string PrintedPdfText(string[] before, string shows)
         {
             var pdfDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
             for (var until = DateTime.Now.AddSeconds(30); DateTime.Now < until; System.Threading.Thread.Sleep(250))
@@ -137,7 +137,7 @@ namespace Tests
             return null;
         }
 
-        private static string[] PdfsNow()
+        internal static string[] PdfsNow()
         {
             var pdfDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
             return Directory.Exists(pdfDir) ? Directory.GetFiles(pdfDir, "*.pdf") : new string[0];
@@ -170,6 +170,76 @@ namespace Tests
             string copy = PrintedPdfText(before, "Kundens underskrift");
             Assert.NotNull(copy);
             Assert.Contains("Kaffe 50.00", copy);
+        }
+
+        [Fact]
+        public void ACopyOfAReceiptPrintsMarkedCountsIsJournalledAndGetsTheControlUnitsCopyCode()
+        {
+            // Main runs the till under the country's number formats (sv-SE), as the control unit's amounts expect.
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("sv-SE");
+            try
+            {
+                using (var unit = new TeldeLorControlUnit.ControlUnitStandIn("pos", "secret"))
+                {
+                    unit.Start();
+                    // The control unit the program connects at start, from its settings.
+                    Cashier.SetSetting("CleanCashConnectionString", unit.ConnectionString);
+                    Cashier.CB = (Dradario.Isupos.Client.ControlBox.IControlBox)typeof(Main)
+                        .GetMethod("CreateAndInitControlBox", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new Main(), null);
+                    Till.ReceiptPrinterIsACupsQueue("Receipts29PDF");
+                    LoginAndNewReceipt();
+                    Cashier.AddArticleToCurrentReceipt("1001", 1M, false);
+                    Cashier.GetCurrentReceipt().PaymentCashAmount = 25M;
+                    Assert.True(Cashier.CompleteCurrentReceipt(""));
+                    Cashier.NewReceipt();
+                    Cashier.AddArticleToCurrentReceipt("2002", 1M, false);
+                    Cashier.GetCurrentReceipt().PaymentCashAmount = 40M;
+                    Assert.True(Cashier.CompleteCurrentReceipt(""));
+                    Assert.Equal(1, Cashier.GetReceipt(2).PrintedCopies);
+                    string[] before = PdfsNow();
+
+                    // The close-day view's copy button.
+                    Cashier.PrintReceipt(2, false);
+
+                    Assert.Equal(2, Cashier.GetReceipt(2).PrintedCopies);
+                    JournalEntry line = Cashier.DS.ReportDatastore.GetJournalList(DateTime.Today, DateTime.Now.AddMinutes(1), Cashier.CurrentLegal).Single(j => j.Event == "KVITTOKOPIA");
+                    string code = System.Text.RegularExpressions.Regex.Match(line.Information, "Kvitto=2 .*Kontrollkod=([0-9A-F]{40})").Groups[1].Value;
+                    Assert.NotEqual("", code);
+                    Assert.NotEqual(Cashier.GetReceipt(2).ControlID, code);
+                    string copy = PrintedPdfText(before, code);
+                    Assert.NotNull(copy);
+                    Assert.Contains("KOPIA", copy);
+                    Assert.Contains("Kaka 40,00", copy);
+                    Assert.DoesNotContain(Cashier.GetReceipt(2).ControlID, copy);
+                }
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void AReceiptWithACustomerPrintsTheCustomersNameAndNumber()
+        {
+            Till.ReceiptPrinterIsACupsQueue("Receipts29PDF");
+            Cashier.ReceiptPrinter.PrintCustomerName = true;
+            LoginAndNewReceipt();
+            Cashier.AddArticleToCurrentReceipt("1001", 1M, false);
+            // As the order dialog puts the order's customer on the receipt.
+            ReceiptEntry receipt = Cashier.GetCurrentReceipt();
+            receipt.CustomerName = "Eva Svensson";
+            receipt.CustomerNumber = "K-1042";
+            receipt.PaymentCashAmount = 25M;
+            string[] before = PdfsNow();
+
+            Assert.True(Cashier.CompleteCurrentReceipt(""));
+
+            string printed = PrintedPdfText(before, "Eva Svensson");
+            Assert.NotNull(printed);
+            Assert.Contains("Kund Eva Svensson", printed);
+            Assert.Contains("Kundnr K-1042", printed);
         }
 
         [Fact]
