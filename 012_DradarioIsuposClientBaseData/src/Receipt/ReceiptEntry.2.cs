@@ -2653,6 +2653,8 @@ namespace Dradario.Isupos.Client.Base.Data.Receipt
 						CardDccCardholderDisclaimer = (string)info.GetValue("CardDccCardholderDisclaimer", typeof(string)); break;
 					case "YourOrderNumber":
 						YourOrderNumber = (string)info.GetValue("YourOrderNumber", typeof(string)); break;
+					case "OrginalReceiptNumber":
+						OrginalReceiptNumber = (string)info.GetValue("OrginalReceiptNumber", typeof(string)); break;
 
 					case "ReceiptNotes":
 						ReceiptNotes = (List<ReceiptNote>)info.GetValue("ReceiptNotes", typeof(List<ReceiptNote>)); break;
@@ -2803,6 +2805,7 @@ namespace Dradario.Isupos.Client.Base.Data.Receipt
 			info.AddValue("CardDccMerchantDisclaimer", CardDccMerchantDisclaimer);
 			info.AddValue("CardDccCardholderDisclaimer", CardDccCardholderDisclaimer);
 			info.AddValue("YourOrderNumber", YourOrderNumber);
+			info.AddValue("OrginalReceiptNumber", OrginalReceiptNumber);
 			info.AddValue("ReceiptNotes", ReceiptNotes);
 			info.AddValue("LegacyServeIT", LegacyServeIT);
 			info.AddValue("TicketEventType", TicketEventType);

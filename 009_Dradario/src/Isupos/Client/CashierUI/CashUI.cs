@@ -3,6 +3,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Dradario.Isupos.Client.Base;
+using Dradario.Isupos.Client.Base.Data.Receipt;
 using Dradario.Isupos.Client.CashierUI.Controls;
 
 namespace Dradario.Isupos.Client.CashierUI
@@ -120,6 +121,12 @@ namespace Dradario.Isupos.Client.CashierUI
             {
                 ISUSalesViewControl = new ISUSalesViewControl() { Name = "ISUSalesViewControl", Dock = DockStyle.Fill };
             }
+            else
+            {
+                // Quick buttons made in the settings meanwhile show at once.
+                ISUSalesViewControl.isuButtonMatrixControl1.LoadButtons();
+                ISUSalesViewControl.isuButtonMatrixControl1.BuildButtomMatrix("");
+            }
             ShowInMainPanel(ISUSalesViewControl);
             return ISUSalesViewControl;
         }
@@ -139,8 +146,9 @@ namespace Dradario.Isupos.Client.CashierUI
             if (ISUParkReceiptControl == null)
             {
                 ISUParkReceiptControl = new ISUParkReceiptControl() { Name = "ISUParkReceiptControl", Dock = DockStyle.Fill };
-                // Parking or resuming changes the current receipt: the sale view shows it.
-                ISUParkReceiptControl.ParkReceipt += () => { DropView(ref ISUSalesViewControl); ShowSalesView(); };
+                // Parking or resuming changes the current receipt: the sale view shows it. A parked
+                // receipt (not one split off, which is already new) gives way to a new receipt.
+                ISUParkReceiptControl.ParkReceipt += () => { if (Cashier.DS.CurrentReceipt.Status == ReceiptEntryStatus.Hold) Cashier.NewReceipt(); DropView(ref ISUSalesViewControl); ShowSalesView(); };
                 ISUParkReceiptControl.ResumeReceipt += () => { DropView(ref ISUSalesViewControl); ShowSalesView(); };
             }
             ISUParkReceiptControl.UpdateReceiptList();
@@ -153,7 +161,8 @@ namespace Dradario.Isupos.Client.CashierUI
             if (ISUCloseDayControl == null)
             {
                 ISUCloseDayControl = new ISUCloseDayControl() { Name = "ISUCloseDayControl", Dock = DockStyle.Fill };
-                ISUCloseDayControl.CloseButtonClicked += () => ShowSalesView();
+                // A return made here is on the current receipt: the sale view shows it.
+                ISUCloseDayControl.CloseButtonClicked += () => { DropView(ref ISUSalesViewControl); ShowSalesView(); };
             }
             ShowInMainPanel(ISUCloseDayControl);
             return ISUCloseDayControl;
