@@ -19,8 +19,8 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             ReceiptPrinter = AddPrinterChoice("Kvittoskrivare", "ReceiptPrinter");
             ReportPrinter = AddPrinterChoice("Rapportskrivare", "ReportPrinter");
             AddSetting("Vänta på utskrift", "WaitForPrint", true);
-            AddSetting("Längsta väntetid (ms)", "WaitForPrintMaxTime");
-            AddSetting("Kortaste väntetid (ms)", "WaitForPrintMinTime");
+            AddSetting("Längsta väntetid (s)", "WaitForPrintMaxTime", type: typeof(int));
+            AddSetting("Kortaste väntetid (s)", "WaitForPrintMinTime", type: typeof(int));
         }
 
         private ComboBox AddPrinterChoice(string label, string name)

@@ -10,8 +10,9 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
     /// <summary>
     /// Common form of the settings tabs that edit plain settings: one row per setting (a check
     /// box for a yes/no setting, a text box otherwise), filled from the settings by LoadFields and
-    /// written back by the Save key. A number setting keeps its type: text that is not a number is
-    /// refused.
+    /// written back by the Save key. A setting is stored in the type the code reads it as (the row's
+    /// own type, else the stored value's): text that is not a number is refused for a number. A
+    /// row left empty whose setting was never set stays unset.
     /// </summary>
     public class ISUSettingsPage : UserControl
     {
@@ -36,12 +37,12 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             Controls.Add(Bottom);
         }
 
-        /// <summary>Adds a row editing setting <paramref name="key"/>.</summary>
-        protected void AddSetting(string label, string key, bool yesNo = false, bool secret = false)
+        /// <summary>Adds a row editing setting <paramref name="key"/>, of <paramref name="type"/> when it may be unset.</summary>
+        protected void AddSetting(string label, string key, bool yesNo = false, bool secret = false, Type type = null)
         {
             Control editor = yesNo
                 ? (Control)new CheckBox() { Name = key, AutoSize = true }
-                : new TextBox() { Name = key, Width = 360, UseSystemPasswordChar = secret };
+                : new TextBox() { Name = key, Width = 360, UseSystemPasswordChar = secret, Tag = type };
             Fields.Controls.Add(new Label() { Text = Translation.Manager.Tr(label), AutoSize = false, Width = 250, Height = 24, TextAlign = ContentAlignment.MiddleLeft });
             Fields.Controls.Add(editor);
             editors.Add(new KeyValuePair<string, Control>(key, editor));
@@ -70,11 +71,13 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                 object value;
                 if (e.Value is CheckBox)
                     value = ((CheckBox)e.Value).Checked;
+                else if (old == null && e.Value.Text == "")
+                    continue;
                 else
                 {
                     try
                     {
-                        value = old == null || old is string ? (object)e.Value.Text : Convert.ChangeType(e.Value.Text, old.GetType());
+                        value = Convert.ChangeType(e.Value.Text, (Type)e.Value.Tag ?? old?.GetType() ?? typeof(string));
                     }
                     catch (Exception)
                     {
