@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -7,7 +9,9 @@ using System.Windows.Forms;
 using Dradario.Isupos.Client.Base;
 using Dradario.Isupos.Client.Base.Data.Article;
 using Dradario.Isupos.Client.Base.Data.User;
+using Dradario.Isupos.Client.CashierUI;
 using Dradario.Isupos.Client.CashierUI.Controls;
+using Dradario.Isupos.Client.CashierUI.Dialogs;
 using FenviFen.LicenseHandler;
 using StandIns;
 using Xunit;
@@ -18,13 +22,18 @@ namespace Tests
     /// <summary>
     /// The cashier's window (part 009) behind the start gates: a datastore with two articles and
     /// an administrator, the window made and PostInitializer run as StartUI does, then the sale
-    /// view, the settings tabs and the registration form, under Xvfb.
+    /// view, the settings tabs and the registration form, under Xvfb. Receipts print to the CUPS-PDF
+    /// queue Kvitto3031 (stubs/cups-pdf-printer.sh) with part 010's none-control-unit.
     /// </summary>
     [Collection("CashierUI")]
     public class CashierUITests : IDisposable
     {
         private readonly string _dir;
         private readonly CashierWindow _window;
+        private const string Queue = "Kvitto3031";
+        /// <summary>The message boxes shown, each closed as the cashier would.</summary>
+        private readonly List<string> _messages = new List<string>();
+        private readonly Timer _closer = new Timer() { Interval = 100 };
 
         public CashierUITests()
         {
@@ -58,6 +67,27 @@ namespace Tests
             admin.IsActive = true;
             admin.AccessRight = UserAccessRightsEnum.Administrator;
             Cashier.DS.UserDatastore.Store(admin);
+            // What StartUI sets up after its gates before the window: control unit (none here),
+            // campaigns and discounts, customer display, drawer watchdog.
+            Cashier.CB = new Dradario.Isupos.Client.ControlBox.NoneControlBox();
+            Cashier.CampaignManager = new Dradario.Isupos.Client.Base.Modules.Discount.CampaignManager();
+            Cashier.DiscountManager = new Dradario.Isupos.Client.Base.Modules.Discount.DiscountManager();
+            Cashier.SetLCDType("STAR");
+            Cashier.LCD.On();
+            Cashier.CashDrawerWatchdog = new Dradario.Isupos.Client.Base.Modules.DrawerWatchdog.DrawerHandler();
+            var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!File.Exists(Path.Combine(root.FullName, "stubs", "cups-pdf-printer.sh")))
+                root = root.Parent;
+            Process.Start(new ProcessStartInfo("bash", Path.Combine(root.FullName, "stubs", "cups-pdf-printer.sh") + " " + Queue) { UseShellExecute = false }).WaitForExit();
+            _closer.Tick += (s, e) =>
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToList())
+                {
+                    _messages.Add(box.Text + ": " + box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box));
+                    box.Close();
+                }
+            };
+            _closer.Start();
 
             _window = new CashierWindow();
             _window.PostInitializer();
@@ -71,8 +101,68 @@ namespace Tests
             return (T)parent.Controls.Find(name, true).Single();
         }
 
+        /// <summary>What the cashier does in the next dialog of type T once it shows (a modal dialog runs the messages).</summary>
+        private static void InDialog<T>(Action<T> act) where T : Form
+        {
+            Timer timer = new Timer() { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                T dialog = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                if (dialog == null) return;
+                timer.Dispose();
+                act(dialog);
+            };
+            timer.Start();
+        }
+
+        private ISUSalesViewControl SaleView()
+        {
+            return Find<ISUSalesViewControl>(_window, "ISUSalesViewControl");
+        }
+
+        private DataGridView ReceiptRows()
+        {
+            return Find<DataGridView>(SaleView(), "ReceiptArticleListGrid");
+        }
+
+        /// <summary>Types an article number on the keypad and presses Enter.</summary>
+        private void RingUp(string articleNumber)
+        {
+            Find<TextBox>(SaleView(), "DataLine").Text = articleNumber;
+            Find<Button>(SaleView(), "btnEnter").PerformClick();
+            Application.DoEvents();
+        }
+
+        /// <summary>Pays what is left (or pays it back) by the Check key, which completes the receipt.</summary>
+        private void PayByCheck()
+        {
+            Find<Button>(SaleView(), "btnCheck").PerformClick();
+            Application.DoEvents();
+        }
+
+        /// <summary>The text of the PDF that CUPS-PDF wrote (into ~/PDF) since <paramref name="before"/> and that holds <paramref name="text"/>.</summary>
+        private static string PrintedPdf(string[] before, string text)
+        {
+            for (DateTime until = DateTime.Now.AddSeconds(30); DateTime.Now < until; System.Threading.Thread.Sleep(250))
+                foreach (string file in Pdfs().Except(before))
+                {
+                    Process p = Process.Start(new ProcessStartInfo("pdftotext", "-layout \"" + file + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
+                    string pdf = p.StandardOutput.ReadToEnd();
+                    p.WaitForExit();
+                    if (pdf.Contains(text)) return pdf;
+                }
+            return null;
+        }
+
+        private static string[] Pdfs()
+        {
+            string dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
+            return Directory.Exists(dir) ? Directory.GetFiles(dir, "*.pdf") : new string[0];
+        }
+
         public void Dispose()
         {
+            _closer.Dispose();
             _window.Close();
             _window.Dispose();
             Cashier.DisconnectFromDatabase();
@@ -163,6 +253,141 @@ namespace Tests
             Assert.Null(form.Register(out message));
             Assert.NotEqual("", message);
             form.Dispose();
+        }
+
+        [Fact]
+        public void ParkView_ParkCompleteResumeSplit_SaleViewShowsTheCurrentReceipt()
+        {
+            Cashier.SetSetting("ReceiptPrinterName", Queue);
+            RingUp("1001");
+            RingUp("1002");
+            ISUParkReceiptControl park = _window.ShowParkView();
+            Find<Button>(park, "btnParkCurrent").PerformClick();
+            Application.DoEvents();
+            // Parked: the sale view shows a new, empty receipt.
+            Assert.Equal(0, ReceiptRows().Rows.Count);
+            Assert.Equal(0, Cashier.GetCurrentReceipt().ArticleCount);
+
+            RingUp("1001");
+            PayByCheck();
+            Assert.Equal(25m, Cashier.DS.ReceiptDatastore.GetReceiptEntry(1, Cashier.CurrentLegal).TotalNetPrice);
+            Assert.Equal(0, ReceiptRows().Rows.Count);
+
+            // Resumed from the park list ("Aktivera"): its rows are back.
+            park = _window.ShowParkView();
+            DataGridView parked = Find<DataGridView>(park, "parkedReceiptGrid");
+            Assert.Equal(1, parked.Rows.Count);
+            typeof(DataGridView).GetMethod("OnCellClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(parked, new object[] { new DataGridViewCellEventArgs(1, 0) });
+            Application.DoEvents();
+            Assert.Equal(2, ReceiptRows().Rows.Count);
+            Assert.Equal(40m, Cashier.GetCurrentReceipt().TotalNetPrice);
+
+            // Split: Bulle goes to a new receipt, which is shown; the rest is parked.
+            park = _window.ShowParkView();
+            InDialog<SplitReceiptDialog>(d =>
+            {
+                Find<CheckedListBox>(d, "Rows").SetItemChecked(1, true);
+                Find<Button>(d, "btnOk").PerformClick();
+            });
+            Find<Button>(park, "btnSplitReceipt").PerformClick();
+            Application.DoEvents();
+            Assert.Equal(1, ReceiptRows().Rows.Count);
+            Assert.Equal(15m, Cashier.GetCurrentReceipt().TotalNetPrice);
+            Assert.Equal(25m, Cashier.DS.ReceiptDatastore.GetPausedReceiptEntryList(DateTime.Today.AddDays(-1), DateTime.Today.AddDays(1), Cashier.CurrentLegal).Single().TotalNetPrice);
+            Assert.Empty(_messages);
+        }
+
+        [Fact]
+        public void CloseDayView_RepurchaseOfOneRow_SaleViewShowsTheReturnThatKeepsTheOriginalNumber()
+        {
+            Cashier.SetSetting("ReceiptPrinterName", Queue);
+            RingUp("1001");
+            RingUp("1002");
+            PayByCheck();
+
+            ISUCloseDayControl closeDay = _window.ShowCloseDayView();
+            InDialog<RepurchaseDialog>(d =>
+            {
+                Find<TextBox>(d, "ReceiptNumber").Text = "1";
+                Find<Button>(d, "btnFind").PerformClick();
+                Find<CheckedListBox>(d, "Rows").SetItemChecked(1, false);
+                Find<Button>(d, "btnOk").PerformClick();
+            });
+            Find<Button>(closeDay, "btnRepurchase").PerformClick();
+            Application.DoEvents();
+
+            Assert.Equal(1, ReceiptRows().Rows.Count);
+            Assert.Contains((-25m).ToString("C"), Find<Label>(SaleView(), "lblTotal").Text);
+            PayByCheck();
+            var stored = Cashier.DS.ReceiptDatastore.GetReceiptEntry(2, Cashier.CurrentLegal);
+            Assert.Equal(-25m, stored.TotalNetPrice);
+            Assert.Equal("1", stored.OrginalReceiptNumber);
+            Assert.Empty(_messages);
+        }
+
+        [Fact]
+        public void ArticleSettings_NewQuickButton_ShowsInTheOpenSaleViewAndRingsUpItsArticle()
+        {
+            ISUSettingsViewControl settings = _window.ShowSettingsView();
+            TabControl tabs = Find<TabControl>(settings, "tabPane");
+            tabs.SelectedTab = tabs.TabPages["tabArticle"];
+            Application.DoEvents();
+            // A new article, stored, gets a quick button.
+            Control articleTab = tabs.TabPages["tabArticle"];
+            Find<Button>(articleTab, "btnNew").PerformClick();
+            Find<TextBox>(articleTab, "txtName").Text = "Te";
+            Find<TextBox>(articleTab, "txtNetPrice").Text = "20";
+            Find<Button>(articleTab, "btnSave").PerformClick();
+            InDialog<CreateNewArticleButtonDialog>(d => Find<Button>(d, "btnOk").PerformClick());
+            Find<Button>(settings, "createQuickButton").PerformClick();
+
+            Find<Button>(_window, "btnSales").PerformClick();
+            Application.DoEvents();
+            Find<FlowLayoutPanel>(SaleView(), "buttonPanel").Controls.OfType<MatrixButton>().Single(b => b.Text == "Te").PerformClick();
+            Application.DoEvents();
+            Assert.Equal(1, ReceiptRows().Rows.Count);
+            Assert.Equal(20m, Cashier.GetCurrentReceipt().TotalNetPrice);
+            Assert.Empty(_messages);
+        }
+
+        [Fact]
+        public void PrinterTab_ChosenPrinterSaved_ReceiptsPrintAndNumbersStayNumbers()
+        {
+            Cashier.SetSetting("CompanyName", "Hornbutiken " + Guid.NewGuid().ToString("N").Substring(0, 8));
+            ISUSettingsViewControl settings = _window.ShowSettingsView();
+            TabControl tabs = Find<TabControl>(settings, "tabPane");
+            tabs.SelectedTab = tabs.TabPages["tabPrinter"];
+            Application.DoEvents();
+            ComboBox printer = Find<ComboBox>(settings, "ReceiptPrinter");
+            printer.SelectedItem = Queue;
+            Find<Button>(tabs.TabPages["tabPrinter"], "btnSave").PerformClick();
+            Assert.Equal(Queue, Cashier.GetSetting("ReceiptPrinterName"));
+            // The wait times were never set: they stay unset.
+            Assert.Null(Cashier.GetSetting("WaitForPrintMaxTime"));
+
+            string[] before = Pdfs();
+            Find<Button>(_window, "btnSales").PerformClick();
+            RingUp("1001");
+            RingUp("1002");
+            PayByCheck();
+            string pdf = PrintedPdf(before, Cashier.GetSettingString("CompanyName"));
+            Assert.NotNull(pdf);
+            Assert.Contains("Kaffe", pdf);
+            Assert.Contains("Bulle", pdf);
+
+            Find<Button>(_window, "btnSettings").PerformClick();
+            Find<TextBox>(settings, "WaitForPrintMaxTime").Text = "20";
+            Find<Button>(tabs.TabPages["tabPrinter"], "btnSave").PerformClick();
+            Assert.Equal(20, Cashier.GetSetting("WaitForPrintMaxTime"));
+
+            before = Pdfs();
+            Find<Button>(_window, "btnSales").PerformClick();
+            RingUp("1002");
+            PayByCheck();
+            Assert.Contains("Bulle", PrintedPdf(before, Cashier.GetSettingString("CompanyName")));
+            Assert.Equal(2, Cashier.DS.ReceiptDatastore.GetReceiptEntry(2, Cashier.CurrentLegal).ReceiptNumber);
+            Assert.Empty(_messages);
         }
     }
 }
