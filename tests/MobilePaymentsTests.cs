@@ -303,7 +303,7 @@ namespace Tests
             Till.ReceiptPrinterIsACupsQueue();
             using (var central = new CentralSoldatixBnpl())
             {
-                Central(central.BaseUrl);
+                Central(central.Url);
                 Bnpl.TerminalPaymentTransaction.PollInterval = TimeSpan.FromMilliseconds(50);
 
                 Bnpl.BnplTransactionResult booked;
@@ -340,7 +340,7 @@ namespace Tests
                 Assert.Equal(TransactionType.Refund, payment.SoldatixBnplPayment.TransType);
                 Assert.Equal(25m, payment.SoldatixBnplPayment.Amount);
                 // The parked order the refund went through is removed as the receipt completes.
-                Assert.Empty(central.Orders);
+                Assert.Empty(central.AggregatedOrders);
             }
         }
 

@@ -105,7 +105,7 @@ namespace Tests
         {
             using (var central = new CentralSoldatixBnpl())
             {
-                var bnpl = new SoldatixBnplConnector(new SoldatixBnplSettings(central.BaseUrl, Pos));
+                var bnpl = new SoldatixBnplConnector(new SoldatixBnplSettings(central.Url, Pos));
                 var created = bnpl.CreatePayment(new Bnpl.CreatePaymentRequest("agg-1", 1500m)).Result;
                 Assert.True(created.Success);
                 Assert.Equal(1500m, created.CreditAmount);

@@ -134,7 +134,8 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
 
         /// <summary>
         /// Puts the order's rows on the current receipt (each article fetched from the central
-        /// service first) and marks the receipt with the order number, then closes the dialog.
+        /// service first), marks the receipt with the order number and leaves the order to be closed
+        /// at the central server as the receipt completes, then closes the dialog.
         /// </summary>
         private void LoadOrderAndCreateReceipt(string ordernum)
         {
@@ -155,6 +156,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                         Cashier.UpdateOneArticleFromCentral(row.ArticleNumber);
                         Cashier.AddArticleToCurrentReceipt(row.ArticleNumber, Convert.ToDecimal(row.Quantity.ToString("0.####")));
                     }
+                    Dradario.Isupos.Client.Base.Modules.Orders.AppsOrderManager.CloseOrderSilent(ordernum).Wait();
                     OnGrid(orderArticleGrid, () => { DialogResult = DialogResult.OK; Close(); });
                 }
                 catch (Exception ex)
