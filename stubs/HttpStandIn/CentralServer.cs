@@ -139,7 +139,7 @@ namespace StandIns
                     return (200, new JObject
                     {
                         ["QuickButtonStart"] = QuickButtonStart.IsEmpty ? null : new JArray(QuickButtonStart), ["UsedImageFiles"] = new JArray(),
-                        ["Groups"] = new JArray(Groups.Values.OrderBy(g => (int?)g["DisplayOrder"] ?? 0)),
+                        ["Groups"] = new JArray(Groups.Values),
                     }.ToString());
                 if (method == "POST" && route.StartsWith("api/v2/cashcards/"))
                     return CashCard(route.Substring("api/v2/cashcards/".Length), JObject.Parse(body));
