@@ -135,7 +135,7 @@ namespace Dradario.Isupos.Client.Bootstrap
 			Dradario.Isupos.Client.CashierUI.CashUI cui = new Dradario.Isupos.Client.CashierUI.CashUI();
             // The datastore opens under the resolved path, so the folder choice above must come
             // first.
-            Dradario.Isupos.Client.EsentDatastore.Datastore ed = new Dradario.Isupos.Client.EsentDatastore.Datastore(path);
+            Fentelor.DbManager.Datastore ed = new Fentelor.DbManager.Datastore(path);
             main.SetAssembly(ModuleTypeEnum.UI, cui);
 			main.SetAssembly(ModuleTypeEnum.DataStorage, ed);
 	    
