@@ -282,10 +282,15 @@ namespace Dradario.Isupos.Client.Base
 
         /// <summary>
         /// Puts an amount into (positive) or takes it out of (negative) the drawer's float, journals
-        /// it and returns the cash now in the drawer.
+        /// it and returns the cash now in the drawer. The cash exchange is stored first: when that
+        /// fails, the float is left as it was.
         /// </summary>
         public static decimal RegisterCash(decimal amount)
         {
+            Modules.CashExchange.CashExchangeItem item = amount >= 0
+                ? (Modules.CashExchange.CashExchangeItem)new Modules.CashExchange.UnaccountedCashExchangeInItem(DateTime.UtcNow, amount)
+                : new Modules.CashExchange.UnaccountedCashExchangeOutItem(DateTime.UtcNow, -amount);
+            DS.CashExchangeDatastore.Store(item.MapToCashExchangeEntry());
             decimal currentCash = GetUserLegalSetting(UserLegalSettingNames.CurrentCash, 0M) + amount;
             SetSetting(UserLegalSettingNames.CurrentCash, currentCash);
             SetSetting(UserLegalSettingNames.Float, GetUserLegalSetting(UserLegalSettingNames.Float, 0M) + amount);
@@ -303,10 +308,6 @@ namespace Dradario.Isupos.Client.Base
                 SetSetting(UserLegalSettingNames.PayOutSum, GetUserLegalSetting(UserLegalSettingNames.PayOutSum, 0M) - amount);
                 EventManager.Log.CashFloatOut(amount.ToString());
             }
-            Modules.CashExchange.CashExchangeItem item = amount >= 0
-                ? (Modules.CashExchange.CashExchangeItem)new Modules.CashExchange.UnaccountedCashExchangeInItem(DateTime.UtcNow, amount)
-                : new Modules.CashExchange.UnaccountedCashExchangeOutItem(DateTime.UtcNow, -amount);
-            DS.CashExchangeDatastore.Store(item.MapToCashExchangeEntry());
             WriteUserLegalJournal("Cash", amount.ToString());
             return GetUserLegalSetting(UserLegalSettingNames.Float, 0M);
         }
