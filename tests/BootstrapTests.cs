@@ -13,7 +13,7 @@ namespace Tests
 {
     /// <summary>
     /// The start modes (parts 021/023): the command line's own line, and the console till and
-    /// who-am-I the way the bootstrap joins them (Main with the ESENT datastore on a data folder).
+    /// who-am-I the way the bootstrap joins them (Main with Fentelor's datastore on a data folder).
     /// </summary>
     public class BootstrapTests
     {
@@ -38,12 +38,12 @@ namespace Tests
             return output.ToString();
         }
 
-        /// <summary>Main on the ESENT datastore of a new data folder, as the bootstrap sets it up; the seed runs on that datastore first.</summary>
+        /// <summary>Main on the datastore of a new data folder, as the bootstrap sets it up; the seed runs on that datastore first.</summary>
         private static Main MainOn(Action seed)
         {
             string dataFolder = Path.Combine(Path.GetTempPath(), "p021-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dataFolder);
-            var datastore = new Dradario.Isupos.Client.EsentDatastore.Datastore(dataFolder);
+            var datastore = new Fentelor.DbManager.Datastore(dataFolder);
             Cashier.DS = datastore;
             Cashier.ConnectToDatabase();
             seed();
@@ -81,7 +81,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ConsoleTillCompletesAReceiptOfTwoArticlesThatTheDatastoreThenHolds()
+        public void ConsoleTillCompletesAReceiptOfTwoArticlesAndMovesCashThatTheDatastoreThenHolds()
         {
             Process.Start(new ProcessStartInfo("bash", Path.Combine(FindRoot(), "stubs", "cups-pdf-printer.sh") + " ReceiptPDF") { UseShellExecute = false }).WaitForExit();
             using (var unit = new ControlUnitStandIn("pos", "secret"))
@@ -92,22 +92,25 @@ namespace Tests
                     Cashier.SetSetting("CompanyOrgNr", "556000-1234");
                     Cashier.SetSetting("CleanCashConnectionString", unit.ConnectionString);
                     Cashier.SetSetting("ReceiptPrinterName", "ReceiptPDF");
-                    Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", NetPrice = 25M, Vat = 25M });
-                    Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1002", Name = "Bulle", NetPrice = 15M, Vat = 25M });
+                    Cashier.SetVatAndAccounts();
+                    Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", GroupName = "", NetPrice = 25M, Vat = 25M });
+                    Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1002", Name = "Bulle", GroupName = "", NetPrice = 15M, Vat = 25M });
                 });
 
-                string output = Run(main.StartCLI, "add 1001\nlogin svc_superuser\nadd 1001\nadd 1002\nadd 4711\npay cash 50\ncomplete\nquit\n");
+                string output = Run(main.StartCLI, "add 1001\nlogin svc_superuser\nadd 1001\nadd 1002\nadd 4711\npay cash 50\ncomplete\ncashin 500\ncashout 120\nquit\n");
 
                 Assert.Contains("Log in first", output);
                 Assert.Contains("Unknown article 4711", output);
                 Assert.Contains("Left to pay 0.00, change 10.00", output);
                 Assert.Matches("Receipt 1 completed, control code [0-9A-F]{40}", output);
+                Assert.Contains("Float 500.00" + Environment.NewLine + "Float 380.00", output);
                 Cashier.ConnectToDatabase();
                 try
                 {
                     var receipt = Cashier.DS.ReceiptDatastore.GetReceiptEntry(1, "");
                     Assert.Equal(new[] { "1001", "1002" }, receipt.Articles.Select(a => a.ArticleNumber));
                     Assert.Equal(40M, receipt.TotalNetPrice);
+                    Assert.Equal(new[] { "CashIn 500", "CashOut 120" }, Cashier.DS.CashExchangeDatastore.GetAllUnaccounted().Select(e => e.Type + " " + e.Amount.ToString("0", CultureInfo.InvariantCulture)));
                 }
                 finally
                 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using Dradario.Isupos.Client.Base;
 using Dradario.Isupos.Client.Base.Data.Article;
-using Dradario.Isupos.Client.Base.Data.CashExchange;
 using Dradario.Isupos.Client.Base.Data.Receipt;
 using Dradario.Isupos.Client.Base.Data.Reports;
 using Dradario.Isupos.Client.Base.Modules.Discount;
@@ -221,15 +220,9 @@ namespace Tests
         }
 
         [Fact]
-        public void CashInIsKeptInTheFloatAndTheCashExchangeStore()
+        public void TheArticleListTheWindowShowsHoldsTheStoredArticles()
         {
-            Cashier.Login("1", "1");
-
-            Assert.Equal(100M, Cashier.RegisterCash(100M));
-
-            CashExchangeEntry entry = Cashier.DS.CashExchangeDatastore.GetAllUnaccounted().Single();
-            Assert.Equal(CashExchangeEntry.CashExchangeEntryType.CashIn, entry.Type);
-            Assert.Equal(100M, entry.Amount);
+            Assert.Equal(new[] { "1001", "2002" }, Cashier.GetArticleList().Select(a => a.ArticleNumber).OrderBy(n => n));
         }
     }
 }

@@ -116,8 +116,8 @@ namespace Tests
 
         private static JObject CentralArticle(string number, string name, decimal price) => new JObject
         {
-            ["ArticleNumber"] = number, ["Name"] = name, ["PriceIncVat"] = price, ["Vat"] = 25,
-            ["Active"] = true, ["IsActive"] = true, ["InfoUpdateTime"] = DateTime.Now,
+            ["ArticleNumber"] = number, ["Name"] = name, ["GroupName"] = "Fika", ["PriceIncVat"] = price, ["Vat"] = 25,
+            ["Active"] = true, ["IsActive"] = true, ["InfoUpdateTime"] = DateTime.Now, ["BarcodeAlternatives"] = new JArray(),
         };
 
         private static bool WaitFor(Func<bool> done, int seconds)
@@ -150,6 +150,28 @@ namespace Tests
             Assert.Equal("Bulle", articles["1002"].Name);
             // The next sync asks only for what changed after the newest article it got.
             Assert.True((DateTime)settings[ArticleLoader.LAST_UPDATED_SETTING] > DateTime.MinValue);
+        }
+
+        [Fact]
+        public void OneArticleFromTheServerIsStoredInTheProgramsDatastore()
+        {
+            central.Articles["3003"] = CentralArticle("3003", "Te", 22M);
+            string dir = Till.Open("central-one");
+            try
+            {
+                Cashier.SetSetting("CentralServiceActive", true);
+                Cashier.SetSetting("CentralServiceUrl", central.Url);
+                Cashier.SetSetting("CentralServiceUsername", "till");
+                Cashier.SetSetting("CentralServicePassword", "secret");
+
+                Cashier.UpdateOneArticleFromCentral("3003");
+
+                Assert.Equal("Te", Cashier.DS.ArticleDatastore.GetArticleEntry("3003")?.Name);
+            }
+            finally
+            {
+                Till.Close(dir);
+            }
         }
 
         [Fact]

@@ -71,10 +71,9 @@ namespace Tests
 
         private static Datastore NewDatastore(string path)
         {
-            // Fentelor's datastore (part 004: SQLite articles and cash exchanges over the ESENT
-            // stores of part 013), named at run time so this file builds before those parts join.
-            Type type = Type.GetType("Fentelor.DbManager.Datastore, Fentelor.DbManager", true);
-            var ds = (Datastore)Activator.CreateInstance(type, path);
+            // The datastore the bootstrap creates: Fentelor's (part 004: SQLite articles and cash
+            // exchanges over the ESENT stores of part 013).
+            var ds = new Fentelor.DbManager.Datastore(path);
             ds.Init();
             ds.Connect();
             return ds;
@@ -124,6 +123,20 @@ namespace Tests
             Assert.Equal(500.00M, x.Items["float"]);
             // Nothing is closed by an X report: the next one covers the same receipts.
             Assert.Equal(3, Cashier.GenerateNewXReport(true).ReceiptCount);
+        }
+
+        [Fact]
+        public void CashInWhoseStoreFailsLeavesTheFloatAsItWas()
+        {
+            using (var con = new System.Data.SQLite.SQLiteConnection(((Fentelor.DbManager.Datastore)Cashier.DS).DbPath))
+            {
+                con.Open();
+                new System.Data.SQLite.SQLiteCommand("DROP TABLE CashExchanges", con).ExecuteNonQuery();
+            }
+
+            Assert.ThrowsAny<Exception>(() => Cashier.RegisterCash(300.00M));
+
+            Assert.Equal(500.00M, Cashier.GenerateNewXReport(true).Items["float"]);
         }
 
         [Fact]

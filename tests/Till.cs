@@ -19,9 +19,8 @@ namespace Tests
         {
             string dir = Path.Combine(Path.GetTempPath(), name + "-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
-            // Fentelor's datastore (part 004), named at run time so this file builds before 004 joins.
-            Type type = Type.GetType("Fentelor.DbManager.Datastore, Fentelor.DbManager", true);
-            Cashier.DS = (Datastore)Activator.CreateInstance(type, dir);
+            // The datastore the bootstrap (part 021) creates: Fentelor's (part 004).
+            Cashier.DS = new Fentelor.DbManager.Datastore(dir);
             Cashier.ConnectToDatabase();
             Cashier.CommonAppDataPath = dir;
             Cashier.LIC = new ISULicense("", "5566778899");
