@@ -40,7 +40,7 @@ namespace Tests
             _dir = Path.Combine(Path.GetTempPath(), "p009_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(_dir);
             Cashier.CommonAppDataPath = _dir;
-            Cashier.DS = new Dradario.Isupos.Client.EsentDatastore.Datastore(_dir);
+            Cashier.DS = new Fentelor.DbManager.Datastore(_dir);
             Cashier.ConnectToDatabase();
             // No valid key: the demo licence (the registration form is what StartUI would show).
             // The settings StartUI presets behind its gates, and the VAT rates and accounts.

@@ -13,7 +13,7 @@ namespace Tests
     /// <summary>
     /// The till by country (LocaleManager.Legal, the program's appSetting "Legal"). A Norwegian till
     /// runs in an application domain whose configuration carries Legal=NO, as the program's
-    /// .exe.config does: the console till (Main.StartCLI on the ESENT datastore, as the bootstrap
+    /// .exe.config does: the console till (Main.StartCLI on the datastore the bootstrap creates, as the bootstrap
     /// joins it) sells, then the day's X and Z reports and the SAF-T export are made.
     /// </summary>
     [Collection("Cashier")]
@@ -53,11 +53,11 @@ namespace Tests
             Cashier.DisconnectFromDatabase();
         }
 
-        /// <summary>Main on the ESENT datastore of a new data folder with two articles, as the bootstrap sets it up.</summary>
+        /// <summary>Main on the datastore the bootstrap creates of a new data folder with two articles, as the bootstrap sets it up.</summary>
         private static Main MainOn(string dataFolder, string orgNumber, string controlUnit)
         {
             Directory.CreateDirectory(dataFolder);
-            var datastore = new Dradario.Isupos.Client.EsentDatastore.Datastore(dataFolder);
+            var datastore = new Fentelor.DbManager.Datastore(dataFolder);
             Cashier.DS = datastore;
             Cashier.ConnectToDatabase();
             Cashier.SetSetting("CompanyName", "Hjørnebutikken");
