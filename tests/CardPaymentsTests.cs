@@ -215,7 +215,7 @@ namespace Tests
                 Cashier.SetSetting("WestTxnAddress", "txn.local");
                 Cashier.SetSetting("WestConfigAddress", "config.local");
                 Cashier.WestTerminal = new WestInt();
-                Cashier.WestTerminal.Connect();
+                Till.Start("ConnectTerminals");
                 for (int i = 0; i < 200 && Cashier.WestTerminal.OperationalStatus != OperationalStatusEnum.Ready; i++)
                 {
                     Application.DoEvents();
@@ -252,7 +252,7 @@ namespace Tests
                 Cashier.PaypointTerminal = new PayPoint();
                 bool connected = false;
                 Field<Dradario.Bribera.PaypointIntegration.PaypointIntegration>(Cashier.PaypointTerminal, "terminal").Connected += (s, e) => connected = true;
-                Cashier.PaypointTerminal.Connect();
+                Till.Start("ConnectTerminals");
                 WaitFor(() => connected);
 
                 ReceiptEntry receipt = Card("1001");
@@ -293,7 +293,7 @@ namespace Tests
                 Cashier.SetSetting("PayworksAutoBindTerminal", false);
                 Dradario.Isupos.PayworksLib.Terminal.SetCurrency("SEK");
                 Cashier.PayworksTerminal = new PayworksTerminal();
-                Cashier.PayworksTerminal.Connect();
+                Till.Start("ConnectTerminals");
 
                 ReceiptEntry receipt = Card("1001");
                 Close();
@@ -333,7 +333,7 @@ namespace Tests
                 Cashier.SetSetting("BelrirexIP", "127.0.0.1");
                 Cashier.SetSetting("BelrirexPort", standIn.Port);
                 Cashier.BelrirexTerminal = new BelrirexTerminal();
-                Cashier.BelrirexTerminal.Connect();
+                Till.Start("ConnectTerminals");
 
                 ReceiptEntry receipt = Card("1001");
                 Close();
@@ -350,6 +350,16 @@ namespace Tests
                 Assert.Contains("TRANSAKTION GENOMFÖRD", Completed(receipt));
                 Assert.Equal("RETUR GODKÄND", receipt.CardMisc1);
                 Assert.Empty(messages);
+
+                // The control panel, closed with its window's X, opens again.
+                for (int i = 0; i < 2; i++)
+                {
+                    Cashier.BelrirexTerminal.ShowControlPanel();
+                    Form panel = Application.OpenForms.OfType<Dradario.Isupos.Belrirex.Lib.ControlPanelForm>().Single();
+                    Assert.True(panel.Visible);
+                    panel.Close();
+                    Assert.False(panel.Visible);
+                }
                 Cashier.BelrirexTerminal.Disconnect();
             }
         }
@@ -363,7 +373,7 @@ namespace Tests
             Cashier.SetSetting("PosSerialNumber", "ISU3-12-34");
             Cashier.BootstrapMajorVersion = "3";
             Cashier.BaxiTerminal = new BaxiTerminal();
-            Cashier.BaxiTerminal.Connect();
+            Till.Start("ConnectTerminals");
             WaitFor(() => Field<bool>(Cashier.BaxiTerminal, "TerminalReady"));
 
             ReceiptEntry receipt = Card("1001");

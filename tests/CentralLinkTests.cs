@@ -93,8 +93,6 @@ namespace Tests
             Cashier.DS = ds;
             Cashier.LIC = new ISULicense("", "");   // no key: a demo till, as behind the start gate
             Cashier.CommonAppDataPath = dataPath;
-            Cashier.InternetChecked = true;
-            Cashier.HasInternet = true;
             settings["CentralServiceActive"] = true;
             settings["CentralServiceUrl"] = url;
             settings["CentralServiceUsername"] = "till";
@@ -108,6 +106,7 @@ namespace Tests
 
         public void Dispose()
         {
+            ArticleSynchronizer.Stop();
             Cashier.Central?.ClearQueue();
             Cashier.Central?.Stop();
             Cashier.Central = null;
@@ -132,24 +131,21 @@ namespace Tests
         }
 
         [Fact]
-        public void ArticleSyncBringsTheServersArticlesIntoTheDatastore()
+        public void ArticleSyncStartedByTheProgramBringsTheServersArticlesAndAChangedPrice()
         {
             central.Articles["1001"] = CentralArticle("1001", "Kaffe", 25M);
             central.Articles["1002"] = CentralArticle("1002", "Bulle", 18M);
 
-            ArticleSynchronizer.Start();
-            try
-            {
-                Assert.True(WaitFor(() => articles.Count >= 2, 40));
-            }
-            finally
-            {
-                ArticleSynchronizer.Stop();
-            }
+            Till.Start("StartCentralLinks");
+            Assert.True(WaitFor(() => articles.Count >= 2, 40));
             Assert.Equal(new[] { "1001", "1002" }, articles.Keys.OrderBy(k => k));
             Assert.Equal("Bulle", articles["1002"].Name);
             // The next sync asks only for what changed after the newest article it got.
             Assert.True((DateTime)settings[ArticleLoader.LAST_UPDATED_SETTING] > DateTime.MinValue);
+
+            // A price changed on the server comes with the next round, a minute later.
+            central.Articles["1002"] = CentralArticle("1002", "Bulle", 20M);
+            Assert.True(WaitFor(() => articles["1002"].PriceIncVat == 20M, 90));
         }
 
         [Fact]
@@ -160,48 +156,65 @@ namespace Tests
             Cashier.DS.CurrentReceipt = new ReceiptEntry("kassa");
             Cashier.DS.CurrentReceipt.AddArticle(new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", NetPrice = 25M, Vat = 25M }, 1);
 
-            ArticleSynchronizer.Start();
-            try
-            {
-                Assert.True(WaitFor(() => articles.ContainsKey("1002"), 40));
-                // 1001 waits in a file of its own until the receipt is done.
-                Assert.True(WaitFor(() => DatabaseUpdater.PendingCount == 1, 5));
-            }
-            finally
-            {
-                ArticleSynchronizer.Stop();
-                Cashier.DS.CurrentReceipt = null;
-            }
+            Till.Start("StartCentralLinks");
+            Assert.True(WaitFor(() => articles.ContainsKey("1002"), 40));
+            // 1001 waits in a file of its own until the receipt is done.
+            Assert.True(WaitFor(() => DatabaseUpdater.PendingCount == 1, 5));
+            ArticleSynchronizer.Stop();
+            Cashier.DS.CurrentReceipt = null;
             Assert.False(articles.ContainsKey("1001"));
         }
 
-        [Fact]
-        public void CompletedReceiptIsSentAndTheServerHoldsIt()
+        /// <summary>A completed receipt of two coffees paid in cash, as Cashier.CompleteCurrentReceipt queues it for the server.</summary>
+        private static Dradario.Isupos.Client.Base.Data.WebAPI.Receipts.Receipt Completed(int number)
         {
             var receipt = new ReceiptEntry("kassa");
             receipt.AddArticle(new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", NetPrice = 25M, Vat = 25M }, 2);
             receipt.PaymentCashAmount = 50M;
-            receipt.ReceiptNumber = 17;
+            receipt.ReceiptNumber = number;
             receipt.Refresh();
             receipt.GetCurrentUserEntry += () => Cashier.DS.CurrentUser;
             receipt.Status = ReceiptEntryStatus.TransactionComplete;
+            return ReceiptMapper.GetReceipt(receipt);
+        }
 
+        [Fact]
+        public void CompletedReceiptsReachTheServerAndWhileItIsDownWaitUntilItIsBack()
+        {
+            Till.Start("StartCentralLinks");
             ReceiptSenderManager.Start();
             try
             {
-                ReceiptSenderManager.SendReceipt(ReceiptMapper.GetReceipt(receipt));
+                ReceiptSenderManager.SendReceipt(Completed(17));
                 Assert.True(WaitFor(() => central.Receipts.Any(), 20));
                 // The receipt leaves the send queue once the server took it (the worker must still
                 // run then: Stop aborts it, maybe between the upload and the removal).
                 Assert.True(WaitFor(() => ReceiptQueueList.Instance.Queue.Count == 0, 5));
+                JObject sent = central.Receipts.Single();
+                Assert.Equal(17, (int)sent["ReceiptNumber"]);
+                Assert.Equal("1", (string)sent["Origin"]);
+
+                // The server stops; the program's 30-second timer finds it gone.
+                int port = new Uri(central.Url).Port;
+                central.Dispose();
+                Till.Start("sendCacheTimer_Tick", null, EventArgs.Empty);
+                ReceiptSenderManager.SendReceipt(Completed(18));
+                ReceiptSenderManager.SendReceipt(Completed(19));
+                Assert.True(WaitFor(() => ReceiptQueueList.Instance.Queue.Count(q => q.NextRetry != null) == 2, 20));
+
+                // Back on its port: the timer finds it, and the queued receipts go at their retry, a minute later.
+                using (var back = new CentralServer(port))
+                {
+                    Till.Start("sendCacheTimer_Tick", null, EventArgs.Empty);
+                    Assert.True(WaitFor(() => back.Receipts.Count == 2, 120));
+                    Assert.Equal(new[] { 18, 19 }, back.Receipts.Select(r => (int)r["ReceiptNumber"]).OrderBy(n => n));
+                    Assert.True(WaitFor(() => ReceiptQueueList.Instance.Queue.Count == 0, 5));
+                }
             }
             finally
             {
                 ReceiptSenderManager.Stop();
             }
-            JObject sent = central.Receipts.Single();
-            Assert.Equal(17, (int)sent["ReceiptNumber"]);
-            Assert.Equal("1", (string)sent["Origin"]);
         }
 
         [Fact]
@@ -216,6 +229,7 @@ namespace Tests
             receipt.GetCurrentUserEntry += () => Cashier.DS.CurrentUser;
             receipt.Status = ReceiptEntryStatus.TransactionComplete;
 
+            Till.Start("StartCentralLinks");
             ReceiptSenderManager.Start();
             try
             {

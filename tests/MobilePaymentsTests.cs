@@ -453,8 +453,8 @@ namespace Tests
                 Cashier.SetSetting("CentralServiceActive", true);
                 Cashier.SetSetting("EnableCentralCustomers", true);
                 central.Customers["K100"] = new JObject { ["CustomerNumber"] = "K100", ["Name"] = "Kund AB" };
-                Cashier.InternetChecked = Cashier.HasInternet = true;
                 Cashier.StartCentralAPI();
+                Till.Start("StartCentralLinks");
                 try
                 {
                     Invoice.Settings.ThirdPartyInvoiceEnabled = true;
@@ -483,6 +483,7 @@ namespace Tests
                 }
                 finally
                 {
+                    Dradario.Isupos.Client.Base.Modules.ArticleUpdater.ArticleSynchronizer.Stop();
                     Cashier.Central?.Stop();
                     Cashier.Central = null;
                 }

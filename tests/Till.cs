@@ -37,6 +37,11 @@ namespace Tests
             return dir;
         }
 
+        /// <summary>A step of Main's start after its gates (a private method of Main), run as the start runs it.</summary>
+        public static void Start(string step, params object[] args) =>
+            typeof(Main).GetMethod(step, BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance)
+                .Invoke(System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Main)), args);
+
         public static void Close(string dir)
         {
             Cashier.DS.CurrentUser = null;

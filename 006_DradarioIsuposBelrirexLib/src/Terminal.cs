@@ -64,6 +64,8 @@ namespace Dradario.Isupos.Belrirex.Lib
 
             controlPanel = new ControlPanelForm();
             controlPanel.BindEvents(this);
+            // Closing the panel with its window's X only hides it, so it can be shown again.
+            controlPanel.FormClosing += (s, e) => { if (e.CloseReason == System.Windows.Forms.CloseReason.UserClosing) { e.Cancel = true; controlPanel.Hide(); } };
             controlPanel.Shown += (s, e) => Raise(ControlPanelShown, e);
             controlPanel.Hidden += (s, e) => Raise(ControlPanelHidden, e);
             controlPanel.Reconnect += (s, e) => { Disconnect(); Connect(); };

@@ -39,7 +39,7 @@ namespace StandIns
         /// <summary>Base address without the trailing slash, as the CentralServiceUrl setting holds it.</summary>
         public string Url => _server.Url.TrimEnd('/');
 
-        public CentralServer()
+        public CentralServer(int port = 0)
         {
             _server = new HttpServer((method, path, body, request) =>
             {
@@ -56,6 +56,8 @@ namespace StandIns
                 if (route.StartsWith("api/authority/") || route.Contains("licens") || route.Contains("register"))
                     return (403, new JObject { ["Message"] = "Not registered" }.ToString());
 
+                if (route == "api/ping/areyouthere")
+                    return (200, new JObject { ["CurrentServerTime"] = DateTime.Now }.ToString());
                 if (method == "GET" && route == "api/v2/articles")
                     return (200, ArticlePage(query).ToString());
                 if (method == "GET" && route == "api/v3/articles/article")
@@ -112,7 +114,7 @@ namespace StandIns
                     return (200, "{}");
                 }
                 return (404, "");
-            });
+            }, port);
         }
 
         /// <summary>Articles changed after ArticleInfoUpdatedSince, page by page.</summary>

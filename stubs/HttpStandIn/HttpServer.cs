@@ -22,12 +22,13 @@ namespace StandIns
 
         public string Url { get; }
 
-        public HttpServer(Handler handler)
+        /// <summary>On the given port (0: a free one, as a run starts it; a run restarts a stopped service on its port).</summary>
+        public HttpServer(Handler handler, int port = 0)
         {
             _handler = handler;
-            var probe = new TcpListener(IPAddress.Loopback, 0);
+            var probe = new TcpListener(IPAddress.Loopback, port);
             probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             Url = $"http://127.0.0.1:{port}/";
             _listener.Prefixes.Add(Url);

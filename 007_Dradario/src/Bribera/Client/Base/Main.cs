@@ -238,6 +238,7 @@ namespace Dradario.Isupos.Client.Base
       Cashier.DiscountManager = new Dradario.Isupos.Client.Base.Modules.Discount.DiscountManager();
       Cashier.StartCentralAPI();
       this.LoadCentralUsers();
+      Main.StartCentralLinks();
       Dradario.Isupos.Client.Base.Modules.VoucherExport.Export.ResendCache();
       Cashier.ArticleSetManager = new Dradario.Isupos.Client.Base.Modules.ArticleSet.ArticleSetManager();
       Cashier.ArticleSetManager.Enable();
@@ -271,8 +272,7 @@ namespace Dradario.Isupos.Client.Base
         Service.Start(central);
         ReceiptSenderManager.Start();
         Dradario.Isupos.Client.Base.Modules.ExternalPayments.ThirdPartyInvoice.InvoiceSender.SenderManager.Start();
-        if (Cashier.GetSetting<bool>("BaxiActive", false))
-          Cashier.BaxiTerminal.Connect();
+        Main.ConnectTerminals();
         if ((bool) Cashier.GetSetting("__isLockedDown"))
         {
           Thread.Sleep(10000);
@@ -363,6 +363,31 @@ namespace Dradario.Isupos.Client.Base
         }
       }
       log.Info((object) "All closed down!");
+    }
+
+    /// <summary>Connects each card terminal whose setting is on.</summary>
+    private static void ConnectTerminals()
+    {
+      if (Cashier.GetSetting<bool>("WestActive", false))
+        Cashier.WestTerminal.Connect();
+      if (Cashier.GetSetting<bool>("PaypointActive", false))
+        Cashier.PaypointTerminal.Connect();
+      if (Cashier.GetSetting<bool>("PayworksActive", false))
+        Cashier.PayworksTerminal.Connect();
+      if (Cashier.GetSetting<bool>("BelrirexActive", false))
+        Cashier.BelrirexTerminal.Connect();
+      if (Cashier.GetSetting<bool>("BaxiActive", false))
+        Cashier.BaxiTerminal.Connect();
+    }
+
+    /// <summary>With the central service on: whether the server answers (Cashier.HasInternet), and the article sync.</summary>
+    private static void StartCentralLinks()
+    {
+      if (!Cashier.IsCentralServiceActive)
+        return;
+      Cashier.CheckInternet();
+      if (ArticleSynchronizer.AutoStartEnabled)
+        ArticleSynchronizer.Start();
     }
 
     private static bool TrySign()

@@ -84,9 +84,26 @@ namespace Dradario.Isupos.Client.Base
             Central.Start();
         }
 
-        /// <summary>Sends what waits in the local caches: receipts, and the EOD vouchers.</summary>
+        /// <summary>Asks the central server whether it is there (api/ping); HasInternet is its answer.</summary>
+        public static void CheckInternet()
+        {
+            try
+            {
+                ArticleSynchronizer.SetServerTimeOffset();
+                HasInternet = true;
+            }
+            catch (Exception ex)
+            {
+                log.Warn("The central server does not answer.", ex);
+                HasInternet = false;
+            }
+            InternetChecked = true;
+        }
+
+        /// <summary>Sends what waits in the local caches, once the server answers: receipts, and the EOD vouchers.</summary>
         public static void SendCacheToCentral()
         {
+            CheckInternet();
             if (ReceiptQueueList.Instance.Queue == null)
                 ReceiptQueueList.Instance.Load();
             while (!ReceiptQueueList.Instance.SendNextInQueue())

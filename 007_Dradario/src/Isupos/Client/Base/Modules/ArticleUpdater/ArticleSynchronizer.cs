@@ -176,7 +176,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ArticleUpdater
             }
         }
 
-        private static void SetServerTimeOffset()
+        internal static void SetServerTimeOffset()
         {
             var auth = new ClientAuthentication()
             {
