@@ -306,19 +306,25 @@ namespace Tests
                 StillOpen(receipt);
 
                 // The cashier types the refund PIN into the terminal's window.
-                receipt = Card("1001", true);
-                Close(true, () =>
+                Action Pin(string code) => () =>
                 {
                     var form = OwnForms().FirstOrDefault(f => f.Name == "PayworksTransactionForm" && f.Visible);
                     var pin = form?.Controls.Find("_refundPin", true).FirstOrDefault();
                     if (pin != null && pin.Visible && pin.Text == "")
                     {
-                        pin.Text = "4321";
+                        pin.Text = code;
                         ((Button)form.Controls.Find("_pinOk", true)[0]).PerformClick();
                     }
-                });
+                };
+                receipt = Card("1001", true);
+                Close(true, Pin("4321"));
                 Assert.Contains("GODKÄND", Completed(receipt));
                 Assert.Empty(messages);
+
+                // A wrong PIN ends the refund unsent: the receipt stays open.
+                receipt = Card("1001", true);
+                Close(true, Pin("0000"));
+                StillOpen(receipt);
                 Cashier.PayworksTerminal.Disconnect();
             }
         }
