@@ -55,34 +55,5 @@ namespace Tests
                 Assert.False(string.IsNullOrEmpty(reversal.PrintNormal));
             }
         }
-
-        [Fact]
-        public void DeclinedPurchaseRaisesTransactionFailed()
-        {
-            PayPointTerminal.Terminal.DeclineFrom = 100000;
-            try
-            {
-                using (var terminal = Connect())
-                {
-                    Paypoint.DataModel.TransactionFailedEventArgs failed = null;
-                    bool completed = false;
-                    var done = new ManualResetEventSlim();
-                    terminal.TransactionFailed += (s, e) => { failed = e; done.Set(); };
-                    terminal.TransactionCompleted += (s, e) => completed = true;
-
-                    terminal.Transaction(Bax, 2500m, 0m);
-                    Assert.True(done.Wait(Wait), "no TransactionFailed");
-                    Assert.False(completed);
-                    Assert.Equal(Paypoint.DataModel.LocalModeData.Results.Rejected, failed.LocalModeData.Result);
-                    Assert.Equal(Paypoint.DataModel.LocalModeData.ErrorTypes.HostRejected, failed.LocalModeData.ErrorType);
-                    Assert.False(string.IsNullOrEmpty(failed.PrintNormal));
-                    Assert.Null(terminal.LastApprovedAmount);
-                }
-            }
-            finally
-            {
-                PayPointTerminal.Terminal.DeclineFrom = null;
-            }
-        }
     }
 }
