@@ -57,6 +57,7 @@ namespace Tests
                 ArticleEntry article = Cashier.DS.ArticleDatastore.NewArticle();
                 article.ArticleNumber = a.Item1;
                 article.Name = a.Item2;
+                article.GroupName = "";
                 article.NetPrice = a.Item3;
                 article.Active = true;
                 Cashier.DS.ArticleDatastore.Store(article);

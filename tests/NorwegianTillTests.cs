@@ -64,8 +64,9 @@ namespace Tests
             Cashier.SetSetting("CompanyOrgNr", orgNumber);
             Cashier.SetSetting("CleanCashConnectionString", controlUnit);
             Cashier.SetSetting("ReceiptPrinterName", "ReceiptPDF");
-            Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", NetPrice = 25M, Vat = 25M });
-            Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1002", Name = "Bolle", NetPrice = 15M, Vat = 25M });
+            Cashier.SetVatAndAccounts();
+            Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", GroupName = "", NetPrice = 25M, Vat = 25M });
+            Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1002", Name = "Bolle", GroupName = "", NetPrice = 15M, Vat = 25M });
             Cashier.DisconnectFromDatabase();
             var main = new Main();
             main.SetAppDataPath(dataFolder);
