@@ -43,7 +43,7 @@ namespace Dradario.Isupos.Client.Base
         /// failure returns early with the receipt still open. Closed order vouchers are printed and
         /// the cashier is unlocked even when the receipt is not fully covered.
         /// </summary>
-        private static async System.Threading.Tasks.Task CloseReceipt(bool isReturn)
+        public static async System.Threading.Tasks.Task CloseReceipt(bool isReturn)
         {
             bool useQrCode = Modules.ExternalPayments.Swish.Settings.CanUseQrCode && Modules.ExternalPayments.Swish.Settings.UseQrCode;
             decimal stillToPay = StillToPay(isReturn);

@@ -135,6 +135,14 @@ namespace Dradario.Isupos.Client.Base
                             }
 
                         }
+                        // A sale is taken through Swish's dialog: to the customer's cellphone, or by the
+                        // QR code when there is none.
+                        else if ( payment.Amount > 0 && payment.SwishPayment == null && new Modules.ExternalPayments.Swish.Terminal().Transaction( payment, swishNo, null, swishUseQr || swishNo == "" ) != Modules.ExternalPayments.Swish.CancelationReason.None )
+                        {
+                            payment.Amount = 0;
+                            StillToPay( false );
+                            return false;
+                        }
                     }
                 }
             }
@@ -166,6 +174,20 @@ namespace Dradario.Isupos.Client.Base
                                     StillToPay( isReturn );
                                     return false;
                                 }
+                            }
+                        }
+                        // A sale is taken through Vipps' dialog (the QR code or the customer's number, as
+                        // the settings prefer) and kept on the payment.
+                        else if ( payment.Amount > 0 && payment.VippsPayment == null )
+                        {
+                            string tag = Guid.NewGuid().ToString();
+                            using ( var vippsTerminal = new Modules.ExternalPayments.Vipps.Terminal() )
+                                payment.VippsPayment = ( await vippsTerminal.Transaction( payment.Amount, Dradario.Bribera.Translation.Manager.Tr( "Kvitto" ), tag, tag, Modules.ExternalPayments.Vipps.Settings.PreferedIdMethod == Modules.ExternalPayments.PreferedIdMethodType.QrCode, null ) ).Payment;
+                            if ( payment.VippsPayment == null )
+                            {
+                                payment.Amount = 0;
+                                StillToPay( isReturn );
+                                return false;
                             }
                         }
                     }

@@ -20,7 +20,6 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
         public event Action AddArtNr;
         public event Action CashIn;
         public event Action CashOut;
-        public event Action Check;
         public event Action Coupon;
         public event Action OtherGiftCard;
         public event Action OwnGiftCard;
@@ -121,7 +120,6 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             digitPanel.Controls.Add(Key("Enter", "btnEnter", (s, e) => Raise(AddArtNr), 240));
 
             functionPanel = new FlowLayoutPanel() { Name = "functionPanel", Location = new Point(3, 255), Size = new Size(250, 250) };
-            functionPanel.Controls.Add(Key(Translation.Manager.Tr("Check"), "btnCheck", (s, e) => Raise(Check), 118));
             functionPanel.Controls.Add(Key(Translation.Manager.Tr("Kupong"), "btnCoupon", (s, e) => Raise(Coupon), 118));
             functionPanel.Controls.Add(Key(Translation.Manager.Tr("Presentkort"), "btnOtherGiftCard", (s, e) => Raise(OtherGiftCard), 118));
             functionPanel.Controls.Add(Key(Translation.Manager.Tr("Eget presentkort"), "btnOwnGiftCard", (s, e) => Raise(OwnGiftCard), 118));

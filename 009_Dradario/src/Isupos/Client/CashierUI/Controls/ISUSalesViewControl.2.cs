@@ -92,7 +92,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                 Cashier.LCD.ShowPayment(Manager.Tr("Kupong"), receipt.PaymentCoupon, receipt.TotalNetPrice);
                 isuPaymentList1.ReloadPaymentList();
                 numericKeyboardControl1.ClearLine();
-                CloseReceipt();
+                CloseWithCashier();
                 UpdateTotalSum();
             }
         }
@@ -160,7 +160,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                     receipt.TotalNetPrice);
                 isuPaymentList1.ReloadPaymentList();
                 numericKeyboardControl1.ClearLine();
-                CloseReceipt();
+                CloseWithCashier();
                 UpdateTotalSum();
             }
         }
@@ -247,7 +247,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
 
             isuPaymentList1.ReloadPaymentList();
             numericKeyboardControl1.ClearLine();
-            CloseReceipt();
+            CloseWithCashier();
             UpdateTotalSum();
         }
 
@@ -312,7 +312,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                     receipt.TotalNetPrice);
                 isuPaymentList1.ReloadPaymentList();
                 numericKeyboardControl1.ClearLine();
-                CloseReceipt();
+                CloseWithCashier();
                 UpdateTotalSum();
             }
         }

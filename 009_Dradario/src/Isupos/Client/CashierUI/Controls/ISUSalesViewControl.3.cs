@@ -130,7 +130,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
 			numericKeyboardControl1.ClearLine();
 			// The list and keypad are reset before closing, so a fully paid receipt closes with a
 			// cleared input line.
-			CloseReceipt();
+			CloseWithCashier();
 			UpdateTotalSum();
 		}
 

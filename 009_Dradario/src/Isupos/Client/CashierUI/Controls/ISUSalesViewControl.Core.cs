@@ -23,7 +23,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
     {
         private static readonly ILog log = LogManager.GetLogger(typeof(ISUSalesViewControl));
 
-        // Set while CloseReceipt runs, so a second close request is ignored.
+        // Set while a close runs, so a second close request is ignored.
         private bool forceBreak;
         private bool DiscountWholeReceipt;
         private decimal WholeReceiptDiscountPercent;
@@ -41,6 +41,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
         public event EventHandler ReceiptCanceled;
 
         internal ISUNumericKeyboardControl numericKeyboardControl1;
+        internal ISUPaymentButtonControl isuPaymentButtonControl1;
         internal ISUPaymentList isuPaymentList1;
         internal ISUSmallReceiptContent isuSmallReceiptContent1;
         internal ISULargeReceiptContentControl isuLargeReceiptContentControl1;
@@ -116,6 +117,32 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             ReceiptEntry receipt = Cashier.GetCurrentReceipt();
             lblTotal.Text = string.Format(Translation.Manager.Tr("Totalt: {0:C}"), receipt.TotalNetPriceDisplay);
             StillToPay(true);
+        }
+
+        /// <summary>
+        /// Closes the receipt through the hub's Cashier.CloseReceipt (amount limits, age check, cash
+        /// machine, the card and mobile terminals), which leaves it open while anything is left to
+        /// pay or a step refuses. A completed receipt's change is shown (unless the cash machine
+        /// pays it out) and the view starts on the new receipt.
+        /// </summary>
+        private async void CloseWithCashier()
+        {
+            ReceiptEntry receipt = Cashier.GetCurrentReceipt();
+            if (forceBreak) return;
+            forceBreak = true;
+            try { await Cashier.CloseReceipt(ISUNumericKeyboardControl.IsReturn); }
+            finally { forceBreak = false; }
+            if (receipt != Cashier.GetCurrentReceipt())
+            {
+                if (receipt.Exchange > 0 && Cashier.CashGuard == null)
+                    new CashBackAutoCloseDialog().ShowDialogWithAutoClose(string.Format(Translation.Manager.Tr("Ge kunden {0:C2} tillbaka i växel."), receipt.Exchange));
+                NewReceipt();
+                isuButtonMatrixControl1.BuildButtomMatrix("");
+                numericKeyboardControl1.AlternativeButtons(false);
+                OnReceiptClosed(null);
+            }
+            isuPaymentList1.ReloadPaymentList();
+            UpdateTotalSum();
         }
 
         /// <summary>
@@ -213,6 +240,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
         private void InitializeComponent()
         {
             numericKeyboardControl1 = new ISUNumericKeyboardControl();
+            isuPaymentButtonControl1 = new ISUPaymentButtonControl();
             isuPaymentList1 = new ISUPaymentList();
             isuSmallReceiptContent1 = new ISUSmallReceiptContent();
             isuLargeReceiptContentControl1 = new ISULargeReceiptContentControl();
@@ -291,7 +319,6 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             numericKeyboardControl1.AddArtNr += numericKeyboardControl1_AddArtNr;
             numericKeyboardControl1.CashIn += numericKeyboardControl1_CashIn;
             numericKeyboardControl1.CashOut += numericKeyboardControl1_CashOut;
-            numericKeyboardControl1.Check += isuPaymentButtonControl1_CheckButtonClicked;
             numericKeyboardControl1.Coupon += numericKeyboardControl1_Coupon;
             numericKeyboardControl1.OtherGiftCard += numericKeyboardControl1_OtherGiftCard;
             numericKeyboardControl1.OwnGiftCard += numericKeyboardControl1_OwnGiftCard;
@@ -299,6 +326,11 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             numericKeyboardControl1.DiscountClicked += numericKeyboardControl1_DiscountClicked;
             numericKeyboardControl1.ClearReceiptClicked += numericKeyboardControl1_ClearReceiptClicked;
             numericKeyboardControl1.OpenDrawer += numericKeyboardControl1_OpenDrawer;
+
+            isuPaymentButtonControl1.Name = "isuPaymentButtonControl1";
+            isuPaymentButtonControl1.Location = new Point(1010, 3);
+            isuPaymentButtonControl1.CheckButtonClicked += isuPaymentButtonControl1_CheckButtonClicked;
+            isuPaymentButtonControl1.PaymentButtonClicked += AddOwnPayment;
 
             Controls.Add(receiptTabs);
             Controls.Add(isuLargeReceiptContentControl1);
@@ -310,8 +342,9 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             Controls.Add(btnClearFilter);
             Controls.Add(isuButtonMatrixControl1);
             Controls.Add(numericKeyboardControl1);
+            Controls.Add(isuPaymentButtonControl1);
             Name = "ISUSalesViewControl";
-            Size = new Size(1010, 565);
+            Size = new Size(1145, 565);
             ResumeLayout(false);
         }
     }

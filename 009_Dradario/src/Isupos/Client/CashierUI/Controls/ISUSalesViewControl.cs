@@ -737,9 +737,9 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
 
       isuPaymentList1.ReloadPaymentList();
       numericKeyboardControl1.ClearLine();
-      // CloseReceipt completes the sale only when nothing is left to pay. Otherwise the receipt
+      // The close completes the sale only when nothing is left to pay. Otherwise the receipt
       // stays open with the check recorded.
-      CloseReceipt();
+      CloseWithCashier();
 
       // The total is refreshed after closing so that it reflects either the new receipt or the one
       // still open.
