@@ -13,6 +13,9 @@ using Dradario.Isupos.Client.Base.Data.Article;
 using Dradario.Isupos.Client.Base.Data.Receipt;
 using Dradario.Isupos.Client.Base.Modules;
 using Dradario.Isupos.Client.Base.Modules.BabsCreditCardPayment;
+using Dradario.Isupos.Client.CashierUI;
+using Dradario.Isupos.Client.CashierUI.Controls;
+using CashierWindow = Dradario.Isupos.Client.CashierUI.CashUI;
 using FenviFen.LicenseHandler;
 using Stubs;
 using Xunit;
@@ -20,65 +23,63 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Cash and card payments through part 007's Cashier.CloseReceipt behind the start gates: the
-    /// Cashier on a fresh datastore (as CashierCoreTests), one payment module switched on by its
-    /// setting and pointed at its stand-in on this machine. Articles: coffee 25.00 and a cake at
-    /// 99.13, the amount the card stand-ins decline (ending in 13 öre).
+    /// Cash and card payments with the sale view's keys (which close through part 007's
+    /// Cashier.CloseReceipt) behind the start gates: the Cashier on a fresh datastore (as
+    /// CashierCoreTests) and its window, one payment module switched on by its setting and pointed
+    /// at its stand-in on this machine. Articles: coffee 25.00, a cake at 99.13, the amount the
+    /// card stand-ins decline (ending in 13 öre), and beer with an age limit.
     /// </summary>
     [Collection("Cashier")]
     public class CardPaymentsTests : IDisposable
     {
         private readonly string dir;
         private readonly List<string> messages = new List<string>();
+        private readonly HashSet<Form> closed = new HashSet<Form>();
 
         public CardPaymentsTests()
         {
             dir = Till.Open("cards",
                 new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", GroupName = "Fika", NetPrice = 25.00M, Vat = 12M },
-                new ArticleEntry { ArticleNumber = "2002", Name = "Tårta", GroupName = "Fika", NetPrice = 99.13M, Vat = 12M });
+                new ArticleEntry { ArticleNumber = "2002", Name = "Tårta", GroupName = "Fika", NetPrice = 99.13M, Vat = 12M },
+                new ArticleEntry { ArticleNumber = "3003", Name = "Öl", GroupName = "Dryck", NetPrice = 35.00M, Vat = 12M, AgeLimit = 18 });
             Cashier.CashDrawerWatchdog = new Dradario.Isupos.Client.Base.Modules.DrawerWatchdog.DrawerHandler();
             Cashier.Login("1", "1");
             Till.ReceiptPrinterIsACupsQueue();
+            sale = new SaleWindow();
         }
 
         public void Dispose()
         {
+            sale.Dispose();
             Cashier.CashGuard = null;
             Till.Close(dir);
         }
 
-        private static readonly MethodInfo closeReceipt = typeof(Cashier).GetMethod("CloseReceipt", BindingFlags.NonPublic | BindingFlags.Static);
+        private readonly SaleWindow sale;
         private static readonly FieldInfo messageText = typeof(MessageBox).GetNestedType("MessageBoxForm", BindingFlags.NonPublic)?.GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
 
-        /// <summary>
-        /// A new receipt with one article (a returned one for a refund) paid by the given kind.
-        /// </summary>
-        private static ReceiptEntry Receipt(string article, bool isReturn, Action<ReceiptEntry, decimal> pay)
-        {
-            Cashier.NewReceipt();
-            Cashier.AddArticleToCurrentReceipt(article, 1M, isReturn);
-            ReceiptEntry receipt = Cashier.GetCurrentReceipt();
-            pay(receipt, receipt.TotalNetPrice);
-            return receipt;
-        }
-
-        private static ReceiptEntry Card(string article, bool isReturn = false) =>
-            Receipt(article, isReturn, (r, total) => r.PaymentCreditCardAmount = total);
+        private ReceiptEntry Card(string article, bool isReturn = false) => sale.Receipt(article, isReturn);
 
         /// <summary>
-        /// Cashier.CloseReceipt as the sale view calls it, then the window messages until this
-        /// thread's windows are gone (and <paramref name="until"/> holds). The message boxes shown
-        /// meanwhile, here or on a terminal library's window thread, are read and closed, as a
-        /// cashier would, by a timer of this thread (a modal box runs its messages).
+        /// The sale view's payment key pressed with the amount typed (none: the rest to pay), then
+        /// the window messages until its close has ended and this thread's other windows are gone
+        /// (and <paramref name="until"/> holds). The message boxes and the change shown meanwhile,
+        /// here or on a terminal library's window thread, are read and closed, as a cashier would,
+        /// by a timer of this thread (a modal box runs its messages).
         /// </summary>
-        private void Close(bool isReturn = false, Action cashier = null, Func<bool> until = null)
+        private void Close(string key = "btnCreditCard", string typed = "", Action cashier = null, Func<bool> until = null)
         {
             var timer = new System.Windows.Forms.Timer { Interval = 100 };
             // Boxes already open (left by earlier tests' library threads) are not this close's.
-            var closed = new HashSet<Form>(Application.OpenForms.Cast<Form>());
+            closed.UnionWith(Application.OpenForms.Cast<Form>());
             timer.Tick += (s, e) =>
             {
                 cashier?.Invoke();
+                foreach (CashBackAutoCloseDialog change in OwnForms().OfType<CashBackAutoCloseDialog>().Where(f => f.Visible && closed.Add(f)).ToList())
+                {
+                    messages.Add(change.Controls.Find("Message", true)[0].Text);
+                    change.Close();
+                }
                 foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible && closed.Add(f)).ToList())
                 {
                     messages.Add((string)messageText.GetValue(box));
@@ -91,9 +92,8 @@ namespace Tests
             timer.Start();
             try
             {
-                var task = (Task)closeReceipt.Invoke(null, new object[] { isReturn });
-                WaitFor(() => task.IsCompleted && !OwnForms().Any(f => f.Visible) && (until == null || until()));
-                task.GetAwaiter().GetResult();
+                sale.Pay(key, typed);
+                WaitFor(() => !sale.Closing && !OwnForms().Any(f => f.Visible && !sale.IsWindow(f)) && (until == null || until()));
             }
             finally
             {
@@ -101,6 +101,16 @@ namespace Tests
                 timer.Dispose();
             }
         }
+
+        /// <summary>The cashier's answer to the age check when it is shown (noted with the messages).</summary>
+        private Action AgeCheck(string answer) => () =>
+        {
+            foreach (Form check in OwnForms().Where(f => f is VerifyAgeDialog && f.Visible && closed.Add(f)).ToList())
+            {
+                messages.Add(check.GetType().Name);
+                ((Button)check.Controls.Find(answer, true)[0]).PerformClick();
+            }
+        };
 
         /// <summary>The open windows of this thread (tests of other collections may have theirs).</summary>
         private static IEnumerable<Form> OwnForms() => Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired);
@@ -144,8 +154,18 @@ namespace Tests
         private static extern IntPtr dlopen(string file, int mode);
 
         [Fact]
-        public void CashWithTheCashMachineGivesChangeRefusesWithoutMeansAndPaysBackARefund()
+        public void CashGivesChangeAfterTheAgeCheckAndWithTheCashMachinePaysItOutRefusesWithoutMeansAndPaysBackARefund()
         {
+            // The beer's age limit brings up the age check before payment: refused, the receipt
+            // stays open; accepted, the 50.00 in cash completes it and the change is shown.
+            ReceiptEntry receipt = sale.Receipt("3003");
+            Close("btnCash", "50", AgeCheck("cancel"));
+            Assert.Same(receipt, Cashier.GetCurrentReceipt());
+            Close("btnCash", "0", AgeCheck("known"));
+            Completed(receipt);
+            Assert.Equal(new[] { "VerifyAgeDialog", "VerifyAgeDialog", "Ge kunden " + 15M.ToString("C2") + " tillbaka i växel." }, messages);
+            messages.Clear();
+
             string folder = Path.GetDirectoryName(new Uri(typeof(CardPaymentsTests).Assembly.CodeBase).LocalPath);
             Assert.NotEqual(IntPtr.Zero, dlopen(Path.Combine(folder, "libcglogics.so"), RTLD_NOW | RTLD_GLOBAL));
             StandIn.Setup(0M);
@@ -156,23 +176,23 @@ namespace Tests
 
             // No cash for change in the machine: the change of 25.00 cannot be paid out.
             StandIn.Insert(50M);
-            ReceiptEntry receipt = Receipt("1001", false, (r, total) => r.PaymentCashAmount = 50M);
-            Close();
+            receipt = sale.Receipt("1001");
+            Close("btnCash", "50");
             Assert.Same(receipt, Cashier.GetCurrentReceipt());
             Assert.StartsWith("Det saknas medel i CashGuard för att kunna betala ut", Assert.Single(messages));
 
             StandIn.Setup(500M);
             StandIn.Insert(50M);
-            Close();
+            Close("btnCash", "0");
             Completed(receipt);
             Assert.Equal(0M, Cashier.CashGuard.InsertedAmount);
-            Assert.Equal(25M, Cashier.GetSetting<decimal>("__currentCash"));
+            Assert.Equal(35M + 25M, Cashier.GetSetting<decimal>("__currentCash"));
 
             // A refund: the machine pays the 25.00 back.
-            receipt = Receipt("1001", true, (r, total) => r.PaymentCashAmount = total);
-            Close(true);
+            receipt = sale.Receipt("1001", true);
+            Close("btnCash");
             Completed(receipt);
-            Assert.Equal(0M, Cashier.GetSetting<decimal>("__currentCash"));
+            Assert.Equal(35M, Cashier.GetSetting<decimal>("__currentCash"));
             Assert.Single(messages);
         }
 
@@ -197,7 +217,7 @@ namespace Tests
                 Assert.Equal(new[] { "Kortbetalning genomfördes ej" }, messages);
 
                 receipt = Card("1001", true);
-                Close(true);
+                Close();
                 Assert.Contains("RETUR", Completed(receipt));
                 Cashier.CTerm.Cleanup();
             }
@@ -233,7 +253,7 @@ namespace Tests
                 StillOpen(receipt);
 
                 receipt = Card("1001", true);
-                Close(true);
+                Close();
                 Assert.Contains("RETUR 25.00 SEK", Completed(receipt));
                 Cashier.WestTerminal.Disconnect();
             }
@@ -266,7 +286,7 @@ namespace Tests
                 Assert.Equal(new[] { "Nekad" }, messages);
 
                 receipt = Card("1001", true);
-                Close(true);
+                Close();
                 Assert.Contains("25.00", Completed(receipt));
                 Assert.Single(messages);
                 Cashier.PaypointTerminal.Disconnect();
@@ -307,7 +327,7 @@ namespace Tests
 
                 // The cashier types the refund PIN into the terminal's window.
                 receipt = Card("1001", true);
-                Close(true, () =>
+                Close(cashier: () =>
                 {
                     var form = OwnForms().FirstOrDefault(f => f.Name == "PayworksTransactionForm" && f.Visible);
                     var pin = form?.Controls.Find("_refundPin", true).FirstOrDefault();
@@ -346,7 +366,7 @@ namespace Tests
                 StillOpen(receipt);
 
                 receipt = Card("1001", true);
-                Close(true);
+                Close();
                 Assert.Contains("TRANSAKTION GENOMFÖRD", Completed(receipt));
                 Assert.Equal("RETUR GODKÄND", receipt.CardMisc1);
                 Assert.Empty(messages);
@@ -377,10 +397,63 @@ namespace Tests
 
             WaitFor(() => Field<bool>(Cashier.BaxiTerminal, "TerminalReady"));
             receipt = Card("1001", true);
-            Close(true);
+            Close();
             Completed(receipt);
             Assert.Empty(messages);
             Cashier.BaxiTerminal.Disconnect();
         }
+    }
+
+    /// <summary>
+    /// The cashier's window as Main.StartUI makes it behind the gates (Cashier.UI, PostInitializer:
+    /// the sale view of the cashier signed in), its keys pressed as the cashier does.
+    /// </summary>
+    internal sealed class SaleWindow : IDisposable
+    {
+        private readonly CashierWindow window = new CashierWindow();
+        public readonly ISUSalesViewControl View;
+
+        public SaleWindow()
+        {
+            // The devices and managers the start makes (Main.StartUI) that the sale view uses.
+            Cashier.SetLCDType(Cashier.GetSettingString("LCDType"));
+            Cashier.LCD.On();
+            Cashier.CampaignManager = new Dradario.Isupos.Client.Base.Modules.Discount.CampaignManager();
+            Cashier.UI = window;
+            window.PostInitializer();
+            window.Show();
+            View = window.ShowSalesView();
+        }
+
+        public void Dispose()
+        {
+            window.Close();
+            window.Dispose();
+            Cashier.UI = null;
+        }
+
+        public bool IsWindow(Form form) => form == window;
+
+        /// <summary>While the sale view's close runs.</summary>
+        public bool Closing => (bool)typeof(ISUSalesViewControl).GetField("forceBreak", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(View);
+
+        /// <summary>A new receipt with the article rung up by its number (in return mode for a return).</summary>
+        public ReceiptEntry Receipt(string article, bool isReturn = false)
+        {
+            Cashier.NewReceipt();
+            if (ISUNumericKeyboardControl.IsReturn != isReturn)
+                Press("btnRefund");
+            Pay("btnEnter", article);
+            return Cashier.GetCurrentReceipt();
+        }
+
+        /// <summary>Types the amount (none: the rest to pay) and presses the payment key.</summary>
+        public void Pay(string key, string typed = "")
+        {
+            View.Controls.Find("DataLine", true).Single().Text = typed;
+            Press(key);
+        }
+
+        private void Press(string key) => ((Button)View.Controls.Find(key, true).Single()).PerformClick();
     }
 }
