@@ -35,8 +35,9 @@ namespace Tests
 {
     /// <summary>
     /// The mobile and pay-later payment kinds of part 007 behind the start gates: the real Cashier on
-    /// a fresh datastore (set up as in CashierCoreTests), each kind through its module the way
-    /// Cashier.CloseReceipt (or the payment screen) calls it, against its service's stand-in.
+    /// a fresh datastore (set up as in CashierCoreTests) and its window, each kind paid with the sale
+    /// view's keys (which close through Cashier.CloseReceipt) or through its module the way the
+    /// payment screen calls it, against its service's stand-in.
     /// </summary>
     [Collection("Cashier")]
     public class MobilePaymentsTests : IDisposable
@@ -52,9 +53,16 @@ namespace Tests
             // As Main makes it at start; printing pauses it.
             Cashier.CashDrawerWatchdog = new Dradario.Isupos.Client.Base.Modules.DrawerWatchdog.DrawerHandler();
             Cashier.Login("1", "1");
+            window = new SaleWindow();
         }
 
-        public void Dispose() => Till.Close(dir);
+        private readonly SaleWindow window;
+
+        public void Dispose()
+        {
+            window.Dispose();
+            Till.Close(dir);
+        }
 
         private static void Central(string url)
         {
@@ -93,22 +101,12 @@ namespace Tests
             return task.Result;
         }
 
-        /// <summary>A new receipt with one article (a return when amount is negative), paid by the given tender.</summary>
-        private static ReceiptEntry Receipt(string articleNumber, ReceiptPayment payment)
-        {
-            Cashier.NewReceipt();
-            Cashier.AddArticleToCurrentReceipt(articleNumber, 1M, payment.Amount < 0);
-            Cashier.GetCurrentReceipt().Payments.Add(payment);
-            return Cashier.GetCurrentReceipt();
-        }
-
         /// <summary>
-        /// Cashier.CloseReceipt (private, with no caller in the repository: called as a payment screen
-        /// would once nothing is left to pay),
-        /// with the message loop running and the message boxes it shows closed as the cashier would;
-        /// their texts are returned.
+        /// The sale view's payment key pressed with the amount typed (none: the rest to pay), with the
+        /// message loop running until its close has ended and the message boxes it shows closed as
+        /// the cashier would; their texts are returned.
         /// </summary>
-        private static List<string> CloseReceipt(bool isReturn)
+        private List<string> Pay(string key, string typed = "")
         {
             var shown = new List<string>();
             // Boxes already open (left by earlier runs' threads) are not this close's.
@@ -139,10 +137,10 @@ namespace Tests
             closer.Start();
             try
             {
-                var task = (System.Threading.Tasks.Task)typeof(Cashier).GetMethod("CloseReceipt", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { isReturn });
-                for (var until = DateTime.Now.AddSeconds(60); !task.IsCompleted && DateTime.Now < until; Thread.Sleep(20))
+                window.Pay(key, typed);
+                for (var until = DateTime.Now.AddSeconds(60); window.Closing && DateTime.Now < until; Thread.Sleep(20))
                     Application.DoEvents();
-                task.Wait();
+                Assert.False(window.Closing);
             }
             finally
             {
@@ -151,8 +149,6 @@ namespace Tests
             }
             return shown;
         }
-
-        private static ReceiptPayment Card(decimal amount) => new ReceiptPayment { PaymentType = ReceiptPaymentEnum.CreditCard, Amount = amount, Reference = "" };
 
         private static string Slip(ReceiptEntry receipt) =>
             string.Join("\n", receipt.CardReciptContent?.Select(r => r.Field + " " + r.Data) ?? new string[0]);
@@ -173,21 +169,21 @@ namespace Tests
                     Pax.Settings.SerialNumber = terminal.SerialNumber;
                     Pax.Settings.AuthToken = terminal.Token;
 
-                    var sale = Receipt("1001", Card(25m));
-                    Assert.Empty(CloseReceipt(false));
+                    var sale = window.Receipt("1001");
+                    Assert.Empty(Pay("btnCreditCard"));
                     Assert.Equal(1, sale.ReceiptNumber);
                     Assert.Contains("Belopp 25.00", Slip(sale));
                     Assert.NotNull(Cashier.GetReceipt(1));
 
-                    var declined = Receipt("1013", Card(10.13m));
-                    CloseReceipt(false);
+                    var declined = window.Receipt("1013");
+                    Pay("btnCreditCard");
                     Assert.Same(declined, Cashier.GetCurrentReceipt());
                     Assert.Equal(0, declined.ReceiptNumber);
                     Assert.Equal(10.13m, Cashier.StillToPay(false));
                     Assert.Null(declined.CardReciptContent);
 
-                    var refund = Receipt("1001", Card(-25m));
-                    CloseReceipt(true);
+                    var refund = window.Receipt("1001", true);
+                    Pay("btnCreditCard");
                     Assert.Equal(2, refund.ReceiptNumber);
                     Assert.Contains("Belopp 25.00", Slip(refund));
                 }
@@ -208,28 +204,24 @@ namespace Tests
                 MonetPlus.Settings.TerminalAddress = terminal.Address;
                 MonetPlus.Settings.SecureString = terminal.SecureString;
 
-                var card = Card(25m);
-                var sale = Receipt("1001", card);
-                Assert.Empty(CloseReceipt(false));
+                var sale = window.Receipt("1001");
+                Assert.Empty(Pay("btnCreditCard"));
                 Assert.Equal(1, sale.ReceiptNumber);
                 Assert.Contains("GODKÄNT", sale.CardMisc1);
                 Assert.Equal("25.00", sale.CardMisc4);
-                Assert.Equal("Visa", card.ApplicationProviderName);   // the brand from the chip's AID (EMV.Resolver)
+                Assert.Equal("Visa", sale.Payments.Single().ApplicationProviderName);   // the brand from the chip's AID (EMV.Resolver)
 
-                var declined = Receipt("1013", Card(10.13m));
-                CloseReceipt(false);
+                var declined = window.Receipt("1013");
+                Pay("btnCreditCard");
                 Assert.Equal(0, declined.ReceiptNumber);
                 Assert.Equal(10.13m, Cashier.StillToPay(false));
 
-                var refund = Receipt("1001", Card(-25m));
-                Assert.Equal(new[] { "Stämmer kundens signatur?" }, CloseReceipt(true));
+                var refund = window.Receipt("1001", true);
+                Assert.Equal(new[] { "Stämmer kundens signatur?" }, Pay("btnCreditCard"));
                 Assert.Equal(2, refund.ReceiptNumber);
                 Assert.Equal("25.00", refund.CardMisc4);
             }
         }
-
-        /// <summary>Swish (or Vipps) is taken as the tender the settings map it to.</summary>
-        private static ReceiptPayment Mobile(decimal amount) => new ReceiptPayment { PaymentType = ReceiptPaymentEnum.Check, Amount = amount, Reference = "" };
 
         [Fact]
         public void SwishSaleIsPaidOnTheReceiptADeclineLeavesNoPaymentAndTheRefundGoesBackThroughSwish()
@@ -241,23 +233,23 @@ namespace Tests
                 Cashier.SetSetting("Integration.Swish.CashierFeature", new CashierPaymentFeature { IsEnabled = true });
                 Swish.Settings.MappedTo = ReceiptPaymentEnum.Check;
 
-                // The sale is taken at the payment screen, then the receipt is closed.
-                var payment = Mobile(25m);
-                var sale = Receipt("1001", payment);
-                Assert.Equal(Swish.CancelationReason.None, new Swish.Terminal().Transaction(payment, null, null, true));
-                Assert.Empty(CloseReceipt(false));
+                // Swish is the tender it is mapped to (the check key): its dialog takes the sale (by
+                // its QR code, the customer having no cellphone) as the receipt closes.
+                var sale = window.Receipt("1001");
+                Assert.Empty(Pay("btnCheck"));
                 Assert.Equal(1, sale.ReceiptNumber);
+                var payment = sale.Payments.Single();
                 Assert.Equal(25m, payment.SwishPayment.Amount);
 
-                var declined = Mobile(10.13m);
-                Receipt("1013", declined);
-                new Swish.Terminal().Transaction(declined, null, null, true);
-                Assert.Null(declined.SwishPayment);
+                var declined = window.Receipt("1013");
+                Pay("btnCheck");
+                Assert.Same(declined, Cashier.GetCurrentReceipt());
+                Assert.Null(declined.Payments.Single().SwishPayment);
 
-                // The return of the Swish purchase is paid back through Swish as CloseReceipt runs.
-                var refund = Receipt("1001", Mobile(-25m));
+                // The return of the Swish purchase is paid back through Swish as the receipt closes.
+                var refund = window.Receipt("1001", true);
                 refund.RepurchaseSwishPayment = payment.SwishPayment;
-                CloseReceipt(true);
+                Pay("btnCheck");
                 Assert.Equal(2, refund.ReceiptNumber);
                 Assert.Equal(TransactionType.Refund, refund.Payments.Single(p => p.SwishPayment != null).SwishPayment.TransType);
             }
@@ -273,26 +265,25 @@ namespace Tests
                 Cashier.SetSetting("Integration.Vipps.CashierFeature", new CashierPaymentFeature { IsEnabled = true });
                 Vipps.Settings.MappedTo = ReceiptPaymentEnum.Check;
 
-                var sale = Receipt("1001", Mobile(25m));
-                Vipps.PaymentTransactionResult paid;
-                using (var terminal = new Vipps.Terminal())
-                    paid = Pump(terminal.Transaction(25m, "Kvitto 1-1", "tag-1", "1-1", true, null));
-                Assert.Equal(Vipps.CancelationReason.None, paid.CancellationReason);
-                Assert.Equal(25m, paid.Payment.Amount);
-                Assert.Empty(CloseReceipt(false));
+                // Vipps' dialog takes the sale, paid with the key of the tender it is mapped to.
+                var sale = window.Receipt("1001");
+                Assert.Empty(Pay("btnCheck"));
                 Assert.Equal(1, sale.ReceiptNumber);
+                var paid = sale.Payments.Single().VippsPayment;
+                Assert.Equal(25m, paid.Amount);
 
                 // The refused start leaves the dialog open with Vipps' message until the cashier closes it.
                 string shown = null;
                 WhenShown(f => f is Vipps.ProgressDialog && f.Controls.Find("btnClose", true).Any(c => c.Visible),
                     f => { shown = string.Join("|", All(f).Select(c => c.Text)); f.Close(); });
-                using (var terminal = new Vipps.Terminal())
-                    Assert.Null(Pump(terminal.Transaction(10.13m, "Kvitto 1-2", "tag-2", "1-2", true, null)).Payment);
+                var declined = window.Receipt("1013");
+                Pay("btnCheck");
                 Assert.Contains("Ett fel har uppstått vid betalning", shown);
+                Assert.Same(declined, Cashier.GetCurrentReceipt());
 
-                var refund = Receipt("1001", Mobile(-25m));
-                refund.RepurchaseVippsPayment = paid.Payment;
-                CloseReceipt(true);
+                var refund = window.Receipt("1001", true);
+                refund.RepurchaseVippsPayment = paid;
+                Pay("btnCheck");
                 Assert.Equal(2, refund.ReceiptNumber);
             }
         }
@@ -320,23 +311,23 @@ namespace Tests
                     Assert.False(string.IsNullOrEmpty(refused.Error));
                 }
 
-                // The return of a Soldatix purchase is paid back through Soldatix as CloseReceipt
-                // runs, by way of a parked order on the central server.
+                // The return of a Soldatix purchase is paid back through Soldatix as the receipt
+                // closes, by way of a parked order on the central server.
                 Cashier.SetSetting("CentralServiceActive", true);
                 // The data folder's cache, as the start leaves it (QuickButtonManager.Init makes it
                 // before AggregatedOrderManager.Start keeps its order locks there).
                 Directory.CreateDirectory(Path.Combine(dir, "cache"));
                 Bnpl.SoldatixBnplSettings.CashierFeature = new FenviFen.Cashier.CashierFeature { IsEnabled = true };
                 Bnpl.SoldatixBnplSettings.MappedTo = ReceiptPaymentEnum.Check;
-                var payment = Mobile(-25m);
-                var refund = Receipt("1001", payment);
+                var refund = window.Receipt("1001", true);
                 refund.RepurchaseSoldatixBnpl = booked.PaymentResult.Payment;
                 refund.OriginalReceiptId = "receipt-1";
                 // The parked order takes the article's text rows (AggregatedOrderMapper splits the
                 // text, which it cannot do for an article without one).
                 refund.Articles[0].Text = "Bryggkaffe";
-                Assert.Empty(CloseReceipt(true));
+                Assert.Empty(Pay("btnCheck"));
                 Assert.Equal(1, refund.ReceiptNumber);
+                var payment = refund.Payments.Single();
                 Assert.Equal(TransactionType.Refund, payment.SoldatixBnplPayment.TransType);
                 Assert.Equal(25m, payment.SoldatixBnplPayment.Amount);
                 // The parked order the refund went through is removed as the receipt completes.
@@ -472,8 +463,11 @@ namespace Tests
 
                     // The receipt paid by the invoice is completed, and the queue the program
                     // starts (Main) sends the invoice to the hub.
-                    var receipt = Receipt("1001", new ReceiptPayment { PaymentType = ReceiptPaymentEnum.Own1, Amount = 25m, Reference = "", ThirdPartyInvoice = invoice });
-                    CloseReceipt(false);
+                    // The invoice's payment as its screen adds it; the check key with 0 typed adds none
+                    // and closes.
+                    var receipt = window.Receipt("1001");
+                    receipt.Payments.Add(new ReceiptPayment { PaymentType = ReceiptPaymentEnum.Own1, Amount = 25m, Reference = "", ThirdPartyInvoice = invoice });
+                    Pay("btnCheck", "0");
                     Assert.Equal(1, receipt.ReceiptNumber);
                     Dradario.Isupos.Client.Base.Modules.ExternalPayments.ThirdPartyInvoice.InvoiceSender.SenderManager.Start();
                     for (var until = DateTime.Now.AddSeconds(30); central.Invoices.IsEmpty && DateTime.Now < until; Thread.Sleep(100)) { }

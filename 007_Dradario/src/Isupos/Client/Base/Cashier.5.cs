@@ -136,12 +136,16 @@ namespace Dradario.Isupos.Client.Base
 
                         }
                         // A sale is taken through Swish's dialog: to the customer's cellphone, or by the
-                        // QR code when there is none.
-                        else if ( payment.Amount > 0 && payment.SwishPayment == null && new Modules.ExternalPayments.Swish.Terminal().Transaction( payment, swishNo, null, swishUseQr || swishNo == "" ) != Modules.ExternalPayments.Swish.CancelationReason.None )
+                        // QR code when there is none. Only a paid one is kept on the payment.
+                        else if ( payment.Amount > 0 && payment.SwishPayment == null )
                         {
-                            payment.Amount = 0;
-                            StillToPay( false );
-                            return false;
+                            new Modules.ExternalPayments.Swish.Terminal().Transaction( payment, swishNo, null, swishUseQr || swishNo == "" );
+                            if ( payment.SwishPayment == null )
+                            {
+                                payment.Amount = 0;
+                                StillToPay( false );
+                                return false;
+                            }
                         }
                     }
                 }
