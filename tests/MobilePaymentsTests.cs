@@ -300,13 +300,13 @@ namespace Tests
                 Bnpl.BnplTransactionResult booked;
                 using (var terminal = new Bnpl.Terminal())
                 {
-                    booked = terminal.Transaction(new AggregatedOrder { Guid = "agg-7" }, 1500m).Result;
+                    booked = Pump(terminal.Transaction(new AggregatedOrder { Guid = "agg-7" }, 1500m));
                     Assert.True(booked.Success);
                     Assert.Equal(ralveRex.Lib.Std.Integrations.PaymentMethods.SoldatixBnpl.Models.BookedPayment.States.Done, booked.PaymentResult.State);
                     Assert.Equal(1500m, booked.PaymentResult.Payment.Amount);
                     Assert.Equal("agg-7", booked.PaymentResult.Payment.AggregatedOrderId);
 
-                    var refused = terminal.Transaction(new AggregatedOrder { Guid = "agg-8" }, 99.13m).Result;
+                    var refused = Pump(terminal.Transaction(new AggregatedOrder { Guid = "agg-8" }, 99.13m));
                     Assert.False(refused.Success);
                     Assert.False(string.IsNullOrEmpty(refused.Error));
                 }
