@@ -294,7 +294,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
 
             isuArticleList1.Name = "isuArticleList1";
             isuArticleList1.Location = new Point(409, 3);
-            isuArticleList1.Size = new Size(330, 300);
+            isuArticleList1.Size = new Size(200, 300);
             isuArticleList1.AddArticleToReceipt += isuArticleList1_AddArticleToReceipt;
             btnSearch.Name = "btnSearch";
             btnSearch.Text = Translation.Manager.Tr("Filter");
@@ -310,7 +310,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
 
             isuButtonMatrixControl1.Name = "isuButtonMatrixControl1";
             isuButtonMatrixControl1.Location = new Point(409, 346);
-            isuButtonMatrixControl1.Size = new Size(330, 214);
+            isuButtonMatrixControl1.Size = new Size(200, 214);
             isuButtonMatrixControl1.AddArticle += isuButtonMatrixControl1_AddArticle;
 
             numericKeyboardControl1.Name = "numericKeyboardControl1";
@@ -328,7 +328,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             numericKeyboardControl1.OpenDrawer += numericKeyboardControl1_OpenDrawer;
 
             isuPaymentButtonControl1.Name = "isuPaymentButtonControl1";
-            isuPaymentButtonControl1.Location = new Point(1010, 3);
+            isuPaymentButtonControl1.Location = new Point(613, 3);
             isuPaymentButtonControl1.CheckButtonClicked += isuPaymentButtonControl1_CheckButtonClicked;
             isuPaymentButtonControl1.PaymentButtonClicked += AddOwnPayment;
 
@@ -344,7 +344,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             Controls.Add(numericKeyboardControl1);
             Controls.Add(isuPaymentButtonControl1);
             Name = "ISUSalesViewControl";
-            Size = new Size(1145, 565);
+            Size = new Size(1010, 565);
             ResumeLayout(false);
         }
     }
