@@ -41,12 +41,13 @@ namespace Tests
             Cashier.SetSetting("CentralServiceUrl", central.Url);
             Cashier.SetSetting("CentralServiceUsername", "till");
             Cashier.SetSetting("CentralServicePassword", "secret");
-            Cashier.InternetChecked = Cashier.HasInternet = true;
             Cashier.StartCentralAPI();
+            Till.Start("StartCentralLinks");
         }
 
         public void Dispose()
         {
+            Dradario.Isupos.Client.Base.Modules.ArticleUpdater.ArticleSynchronizer.Stop();
             Cashier.Central?.ClearQueue();
             Cashier.Central?.Stop();
             Cashier.Central = null;
