@@ -43,7 +43,6 @@ namespace Tests
                 new ArticleEntry { ArticleNumber = "2002", Name = "Tårta", GroupName = "Fika", NetPrice = 99.13M, Vat = 12M },
                 new ArticleEntry { ArticleNumber = "3003", Name = "Öl", GroupName = "Dryck", NetPrice = 35.00M, Vat = 12M, AgeLimit = 18 });
             Cashier.CashDrawerWatchdog = new Dradario.Isupos.Client.Base.Modules.DrawerWatchdog.DrawerHandler();
-            Cashier.Login("1", "1");
             Till.ReceiptPrinterIsACupsQueue();
             sale = new SaleWindow();
         }
@@ -438,6 +437,8 @@ namespace Tests
             Cashier.UI = window;
             window.PostInitializer();
             window.Show();
+            // The cashier logs in on the window's log-in, which opens the sale view on a new receipt.
+            Assert.True(window.Login("1", "1"));
             View = window.ShowSalesView();
         }
 

@@ -345,7 +345,7 @@ namespace Tests
 
             Find<Button>(_window, "btnSales").PerformClick();
             Application.DoEvents();
-            Find<FlowLayoutPanel>(SaleView(), "buttonPanel").Controls.OfType<MatrixButton>().Single(b => b.Text == "Te").PerformClick();
+            Find<FlowLayoutPanel>(Find<Control>(SaleView(), "isuButtonMatrixControl1"), "buttonPanel").Controls.OfType<MatrixButton>().Single(b => b.Text == "Te").PerformClick();
             Application.DoEvents();
             Assert.Equal(1, ReceiptRows().Rows.Count);
             Assert.Equal(20m, Cashier.GetCurrentReceipt().TotalNetPrice);

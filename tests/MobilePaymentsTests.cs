@@ -52,7 +52,6 @@ namespace Tests
                 new ArticleEntry { ArticleNumber = "1013", Name = "Bulle", GroupName = "Fika", NetPrice = 10.13M, Vat = 12M });
             // As Main makes it at start; printing pauses it.
             Cashier.CashDrawerWatchdog = new Dradario.Isupos.Client.Base.Modules.DrawerWatchdog.DrawerHandler();
-            Cashier.Login("1", "1");
             window = new SaleWindow();
         }
 

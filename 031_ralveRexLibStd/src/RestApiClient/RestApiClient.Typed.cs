@@ -94,7 +94,7 @@ namespace ralveRex.Lib.Std.RestApiClient
                             request.Content = new StringContent(json, Encoding.UTF8, "application/json");
                         try
                         {
-                            response = await client.SendAsync(request);
+                            response = await client.SendAsync(request).ConfigureAwait(false);
                         }
                         catch (Exception ex)
                         {
@@ -114,7 +114,7 @@ namespace ralveRex.Lib.Std.RestApiClient
                         throw new RestApiClientException("Unable to " + method + " " + Url + ". Status code: n/a Reason: No Connection");
                     }
 
-                    var body = await response.Content.ReadAsStringAsync();
+                    var body = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                     if (!response.IsSuccessStatusCode)
                     {
                         if (LogExceptions) log.ErrorFormat("Unable to {0} {1}. Status code: {2} Reason: {3}\nContent: {4}", method, Url, response.StatusCode, response.ReasonPhrase, body);
