@@ -1,0 +1,172 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Dradario.Isupos.Client.Base;
+using Dradario.Isupos.Client.Base.Data.Article;
+using Dradario.Isupos.Client.Base.Data.Customer;
+using Dradario.Isupos.Client.Base.Modules;
+using Dradario.Isupos.Client.CashierUI.Controls;
+using Dradario.Lagerkoll.CentralServiceLibrary;
+using StandIns;
+using Xunit;
+using ArticleEntry = Dradario.Isupos.Client.Base.Data.Article.ArticleEntry;
+
+namespace Tests
+{
+    /// <summary>
+    /// The till's SOAP links, against the stand-in (stubs/CentralWcf): the central server's
+    /// Isupos3Integration.svc (CentralServiceUrl) for member cards, articles and parked receipts,
+    /// and the Visma service (VismaSericeHost/VismaServicePort). The real Cashier behind the start
+    /// gates (Till), with the two service clients StartUI makes.
+    /// </summary>
+    [Collection("Cashier")]
+    public class CentralWcfTests : IDisposable
+    {
+        private CentralWcfServer central;
+        private string dir;
+
+        public CentralWcfTests()
+        {
+            dir = OpenTill("1");
+        }
+
+        private string OpenTill(string cashierNumber)
+        {
+            string path = Till.Open("wcf", new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", GroupName = "Fika", NetPrice = 25.00M, Vat = 25M });
+            central = central ?? new CentralWcfServer("kassa", "hemligt");
+            Cashier.SetSetting("CashierNumber", cashierNumber);
+            Cashier.SetSetting("CentralServiceActive", true);
+            Cashier.SetSetting("CentralServiceUrl", central.Url);
+            Cashier.SetSetting("CentralServiceUsername", "kassa");
+            Cashier.SetSetting("CentralServicePassword", "hemligt");
+            Cashier.VismaWcf = new VismaServiceIntegration();
+            Cashier.CentralWcf = new CentralServiceIntegration();
+            Cashier.Login("1", "1");
+            Cashier.NewReceipt();
+            return path;
+        }
+
+        public void Dispose()
+        {
+            Till.Close(dir);
+            central.Dispose();
+            // Mono's net.tcp channel (the Visma client's) leaves an ambient transaction on the thread
+            // that creates it, which later SQLite connections on that thread would join (README).
+            System.Transactions.Transaction.Current = null;
+        }
+
+        private static T Find<T>(Control parent, string name) where T : Control
+        {
+            return (T)parent.Controls.Find(name, true).Single();
+        }
+
+        private static Form Show(Control control)
+        {
+            var form = new Form { Width = 900, Height = 700 };
+            control.Dock = DockStyle.Fill;
+            form.Controls.Add(control);
+            form.Show();
+            Application.DoEvents();
+            return form;
+        }
+
+        [Fact]
+        public void MemberCardsAtTheCentralAreListedInTheCustomerSyncAndTheTillsCustomersReachTheCentral()
+        {
+            Cashier.SetSetting("CustomerDatasource", CustomerDatasourceEnum.OfflineWithCentral.ToString());
+            Cashier.SetSetting("EnableCentralCustomers", true);
+            central.Central.MemberCards["M100"] = new MemberCardEntry { MemberNo = "M100", MemberCardType = MemberCardTypeEnum.Member, Company = "Bageriet AB", City = "Umeå", TimeUpdated = DateTime.Now };
+            ICentralCustomerConnector connector = CustomerConnectorFactory.GetConnector();
+
+            Assert.Equal("Bageriet AB", connector.GetCustomerList()["M100"].Name);
+            CustomerEntry found = connector.GetCustomer("M100");
+            Assert.Equal("Umeå", found.Address.City);
+            Assert.True(found.ExistsInCentral);
+
+            CustomerEntry local = Cashier.DS.ArticleDatastore.NewCustomerEntry();
+            local.CustomerNumber = "K7";
+            local.Name = "Kiosken";
+            local.Description = "";
+            local.Address.Attention = "Eva Berg";
+            connector.StoreCustomer(local);
+            MemberCardEntry card = central.Central.MemberCards["K7"];
+            Assert.Equal(new[] { "Kiosken", "Eva", "Berg" }, new[] { card.Company, card.FirstName, card.LastName });
+            Assert.True(Cashier.DS.ArticleDatastore.GetCustomerEntry("K7").ExistsInCentral);
+        }
+
+        [Fact]
+        public void ANewArticleSavedInTheArticleSettingsReachesTheCentralAndAChangedPriceIsSentAsAnUpdate()
+        {
+            var settings = new ISUArticleSettingsControl();
+            using (Form form = Show(settings))
+            {
+                Find<Button>(settings, "btnNew").PerformClick();
+                Find<TextBox>(settings, "txtName").Text = "Bulle";
+                Find<TextBox>(settings, "txtNetPrice").Text = 15.00M.ToString();
+                Find<Button>(settings, "btnSave").PerformClick();
+                var added = central.Central.Articles["1002"];
+                Assert.Equal(new object[] { "Bulle", 15.00M }, new object[] { added.Name, added.PriceIncVat });
+
+                Find<Button>(settings, "btnEdit").PerformClick();
+                Find<TextBox>(settings, "txtNetPrice").Text = 18.00M.ToString();
+                Find<Button>(settings, "btnSave").PerformClick();
+                Assert.Equal(18.00M, central.Central.Articles["1002"].PriceIncVat);
+            }
+        }
+
+        [Fact]
+        public void AReceiptParkedAtTheCentralOnOneTillIsPickedUpOnAnother()
+        {
+            Cashier.SetSetting("CentralParkedReceiptWarehousing", true);
+            Cashier.AddArticleToCurrentReceipt("1001", 2M, false);
+            var park = new ISUParkReceiptControl();
+            using (Show(park))
+                Find<Button>(park, "btnParkCurrent").PerformClick();
+            Assert.Single(central.Central.WarehouseEntries);
+
+            Till.Close(dir);
+            dir = OpenTill("2");
+            Cashier.SetSetting("CentralParkedReceiptWarehousing", true);
+            park = new ISUParkReceiptControl();
+            using (Show(park))
+            {
+                park.UpdateReceiptList();
+                var grid = Find<DataGridView>(park, "parkedReceiptGrid");
+                for (DateTime until = DateTime.Now.AddSeconds(20); Find<Label>(park, "loadingLabel").Visible && DateTime.Now < until;)
+                    Application.DoEvents();
+                Assert.Equal(1, grid.Rows.Count);
+                // The cashier clicks the row's "Aktivera" button (column 1).
+                typeof(DataGridView).GetMethod("OnCellClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { new DataGridViewCellEventArgs(1, 0) });
+            }
+            Assert.Equal("1001", Cashier.GetCurrentReceipt().Articles.Single().ArticleNumber);
+            Assert.Equal(50.00M, Cashier.GetCurrentReceipt().TotalNetPrice);
+        }
+
+        [Fact]
+        public void AReceiptIsAddedToVismaAsAnOrderAndAReceiptClosingTheOrderMakesItsNote()
+        {
+            Till.ReceiptPrinterIsACupsQueue();
+            Cashier.SetSetting("VismaServiceActive", true);
+            Cashier.SetSetting("VismaSericeHost", "127.0.0.1");
+            Cashier.SetSetting("VismaServicePort", central.VismaPort);
+            Cashier.SetSetting("VismaDefaultCustomer", "K1");
+            Cashier.AddArticleToCurrentReceipt("1001", 2M, false);
+            Cashier.GetCurrentReceipt().PaymentCashAmount = 50M;
+            Assert.True(Cashier.CompleteCurrentReceipt(""));
+            var order = central.Visma.Orders.Values.Single();
+            Assert.Equal(new object[] { "K1", "1:1", "1001", 2M }, new object[] { order.CustomerNumber, order.YourReference, order.Rows.Single().ArticleNumber, order.Rows.Single().Quantity });
+
+            // A receipt that carries the Visma order's number (as an order screen would set it).
+            Cashier.NewReceipt();
+            Cashier.GetCurrentReceipt().OrderNumber = order.OrderNumber.ToString();
+            Cashier.AddArticleToCurrentReceipt("1001", 1M, false);
+            Cashier.GetCurrentReceipt().PaymentCashAmount = 25M;
+            Assert.True(Cashier.CompleteCurrentReceipt(""));
+            var note = central.Visma.Notes.Values.Single();
+            Assert.Equal(order.OrderNumber, note.Item1);
+            Assert.Equal(1M, note.Item2[1].Quantity);
+            Assert.Single(central.Visma.Orders);
+        }
+    }
+}
