@@ -51,9 +51,6 @@ namespace Tests
         {
             Till.Close(dir);
             central.Dispose();
-            // Mono's net.tcp channel (the Visma client's) leaves an ambient transaction on the thread
-            // that creates it, which later SQLite connections on that thread would join (README).
-            System.Transactions.Transaction.Current = null;
         }
 
         private static T Find<T>(Control parent, string name) where T : Control
@@ -69,6 +66,13 @@ namespace Tests
             form.Show();
             Application.DoEvents();
             return form;
+        }
+
+        /// <summary>The parked receipts' list loads from the central in the background.</summary>
+        private static void WaitForTheList(ISUParkReceiptControl park)
+        {
+            for (DateTime until = DateTime.Now.AddSeconds(20); Find<Label>(park, "loadingLabel").Visible && DateTime.Now < until;)
+                Application.DoEvents();
         }
 
         [Fact]
@@ -122,7 +126,10 @@ namespace Tests
             Cashier.AddArticleToCurrentReceipt("1001", 2M, false);
             var park = new ISUParkReceiptControl();
             using (Show(park))
+            {
                 Find<Button>(park, "btnParkCurrent").PerformClick();
+                WaitForTheList(park);
+            }
             Assert.Single(central.Central.WarehouseEntries);
 
             Till.Close(dir);
@@ -133,8 +140,7 @@ namespace Tests
             {
                 park.UpdateReceiptList();
                 var grid = Find<DataGridView>(park, "parkedReceiptGrid");
-                for (DateTime until = DateTime.Now.AddSeconds(20); Find<Label>(park, "loadingLabel").Visible && DateTime.Now < until;)
-                    Application.DoEvents();
+                WaitForTheList(park);
                 Assert.Equal(1, grid.Rows.Count);
                 // The cashier clicks the row's "Aktivera" button (column 1).
                 typeof(DataGridView).GetMethod("OnCellClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { new DataGridViewCellEventArgs(1, 0) });
@@ -156,6 +162,8 @@ namespace Tests
             Assert.True(Cashier.CompleteCurrentReceipt(""));
             var order = central.Visma.Orders.Values.Single();
             Assert.Equal(new object[] { "K1", "1:1", "1001", 2M }, new object[] { order.CustomerNumber, order.YourReference, order.Rows.Single().ArticleNumber, order.Rows.Single().Quantity });
+            // The till still stores after the Visma call (Mono's net.tcp channel would have left it in a transaction).
+            Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1002", Name = "Bulle", GroupName = "Fika", NetPrice = 15.00M, Vat = 25M });
 
             // A receipt that carries the Visma order's number (as an order screen would set it).
             Cashier.NewReceipt();

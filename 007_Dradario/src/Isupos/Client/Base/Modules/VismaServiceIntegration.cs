@@ -38,7 +38,11 @@ namespace Dradario.Isupos.Client.Base.Modules
 			binding.ReceiveTimeout = TimeSpan.FromSeconds(readTimeout);
 			binding.Security.Mode = SecurityMode.None;
 			serviceFactory = new ChannelFactory<IVismaIntegrationService>(binding, endpointAddress);
+			// Under Mono the first net.tcp channel leaves an open ambient transaction on its thread, which
+			// the till's SQLite connections would join (and lock on): the thread keeps the one it had.
+			var ambient = System.Transactions.Transaction.Current;
 			service = serviceFactory.CreateChannel();
+			System.Transactions.Transaction.Current = ambient;
 		}
 
 		bool ValidateConnection()
