@@ -6,6 +6,7 @@ using Dradario.Isupos.Client.Base;
 using Dradario.Isupos.Client.Base.Data.Article;
 using Dradario.Isupos.Client.Base.Data.Customer;
 using Dradario.Isupos.Client.Base.Modules;
+using Dradario.Isupos.Client.CashierUI;
 using Dradario.Isupos.Client.CashierUI.Controls;
 using Dradario.Lagerkoll.CentralServiceLibrary;
 using StandIns;
@@ -28,6 +29,10 @@ namespace Tests
 
         public CentralWcfTests()
         {
+            // Mono's WCF HTTP client, called on a thread with the window's synchronization context, now
+            // and then waits out its 60 s timeout (README): the till's calls run here without one.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
+            System.Threading.SynchronizationContext.SetSynchronizationContext(null);
             dir = OpenTill("1");
         }
 
@@ -51,6 +56,7 @@ namespace Tests
         {
             Till.Close(dir);
             central.Dispose();
+            WindowsFormsSynchronizationContext.AutoInstall = true;
         }
 
         private static T Find<T>(Control parent, string name) where T : Control
@@ -100,14 +106,15 @@ namespace Tests
         }
 
         [Fact]
-        public void ANewArticleSavedInTheArticleSettingsReachesTheCentralAndAChangedPriceIsSentAsAnUpdate()
+        public void ANewArticleSavedInTheArticleSettingsReachesTheCentralAChangedPriceIsSentAsAnUpdateAndItsInformationIsFetched()
         {
             var settings = new ISUArticleSettingsControl();
-            using (Form form = Show(settings))
+            using (Show(settings))
             {
                 Find<Button>(settings, "btnNew").PerformClick();
                 Find<TextBox>(settings, "txtName").Text = "Bulle";
                 Find<TextBox>(settings, "txtNetPrice").Text = 15.00M.ToString();
+                Find<CheckBox>(settings, "chkSyncWithCentral").Checked = true;
                 Find<Button>(settings, "btnSave").PerformClick();
                 var added = central.Central.Articles["1002"];
                 Assert.Equal(new object[] { "Bulle", 15.00M }, new object[] { added.Name, added.PriceIncVat });
@@ -116,6 +123,24 @@ namespace Tests
                 Find<TextBox>(settings, "txtNetPrice").Text = 18.00M.ToString();
                 Find<Button>(settings, "btnSave").PerformClick();
                 Assert.Equal(18.00M, central.Central.Articles["1002"].PriceIncVat);
+
+                // The article information dialog fetches the saved article from the central.
+                string shown = null;
+                var poll = new Timer { Interval = 200 };
+                DateTime until = DateTime.Now.AddSeconds(20);
+                poll.Tick += (sender, e) =>
+                {
+                    CentralInformationDialog info = Application.OpenForms.OfType<CentralInformationDialog>().SingleOrDefault();
+                    shown = info == null ? null : Find<TextBox>(info, "txtArticleName").Text;
+                    if (info != null && (shown != "" || DateTime.Now > until))
+                    {
+                        poll.Stop();
+                        info.Close();
+                    }
+                };
+                poll.Start();
+                Find<Button>(settings, "btnCentralInfo").PerformClick();
+                Assert.Equal("Bulle", shown);
             }
         }
 
