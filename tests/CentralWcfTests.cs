@@ -175,6 +175,14 @@ namespace Tests
         }
 
         [Fact]
+        public void TheCentralTabShowsTheServicesRefusalOfTheLicenceInfo()
+        {
+            var page = new ISUCentralIntegrationControl();
+            page.LoadServiceInformation();
+            Assert.Equal("Ingen licens", Find<Label>(page, "ServiceInformation").Text);
+        }
+
+        [Fact]
         public void AReceiptIsAddedToVismaAsAnOrderAndAReceiptClosingTheOrderMakesItsNote()
         {
             Till.ReceiptPrinterIsACupsQueue();
