@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Dradario.Isupos.Client.Base;
 using Dradario.Isupos.Client.Base.Data.Article;
 using Dradario.Isupos.Client.Base.Data.Customer;
+using Dradario.Isupos.Client.Base.Data.Settings;
 using Dradario.Isupos.Client.Base.Modules;
 using Dradario.Isupos.Client.CashierUI;
 using Dradario.Isupos.Client.CashierUI.Controls;
@@ -172,6 +173,41 @@ namespace Tests
             }
             Assert.Equal("1001", Cashier.GetCurrentReceipt().Articles.Single().ArticleNumber);
             Assert.Equal(50.00M, Cashier.GetCurrentReceipt().TotalNetPrice);
+        }
+
+        [Fact]
+        public void TheButtonMatrixChecksAPersonInAndOutAtTheCentral()
+        {
+            foreach (var function in new[] { MatrixButtonFunctionEnum.CentralCheckin, MatrixButtonFunctionEnum.CentralCheckout })
+            {
+                MatrixButtonEntry entry = Cashier.DS.MatrixButtonDatastore.NewMatrixButtonEntry();
+                entry.Name = function.ToString();
+                entry.Function = function;
+                Cashier.DS.MatrixButtonDatastore.Store(entry);
+            }
+            var matrix = new ISUButtonMatrixControl();
+            // The cashier types the personal number and confirms; the answer's message box is closed.
+            var poll = new Timer { Interval = 200 };
+            poll.Tick += (sender, e) =>
+            {
+                foreach (Form open in Application.OpenForms.Cast<Form>().ToList())
+                    if (open is TextKeyboardDialog ask)
+                    {
+                        ask.FilterText = "19800101-1234";
+                        Find<Button>(ask, "btnOk").PerformClick();
+                    }
+                    else if (open.Modal)
+                        open.Close();
+            };
+            poll.Start();
+            using (Show(matrix))
+            {
+                matrix.BuildButtomMatrix("");
+                foreach (MatrixButton button in Find<Control>(matrix, "buttonPanel").Controls.OfType<MatrixButton>().OrderBy(b => b.Function).ToList())
+                    button.PerformClick();
+            }
+            poll.Stop();
+            Assert.Equal(new[] { "19800101-1234 Checkin", "19800101-1234 Checkout" }, central.Central.PersonnelEvents.Select(p => p.Item1 + " " + p.Item2));
         }
 
         [Fact]
