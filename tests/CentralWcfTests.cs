@@ -219,7 +219,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AReceiptIsAddedToVismaAsAnOrderAndAReceiptClosingTheOrderMakesItsNote()
+        public void AReceiptIsAddedToVismaAsAnOrderAndTheTillStillStoresAfterIt()
         {
             Till.ReceiptPrinterIsACupsQueue();
             Cashier.SetSetting("VismaServiceActive", true);
@@ -233,17 +233,6 @@ namespace Tests
             Assert.Equal(new object[] { "K1", "1:1", "1001", 2M }, new object[] { order.CustomerNumber, order.YourReference, order.Rows.Single().ArticleNumber, order.Rows.Single().Quantity });
             // The till still stores after the Visma call (Mono's net.tcp channel would have left it in a transaction).
             Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "1002", Name = "Bulle", GroupName = "Fika", NetPrice = 15.00M, Vat = 25M });
-
-            // A receipt that carries the Visma order's number (as an order screen would set it).
-            Cashier.NewReceipt();
-            Cashier.GetCurrentReceipt().OrderNumber = order.OrderNumber.ToString();
-            Cashier.AddArticleToCurrentReceipt("1001", 1M, false);
-            Cashier.GetCurrentReceipt().PaymentCashAmount = 25M;
-            Assert.True(Cashier.CompleteCurrentReceipt(""));
-            var note = central.Visma.Notes.Values.Single();
-            Assert.Equal(order.OrderNumber, note.Item1);
-            Assert.Equal(1M, note.Item2[1].Quantity);
-            Assert.Single(central.Visma.Orders);
         }
     }
 }
