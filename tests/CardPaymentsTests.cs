@@ -426,7 +426,8 @@ namespace Tests
     internal sealed class SaleWindow : IDisposable
     {
         private readonly CashierWindow window = new CashierWindow();
-        public readonly ISUSalesViewControl View;
+        /// <summary>The sale view the window shows (made anew after a return from the close-day view).</summary>
+        public ISUSalesViewControl View => (ISUSalesViewControl)window.Controls.Find("ISUSalesViewControl", true).Single();
 
         public SaleWindow()
         {
@@ -439,7 +440,7 @@ namespace Tests
             window.Show();
             // The cashier logs in on the window's log-in, which opens the sale view on a new receipt.
             Assert.True(window.Login("1", "1"));
-            View = window.ShowSalesView();
+            window.ShowSalesView();
         }
 
         public void Dispose()
@@ -461,6 +462,29 @@ namespace Tests
             if (ISUNumericKeyboardControl.IsReturn != isReturn)
                 Press("btnRefund");
             Pay("btnEnter", article);
+            return Cashier.GetCurrentReceipt();
+        }
+
+        /// <summary>
+        /// A new receipt with all rows of receipt <paramref name="number"/> returned by the close-day
+        /// view's repurchase key, the cashier finding the receipt in its dialog.
+        /// </summary>
+        public ReceiptEntry Repurchase(int number)
+        {
+            Cashier.NewReceipt();
+            ISUCloseDayControl closeDay = window.ShowCloseDayView();
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                RepurchaseDialog dialog = Application.OpenForms.OfType<RepurchaseDialog>().FirstOrDefault(f => f.Visible);
+                if (dialog == null) return;
+                timer.Dispose();
+                dialog.Controls.Find("ReceiptNumber", true).Single().Text = number.ToString();
+                ((Button)dialog.Controls.Find("btnFind", true).Single()).PerformClick();
+                ((Button)dialog.Controls.Find("btnOk", true).Single()).PerformClick();
+            };
+            timer.Start();
+            ((Button)closeDay.Controls.Find("btnRepurchase", true).Single()).PerformClick();
             return Cashier.GetCurrentReceipt();
         }
 

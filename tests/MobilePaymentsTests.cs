@@ -245,17 +245,19 @@ namespace Tests
                 Assert.Same(declined, Cashier.GetCurrentReceipt());
                 Assert.Null(declined.Payments.Single().SwishPayment);
 
-                // The return of the Swish purchase is paid back through Swish as the receipt closes.
-                var refund = window.Receipt("1001", true);
-                refund.RepurchaseSwishPayment = payment.SwishPayment;
+                // The return of the Swish purchase, made from the close-day view, is paid back through
+                // Swish as the receipt closes (the stand-in refunds only a payment it holds).
+                var refund = window.Repurchase(1);
                 Pay("btnCheck");
                 Assert.Equal(2, refund.ReceiptNumber);
-                Assert.Equal(TransactionType.Refund, refund.Payments.Single(p => p.SwishPayment != null).SwishPayment.TransType);
+                var back = refund.Payments.Single(p => p.SwishPayment != null).SwishPayment;
+                Assert.Equal(TransactionType.Refund, back.TransType);
+                Assert.Equal(25m, back.Amount);
             }
         }
 
         [Fact]
-        public void VippsSaleIsCapturedARefusedStartShowsVippsErrorAndTheRefundGoesBackThroughVipps()
+        public void VippsSaleIsCapturedARefusedStartShowsVippsErrorAndTheRefundGoesBackThroughVippsOnce()
         {
             Till.ReceiptPrinterIsACupsQueue();
             using (var central = new CentralVipps())
@@ -280,10 +282,22 @@ namespace Tests
                 Assert.Contains("Ett fel har uppstått vid betalning", shown);
                 Assert.Same(declined, Cashier.GetCurrentReceipt());
 
-                var refund = window.Receipt("1001", true);
-                refund.RepurchaseVippsPayment = paid;
+                // The return of the Vipps purchase, made from the close-day view, is paid back through
+                // Vipps as the receipt closes.
+                var refund = window.Repurchase(1);
                 Pay("btnCheck");
                 Assert.Equal(2, refund.ReceiptNumber);
+
+                // Returned once more, the payment Vipps holds as refunded is not paid back again: the
+                // return stays open.
+                shown = null;
+                WhenShown(f => f is Vipps.ProgressDialog && f.Controls.Find("btnClose", true).Any(c => c.Visible),
+                    f => { shown = string.Join("|", All(f).Select(c => c.Text)); f.Close(); });
+                var again = window.Repurchase(1);
+                Pay("btnCheck");
+                Assert.Contains("Kunde inte starta återköp", shown);
+                Assert.Same(again, Cashier.GetCurrentReceipt());
+                Assert.Equal(0, again.ReceiptNumber);
             }
         }
 

@@ -1,5 +1,6 @@
 using Translation = Dradario.Bribera.Translation;
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using Dradario.Isupos.Client.Base;
 using Dradario.Isupos.Client.Base.Data.Receipt;
@@ -77,7 +78,11 @@ namespace Dradario.Isupos.Client.CashierUI
             ISUNumericKeyboardControl.IsReturn = true;
             foreach (Row row in rows.CheckedItems)
                 Cashier.AddArticleToCurrentReceipt(row.Entry.ArticleNumber, Math.Abs(row.Entry.Quantity), true, false);
-            Cashier.GetCurrentReceipt().OrginalReceiptNumber = original.ReceiptNumber.ToString();
+            ReceiptEntry current = Cashier.GetCurrentReceipt();
+            current.OrginalReceiptNumber = original.ReceiptNumber.ToString();
+            // A Swish or Vipps payment of the original is paid back through it as the return closes.
+            current.RepurchaseSwishPayment = original.Payments.FirstOrDefault(p => p.SwishPayment != null)?.SwishPayment;
+            current.RepurchaseVippsPayment = original.Payments.FirstOrDefault(p => p.VippsPayment != null)?.VippsPayment;
             DialogResult = DialogResult.Yes;
             Close();
             return false;
