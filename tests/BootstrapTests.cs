@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using Dradario.Isupos.Client.Base;
 using Dradario.Isupos.Client.Base.Data.Article;
 using TeldeLorControlUnit;
@@ -116,6 +117,33 @@ namespace Tests
                 {
                     Cashier.DisconnectFromDatabase();
                 }
+            }
+        }
+
+        [Fact]
+        public void AFreshStartClosesItsMigrationDialogOnceMigratedAndTheNextStartShowsNone()
+        {
+            string dataFolder = Path.Combine(Path.GetTempPath(), "p007-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dataFolder);
+            foreach (bool fresh in new[] { true, false })
+            {
+                var main = new Main();
+                main.SetAppDataPath(dataFolder);
+                main.SetAssembly(ModuleTypeEnum.DataStorage, new Fentelor.DbManager.Datastore(dataFolder));
+                // StartUI behind its gates (WPF, install check), up to its data migration.
+                Run(() =>
+                {
+                    Till.Start(main, "Initialize");
+                    Till.Start(main, "AttachDatabase");
+                    Cashier.DS.RunDataMigration();
+                });
+                bool shown = false;
+                for (int i = 0; i < 100; i++, Thread.Sleep(20))
+                    shown |= Application.OpenForms.OfType<Dradario.Isupos.Client.Base.Modules.DataMigrationDialog>().Any();
+                Cashier.DisconnectFromDatabase();
+                // No form is open: the till's window comes next (Application.Run); a start with nothing to migrate shows none.
+                Assert.Empty(Application.OpenForms);
+                Assert.True(fresh || !shown);
             }
         }
 

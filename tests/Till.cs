@@ -38,8 +38,11 @@ namespace Tests
 
         /// <summary>A step of Main's start after its gates (a private method of Main), run as the start runs it.</summary>
         public static void Start(string step, params object[] args) =>
-            typeof(Main).GetMethod(step, BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance)
-                .Invoke(System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Main)), args);
+            Start((Main)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Main)), step, args);
+
+        /// <summary>A step of the given Main's start (one the bootstrap has set up).</summary>
+        public static void Start(Main main, string step, params object[] args) =>
+            typeof(Main).GetMethod(step, BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance).Invoke(main, args);
 
         public static void Close(string dir)
         {

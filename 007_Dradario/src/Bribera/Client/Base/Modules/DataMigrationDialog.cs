@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -24,10 +25,25 @@ namespace Dradario.Isupos.Client.Base.Modules
             });
         }
 
+        private bool done;
+
+        /// <summary>The migration may be done before the dialog's thread has made its window; it then closes as soon as it has one.</summary>
         public void WeAreDoneHere()
         {
-            if (IsHandleCreated)
-                BeginInvoke((MethodInvoker)Close);
+            lock (this)
+            {
+                done = true;
+                if (IsHandleCreated)
+                    BeginInvoke((MethodInvoker)Close);
+            }
+        }
+
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            base.OnHandleCreated(e);
+            lock (this)
+                if (done)
+                    BeginInvoke((MethodInvoker)Close);
         }
     }
 }
