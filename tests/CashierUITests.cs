@@ -141,8 +141,8 @@ namespace Tests
             Application.DoEvents();
         }
 
-        /// <summary>The text of the PDF that CUPS-PDF wrote (into ~/PDF) since <paramref name="before"/> and that holds <paramref name="text"/>.</summary>
-        private static string PrintedPdf(string[] before, string text)
+        /// <summary>The text of the PDF that CUPS-PDF wrote (into ~/PDF) since <paramref name="before"/> and that holds each of <paramref name="texts"/>.</summary>
+        private static string PrintedPdf(string[] before, params string[] texts)
         {
             for (DateTime until = DateTime.Now.AddSeconds(30); DateTime.Now < until; System.Threading.Thread.Sleep(250))
                 foreach (string file in Pdfs().Except(before))
@@ -150,7 +150,7 @@ namespace Tests
                     Process p = Process.Start(new ProcessStartInfo("pdftotext", "-layout \"" + file + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
                     string pdf = p.StandardOutput.ReadToEnd();
                     p.WaitForExit();
-                    if (pdf.Contains(text)) return pdf;
+                    if (texts.All(pdf.Contains)) return pdf;
                 }
             return null;
         }
@@ -303,6 +303,7 @@ namespace Tests
         public void CloseDayView_RepurchaseOfOneRow_SaleViewShowsTheReturnThatKeepsTheOriginalNumber()
         {
             Cashier.SetSetting("ReceiptPrinterName", Queue);
+            Cashier.SetSetting("CompanyName", "Hornbutiken " + Guid.NewGuid().ToString("N").Substring(0, 8));
             RingUp("1001");
             RingUp("1002");
             PayByCheck();
@@ -324,32 +325,97 @@ namespace Tests
             var stored = Cashier.DS.ReceiptDatastore.GetReceiptEntry(2, Cashier.CurrentLegal);
             Assert.Equal(-25m, stored.TotalNetPrice);
             Assert.Equal("1", stored.OrginalReceiptNumber);
+
+            // Back on the screen, the receipts completed since are listed; the newest prints a copy, then reads as copied.
+            RingUp("1002");
+            PayByCheck();
+            string[] before = Pdfs();
+            Find<Button>(Find<Panel>(_window, "menuPanel"), "btnCloseDay").PerformClick();
+            DataGridView receipts = Find<DataGridView>(_window, "ReceiptList");
+            Assert.Equal(new[] { 1, 2, 3 }, receipts.Rows.Cast<DataGridViewRow>().Select(r => ((Dradario.Isupos.Client.Base.Data.Receipt.ReceiptEntry)r.DataBoundItem).ReceiptNumber));
+            receipts.CurrentCell = receipts.Rows[2].Cells[0];
+            Find<Button>(_window, "printCopy").PerformClick();
+            Assert.Contains("Bulle", PrintedPdf(before, Cashier.GetSettingString("CompanyName"), "KOPIA"));
+            Find<Button>(Find<Panel>(_window, "menuPanel"), "btnCloseDay").PerformClick();
+            receipts = Find<DataGridView>(_window, "ReceiptList");
+            receipts.CurrentCell = receipts.Rows[2].Cells[0];
+            Assert.False(Find<Button>(_window, "printCopy").Enabled);
             Assert.Empty(_messages);
         }
 
         [Fact]
         public void ArticleSettings_NewQuickButton_ShowsInTheOpenSaleViewAndRingsUpItsArticle()
         {
+            // As StartUI does: the matrix's first slot is its blank button.
+            Dradario.Isupos.Client.Base.Modules.QuickButtons.QuickButtonManager.Init();
             ISUSettingsViewControl settings = _window.ShowSettingsView();
             TabControl tabs = Find<TabControl>(settings, "tabPane");
             tabs.SelectedTab = tabs.TabPages["tabArticle"];
             Application.DoEvents();
-            // A new article, stored, gets a quick button.
+            // Three new articles, stored, each get a quick button.
             Control articleTab = tabs.TabPages["tabArticle"];
-            Find<Button>(articleTab, "btnNew").PerformClick();
-            Find<TextBox>(articleTab, "txtName").Text = "Te";
-            Find<TextBox>(articleTab, "txtNetPrice").Text = "20";
-            Find<Button>(articleTab, "btnSave").PerformClick();
-            InDialog<CreateNewArticleButtonDialog>(d => Find<Button>(d, "btnOk").PerformClick());
-            Find<Button>(settings, "createQuickButton").PerformClick();
+            foreach (string name in new[] { "Te", "Saft", "Kaka" })
+            {
+                Find<Button>(articleTab, "btnNew").PerformClick();
+                Find<TextBox>(articleTab, "txtName").Text = name;
+                Find<TextBox>(articleTab, "txtNetPrice").Text = name == "Te" ? "20" : "12";
+                Find<Button>(articleTab, "btnSave").PerformClick();
+                InDialog<CreateNewArticleButtonDialog>(d => Find<Button>(d, "btnOk").PerformClick());
+                Find<Button>(settings, "createQuickButton").PerformClick();
+            }
 
             Find<Button>(_window, "btnSales").PerformClick();
             Application.DoEvents();
-            Find<FlowLayoutPanel>(Find<Control>(SaleView(), "isuButtonMatrixControl1"), "buttonPanel").Controls.OfType<MatrixButton>().Single(b => b.Text == "Te").PerformClick();
+            Assert.Equal(5, Find<DataGridView>(SaleView(), "ArticleDataGrid").Rows.Count);
+            // Each button is shown whole in the matrix (scrolled to), which the payment keys leave free.
+            Control matrix = Find<Control>(SaleView(), "isuButtonMatrixControl1");
+            FlowLayoutPanel buttons = Find<FlowLayoutPanel>(matrix, "buttonPanel");
+            Assert.Equal(4, buttons.Controls.Count);
+            foreach (Control button in buttons.Controls.Cast<Control>().Reverse())
+            {
+                buttons.ScrollControlIntoView(button);
+                Assert.Equal(button.Bounds, Rectangle.Intersect(button.Bounds, buttons.ClientRectangle));
+            }
+            Assert.False(matrix.Bounds.IntersectsWith(Find<Control>(SaleView(), "isuPaymentButtonControl1").Bounds));
+            buttons.Controls.OfType<MatrixButton>().Single(b => b.Text == "Te").PerformClick();
             Application.DoEvents();
             Assert.Equal(1, ReceiptRows().Rows.Count);
             Assert.Equal(20m, Cashier.GetCurrentReceipt().TotalNetPrice);
             Assert.Empty(_messages);
+        }
+
+        [Fact]
+        public void CentralArticleSync_ArticleShowsInTheOpenSaleView()
+        {
+            using (CentralServer central = new CentralServer())
+            {
+                central.Articles["3003"] = new Newtonsoft.Json.Linq.JObject
+                {
+                    ["ArticleNumber"] = "3003", ["Name"] = "Te", ["GroupName"] = "Fika", ["PriceIncVat"] = 22M, ["Vat"] = 25, ["Active"] = true,
+                    ["IsActive"] = true, ["InfoUpdateTime"] = DateTime.Now, ["BarcodeAlternatives"] = new Newtonsoft.Json.Linq.JArray(),
+                };
+                Cashier.SetSetting("CentralServiceActive", true);
+                Cashier.SetSetting("CentralServiceUrl", central.Url);
+                Cashier.SetSetting("CentralServiceUsername", "till");
+                Cashier.SetSetting("CentralServicePassword", "secret");
+                // As StartUI does: the sync stores on its own thread.
+                Cashier.StartCentralAPI();
+                Till.Start("StartCentralLinks");
+                try
+                {
+                    DataGridView list = Find<DataGridView>(SaleView(), "ArticleDataGrid");
+                    for (DateTime until = DateTime.Now.AddSeconds(40); list.Rows.Count < 3 && DateTime.Now < until; System.Threading.Thread.Sleep(100))
+                        Application.DoEvents();
+                    Assert.Contains("3003", list.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["ArticleNumber"].Value));
+                }
+                finally
+                {
+                    Dradario.Isupos.Client.Base.Modules.ArticleUpdater.ArticleSynchronizer.Stop();
+                    Cashier.Central?.ClearQueue();
+                    Cashier.Central?.Stop();
+                    Cashier.Central = null;
+                }
+            }
         }
 
         [Fact]

@@ -41,6 +41,10 @@ namespace Dradario.Isupos.Client.CashierUI
         public CashUI()
         {
             InitializeComponent();
+            // Articles the central sync stores (on its own thread) show in the sale view's list.
+            EventHandler articlesUpdated = (s, e) => { if (IsHandleCreated) BeginInvoke((Action)ReloadArticleList); };
+            Cashier.ArticleListUpdated += articlesUpdated;
+            Disposed += (s, e) => Cashier.ArticleListUpdated -= articlesUpdated;
         }
 
         /// <summary>
@@ -123,12 +127,20 @@ namespace Dradario.Isupos.Client.CashierUI
             }
             else
             {
-                // Quick buttons made in the settings meanwhile show at once.
+                // Quick buttons and articles made in the settings meanwhile show at once.
                 ISUSalesViewControl.isuButtonMatrixControl1.LoadButtons();
                 ISUSalesViewControl.isuButtonMatrixControl1.BuildButtomMatrix("");
+                ReloadArticleList();
             }
             ShowInMainPanel(ISUSalesViewControl);
             return ISUSalesViewControl;
+        }
+
+        /// <summary>The sale view's article list reads the articles again, unless the cashier filtered it.</summary>
+        private void ReloadArticleList()
+        {
+            if (ISUSalesViewControl != null && !ISUSalesViewControl.isuArticleList1.FilterActive)
+                ISUSalesViewControl.isuArticleList1.ReloadArticleList();
         }
 
         public ISUSettingsViewControl ShowSettingsView()
@@ -158,12 +170,11 @@ namespace Dradario.Isupos.Client.CashierUI
 
         public ISUCloseDayControl ShowCloseDayView()
         {
-            if (ISUCloseDayControl == null)
-            {
-                ISUCloseDayControl = new ISUCloseDayControl() { Name = "ISUCloseDayControl", Dock = DockStyle.Fill };
-                // A return made here is on the current receipt: the sale view shows it.
-                ISUCloseDayControl.CloseButtonClicked += () => { DropView(ref ISUSalesViewControl); ShowSalesView(); };
-            }
+            // The control reads the day's receipts when made: made at each visit, it lists the latest.
+            DropView(ref ISUCloseDayControl);
+            ISUCloseDayControl = new ISUCloseDayControl() { Name = "ISUCloseDayControl", Dock = DockStyle.Fill };
+            // A return made here is on the current receipt: the sale view shows it.
+            ISUCloseDayControl.CloseButtonClicked += () => { DropView(ref ISUSalesViewControl); ShowSalesView(); };
             ShowInMainPanel(ISUCloseDayControl);
             return ISUCloseDayControl;
         }

@@ -23,6 +23,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls {
             this.buttonPanel.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
                         | System.Windows.Forms.AnchorStyles.Left)
                         | System.Windows.Forms.AnchorStyles.Right)));
+            this.buttonPanel.AutoScroll = true;
             this.buttonPanel.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
             this.buttonPanel.Location = new System.Drawing.Point(4, 3);
             this.buttonPanel.Name = "buttonPanel";

@@ -29,7 +29,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                 Key(Label("AccountPayment" + own + "_Label", ""), "btn" + own, (s, e) => PaymentButtonClicked?.Invoke(own));
             Controls.Add(buttonPanel);
             Name = "ISUPaymentButtonControl";
-            Size = new Size(130, 557);
+            Size = new Size(130, 340);
         }
 
         /// <summary>The setting's text, or the given one without a datastore (the forms designer).</summary>
@@ -42,7 +42,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
         /// <summary>A key; one with no text (an own payment kind without a label) is not shown.</summary>
         private void Key(string text, string name, EventHandler click)
         {
-            Button b = new Button() { Text = text, Name = name, Size = new Size(120, 60), Margin = new Padding(2), Visible = text != "" };
+            Button b = new Button() { Text = text, Name = name, Size = new Size(120, 44), Margin = new Padding(2), Visible = text != "" };
             b.Click += click;
             buttonPanel.Controls.Add(b);
         }

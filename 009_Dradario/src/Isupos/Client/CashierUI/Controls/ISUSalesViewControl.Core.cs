@@ -310,7 +310,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
 
             isuButtonMatrixControl1.Name = "isuButtonMatrixControl1";
             isuButtonMatrixControl1.Location = new Point(409, 346);
-            isuButtonMatrixControl1.Size = new Size(200, 214);
+            isuButtonMatrixControl1.Size = new Size(330, 214);
             isuButtonMatrixControl1.AddArticle += isuButtonMatrixControl1_AddArticle;
 
             numericKeyboardControl1.Name = "numericKeyboardControl1";
