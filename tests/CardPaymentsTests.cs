@@ -390,6 +390,50 @@ namespace Tests
         }
 
         [Fact]
+        public void AnApprovedCardSalePrintsTheCustomersCardSlipOnceBesideTheReceipt()
+        {
+            Till.ReceiptPrinterIsACupsQueue("CardSlipPDF");
+            using (var standIn = new BelrirexTerminalStandIn())
+            {
+                Cashier.SetSetting("BelrirexActive", true);
+                Cashier.SetSetting("BelrirexUseSerial", false);
+                Cashier.SetSetting("BelrirexIP", "127.0.0.1");
+                Cashier.SetSetting("BelrirexPort", standIn.Port);
+                Cashier.BelrirexTerminal = new BelrirexTerminal();
+                Till.Start("ConnectTerminals");
+                // An amount no other test here pays, as earlier tests' slips may still be printing.
+                Cashier.DS.ArticleDatastore.Store(new ArticleEntry { ArticleNumber = "4004", Name = "Smörgås", GroupName = "Fika", NetPrice = 47.00M, Vat = 12M });
+                string[] before = CashierCoreTests.PdfsNow();
+
+                // Approved by card; then declined by card and paid in cash.
+                ReceiptEntry receipt = Card("4004");
+                Close();
+                Completed(receipt);
+                receipt = Card("2002");
+                Close();
+                StillOpen(receipt);
+                Close("btnCash", "100");
+                Completed(receipt);
+
+                // The cash receipt is the queue's last job.
+                Assert.NotNull(CashierCoreTests.PrintedPdfText(before, "Tårta"));
+                string slip = Assert.Single(CashierCoreTests.PdfsNow().Except(before).Select(PdfText).Where(t => t.Contains("SEK: 47.00")));
+                Assert.Contains("GENOMFÖRD", slip);
+                Assert.Contains("KÖP", slip);
+                Assert.Contains("STANDIN CARD", slip);
+                Cashier.BelrirexTerminal.Disconnect();
+            }
+        }
+
+        private static string PdfText(string file)
+        {
+            var p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("pdftotext", "-layout \"" + file + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
+            string text = p.StandardOutput.ReadToEnd();
+            p.WaitForExit();
+            return text;
+        }
+
+        [Fact]
         public void BaxiApprovesDeclinesAndRefunds()
         {
             BBS.BAXI.StandInTerminal.DeclineAmountsEndingIn = "13";

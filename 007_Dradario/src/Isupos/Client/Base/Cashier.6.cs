@@ -301,6 +301,19 @@ namespace Dradario.Isupos.Client.Base
 					}
 				}
 
+			// The terminal's customer slip is held only on the current receipt (the stored receipt
+			// printed above does not keep it), so it prints beside the receipt. Terminals that
+			// print their own slip leave an empty list.
+			try
+				{
+				PrintCardReceipt(DS.CurrentReceipt.CardReciptContent);
+				}
+			catch (Exception e)
+				{
+				MessageBox.Show("Ett fel uppstod när kvittot skulle skrivas ut", "Utskriftsfel", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				log.Fatal(e);
+				}
+
 			// Refunds and receipts flagged for a merchant copy get a store copy. A MonetPlus card
 			// refund is skipped because that terminal already prints one.
 			if (DS.CurrentReceipt.TotalNetPrice < 0 || DS.CurrentReceipt.MerchantReceiptCopy)
