@@ -147,6 +147,8 @@ namespace Tests
         private static T Field<T>(object module, string name) =>
             (T)module.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(module);
 
+        private static void PanelKey(Control tab, string key) => ((Button)tab.Controls.Find(key, true).Single()).PerformClick();
+
         private const int RTLD_NOW = 2, RTLD_GLOBAL = 0x100;
 
         [DllImport("libdl.so.2")]
@@ -376,10 +378,12 @@ namespace Tests
                 Assert.Equal("RETUR GODKÄND", receipt.CardMisc1);
                 Assert.Empty(messages);
 
-                // The control panel, closed with its window's X, opens again.
+                // The integrations tab's key opens the control panel; closed with its window's X, it opens again.
+                Control tab = sale.IntegrationTab();
+                Assert.False(tab.Controls.Find("btnBaxiPanel", true).Single().Visible);
                 for (int i = 0; i < 2; i++)
                 {
-                    Cashier.BelrirexTerminal.ShowControlPanel();
+                    PanelKey(tab, "btnBelrirexPanel");
                     Form panel = Application.OpenForms.OfType<Dradario.Isupos.Belrirex.Lib.ControlPanelForm>().Single();
                     Assert.True(panel.Visible);
                     panel.Close();
@@ -415,6 +419,18 @@ namespace Tests
             Close();
             Completed(receipt);
             Assert.Empty(messages);
+
+            // The integrations tab's key opens the control panel on the terminal's own thread; closed, it opens again.
+            Control tab = sale.IntegrationTab();
+            for (int i = 0; i < 2; i++)
+            {
+                PanelKey(tab, "btnBaxiPanel");
+                Form panel = null;
+                WaitFor(() => (panel = Application.OpenForms.OfType<LorbeDor.Integration.Baxi.Lib.ControlPanel>().SingleOrDefault(f => f.Visible)) != null);
+                panel.Invoke(new MethodInvoker(panel.Close));
+                // The window, locked while the panel is open, can be used again.
+                WaitFor(() => !panel.Visible && tab.Enabled);
+            }
             Cashier.BaxiTerminal.Disconnect();
         }
     }
@@ -450,6 +466,20 @@ namespace Tests
         }
 
         public bool IsWindow(Form form) => form == window;
+
+        /// <summary>
+        /// The settings view on the integrations tab; a demo licence hides the view's own, so the tab
+        /// is built by itself and put in the view as the designer does.
+        /// </summary>
+        public Control IntegrationTab()
+        {
+            TabControl tabs = (TabControl)window.ShowSettingsView().Controls.Find("tabPane", true).Single();
+            var page = new TabPage("Integrationer");
+            page.Controls.Add(new ISUIntegrationControl { Dock = DockStyle.Fill });
+            tabs.TabPages.Add(page);
+            tabs.SelectedTab = page;
+            return page;
+        }
 
         /// <summary>While the sale view's close runs.</summary>
         public bool Closing => (bool)typeof(ISUSalesViewControl).GetField("forceBreak", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(View);

@@ -219,13 +219,18 @@ namespace Tests
         }
 
         [Fact]
-        public void AReceiptIsAddedToVismaAsAnOrderAndTheTillStillStoresAfterIt()
+        public void WithTheVismaServiceSavedOnTheIntegrationsTabAReceiptIsAddedToVismaAsAnOrderAndTheTillStillStoresAfterIt()
         {
             Till.ReceiptPrinterIsACupsQueue();
-            Cashier.SetSetting("VismaServiceActive", true);
-            Cashier.SetSetting("VismaSericeHost", "127.0.0.1");
-            Cashier.SetSetting("VismaServicePort", central.VismaPort);
-            Cashier.SetSetting("VismaDefaultCustomer", "K1");
+            var tab = new ISUIntegrationControl();
+            using (Show(tab))
+            {
+                Find<CheckBox>(tab, "VismaServiceActive").Checked = true;
+                Find<TextBox>(tab, "VismaSericeHost").Text = "127.0.0.1";
+                Find<TextBox>(tab, "VismaServicePort").Text = central.VismaPort.ToString();
+                Find<TextBox>(tab, "VismaDefaultCustomer").Text = "K1";
+                Find<Button>(tab, "btnSave").PerformClick();
+            }
             Cashier.AddArticleToCurrentReceipt("1001", 2M, false);
             Cashier.GetCurrentReceipt().PaymentCashAmount = 50M;
             Assert.True(Cashier.CompleteCurrentReceipt(""));

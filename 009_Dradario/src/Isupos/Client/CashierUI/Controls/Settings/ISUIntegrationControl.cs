@@ -1,8 +1,19 @@
+using Translation = Dradario.Bribera.Translation;
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using Dradario.Isupos.Client.Base;
+
 namespace Dradario.Isupos.Client.CashierUI.Controls
 {
-    /// <summary>The integrations tab: card terminals and the Visma connection.</summary>
+    /// <summary>
+    /// The integrations tab: card terminals, with a key to the control panel of each terminal
+    /// that is on, the Visma connection and the Visma service that receipts go to as orders.
+    /// </summary>
     public class ISUIntegrationControl : ISUSettingsPage
     {
+        protected readonly FlowLayoutPanel Terminals;
+
         public ISUIntegrationControl()
         {
             AddSetting("Babs aktiv", "BabsActive", true);
@@ -26,6 +37,35 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             AddSetting("Visma adress", "VismaUrl");
             AddSetting("Visma användare", "VismaUser");
             AddSetting("Visma lösenord", "VismaPass", false, true);
+            AddSetting("Visma-tjänsten aktiv", "VismaServiceActive", true);
+            AddSetting("Visma-tjänstens server", "VismaSericeHost");
+            AddSetting("Visma-tjänstens port", "VismaServicePort");
+            AddSetting("Visma standardkund", "VismaDefaultCustomer");
+            Terminals = new FlowLayoutPanel() { Name = "Terminals", Dock = DockStyle.Bottom, Height = 50 };
+            Controls.Add(Terminals);
+            Controls.SetChildIndex(Terminals, 1);
+            AddPanelKey("West kontrollpanel", "btnWestPanel", "WestActive", () => Cashier.WestTerminal.ShowControlPanel());
+            AddPanelKey("Paypoint kontrollpanel", "btnPaypointPanel", "PaypointActive", () => Cashier.PaypointTerminal.ShowControlPanel());
+            AddPanelKey("Payworks kontrollpanel", "btnPayworksPanel", "PayworksActive", () => Cashier.PayworksTerminal.ShowControlPanel());
+            AddPanelKey("Belrirex kontrollpanel", "btnBelrirexPanel", "BelrirexActive", () => Cashier.BelrirexTerminal.ShowControlPanel());
+            AddPanelKey("Baxi kontrollpanel", "btnBaxiPanel", "BaxiActive", () => Cashier.BaxiTerminal.ShowControlPanel());
+            AddPanelKey("MonetPlus kontrollpanel", "btnMonetPlusPanel", "Integration.Card.MonetPlus.Enable",
+                () => new Base.Modules.ExternalPayments.MonetPlus.Terminal().ShowControlPanel());
+        }
+
+        /// <summary>A key opening a terminal's control panel, shown while the terminal's setting is on.</summary>
+        private void AddPanelKey(string text, string name, string setting, Action show)
+        {
+            Button b = new Button() { Name = name, Text = Translation.Manager.Tr(text), Size = new Size(130, 40), Tag = setting };
+            b.Click += (s, e) => show();
+            Terminals.Controls.Add(b);
+        }
+
+        public override void LoadFields()
+        {
+            base.LoadFields();
+            foreach (Control key in Terminals.Controls)
+                key.Visible = Cashier.GetSetting<bool>((string)key.Tag);
         }
     }
 }
