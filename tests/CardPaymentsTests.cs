@@ -477,6 +477,56 @@ namespace Tests
             }
             Cashier.BaxiTerminal.Disconnect();
         }
+
+        /// <summary>A row of the integrations tab; yes/no rows are ticked, others typed.</summary>
+        private static void Row(Control tab, string setting, string text = null)
+        {
+            Control row = tab.Controls.Find(setting, true).Single();
+            if (row is CheckBox box)
+                box.Checked = true;
+            else
+                row.Text = text;
+        }
+
+        [Fact]
+        public void MonetPlusTurnedOnAndPointedAtTheTerminalOnTheIntegrationsTabTakesTheNextCardSale()
+        {
+            using (var terminal = new StandIns.MonetPlusTerminal())
+            {
+                Control tab = sale.IntegrationTab();
+                Row(tab, "Integration.Card.MonetPlus.Enable");
+                Row(tab, "Integration.Card.MonetPlus.TerminalAddress", terminal.Address);
+                Row(tab, "Integration.Card.MonetPlus.SecureString", terminal.SecureString);
+                PanelKey(tab, "btnSave");
+                Assert.Equal("Inställningarna är sparade", tab.Controls.Find("lblStatus", true).Single().Text);
+
+                // Read at each payment: the sale view's card key pays on the terminal with no restart.
+                PanelKey(tab.FindForm(), "btnSales");
+                ReceiptEntry receipt = Card("1001");
+                Close();
+                Completed(receipt);
+                Assert.Contains("GODKÄNT", receipt.CardMisc1);
+            }
+        }
+
+        [Fact]
+        public void BaxiTurnedOnOnTheIntegrationsTabConnectsAtTheNextStartAndShowsItsPanelKey()
+        {
+            Control tab = sale.IntegrationTab();
+            Assert.False(tab.Controls.Find("btnBaxiPanel", true).Single().Visible);
+            Row(tab, "BaxiActive");
+            Row(tab, "BaxiConnectionType", "1");
+            PanelKey(tab, "btnSave");
+            Assert.Equal("Inställningarna är sparade", tab.Controls.Find("lblStatus", true).Single().Text);
+
+            // The program's start connects each terminal that is on (Main.ConnectTerminals).
+            Cashier.BootstrapMajorVersion = "3";
+            Cashier.BaxiTerminal = new BaxiTerminal();
+            Till.Start("ConnectTerminals");
+            WaitFor(() => Field<bool>(Cashier.BaxiTerminal, "TerminalReady"));
+            Assert.True(sale.IntegrationTab().Controls.Find("btnBaxiPanel", true).Single().Visible);
+            Cashier.BaxiTerminal.Disconnect();
+        }
     }
 
     /// <summary>

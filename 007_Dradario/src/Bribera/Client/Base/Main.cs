@@ -1047,9 +1047,9 @@ namespace Dradario.Isupos.Client.Base
       {
         Cashier.SetSetting("BaxiActive", (object) false);
         Cashier.SetSetting("BaxiUseIniFile", (object) false);
-        Cashier.SetSetting("BaxiConnectionType", (object) ConnectionTypeEnum.Serial);
+        Cashier.SetSetting("BaxiConnectionType", (object) (int) ConnectionTypeEnum.Serial);
         Cashier.SetSetting("BaxiComPort", (object) 0);
-        Cashier.SetSetting("BaxiOperationalCountry", (object) CountryEnum.Sweden);
+        Cashier.SetSetting("BaxiOperationalCountry", (object) (int) CountryEnum.Sweden);
       }
 
       if (Cashier.GetSetting<bool>("FortnoxExportEODActive", false))
