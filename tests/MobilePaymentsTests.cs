@@ -223,6 +223,32 @@ namespace Tests
         }
 
         [Fact]
+        public void TheCustomersReceiptShowsTheMonetPlusCardLinesNoneForCashAndThePublicIdUnderItsBarcode()
+        {
+            Till.ReceiptPrinterIsACupsQueue("CardLinesPDF");
+            using (var terminal = new MonetPlusTerminal())
+            {
+                MonetPlus.Settings.Enabled = true;
+                MonetPlus.Settings.TerminalAddress = terminal.Address;
+                MonetPlus.Settings.SecureString = terminal.SecureString;
+                string[] before = CashierCoreTests.PdfsNow();
+                var card = window.Receipt("1001");
+                Assert.Empty(Pay("btnCreditCard"));
+                var cash = window.Receipt("1001");
+                Pay("btnCash", "25");
+
+                // Each receipt's PDF is found by its PublicId, printed under its barcode.
+                string text = CashierCoreTests.PrintedPdfText(before, Cashier.GetReceipt(card.ReceiptNumber).PublicId);
+                Assert.Contains("Kort VISA", text);
+                Assert.Contains("Kortnr ************0119 / 01", text);
+                Assert.Contains("Auktorisationskod " + card.CardAuthInfo, text);
+                text = CashierCoreTests.PrintedPdfText(before, Cashier.GetReceipt(cash.ReceiptNumber).PublicId);
+                Assert.Contains("Kontant 25.00", text);
+                Assert.DoesNotContain("Kortnr", text);
+            }
+        }
+
+        [Fact]
         public void SwishSaleIsPaidOnTheReceiptADeclineLeavesNoPaymentAndTheRefundGoesBackThroughSwish()
         {
             Till.ReceiptPrinterIsACupsQueue();

@@ -299,11 +299,11 @@ namespace Dradario.Isupos.Client.Base
                 r.Discounts.Add(new ReceiptDocument.Discount { Name = discount.Name, Amount = discount.TotalDiscount });
         }
 
-        /// <summary>Each payment under its name (the alias the till gives it), and the change.</summary>
+        /// <summary>Each payment under its own name, else the till's name for its kind (ReceiptMapper.GetPaymentName), and the change.</summary>
         private static void AddPaymentFields(ReceiptDocument r, ReceiptEntry receipt)
         {
             foreach (ReceiptPayment payment in receipt.Payments.Where(p => p.Amount != 0))
-                r.Payments.Add(new ReceiptDocument.Payment { Name = string.IsNullOrEmpty(payment.Name) ? Manager.Tr(payment.PaymentType.ToString()) : payment.Name, Amount = payment.Amount });
+                r.Payments.Add(new ReceiptDocument.Payment { Name = string.IsNullOrEmpty(payment.Name) ? Modules.ReceiptSender.ReceiptMapper.GetPaymentName(payment.PaymentType) : payment.Name, Amount = payment.Amount });
             r.Fields.Add("Exchange", receipt.Exchange);
         }
 
