@@ -8,6 +8,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Dradario.Isupos.Client.Base;
 using Dradario.Isupos.Client.Base.Data.Article;
+using Dradario.Isupos.Client.Base.Data.Receipt;
 using Dradario.Isupos.Client.Base.Data.User;
 using Dradario.Isupos.Client.CashierUI;
 using Dradario.Isupos.Client.CashierUI.Controls;
@@ -134,6 +135,22 @@ namespace Tests
             Application.DoEvents();
         }
 
+        /// <summary>Clicks a key of the sale view where the window shows it: the control seen at its corners must be the key.</summary>
+        private void Press(string name)
+        {
+            Button key = Find<Button>(SaleView(), name);
+            foreach (Point corner in new[] { new Point(1, 1), new Point(key.Width - 2, key.Height - 2) })
+            {
+                Point at = key.PointToScreen(corner);
+                Control hit = _window;
+                for (Control c; (c = hit.GetChildAtPoint(hit.PointToClient(at), GetChildAtPointSkip.Invisible)) != null; )
+                    hit = c;
+                Assert.Same(key, hit);
+            }
+            key.PerformClick();
+            Application.DoEvents();
+        }
+
         /// <summary>Pays what is left (or pays it back) by the Check key, which completes the receipt.</summary>
         private void PayByCheck()
         {
@@ -175,9 +192,8 @@ namespace Tests
             ISUSalesViewControl sale = _window.ShowSalesView();
             Application.DoEvents();
 
-            Find<TextBox>(sale, "DataLine").Text = "1001";
-            Find<Button>(sale, "btnEnter").PerformClick();
-            Application.DoEvents();
+            foreach (string key in new[] { "btn1", "btn0", "btn0", "btn1", "btnEnter", "btnMore", "btnBack" })
+                Press(key);
 
             DataGridView rows = Find<DataGridView>(sale, "ReceiptArticleListGrid");
             Assert.Equal(1, rows.Rows.Count);
@@ -193,6 +209,35 @@ namespace Tests
                     g.CopyFromScreen(_window.Location, Point.Empty, shot.Size);
                 shot.Save("/tmp/p009_saleview.png", ImageFormat.Png);
             }
+        }
+
+        [Fact]
+        public void CashKey_NothingTyped_PaysTheRoundedRestOnce_SaleAndReturn_CardPaysExact()
+        {
+            ReceiptEntry.RoundingType = LocaleManager.RoundingType;
+            ArticleEntry article = Cashier.DS.ArticleDatastore.NewArticle();
+            article.ArticleNumber = "1003";
+            article.Name = "Macka";
+            article.GroupName = "";
+            article.NetPrice = 24.50m;
+            article.Active = true;
+            Cashier.DS.ArticleDatastore.Store(article);
+            Cashier.SetSetting("ReceiptPrinterName", Queue);
+
+            RingUp("1003");
+            Press("btnCash");
+            Assert.Equal(0, Cashier.GetCurrentReceipt().ArticleCount);
+            Press("btnRefund");
+            RingUp("1003");
+            Press("btnCash");
+            RingUp("1003");
+            Press("btnCreditCard");
+            var paid = Enumerable.Range(1, 3).Select(n => Cashier.DS.ReceiptDatastore.GetReceiptEntry(n, Cashier.CurrentLegal)).ToList();
+            Assert.Equal(new[] { 25m, -25m, 24.50m }, paid.Select(r => r.TotalNetPrice));
+            Assert.Equal(new[] { 0.50m, -0.50m, 0m }, paid.Select(r => r.Rounding));
+            Assert.Equal(new[] { "Cash 25,00", "Cash -25,00", "CreditCard 24,50" }, paid.Select(r => string.Join("; ", r.Payments.Select(p => p.PaymentType + " " + p.Amount.ToString("0.00", new System.Globalization.CultureInfo("sv-SE"))))));
+            Assert.Equal(0, Cashier.GetCurrentReceipt().ArticleCount);
+            Assert.Empty(_messages);
         }
 
         [Fact]

@@ -107,7 +107,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             {
                 if (e.KeyCode == Keys.Enter) { e.SuppressKeyPress = true; Raise(AddArtNr); }
             };
-            digitPanel = new FlowLayoutPanel() { Name = "digitPanel", Location = new Point(3, 40), Size = new Size(250, 210) };
+            digitPanel = new FlowLayoutPanel() { Name = "digitPanel", Location = new Point(3, 40), Size = new Size(250, 262) };
             foreach (string d in new[] { "7", "8", "9", "4", "5", "6", "1", "2", "3", "0", ",", "C" })
             {
                 string key = d;
@@ -119,7 +119,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             }
             digitPanel.Controls.Add(Key("Enter", "btnEnter", (s, e) => Raise(AddArtNr), 240));
 
-            functionPanel = new FlowLayoutPanel() { Name = "functionPanel", Location = new Point(3, 255), Size = new Size(250, 250) };
+            functionPanel = new FlowLayoutPanel() { Name = "functionPanel", Location = new Point(3, 307), Size = new Size(250, 250) };
             functionPanel.Controls.Add(Key(Translation.Manager.Tr("Kupong"), "btnCoupon", (s, e) => Raise(Coupon), 118));
             functionPanel.Controls.Add(Key(Translation.Manager.Tr("Presentkort"), "btnOtherGiftCard", (s, e) => Raise(OtherGiftCard), 118));
             functionPanel.Controls.Add(Key(Translation.Manager.Tr("Eget presentkort"), "btnOwnGiftCard", (s, e) => Raise(OwnGiftCard), 118));
@@ -128,9 +128,9 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             functionPanel.Controls.Add(Key(Translation.Manager.Tr("Avbryt kvitto"), "btnClearReceipt", (s, e) => Raise(ClearReceiptClicked), 118));
             btnRefund = Key(Translation.Manager.Tr("Retur"), "btnRefund", btnRefund_Click, 118);
             functionPanel.Controls.Add(btnRefund);
-            functionPanel.Controls.Add(Key(Translation.Manager.Tr("Mer"), "btnMore", (s, e) => AlternativeButtons(true), 240));
+            functionPanel.Controls.Add(Key(Translation.Manager.Tr("Mer"), "btnMore", (s, e) => AlternativeButtons(true), 118));
 
-            alternativePanel = new FlowLayoutPanel() { Name = "alternativePanel", Location = new Point(3, 255), Size = new Size(250, 250), Visible = false };
+            alternativePanel = new FlowLayoutPanel() { Name = "alternativePanel", Location = new Point(3, 307), Size = new Size(250, 250), Visible = false };
             alternativePanel.Controls.Add(Key(Translation.Manager.Tr("Insättning"), "btnCashIn", (s, e) => Raise(CashIn), 118));
             alternativePanel.Controls.Add(Key(Translation.Manager.Tr("Uttag"), "btnCashOut", (s, e) => Raise(CashOut), 118));
             alternativePanel.Controls.Add(Key(Translation.Manager.Tr("Öppna låda"), "btnOpenDrawer", (s, e) => Raise(OpenDrawer), 118));

@@ -97,7 +97,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
 				}
                 else if ((numericKeyboardControl1.DataString != "0") && (numericKeyboardControl1.DataString != "00") && (!ISUNumericKeyboardControl.IsReturn))
 				{
-					receipt.Payments.Add( new ReceiptPayment { Amount = StillToPay( true ), PaymentType = payment, Reference = "" } );
+					receipt.Payments.Add( new ReceiptPayment { Amount = StillToPay( true, payment ), PaymentType = payment, Reference = "" } );
 				}
 			}
 
@@ -116,7 +116,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
 				{
                     if ((numericKeyboardControl1.DataString != "0") && (numericKeyboardControl1.DataString != "00") && (ISUNumericKeyboardControl.IsReturn))
 					{
-						receipt.Payments.Add(new ReceiptPayment { Amount = StillToPay(true), PaymentType = payment, Reference = "" });
+						receipt.Payments.Add(new ReceiptPayment { Amount = StillToPay(true, payment), PaymentType = payment, Reference = "" });
 					}
 				}
 			}

@@ -88,15 +88,17 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
         /// What is left to pay on the current receipt: its total less the payments added so far.
         /// Paying more than the total leaves change, not a negative rest, so the rest is then 0;
         /// on a return (negative total) the rest is what is still to be paid back. With
-        /// <paramref name="show"/> the rest is also shown under the total.
+        /// <paramref name="show"/> the rest is also shown under the total. For a cash
+        /// <paramref name="payment"/> about to be added it is the rest of the total as it stands
+        /// once paid in cash (rounded by ReceiptEntry.RoundingType).
         /// </summary>
-        private decimal StillToPay(bool show)
+        private decimal StillToPay(bool show, ReceiptPaymentEnum? payment = null)
         {
             ReceiptEntry receipt = Cashier.GetCurrentReceipt();
             decimal paid = receipt.Payments
                 .Where(p => p.PaymentType != ReceiptPaymentEnum.Exchange && p.PaymentType != ReceiptPaymentEnum.Rounding)
                 .Sum(p => p.Amount);
-            decimal rest = receipt.TotalNetPrice - paid;
+            decimal rest = (payment == ReceiptPaymentEnum.Cash ? receipt.TotalNetPriceDisplay : receipt.TotalNetPrice) - paid;
             if (receipt.TotalNetPrice >= 0 && rest < 0) rest = 0;
             if (receipt.TotalNetPrice < 0 && rest > 0) rest = 0;
 
