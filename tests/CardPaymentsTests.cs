@@ -540,10 +540,10 @@ namespace Tests
         }
 
         /// <summary>
-        /// A new receipt with all rows of receipt <paramref name="number"/> returned by the close-day
-        /// view's repurchase key, the cashier finding the receipt in its dialog.
+        /// A new receipt with all rows of receipt <paramref name="receipt"/> (its number or barcode) returned
+        /// by the close-day view's repurchase key, the cashier finding the receipt in its dialog.
         /// </summary>
-        public ReceiptEntry Repurchase(int number)
+        public ReceiptEntry Repurchase(string receipt)
         {
             Cashier.NewReceipt();
             ISUCloseDayControl closeDay = window.ShowCloseDayView();
@@ -553,9 +553,10 @@ namespace Tests
                 RepurchaseDialog dialog = Application.OpenForms.OfType<RepurchaseDialog>().FirstOrDefault(f => f.Visible);
                 if (dialog == null) return;
                 timer.Dispose();
-                dialog.Controls.Find("ReceiptNumber", true).Single().Text = number.ToString();
+                dialog.Controls.Find("ReceiptNumber", true).Single().Text = receipt;
                 ((Button)dialog.Controls.Find("btnFind", true).Single()).PerformClick();
                 ((Button)dialog.Controls.Find("btnOk", true).Single()).PerformClick();
+                dialog.Close();   // a receipt not found leaves it open
             };
             timer.Start();
             ((Button)closeDay.Controls.Find("btnRepurchase", true).Single()).PerformClick();

@@ -344,6 +344,58 @@ namespace Tests
         }
 
         [Fact]
+        public void CloseDayView_RepurchaseByBarcodeWithTheCentralOn_NamesTheOriginalRowsAndOffersOnlyTheRowsNotYetReturned()
+        {
+            using (var central = new CentralServer())
+            {
+                Cashier.SetSetting("ReceiptPrinterName", Queue);
+                Cashier.SetSetting("CentralServiceActive", true);
+                Cashier.SetSetting("CentralServiceUrl", central.Url);
+                // As the start does with the central service on: the server's ping, then the receipt sender.
+                Cashier.CheckInternet();
+                Dradario.Isupos.Client.Base.Modules.ReceiptSender.ReceiptSenderManager.Start();
+                try
+                {
+                    Action<int> sent = n => { for (DateTime until = DateTime.Now.AddSeconds(30); central.Receipts.Count < n && DateTime.Now < until; System.Threading.Thread.Sleep(100)) Application.DoEvents(); };
+                    RingUp("1001");
+                    RingUp("1002");
+                    PayByCheck();
+                    string barcode = Cashier.DS.ReceiptDatastore.GetReceiptEntry(1, Cashier.CurrentLegal).PublicId;
+                    sent(1);
+
+                    // The coffee comes back, the receipt found by its barcode.
+                    InDialog<RepurchaseDialog>(d =>
+                    {
+                        Find<TextBox>(d, "ReceiptNumber").Text = barcode;
+                        Find<Button>(d, "btnFind").PerformClick();
+                        Find<CheckedListBox>(d, "Rows").SetItemChecked(1, false);
+                        Find<Button>(d, "btnOk").PerformClick();
+                    });
+                    Find<Button>(_window.ShowCloseDayView(), "btnRepurchase").PerformClick();
+                    PayByCheck();
+                    sent(2);
+                    Assert.Equal((string)central.Receipts.First()["Articles"][0]["Guid"], (string)central.Receipts.Last()["Articles"].Single()["RepurchaseArticleGuid"]);
+
+                    // Looked up again, only the bun is offered.
+                    string[] offered = null;
+                    InDialog<RepurchaseDialog>(d =>
+                    {
+                        Find<TextBox>(d, "ReceiptNumber").Text = barcode;
+                        Find<Button>(d, "btnFind").PerformClick();
+                        offered = Find<CheckedListBox>(d, "Rows").Items.Cast<object>().Select(i => i.ToString().Split(' ')[0]).ToArray();
+                        d.Close();
+                    });
+                    Find<Button>(_window.ShowCloseDayView(), "btnRepurchase").PerformClick();
+                    Assert.Equal(new[] { "Bulle" }, offered);
+                }
+                finally
+                {
+                    Dradario.Isupos.Client.Base.Modules.ReceiptSender.ReceiptSenderManager.Stop();
+                }
+            }
+        }
+
+        [Fact]
         public void ArticleSettings_NewQuickButton_ShowsInTheOpenSaleViewAndRingsUpItsArticle()
         {
             // As StartUI does: the matrix's first slot is its blank button.

@@ -30,6 +30,7 @@ using MonetPlus = Dradario.Isupos.Client.Base.Modules.ExternalPayments.MonetPlus
 using Pax = Dradario.Isupos.Client.Base.Modules.CardPayments.PAX;
 using Swish = Dradario.Isupos.Client.Base.Modules.ExternalPayments.Swish;
 using Vipps = Dradario.Isupos.Client.Base.Modules.ExternalPayments.Vipps;
+using Web = Dradario.Isupos.Client.Base.Data.WebAPI.Receipts;
 
 namespace Tests
 {
@@ -47,7 +48,7 @@ namespace Tests
         public MobilePaymentsTests()
         {
             dir = Till.Open("mobile",
-                new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", GroupName = "Fika", NetPrice = 25.00M, Vat = 12M, Active = true },
+                new ArticleEntry { ArticleNumber = "1001", Name = "Kaffe", Text = "Bryggkaffe", GroupName = "Fika", NetPrice = 25.00M, Vat = 12M, Active = true },
                 // The stand-ins decline an amount ending in 13 öre.
                 new ArticleEntry { ArticleNumber = "1013", Name = "Bulle", GroupName = "Fika", NetPrice = 10.13M, Vat = 12M });
             // As Main makes it at start; printing pauses it.
@@ -219,6 +220,14 @@ namespace Tests
                 Assert.Equal(new[] { "Stämmer kundens signatur?" }, Pay("btnCreditCard"));
                 Assert.Equal(2, refund.ReceiptNumber);
                 Assert.Equal("25.00", refund.CardMisc4);
+
+                // The sale returned from the close-day view is a referral refund of its card payment.
+                var back = window.Repurchase("1");
+                Assert.Equal(new[] { "Stämmer kundens signatur?" }, Pay("btnCreditCard"));
+                Assert.Equal(3, back.ReceiptNumber);
+                Assert.Equal("Referral", back.CardEntryMode);
+                Assert.NotNull(sale.CardRefundId);
+                Assert.Equal(sale.CardRefundId, back.CardRefundId);
             }
         }
 
@@ -247,7 +256,7 @@ namespace Tests
 
                 // The return of the Swish purchase, made from the close-day view, is paid back through
                 // Swish as the receipt closes (the stand-in refunds only a payment it holds).
-                var refund = window.Repurchase(1);
+                var refund = window.Repurchase("1");
                 Pay("btnCheck");
                 Assert.Equal(2, refund.ReceiptNumber);
                 var back = refund.Payments.Single(p => p.SwishPayment != null).SwishPayment;
@@ -284,7 +293,7 @@ namespace Tests
 
                 // The return of the Vipps purchase, made from the close-day view, is paid back through
                 // Vipps as the receipt closes.
-                var refund = window.Repurchase(1);
+                var refund = window.Repurchase("1");
                 Pay("btnCheck");
                 Assert.Equal(2, refund.ReceiptNumber);
 
@@ -293,7 +302,7 @@ namespace Tests
                 shown = null;
                 WhenShown(f => f is Vipps.ProgressDialog && f.Controls.Find("btnClose", true).Any(c => c.Visible),
                     f => { shown = string.Join("|", All(f).Select(c => c.Text)); f.Close(); });
-                var again = window.Repurchase(1);
+                var again = window.Repurchase("1");
                 Pay("btnCheck");
                 Assert.Contains("Kunde inte starta återköp", shown);
                 Assert.Same(again, Cashier.GetCurrentReceipt());
@@ -332,12 +341,15 @@ namespace Tests
                 Directory.CreateDirectory(Path.Combine(dir, "cache"));
                 Bnpl.SoldatixBnplSettings.CashierFeature = new FenviFen.Cashier.CashierFeature { IsEnabled = true };
                 Bnpl.SoldatixBnplSettings.MappedTo = ReceiptPaymentEnum.Check;
-                var refund = window.Receipt("1001", true);
-                refund.RepurchaseSoldatixBnpl = booked.PaymentResult.Payment;
-                refund.OriginalReceiptId = "receipt-1";
-                // The parked order takes the article's text rows (AggregatedOrderMapper splits the
-                // text, which it cannot do for an article without one).
-                refund.Articles[0].Text = "Bryggkaffe";
+                // An app's sale paid with Soldatix, as the central server holds it, returned by its barcode.
+                var appSale = Dradario.Isupos.Client.Base.Modules.AppsApi.SendReceipt(new Web.Receipt
+                {
+                    PublicId = "7350000000001", ReceiptNumber = 41,
+                    Articles = new List<Web.Article> { new Web.Article { ArticleNumber = "1001", Name = "Kaffe", Quantity = 1, TotalPriceIncVat = 25m } },
+                    Payments = new List<Web.Payment> { new Web.Payment { PaymentType = Web.PaymentType.SoldatixBNPL, Amount = 25m, BookedPaymentId = booked.PaymentResult.Payment.BookedPaymentId, TransactionId = booked.PaymentResult.Payment.OrderReference } }
+                });
+                var refund = window.Repurchase("7350000000001");
+                Assert.Equal(appSale.Guid, refund.OriginalReceiptId);
                 Assert.Empty(Pay("btnCheck"));
                 Assert.Equal(1, refund.ReceiptNumber);
                 var payment = refund.Payments.Single();

@@ -1,6 +1,7 @@
 // Stand-in for the vendor's central server ("Apps") that the till's central client talks to: it
 // holds articles, article sets and groups, customers, cashier users, orders, service orders,
-// bookings and cash cards the run gives it, keeps the receipts, parked (aggregated) orders,
+// bookings and cash cards the run gives it, keeps the receipts (giving each and its rows a Guid; a receipt is
+// looked up by its barcode with the returns made from it), parked (aggregated) orders,
 // control-unit reports, third-party invoices and logs it is sent, and answers the client's routes from that. Client
 // registration (api/authority) answers with a lock-down condition, and the Fortnox and licence
 // routes refuse: nothing passes a sign-in check here. The setting CentralServiceUrl points at Url.
@@ -95,8 +96,20 @@ namespace StandIns
                 {
                     var receipt = JObject.Parse(body);
                     receipt["Guid"] = Guid.NewGuid().ToString();
+                    foreach (JObject article in receipt.SelectTokens("Articles[*]").ToList())
+                        article["Guid"] = Guid.NewGuid().ToString();
                     Receipts.Enqueue(receipt);
                     return (200, receipt.ToString());
+                }
+                if (method == "GET" && route.StartsWith("api/receipt/publicrepurchaseinfo"))
+                {
+                    // A receipt by its barcode, with the later receipts whose rows return its rows.
+                    var held = Receipts.FirstOrDefault(r => (string)r["PublicId"] == path.Trim('/').Split('/').Last());
+                    if (held == null)
+                        return (200, new JObject { ["Success"] = false, ["ErrorCode"] = 404, ["ExtraInformation"] = new JArray("Receipt not found") }.ToString());
+                    var guids = held.SelectTokens("Articles[*].Guid").Select(g => (string)g).ToList();
+                    var returns = Receipts.Where(r => r.SelectTokens("Articles[*].RepurchaseArticleGuid").Any(g => guids.Contains((string)g)));
+                    return (200, new JObject { ["Success"] = true, ["Receipt"] = held, ["RepurchaseReceipts"] = new JArray(returns) }.ToString());
                 }
 
                 if (method == "POST" && route == "api/invoices")

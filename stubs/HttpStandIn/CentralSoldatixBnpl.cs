@@ -1,11 +1,12 @@
 // Stand-in for the central server's Soldatix BNPL (buy now, pay later) routes: books the credit
 // requests it is sent (one whose amount ends in 13 öre is refused with 400), answers the booked
 // payment's state (Pending on the first look-up, then Done), and cancels only payments it holds.
-// A refund is booked Done at once (no customer application) for a parked order it holds. It is the
+// A refund is booked Done at once (no customer application) for a parked order and an original receipt it holds. It is the
 // central server stand-in with these routes added: the parked (aggregated) orders the refund goes
 // through are the central server's own, at the same base URL.
 using System;
 using System.Collections.Concurrent;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace StandIns
@@ -49,7 +50,8 @@ namespace StandIns
                 {
                     var req = JObject.Parse(body);
                     var amount = (decimal)req["RefundAmount"];
-                    if (amount * 100 % 100 == 13 || !AggregatedOrders.ContainsKey((string)req["AggregatedOrderId"] ?? ""))
+                    if (amount * 100 % 100 == 13 || !AggregatedOrders.ContainsKey((string)req["AggregatedOrderId"] ?? "")
+                        || !Receipts.Any(r => (string)r["Guid"] == (string)req["OriginalReceiptId"]))
                         return (400, new JObject { ["message"] = "Returen godkändes inte" }.ToString());
                     var id = "bp-" + System.Threading.Interlocked.Increment(ref _next);
                     _booked[id] = new Booked { Request = new JObject { ["CreditAmountRequested"] = amount, ["AggregatedOrderId"] = req["AggregatedOrderId"] }, Refund = true };

@@ -1,6 +1,8 @@
 // Stand-in for the MonetPlus card terminal's local HTTP service (api/switchio/pay/v2): starts the
 // payments, refunds, reversals and closings it is sent, reports them Finished on the first status
-// poll, and answers the result: approved, or declined when the amount ends in 13 öre. A closing
+// poll, and answers the result: approved, or declined when the amount ends in 13 öre. An approved
+// payment gets a refund id of its own; a referral refund is declined for a refund id it never gave
+// or for more than that payment. A closing
 // answers the batch totals of the approved transactions. A request with another secure string
 // gets 401.
 using System;
@@ -47,10 +49,11 @@ namespace StandIns
                         var details = (JObject)req.Properties().First(p => p.Value is JObject).Value;
                         var id = (string)details["transactionId"];
                         int amount = (int?)details["amount"] ?? 0;
+                        var paid = _txs.Values.FirstOrDefault(t => t.Kind == "payment" && t.Code == "Approved" && t.RefundId == (string)details["refundId"]);
                         _txs[id] = new Tx
                         {
-                            Kind = op, Amount = amount, Currency = (int?)details["currency"] ?? 752, RefundId = (string)details["refundId"],
-                            Code = op == "closing" ? "OK" : amount % 100 == 13 ? "DeclinedUnableToAuthorize" : "Approved",
+                            Kind = op, Amount = amount, Currency = (int?)details["currency"] ?? 752, RefundId = op == "payment" ? Guid.NewGuid().ToString("N") : (string)details["refundId"],
+                            Code = op == "closing" ? "OK" : amount % 100 == 13 || op == "referral_refund" && (paid == null || amount > paid.Amount) ? "DeclinedUnableToAuthorize" : "Approved",
                             Sequence = System.Threading.Interlocked.Increment(ref _sequence)
                         };
                         return (200, new JObject { ["isStarted"] = true, ["status"] = "Started" }.ToString());

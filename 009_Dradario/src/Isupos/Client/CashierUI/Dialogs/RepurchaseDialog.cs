@@ -1,16 +1,20 @@
 using Translation = Dradario.Bribera.Translation;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Dradario.Isupos.Client.Base;
 using Dradario.Isupos.Client.Base.Data.Receipt;
+using Dradario.Isupos.Client.Base.Data.WebAPI.Receipts;
+using Dradario.Isupos.Client.Base.Modules;
 using Dradario.Isupos.Client.CashierUI.Controls;
 
 namespace Dradario.Isupos.Client.CashierUI
 {
     /// <summary>
-    /// Return of an earlier receipt: the receipt is looked up by its number, the cashier ticks the
-    /// rows that come back, and those rows are put on the current receipt in return mode. The
+    /// Return of an earlier receipt: the receipt is looked up by its number or its barcode (with the
+    /// central service on, also at the central), the cashier ticks the rows that come back, and those
+    /// rows are put on the current receipt in return mode with the original's payment links. The
     /// dialog then answers Yes, so the day's-receipts screen closes onto the sale view.
     /// </summary>
     public class RepurchaseDialog : DialogForm
@@ -19,10 +23,11 @@ namespace Dradario.Isupos.Client.CashierUI
         private readonly CheckedListBox rows;
         private readonly Label status;
         private ReceiptEntry original;
+        private ReceiptWithRepurchaseInfoResult central;
 
         public RepurchaseDialog() : base(Translation.Manager.Tr("Retur av kvitto"), 460)
         {
-            AddLabel(Translation.Manager.Tr("Kvittonummer"));
+            AddLabel(Translation.Manager.Tr("Kvittonummer eller streckkod"));
             receiptNumber = Add(new TextBox() { Name = "ReceiptNumber" }, 300);
             Button find = Add(new Button() { Name = "btnFind", Text = Translation.Manager.Tr("Hämta"), Height = 34 }, 120);
             find.Click += (s, e) => Find();
@@ -44,45 +49,71 @@ namespace Dradario.Isupos.Client.CashierUI
         {
             rows.Items.Clear();
             original = null;
+            central = null;
             int number;
-            if (!int.TryParse(receiptNumber.Text.Trim(), out number))
+            string text = receiptNumber.Text.Trim();
+            if (text == "")
             {
                 status.Text = Translation.Manager.Tr("Ange ett kvittonummer");
                 return;
             }
-            original = Cashier.DS.ReceiptDatastore.GetReceiptEntry(number, Cashier.CurrentLegal);
-            if (original == null)
+            original = int.TryParse(text, out number) ? Cashier.DS.ReceiptDatastore.GetReceiptEntry(number, Cashier.CurrentLegal) : Cashier.DS.ReceiptDatastore.GetReceiptEntry(text);
+            // The central knows the receipt by its barcode, with the returns already made from it.
+            if (Cashier.IsCentralServiceActive)
+                central = AppsApi.GetReceiptByBarcode(original != null ? original.PublicId : text);
+            if (central != null && !central.Success)
+                central = null;
+            if (original == null && central == null)
             {
                 status.Text = Translation.Manager.Tr("Kvittot finns inte");
                 return;
             }
-            foreach (ReceiptArticleEntry row in original.Articles)
-                rows.Items.Add(new Row(row), true);
+            if (central != null)
+                foreach (Article row in central.Receipt.Articles.Where(a => !(central.RepurchaseReceipts ?? new List<Receipt>()).Any(r => r.Articles.Any(b => b.RepurchaseArticleGuid == a.Guid))))
+                    rows.Items.Add(new Row(row.ArticleNumber, row.Name, row.Quantity, row.TotalPriceIncVat, row.Guid), true);
+            else
+                foreach (ReceiptArticleEntry row in original.Articles)
+                    rows.Items.Add(new Row(row.ArticleNumber, row.Name, row.Quantity, row.NetPriceSum, null), true);
             status.Text = "";
         }
 
         private class Row
         {
-            public readonly ReceiptArticleEntry Entry;
-            public Row(ReceiptArticleEntry entry) { Entry = entry; }
-            public override string ToString() { return string.Format("{0}  {1} x  {2:C}", Entry.Name, Entry.Quantity.ToString("0.###"), Entry.NetPriceSum); }
+            public readonly string ArticleNumber, Name, Guid;
+            public readonly decimal Quantity, Sum;
+            public Row(string articleNumber, string name, decimal quantity, decimal sum, string guid) { ArticleNumber = articleNumber; Name = name; Quantity = quantity; Sum = sum; Guid = guid; }
+            public override string ToString() { return string.Format("{0}  {1} x  {2:C}", Name, Quantity.ToString("0.###"), Sum); }
         }
 
         protected override bool Accept()
         {
-            if (original == null || rows.CheckedItems.Count == 0)
+            if ((original == null && central == null) || rows.CheckedItems.Count == 0)
             {
                 status.Text = Translation.Manager.Tr("Välj kvitto och rader att returnera");
                 return false;
             }
             ISUNumericKeyboardControl.IsReturn = true;
             foreach (Row row in rows.CheckedItems)
-                Cashier.AddArticleToCurrentReceipt(row.Entry.ArticleNumber, Math.Abs(row.Entry.Quantity), true, false);
+            {
+                ReceiptArticleEntry added = Cashier.AddArticleToCurrentReceipt(row.ArticleNumber, Math.Abs(row.Quantity), true, false);
+                if (added != null)
+                    added.RepurchaseArticleGuid = row.Guid;
+            }
             ReceiptEntry current = Cashier.GetCurrentReceipt();
-            current.OrginalReceiptNumber = original.ReceiptNumber.ToString();
+            current.OrginalReceiptNumber = (original != null ? original.ReceiptNumber : central.Receipt.ReceiptNumber).ToString();
             // A Swish or Vipps payment of the original is paid back through it as the return closes.
-            current.RepurchaseSwishPayment = original.Payments.FirstOrDefault(p => p.SwishPayment != null)?.SwishPayment;
-            current.RepurchaseVippsPayment = original.Payments.FirstOrDefault(p => p.VippsPayment != null)?.VippsPayment;
+            current.RepurchaseSwishPayment = original?.Payments.FirstOrDefault(p => p.SwishPayment != null)?.SwishPayment;
+            current.RepurchaseVippsPayment = original?.Payments.FirstOrDefault(p => p.VippsPayment != null)?.VippsPayment;
+            // A card payment is refunded with the original's card links (MonetPlus refers the refund
+            // to its refund id), a Soldatix payment through Soldatix with the central receipt's id.
+            BankCardTransaction card = central?.Receipt.Payments?.FirstOrDefault(p => p.BankCardTransaction != null)?.BankCardTransaction;
+            current.RepurchaseRefundId = card?.RefundId ?? original?.CardRefundId;
+            current.RepurchaseCardAID = card?.EmvAID ?? original?.CardAID;
+            current.RepurchaseCardCardNumber = card?.MaskedPAN ?? original?.CardCardNumber;
+            current.RepurchaseCardProduct = card?.ProductName ?? original?.CardProduct;
+            Payment bnpl = central?.Receipt.Payments?.FirstOrDefault(p => p.PaymentType == PaymentType.SoldatixBNPL);
+            current.RepurchaseSoldatixBnpl = bnpl == null ? null : new SoldatixBnplPaymentEntry { BookedPaymentId = bnpl.BookedPaymentId, Amount = bnpl.Amount, OrderReference = bnpl.TransactionId };
+            current.OriginalReceiptId = central?.Receipt.Guid;
             DialogResult = DialogResult.Yes;
             Close();
             return false;
