@@ -376,17 +376,22 @@ namespace Tests
                     sent(2);
                     Assert.Equal((string)central.Receipts.First()["Articles"][0]["Guid"], (string)central.Receipts.Last()["Articles"].Single()["RepurchaseArticleGuid"]);
 
-                    // Looked up again, only the bun is offered.
+                    // Looked up again, only the bun is offered; a barcode found on neither offers nothing.
                     string[] offered = null;
+                    string unknown = null;
                     InDialog<RepurchaseDialog>(d =>
                     {
                         Find<TextBox>(d, "ReceiptNumber").Text = barcode;
                         Find<Button>(d, "btnFind").PerformClick();
                         offered = Find<CheckedListBox>(d, "Rows").Items.Cast<object>().Select(i => i.ToString().Split(' ')[0]).ToArray();
+                        Find<TextBox>(d, "ReceiptNumber").Text = "7350000000999";
+                        Find<Button>(d, "btnFind").PerformClick();
+                        unknown = Find<Label>(d, "Status").Text + Find<CheckedListBox>(d, "Rows").Items.Count;
                         d.Close();
                     });
                     Find<Button>(_window.ShowCloseDayView(), "btnRepurchase").PerformClick();
                     Assert.Equal(new[] { "Bulle" }, offered);
+                    Assert.Equal("Kvittot finns inte0", unknown);
                 }
                 finally
                 {
