@@ -2,6 +2,7 @@ using Translation = Dradario.Bribera.Translation;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Dradario.Isupos.Client.Base;
 using Dradario.Isupos.Client.Base.Data.Receipt;
@@ -59,8 +60,10 @@ namespace Dradario.Isupos.Client.CashierUI
             }
             original = int.TryParse(text, out number) ? Cashier.DS.ReceiptDatastore.GetReceiptEntry(number, Cashier.CurrentLegal) : Cashier.DS.ReceiptDatastore.GetReceiptEntry(text);
             // The central knows the receipt by its barcode, with the returns already made from it.
+            // A central that can't be reached finds nothing; a receipt of this till is returned as it is stored.
             if (Cashier.IsCentralServiceActive)
-                central = AppsApi.GetReceiptByBarcode(original != null ? original.PublicId : text);
+                try { central = Task.Run(() => AppsApi.GetReceiptByBarcodeAsync(original != null ? original.PublicId : text)).Result; }
+                catch (AggregateException) { }
             if (central != null && !central.Success)
                 central = null;
             if (original == null && central == null)
