@@ -469,8 +469,12 @@ namespace Tests
             for (int i = 0; i < 2; i++)
             {
                 PanelKey(tab, "btnBaxiPanel");
+                // Under Mono the panel's thread, as it opens, scrolls its log and waits for the X
+                // server's answer, which this thread would take (and both hang) if it read the
+                // display meanwhile: no messages here until the panel runs its own.
                 Form panel = null;
-                WaitFor(() => (panel = Application.OpenForms.OfType<LorbeDor.Integration.Baxi.Lib.ControlPanel>().SingleOrDefault(f => f.Visible)) != null);
+                for (int t = 0; t < 400 && (panel = Application.OpenForms.OfType<LorbeDor.Integration.Baxi.Lib.ControlPanel>().SingleOrDefault(f => f.Visible)) == null; t++)
+                    Thread.Sleep(50);
                 panel.Invoke(new MethodInvoker(panel.Close));
                 // The window, locked while the panel is open, can be used again.
                 WaitFor(() => !panel.Visible && tab.Enabled);
