@@ -153,6 +153,32 @@ namespace Tests
         private static string Slip(ReceiptEntry receipt) =>
             string.Join("\n", receipt.CardReciptContent?.Select(r => r.Field + " " + r.Data) ?? new string[0]);
 
+        /// <summary>
+        /// PAX turned on at the terminal on the integrations tab and saved; on the tab opened again its
+        /// pairing key is pressed and the code typed in the text dialog. Back on the sale view, the
+        /// tab's status when pairing has ended is returned.
+        /// </summary>
+        private string PairPax(PaxTerminal terminal, string code)
+        {
+            Control tab = window.IntegrationTab();
+            ((CheckBox)Find(tab, "Integration.Card.PAX.Enable")).Checked = true;
+            Find(tab, "Integration.Card.PAX.TransactionAddress").Text = terminal.Address;
+            Find(tab, "Integration.Card.PAX.SerialNumber").Text = terminal.SerialNumber;
+            ((Button)Find(tab, "btnSave")).PerformClick();
+            tab = window.IntegrationTab();
+            WhenShown(f => f is TextKeyboardDialog, ask =>
+            {
+                ((TextKeyboardDialog)ask).FilterText = code;
+                ((Button)Find(ask, "btnOk")).PerformClick();
+            });
+            Control status = Find(tab, "lblStatus");
+            ((Button)Find(tab, "btnPaxPair")).PerformClick();
+            for (var until = DateTime.Now.AddSeconds(30); status.Text == "" && DateTime.Now < until; Thread.Sleep(20))
+                Application.DoEvents();
+            ((Button)Find(tab.FindForm(), "btnSales")).PerformClick();
+            return status.Text;
+        }
+
         [Fact]
         public void PaxCardCompletesTheReceiptWithTheTerminalSlipADeclineLeavesItOpenAndARefundGoesBack()
         {
@@ -164,10 +190,7 @@ namespace Tests
                 ServicePointManager.ServerCertificateValidationCallback += trust;
                 try
                 {
-                    Pax.Settings.Enabled = true;
-                    Pax.Settings.TransactionAddress = terminal.Address;
-                    Pax.Settings.SerialNumber = terminal.SerialNumber;
-                    Pax.Settings.AuthToken = terminal.Token;
+                    Assert.Equal("PAX-terminalen är parkopplad", PairPax(terminal, terminal.PairingCode));
 
                     var sale = window.Receipt("1001");
                     Assert.Empty(Pay("btnCreditCard"));
@@ -176,7 +199,7 @@ namespace Tests
                     Assert.NotNull(Cashier.GetReceipt(1));
 
                     var declined = window.Receipt("1013");
-                    Pay("btnCreditCard");
+                    Assert.Equal(new[] { "Kortbetalning genomfördes ej" }, Pay("btnCreditCard"));
                     Assert.Same(declined, Cashier.GetCurrentReceipt());
                     Assert.Equal(0, declined.ReceiptNumber);
                     Assert.Equal(10.13m, Cashier.StillToPay(false));
@@ -186,6 +209,32 @@ namespace Tests
                     Pay("btnCreditCard");
                     Assert.Equal(2, refund.ReceiptNumber);
                     Assert.Contains("Belopp 25.00", Slip(refund));
+                }
+                finally
+                {
+                    ServicePointManager.ServerCertificateValidationCallback -= trust;
+                }
+            }
+        }
+
+        [Fact]
+        public void PaxPairedWithAWrongCodeKeepsNoTokenAndASaleOnItIsToldToTheCashierAndLeftOpen()
+        {
+            using (var terminal = new PaxTerminal())
+            {
+                RemoteCertificateValidationCallback trust = (o, cert, chain, errors) =>
+                    errors == SslPolicyErrors.None || cert?.GetCertHashString() == terminal.Certificate.GetCertHashString();
+                ServicePointManager.ServerCertificateValidationCallback += trust;
+                try
+                {
+                    Assert.Equal("Parkopplingen med PAX-terminalen misslyckades", PairPax(terminal, "0000"));
+                    Assert.Equal("", Pax.Settings.AuthToken);
+
+                    var receipt = window.Receipt("1001");
+                    Assert.Equal(new[] { "PAX-terminalen nekade kassan. Parkoppla den under Inställningar, Integrationer." }, Pay("btnCreditCard"));
+                    Assert.Same(receipt, Cashier.GetCurrentReceipt());
+                    Assert.Equal(0, receipt.ReceiptNumber);
+                    Assert.Equal(25m, Cashier.StillToPay(false));
                 }
                 finally
                 {

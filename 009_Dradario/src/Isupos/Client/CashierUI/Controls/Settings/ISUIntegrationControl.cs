@@ -3,12 +3,13 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Dradario.Isupos.Client.Base;
+using ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.PAX;
 
 namespace Dradario.Isupos.Client.CashierUI.Controls
 {
     /// <summary>
     /// The integrations tab: card terminals, with a key to the control panel of each terminal
-    /// that is on, the Visma connection and the Visma service that receipts go to as orders.
+    /// that is on and one pairing the PAX terminal, the Visma connection and the Visma service that receipts go to as orders.
     /// </summary>
     public class ISUIntegrationControl : ISUSettingsPage
     {
@@ -64,6 +65,30 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             AddPanelKey("Baxi kontrollpanel", "btnBaxiPanel", "BaxiActive", () => Cashier.BaxiTerminal.ShowControlPanel());
             AddPanelKey("MonetPlus kontrollpanel", "btnMonetPlusPanel", "Integration.Card.MonetPlus.Enable",
                 () => new Base.Modules.ExternalPayments.MonetPlus.Terminal().ShowControlPanel());
+            AddPanelKey("PAX parkoppla", "btnPaxPair", "Integration.Card.PAX.Enable", PairPax);
+        }
+
+        /// <summary>
+        /// Pairs the PAX terminal at the rows' address and serial number with the code it shows; the
+        /// token it answers is what the till sends with each payment.
+        /// </summary>
+        private void PairPax()
+        {
+            using (TextKeyboardDialog dialog = new TextKeyboardDialog())
+            {
+                dialog.MessageText = Translation.Manager.Tr("Ange koden som PAX-terminalen visar");
+                dialog.EnableNewLine = false;
+                if (dialog.ShowDialog(this) != DialogResult.OK)
+                    return;
+                PaxConnector pax = new PaxConnector(new PaxSettings());
+                pax.PairCompleted = (ok, response) => BeginInvoke((MethodInvoker)(() =>
+                {
+                    if (ok)
+                        Base.Modules.CardPayments.PAX.Settings.AuthToken = response.AuthToken;
+                    lblStatus.Text = Translation.Manager.Tr(ok ? "PAX-terminalen är parkopplad" : "Parkopplingen med PAX-terminalen misslyckades");
+                }));
+                pax.Pair(Fields.Controls["Integration.Card.PAX.TransactionAddress"].Text, Fields.Controls["Integration.Card.PAX.SerialNumber"].Text, dialog.FilterText.Trim());
+            }
         }
 
         /// <summary>A key opening a terminal's control panel, shown while the terminal's setting is on.</summary>

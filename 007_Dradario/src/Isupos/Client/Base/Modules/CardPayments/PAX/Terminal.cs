@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
+using Dradario.Bribera.Translation;
 using Dradario.Isupos.Client.ReceiptPrinting;
 using log4net;
 using ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.PAX;
@@ -12,7 +14,8 @@ namespace Dradario.Isupos.Client.Base.Modules.CardPayments.PAX
     /// <summary>
     /// Card payments on the PAX terminal through the PAX connector. Transaction blocks the till
     /// (keeping it responsive) until the terminal has ended the sale, or for a negative amount the
-    /// refund; an approved one puts the terminal's card data on the current receipt.
+    /// refund; an approved one puts the terminal's card data on the current receipt, one refused for
+    /// the till's token (not paired) or declined is told to the cashier.
     /// </summary>
     public class Terminal
     {
@@ -25,9 +28,10 @@ namespace Dradario.Isupos.Client.Base.Modules.CardPayments.PAX
 
             var connector = new PaxConnector(Settings.GetPaxSettings());
             var ended = new ManualResetEvent(false);
-            bool approved = false;
+            bool approved = false, refused = false;
             TransactionResponse result = null;
             connector.UpdateDisplayStatus = (code, text) => log.DebugFormat("[PAX] {0}: {1}", code, text);
+            connector.AuthError = () => refused = true;
             connector.TransactionEnded = (ok, response) =>
             {
                 approved = ok;
@@ -54,6 +58,8 @@ namespace Dradario.Isupos.Client.Base.Modules.CardPayments.PAX
 
             if (approved)
                 Cashier.GetCurrentReceipt().CardReciptContent = Slip(result);
+            else
+                MessageBox.Show(Manager.Tr(refused ? "PAX-terminalen nekade kassan. Parkoppla den under Inställningar, Integrationer." : "Kortbetalning genomfördes ej"));
             return approved;
         }
 
