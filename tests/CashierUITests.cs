@@ -389,6 +389,36 @@ namespace Tests
         }
 
         [Fact]
+        public void CloseDayView_RepurchaseByItsBarcodeWithTheCentralOff_FindsTheTillsReceiptReturnedInCash()
+        {
+            Cashier.SetSetting("ReceiptPrinterName", Queue);
+            RingUp("1001");
+            RingUp("1002");
+            PayByCheck();
+            string barcode = Cashier.DS.ReceiptDatastore.GetReceiptEntry(1, Cashier.CurrentLegal).PublicId;
+
+            // Its number finds it, and so does the barcode printed on it, which is returned.
+            int byNumber = 0;
+            InDialog<RepurchaseDialog>(d =>
+            {
+                Find<TextBox>(d, "ReceiptNumber").Text = "1";
+                Find<Button>(d, "btnFind").PerformClick();
+                byNumber = Find<CheckedListBox>(d, "Rows").Items.Count;
+                Find<TextBox>(d, "ReceiptNumber").Text = barcode;
+                Find<Button>(d, "btnFind").PerformClick();
+                Find<Button>(d, "btnOk").PerformClick();
+                d.Close();   // a receipt not found leaves it open
+            });
+            Find<Button>(_window.ShowCloseDayView(), "btnRepurchase").PerformClick();
+            Press("btnCash");
+            Assert.Equal(2, byNumber);
+            ReceiptEntry stored = Cashier.DS.ReceiptDatastore.GetReceiptEntry(2, Cashier.CurrentLegal);
+            Assert.Equal("1", stored.OrginalReceiptNumber);
+            Assert.Equal("Cash -40,00", string.Join("; ", stored.Payments.Select(p => p.PaymentType + " " + p.Amount.ToString("0.00", new System.Globalization.CultureInfo("sv-SE")))));
+            Assert.Empty(_messages);
+        }
+
+        [Fact]
         public void CloseDayView_RepurchaseByBarcodeWithTheCentralOn_NamesTheOriginalRowsAndOffersOnlyTheRowsNotYetReturned()
         {
             using (var central = new CentralServer())

@@ -380,7 +380,9 @@ namespace Tests
                 Assert.Equal(1, refund.ReceiptNumber);
                 var payment = refund.Payments.Single();
                 Assert.Equal(TransactionType.Refund, payment.SoldatixBnplPayment.TransType);
-                Assert.Equal(25m, payment.SoldatixBnplPayment.Amount);
+                // The booked refund's amount goes back to the customer: no change.
+                Assert.Equal(-25m, payment.Amount);
+                Assert.Equal(0m, refund.Exchange);
                 // The parked order the refund went through is removed as the receipt completes.
                 Assert.Empty(central.AggregatedOrders);
             }

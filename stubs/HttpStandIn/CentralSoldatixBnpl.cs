@@ -1,7 +1,8 @@
 // Stand-in for the central server's Soldatix BNPL (buy now, pay later) routes: books the credit
 // requests it is sent (one whose amount ends in 13 öre is refused with 400), answers the booked
 // payment's state (Pending on the first look-up, then Done), and cancels only payments it holds.
-// A refund is booked Done at once (no customer application) for a parked order and an original receipt it holds. It is the
+// A refund is booked Done at once (no customer application) for a parked order and an original receipt it holds, with
+// the amount sent negative, as a return is booked. It is the
 // central server stand-in with these routes added: the parked (aggregated) orders the refund goes
 // through are the central server's own, at the same base URL.
 using System;
@@ -54,7 +55,7 @@ namespace StandIns
                         || !Receipts.Any(r => (string)r["Guid"] == (string)req["OriginalReceiptId"]))
                         return (400, new JObject { ["message"] = "Returen godkändes inte" }.ToString());
                     var id = "bp-" + System.Threading.Interlocked.Increment(ref _next);
-                    _booked[id] = new Booked { Request = new JObject { ["CreditAmountRequested"] = amount, ["AggregatedOrderId"] = req["AggregatedOrderId"] }, Refund = true };
+                    _booked[id] = new Booked { Request = new JObject { ["CreditAmountRequested"] = -amount, ["AggregatedOrderId"] = req["AggregatedOrderId"] }, Refund = true };
                     var ids = AggregatedOrders[(string)req["AggregatedOrderId"]]["BookedPaymentIds"] as JArray;
                     if (ids == null) AggregatedOrders[(string)req["AggregatedOrderId"]]["BookedPaymentIds"] = ids = new JArray();
                     ids.Add(id);

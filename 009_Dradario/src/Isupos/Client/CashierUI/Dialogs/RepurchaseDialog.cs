@@ -58,7 +58,10 @@ namespace Dradario.Isupos.Client.CashierUI
                 status.Text = Translation.Manager.Tr("Ange ett kvittonummer");
                 return;
             }
-            original = int.TryParse(text, out number) ? Cashier.DS.ReceiptDatastore.GetReceiptEntry(number, Cashier.CurrentLegal) : Cashier.DS.ReceiptDatastore.GetReceiptEntry(text);
+            // A barcode of this till first: one without a licence is all digits, like a number.
+            original = Cashier.DS.ReceiptDatastore.GetReceiptEntry(text);
+            if (original == null && int.TryParse(text, out number))
+                original = Cashier.DS.ReceiptDatastore.GetReceiptEntry(number, Cashier.CurrentLegal);
             // The central knows the receipt by its barcode, with the returns already made from it.
             // A central that can't be reached finds nothing; a receipt of this till is returned as it is stored.
             if (Cashier.IsCentralServiceActive)
