@@ -165,7 +165,7 @@ namespace Tests
                 foreach (string file in Pdfs().Except(before))
                 {
                     Process p = Process.Start(new ProcessStartInfo("pdftotext", "-layout \"" + file + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
-                    string pdf = p.StandardOutput.ReadToEnd();
+                    string pdf = p.StandardOutput.ReadToEnd().Replace("\ufb00", "ff");
                     p.WaitForExit();
                     if (texts.All(pdf.Contains)) return pdf;
                 }
@@ -223,10 +223,15 @@ namespace Tests
             article.Active = true;
             Cashier.DS.ArticleDatastore.Store(article);
             Cashier.SetSetting("ReceiptPrinterName", Queue);
+            string company = "Avrundning " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Cashier.SetSetting("CompanyName", company);
 
+            string[] before = Pdfs();
             RingUp("1003");
             Press("btnCash");
             Assert.Equal(0, Cashier.GetCurrentReceipt().ArticleCount);
+            // The receipt says where the rounded 0,50 comes from; one of 25,00 has no such row.
+            Assert.Matches("Öresavrundning +" + 0.50m.ToString("0.00"), PrintedPdf(before, company, "Macka"));
             Press("btnRefund");
             RingUp("1003");
             Press("btnCash");
@@ -236,6 +241,12 @@ namespace Tests
             Assert.Equal(new[] { 25m, -25m, 24.50m }, paid.Select(r => r.TotalNetPrice));
             Assert.Equal(new[] { 0.50m, -0.50m, 0m }, paid.Select(r => r.Rounding));
             Assert.Equal(new[] { "Cash 25,00", "Cash -25,00", "CreditCard 24,50" }, paid.Select(r => string.Join("; ", r.Payments.Select(p => p.PaymentType + " " + p.Amount.ToString("0.00", new System.Globalization.CultureInfo("sv-SE"))))));
+            before = Pdfs();
+            RingUp("1001");
+            Press("btnCash");
+            string whole = PrintedPdf(before, company, "Kaffe");
+            Assert.NotNull(whole);
+            Assert.DoesNotContain("Öresavrundning", whole);
             Assert.Equal(0, Cashier.GetCurrentReceipt().ArticleCount);
             Assert.Empty(_messages);
         }
