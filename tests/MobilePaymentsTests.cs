@@ -165,15 +165,15 @@ namespace Tests
             Find(tab, "Integration.Card.PAX.TransactionAddress").Text = terminal.Address;
             Find(tab, "Integration.Card.PAX.SerialNumber").Text = terminal.SerialNumber;
             ((Button)Find(tab, "btnSave")).PerformClick();
-            tab = window.IntegrationTab();
             WhenShown(f => f is TextKeyboardDialog, ask =>
             {
                 ((TextKeyboardDialog)ask).FilterText = code;
                 ((Button)Find(ask, "btnOk")).PerformClick();
             });
             Control status = Find(tab, "lblStatus");
+            Assert.Equal("Inställningarna är sparade", status.Text);
             ((Button)Find(tab, "btnPaxPair")).PerformClick();
-            for (var until = DateTime.Now.AddSeconds(30); status.Text == "" && DateTime.Now < until; Thread.Sleep(20))
+            for (var until = DateTime.Now.AddSeconds(30); status.Text == "Inställningarna är sparade" && DateTime.Now < until; Thread.Sleep(20))
                 Application.DoEvents();
             ((Button)Find(tab.FindForm(), "btnSales")).PerformClick();
             return status.Text;

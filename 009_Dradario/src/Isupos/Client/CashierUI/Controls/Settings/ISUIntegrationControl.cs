@@ -105,5 +105,18 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             foreach (Control key in Terminals.Controls)
                 key.Visible = Cashier.GetSetting<bool>((string)key.Tag);
         }
+
+        /// <summary>
+        /// Saves the rows; the keys of the terminals read at each payment (MonetPlus, PAX) then follow
+        /// the saved settings, the others wait for the start that connects their terminal.
+        /// </summary>
+        public override bool Save()
+        {
+            if (!base.Save())
+                return false;
+            foreach (Control key in new[] { Terminals.Controls["btnMonetPlusPanel"], Terminals.Controls["btnPaxPair"] })
+                key.Visible = Cashier.GetSetting<bool>((string)key.Tag);
+            return true;
+        }
     }
 }
