@@ -266,8 +266,9 @@ namespace Dradario.Lagerkoll.CentralServiceLibrary
         }
 
         /// <summary>
-        /// This has no DataMember, so it is never serialized and clients always see null here.
+        /// Documents created for the registered sale; null when none were filled in.
         /// </summary>
+        [DataMember]
         public List<SaleDocument> SaleDocuments { get; set; }
     }
 
