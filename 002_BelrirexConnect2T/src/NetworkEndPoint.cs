@@ -170,8 +170,8 @@ namespace Belrirex.Connect2T
                 catch (Exception ex)
                 {
                     _App.Log("NetworkEndPoint.NetworkCommunication: " + ex.Message);
-                    // A rethrow here ends the worker thread, and no further requests are handled.
-                    throw;
+                    // Leaving the loop here ends the worker thread, and no further requests are handled.
+                    break;
                 }
             }
         }
