@@ -215,11 +215,11 @@ namespace PAYPOINTAPILib
     }
 
     /// <summary>
-    /// This interface has the same GUID as paypointClass, and CoClass names that class, so "new
-    /// paypoint()" creates the COM object. Callers get the methods and the events through one
-    /// reference.
+    /// This interface has the same GUID as the default interface Ipaypoint, and CoClass names
+    /// paypointClass, so "new paypoint()" creates the COM object. Callers get the methods and the
+    /// events through one reference.
     /// </summary>
-    [ComImport, CoClass(typeof(paypointClass)), Guid("242E2E91-8ACD-41D9-B647-3848406BF846"), ComVisible(true)]
+    [ComImport, CoClass(typeof(paypointClass)), Guid("EAE05530-F70B-4A94-93F1-29E3869A1A01"), ComVisible(true)]
     public interface paypoint : Ipaypoint, IpaypointEvents_Event
     {
     }
