@@ -1087,6 +1087,10 @@ namespace Fentelor.DbManager.Articles
             if (CurrentUser != null)
             {
                 var articleAccessRights = CurrentUser()?.GetArticleAccessRights();
+                if (articleAccessRights == null)
+                {
+                    return queryPart;
+                }
 
                 if (articleAccessRights.AllowAlcohol == false)
                 {
