@@ -122,8 +122,8 @@ namespace Fentelor.DbManager.Articles
             result.DisplayOrder = my.DisplayOrder != null ? my.DisplayOrder.Value : 0;
             result.RequiresIDCard = my.RequiresIDCard;
             result.AgeLimit = my.AgeLimit;
-            // BarcodeAlternatives is read without a null check, so a null list throws here.
-            result.BarcodeAlternatives = my.BarcodeAlternatives.Select(e => e.Barcode).ToList();
+            // A missing BarcodeAlternatives list gives an empty list.
+            result.BarcodeAlternatives = my.BarcodeAlternatives?.Select(e => e.Barcode).ToList() ?? new List<string>();
             result.GoodsType = my.ArticleGoodsType.GetValueOrDefault();
 
             return result;
