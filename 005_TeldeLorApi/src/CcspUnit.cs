@@ -302,7 +302,7 @@ namespace TeldeLor.Api
 			string currentResponse = responseFromStep1;
 			CcspMessage mResMessage = null;
 			// S2
-			for (int i = 0; (i < MaxTries) && (mResMessage == null); i++)
+			for (int i = 0; i < MaxTries; i++)
 			{
 				try
 				{
