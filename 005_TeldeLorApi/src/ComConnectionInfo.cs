@@ -101,7 +101,7 @@ namespace TeldeLor.Api
                 9600,
                 19200,
                 38400,
-                54600,
+                57600,
                 115200
             };
         // ReSharper restore InconsistentNaming
