@@ -447,6 +447,7 @@ namespace TeldeLor.Api
 
             // Assigned only after api.Open has succeeded.
             _api = api;
+            ConnectionString = connectionString;
             _state = ApiState.Opened;
             return SetSuccess(OpenMethod);
         }
