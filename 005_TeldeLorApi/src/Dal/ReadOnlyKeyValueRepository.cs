@@ -116,7 +116,7 @@ namespace TeldeLor.Api.Dal
                     string value = match.Groups["value"].Value;
 
                     // Add the repository entry
-                    _keyValuePairs.Add (key, value);
+                    _keyValuePairs[key] = value;
 
                     match = match.NextMatch ();
                 }
