@@ -162,13 +162,15 @@ namespace TeldeLor.Api.Http
                     }
                 }
             }
-            catch (WebException webEx)
+            // Timeouts and connect failures have no HTTP response; their WebException is passed on.
+            catch (WebException webEx) when (webEx.Response is HttpWebResponse)
             {
-                // Assumes the WebException carries an HTTP response; timeouts and connect failures
-                // have a null Response, which makes this cast fail.
-                var statusCode = ((HttpWebResponse)webEx.Response).StatusCode;
-                _logger.Debug(LogTag, "Http Response {0} received", statusCode);
-                return new HttpResponse(statusCode, null);
+                using (var httpResponse = (HttpWebResponse)webEx.Response)
+                {
+                    var statusCode = httpResponse.StatusCode;
+                    _logger.Debug(LogTag, "Http Response {0} received", statusCode);
+                    return new HttpResponse(statusCode, null);
+                }
             }
         }
 
