@@ -57,6 +57,7 @@ namespace TeldeLor.Api
             // This matches ZeroString and the "0," checks.
             CultureInfo = new CultureInfo("sv-SE");
             CultureInfo.NumberFormat.CurrencyGroupSizes = new int[] { 0 };
+            CultureInfo.NumberFormat.NegativeSign = "-";
         }
 
 
