@@ -97,8 +97,8 @@ namespace TeldeLor.Api
             string[] parts = connectionString.Split(';');
             ProcessOptions(parts);
 
-            // The whole string, options included, is matched, so any ";..." suffix ends up in Url.
-            Match m = ConnectionStringRegex.Match(connectionString);
+            // Only the part before the first ';' is matched, so options stay out of Url.
+            Match m = ConnectionStringRegex.Match(parts[0]);
             if (!m.Success)
             {
                 throw new ArgumentException("invalid format", "connectionString");
