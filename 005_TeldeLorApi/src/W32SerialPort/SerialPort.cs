@@ -278,7 +278,15 @@ namespace TeldeLor.Api.W32SerialPort
                 }
             }
             // now read as much as the OS has to offer
-            int inputCount = ReadAllBytes();
+            int inputCount;
+            try {
+                inputCount = ReadAllBytes();
+            } catch (TimeoutException) {
+                if (nextIndex > 0) {
+                    return nextIndex;
+                }
+                throw;
+            }
 	        if (inputCount <= 0) return nextIndex;
 
 	        var count = 0;
