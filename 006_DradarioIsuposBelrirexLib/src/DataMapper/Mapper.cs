@@ -325,9 +325,9 @@ namespace Dradario.Isupos.Belrirex.Lib.DataMapper {
 	try {
 	if (param.VerificationMethod != null) {
 		char account = (char) param.VerificationMethod;
-		// Trim turns the space code " " into an empty string, so the " " case never matches and
-		// falls to default. That path does not set PrintSignReceipt.
-		switch (account.ToString().Trim()) {
+		// The space code " " matches its own case and sets PrintSignReceipt. Unlisted codes fall
+		// to default.
+		switch (account.ToString()) {
 			case "@":
 				eventargs.VerificationMethodString = "SIGNATUR";
 				eventargs.PrintSignReceipt = true;
@@ -435,46 +435,46 @@ namespace Dradario.Isupos.Belrirex.Lib.DataMapper {
 					break;
 				case 4:
 					Amount = 0;
-					// Amounts are parsed with the current culture and only divided by 100 when
-					// positive. A negative or unparsable value keeps its raw value or 0, so 5000
-					// shows as 50.00 but -5000 shows as -5000.00.
+					// Amounts are parsed with the current culture and divided by 100. An
+					// unparsable value becomes 0, so 5000 shows as 50.00 and -5000 shows as
+					// -50.00.
 					Decimal.TryParse(item, out Amount);
-					if (Amount > 0)
+					if (Amount != 0)
 						Amount = Amount / 100;
 					CardTotals.Add("Debit base amount:      " + String.Format("{0:0.00}", Amount));
 					break;
 				case 5:
 					Amount = 0;
 					Decimal.TryParse(item, out Amount);
-					if (Amount > 0)
+					if (Amount != 0)
 						Amount = Amount / 100;
 					CardTotals.Add("Debit surcharge amount: " + String.Format("{0:0.00}", Amount));
 					break;
 				case 6:
 					Amount = 0;
 					Decimal.TryParse(item, out Amount);
-					if (Amount > 0)
+					if (Amount != 0)
 						Amount = Amount / 100;
 					CardTotals.Add("Debit cashback amount:  " + String.Format("{0:0.00}", Amount));
 					break;
 				case 7:
 					Amount = 0;
 					Decimal.TryParse(item, out Amount);
-					if (Amount > 0)
+					if (Amount != 0)
 						Amount = Amount / 100;
 					CardTotals.Add("Debit extra amount:     " + String.Format("{0:0.00}", Amount));
 					break;
 				case 8:
 					Amount = 0;
 					Decimal.TryParse(item, out Amount);
-					if (Amount > 0)
+					if (Amount != 0)
 						Amount = Amount / 100;
 					CardTotals.Add("Debit VAT amount:       " + String.Format("{0:0.00}", Amount));
 					break;
 				case 9:
 					Amount = 0;
 					Decimal.TryParse(item, out Amount);
-					if (Amount > 0)
+					if (Amount != 0)
 						Amount = Amount / 100;
 					CardTotals.Add("Debit total amount:     " + String.Format("{0:0.00}", Amount));
 					break;
@@ -484,7 +484,7 @@ namespace Dradario.Isupos.Belrirex.Lib.DataMapper {
 				case 11:
 					Amount = 0;
 					Decimal.TryParse(item, out Amount);
-					if (Amount > 0)
+					if (Amount != 0)
 						Amount = Amount / 100;
 					CardTotals.Add("Credit total amount:    " + String.Format("{0:0.00}", Amount));
 					// The empty line separates card groups.
