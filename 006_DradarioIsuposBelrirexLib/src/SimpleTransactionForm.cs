@@ -15,6 +15,7 @@ namespace Dradario.Isupos.Belrirex.Lib
     {
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
         private volatile bool hasChildWindow = false;
+        private volatile bool isTerminating = false;
         private System.Timers.Timer closeFormTimer;
         
         public SimpleTransactionForm()
@@ -175,6 +176,7 @@ namespace Dradario.Isupos.Belrirex.Lib
             miura.SettleCompleted -= OnSettleCompleted;
             miura.SettleFailed -= OnSettleFailed;
             miura.UnsupportedProtocol -= Belrirex_UnsupportedProtocol;
+            isTerminating = true;
             if (this.InvokeRequired)
             {
                 this.Invoke(new MethodInvoker(()=> this.Close()));
@@ -502,9 +504,9 @@ namespace Dradario.Isupos.Belrirex.Lib
         }
         private void SimpleTransactionForm_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Every close request is cancelled, so the window is only ever hidden and shown again,
-            // never closed through this path.
-            e.Cancel = true;
+            // Every close request other than the one from UnbindEventsAndTerminate is cancelled, so
+            // otherwise the window is only ever hidden and shown again.
+            e.Cancel = !isTerminating;
         }
 
         /// <summary>
