@@ -391,8 +391,16 @@ namespace Dradario.Isupos.Client.Base.Modules.ArticleSet
 
 			};
 
-			// No null check here, so this throws if Central is still not initialized.
-			Cashier.Central.AddTask(cleanUpTask);
+			// If Central is still not initialized the task is dropped so a later Enable can retry.
+			try
+			{
+				Cashier.Central.AddTask(cleanUpTask);
+			}
+			catch (Exception exc)
+			{
+				cleanUpTask = null;
+				log.Fatal("Unable to start ArticleSet cleaner. Central connection has not been initialized.", exc);
+			}
 		}
 
 		public void Disable()
@@ -713,7 +721,12 @@ namespace Dradario.Isupos.Client.Base.Modules.ArticleSet
 				memoryStream.Position = 0;
 				using (GZipStream gZipStream = new GZipStream(memoryStream, CompressionMode.Decompress))
 				{
-					gZipStream.Read(buffer, 0, buffer.Length);
+					int offset = 0;
+					int read;
+					while (offset < buffer.Length && (read = gZipStream.Read(buffer, offset, buffer.Length - offset)) > 0)
+					{
+						offset += read;
+					}
 				}
 
 				return Encoding.UTF8.GetString(buffer);
