@@ -373,8 +373,13 @@ namespace Dradario.Isupos.Client.Base.Modules.DataBackup
 
                 if (entry.Data.TransactionID != null)
                 {
-                    entry.Data.TransactionID = mapIds.FirstOrDefault(e => e.OrginalId.ToString() == entry.Data.TransactionID)
-                                            .DatastoreId.ToString();
+                    // An event whose transaction is not among the imported ones keeps its id and is
+                    // still imported; a receipt copy, for example, refers to a receipt number.
+                    var transaction = mapIds.FirstOrDefault(e => e.OrginalId.ToString() == entry.Data.TransactionID);
+                    if (transaction != null)
+                    {
+                        entry.Data.TransactionID = transaction.DatastoreId.ToString();
+                    }
                 }
                 Cashier.DS.ReportDatastore.AddJournalEvent(entry.Data);
 
