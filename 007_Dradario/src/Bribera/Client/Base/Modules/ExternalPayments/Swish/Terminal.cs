@@ -141,13 +141,18 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.Swish
                 throw new SwishOngoingTransactionException("There is already an ongoing transaction.");
             }
 
+            if (payment.Amount == 0)
+            {
+                throw new SwishOngoingTransactionException($"Amount cannot be 0!");
+            }
+
             // The till stays locked until the dialog closes or the worker is joined;
             // Cashier.Unlock further down is the only matching release on this path.
             Cashier.Lock();
             worker = new Thread(() =>
             {
                 // The sign of the amount picks the flow: positive is a payment, negative a refund.
-                // Zero throws inside the worker thread, not to the caller.
+                // Zero is rejected before the till is locked and the worker is started.
                 if (payment.Amount > 0)
                 {
                     transType = TransactionType.Payment;
