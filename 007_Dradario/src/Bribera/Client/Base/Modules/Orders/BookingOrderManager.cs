@@ -44,7 +44,11 @@ namespace Dradario.Isupos.Client.Base.Modules.Orders
             var order = await manager.LoadOrder();
             // Cancelled or closed bookings cannot be acknowledged. The service state is checked
             // before any receipt change.
-            if (order.State == BookingOrderState.Cancelled || order.State == BookingOrderState.Closed)
+            if (order is null)
+            {
+                result = false;
+            }
+            else if (order.State == BookingOrderState.Cancelled || order.State == BookingOrderState.Closed)
             {
                 result = false;
                 Cashier.UI.AlertThem(Manager.Tr("Den här bokningen kan inte kvitteras då den inte längre är öppen."), Manager.Tr("Kvittering ej möjlig"));
@@ -377,6 +381,11 @@ namespace Dradario.Isupos.Client.Base.Modules.Orders
             var order = await manager.LoadOrder();
             // Only open bookings can be cancelled. The dialog warns when the booking is already
             // paid, but cancellation is still allowed.
+            if (order is null)
+            {
+                Cashier.UI.PleaseDontWait();
+                return false;
+            }
             if (order.State == BookingOrderState.Cancelled || order.State == BookingOrderState.Closed)
             {
                 Cashier.UI.PleaseDontWait();
