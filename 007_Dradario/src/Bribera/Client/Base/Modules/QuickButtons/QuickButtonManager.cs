@@ -30,8 +30,9 @@ namespace Dradario.Isupos.Client.Base.Modules.QuickButtons
         private static QuickButtonManager _manager = null;
         private static DateTime lastLoaded = DateTime.MinValue;
         /// <summary>
-        /// Lazily creates the singleton and reloads data at most once a minute. LoadData runs
-        /// outside the lock so a slow cache read never blocks other callers. The double check
+        /// Lazily creates the singleton and reloads data at most once a minute. Reloads run
+        /// outside the lock so a slow cache read never blocks other callers; the first load runs
+        /// inside it so no caller sees the instance before its data is set. The double check
         /// inside the lock makes only one of the racing threads set loadOnExit and trigger the
         /// load.
         /// </summary>
@@ -46,18 +47,17 @@ namespace Dradario.Isupos.Client.Base.Modules.QuickButtons
                     {
                         if (_manager == null)
                         {
-                            _manager = new QuickButtonManager();
-                            loadOnExit = true;
+                            var manager = new QuickButtonManager();
                             // The timestamp is set before LoadData runs, so callers arriving
                             // during the first load do not queue another one.
                             lastLoaded = DateTime.Now;
+                            // LoadData reads the local cache synchronously, so groupData is set before the
+                            // first caller gets the instance; the web service refresh follows on a
+                            // background thread.
+                            manager.LoadData();
+                            _manager = manager;
                         }
                     }
-
-                    // LoadData reads the local cache synchronously, so groupData is set before the
-                    // first caller gets the instance; the web service refresh follows on a
-                    // background thread.
-                    if (loadOnExit) _manager.LoadData();
                 }
                 else if (lastLoaded.AddMinutes(1) < DateTime.Now)
                 {
@@ -653,7 +653,7 @@ namespace Dradario.Isupos.Client.Base.Modules.QuickButtons
                         File.Delete(file);
                     }
                 }
-                catch (IOException)
+                catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
                 {
                     log.WarnFormat("Old file " + file + " could not be deleted. Trying another time.");
                 }
