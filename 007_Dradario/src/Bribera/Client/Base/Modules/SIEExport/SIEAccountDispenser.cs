@@ -70,6 +70,7 @@ namespace Dradario.Isupos.Client.Base.Modules.SIEExport
 
         private void AddPayment(ReceiptEntry receipt)
         {
+            var gratuityBooked = false;
             foreach (var payment in receipt.Payments)
             {
                 SIEAccount account;
@@ -95,10 +96,11 @@ namespace Dradario.Isupos.Client.Base.Modules.SIEExport
                     log.DebugFormat("CreditCard: {0} {1}", receipt.ReceiptNumber, payment.Amount);
                 }
 
-                // Gratuity is added to the payment's account once per payment, so a receipt with
-                // two payments books it twice there.
-                if (receipt.Gratuity != 0)
+                // Gratuity is the card terminal's tip, so it is added once, to the card payment's
+                // account.
+                if (receipt.Gratuity != 0 && !gratuityBooked && payment.PaymentType == ReceiptPaymentEnum.CreditCard)
                 {
+                    gratuityBooked = true;
                     if (account != null)
                     {
                         AddToTrans(account, receipt.Gratuity);
