@@ -80,7 +80,7 @@ namespace Dradario.Isupos.Client.Base.Modules.Tickets.Nortic
 
         /// <summary>
         /// The cashier is locked and a wait message shown while the order is fetched; if the fetch
-        /// throws, neither the unlock nor the wait removal runs.
+        /// throws, both are still released.
         /// </summary>
         private async Task<bool> LoadTicketOrder(string tag, TicketEventType eventType)
         {
@@ -88,13 +88,18 @@ namespace Dradario.Isupos.Client.Base.Modules.Tickets.Nortic
 
             Cashier.UI.PleaseWait(Manager.Tr("Hämtar biljettorder"));
 
-            bool result = await TicketOrderManager.AddReservationOrderToReceipt(tag, eventType);
+            try
+            {
+                bool result = await TicketOrderManager.AddReservationOrderToReceipt(tag, eventType);
 
-            Cashier.UI.PleaseDontWait();
+                return result;
+            }
+            finally
+            {
+                Cashier.UI.PleaseDontWait();
 
-            Cashier.Unlock(0);
-
-            return result;
+                Cashier.Unlock(0);
+            }
         }
     }
 }
