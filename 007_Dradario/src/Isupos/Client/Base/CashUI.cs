@@ -142,9 +142,9 @@ namespace Dradario.Isupos.Client.Base
             {
                 // Clearing pleaseWait after the close makes later PleaseChangeMessage calls skip
                 // the closed dialog.
-                if (pleaseWait?.InvokeRequired ?? false)
+                if (this.InvokeRequired)
                 {
-                    pleaseWait?.BeginInvoke((MethodInvoker)(() =>
+                    this.BeginInvoke((MethodInvoker)(() =>
                     {
                         pleaseWait?.Close();
                         pleaseWait = null;
