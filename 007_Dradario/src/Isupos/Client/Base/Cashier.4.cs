@@ -139,9 +139,9 @@ namespace Dradario.Isupos.Client.Base
                     swishNo = currentReceipt.Customer.Address.Cellphone ?? "";
                 }
 
-                // This is always false here, so the mobile payment step gets false whatever the QR
-                // settings above say.
-                bool swishUseQr = false;
+                // The mobile payment step uses a QR code when the QR settings above allow and
+                // enable it.
+                bool swishUseQr = useQrCode;
 
                 try
                 {
@@ -417,10 +417,13 @@ namespace Dradario.Isupos.Client.Base
                     {
                         order = checkedOutOrder;
                     }
-                    // If no order could be checked out, this returns true. The unpaid payment
-                    // stays on the receipt and checkout goes on.
+                    // If no order could be checked out, the payment is zeroed and checkout stops.
                     if (order == null)
-                        return true;
+                    {
+                        payment.Amount = 0;
+                        StillToPay(isRefund);
+                        return false;
+                    }
                     receipt.AggregatedOrderId = order.Guid;
                     using (var nb = new Modules.ExternalPayments.SoldatixBnpl.Terminal())
                     {
