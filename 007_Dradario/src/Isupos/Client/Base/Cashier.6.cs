@@ -83,14 +83,14 @@ namespace Dradario.Isupos.Client.Base
 					// The article number is added once per unit, so a row with Quantity 3 adds it
 					// three times. With a decimal quantity the loop rounds up: 2.5 runs for i = 0,
 					// 1 and 2.
+					if (!tOrderData.ContainsKey(receiptArticle.GroupGuid))
+						{
+						tOrderData.Add(receiptArticle.GroupGuid, new List<string>());
+						tOrderSum.Add(receiptArticle.GroupGuid, 0);
+						}
+
 					for (decimal i = 0; i < receiptArticle.Quantity; i++)
 						{
-						if (!tOrderData.ContainsKey(receiptArticle.GroupGuid))
-							{
-							tOrderData.Add(receiptArticle.GroupGuid, new List<string>());
-							tOrderSum.Add(receiptArticle.GroupGuid, 0);
-							}
-
 						tOrderData[receiptArticle.GroupGuid].Add(receiptArticle.ArticleNumber);
 						}
 
@@ -101,6 +101,10 @@ namespace Dradario.Isupos.Client.Base
 
 				foreach (string key in tOrderData.Keys)
 					{
+					// A group with no units to book, such as one holding only a returned ticket, is
+					// not booked.
+					if (tOrderData[key].Count == 0)
+						continue;
 					// The async booking runs on a thread-pool task and its Result is awaited
 					// there, so the continuation does not need the UI thread that is blocked
 					// waiting for it.
@@ -141,6 +145,7 @@ namespace Dradario.Isupos.Client.Base
 				//When aggregated order complete, tell central to remove parked receipt.
 				if (!AggregatedOrderManager.Close(DS.CurrentReceipt.AggregatedOrderId))
 					{
+					DelayedUnlock();
 					throw new Exception(Tr("Kan inte ta bort parkerat kvitto från Apps."));
 					}
 				}
