@@ -69,7 +69,7 @@ namespace Dradario.Isupos.Client.Base
                 // is taken from the currency settings so "#,0.00" groups like a currency amount.
                 var format = (System.Globalization.NumberFormatInfo)System.Globalization.CultureInfo.CurrentCulture.NumberFormat.Clone();
                 format.NumberGroupSeparator = format.CurrencyGroupSeparator;
-                r.Fields.Add("ReceiptTotalPriceAltCurrency", string.Format(format, "{0:#,0.00} {1}", altcurrency.Convert(receipt.TotalPriceExVat), altcurrency.Name));
+                r.Fields.Add("ReceiptTotalPriceAltCurrency", string.Format(format, "{0:#,0.00} {1}", altcurrency.Convert(receipt.TotalPriceIncVat), altcurrency.Name));
             }
 
             // VAT fields are numbered from 1 and the counter only advances for non-zero rates, so
