@@ -375,8 +375,8 @@ namespace Dradario.Isupos.Client.Base
             if (receipt.CustomerNumber != "")
                 rows += string.Format("Kund:={0} ", receipt.CustomerNumber);
 
-            // Aggregate without a seed throws InvalidOperationException on an empty sequence, so
-            // this path expects at least one article. Unlike the loops elsewhere, no comma is put
+            // An empty article list yields an empty string through DefaultIfEmpty. Unlike the
+            // loops elsewhere, no comma is put
             // between the customer and the first article.
             rows += receipt.Articles.Select(a =>
                         string.Format(
@@ -390,15 +390,15 @@ namespace Dradario.Isupos.Client.Base
                             , a.totVat
                             , a.DiscountSum
                         )
-                    ).Aggregate((a, b) => a + ", " + b);
+                    ).DefaultIfEmpty("").Aggregate((a, b) => a + ", " + b);
 
             rows += " ";
 
-            // This also needs at least one VAT rate. Each VAT item already ends in a space, so
+            // No VAT rates likewise yield an empty string. Each VAT item already ends in a space, so
             // joined items read "...=12.50 , Total moms...".
             rows += receipt.TotalVAT.Keys.Select(vat =>
                         string.Format("Total moms {1}%={0:0.00} ", receipt.TotalVAT[vat], vat)
-                    ).Aggregate((a, b) => a + ", " + b);
+                    ).DefaultIfEmpty("").Aggregate((a, b) => a + ", " + b);
 
 
 
