@@ -77,8 +77,8 @@ namespace Dradario.Isupos.Client.Base.Modules.AggregatedOrder
         public static void Start()
         {
             Instance.StartOrderLoader();
-            // Any lock still recorded locally from an earlier run is unlocked on the backend and
-            // removed. This runs on its own background thread, so Start returns before the
+            // Any lock still recorded locally from an earlier run is unlocked on the backend and,
+            // once that succeeds, removed. This runs on its own background thread, so Start returns before the
             // unlocking finishes.
             Instance.ReleaseAll();
         }
@@ -456,8 +456,8 @@ namespace Dradario.Isupos.Client.Base.Modules.AggregatedOrder
                 var allLocks = _db.AllLocks();
                 foreach (var itm in allLocks)
                 {
-                    Connector.Instance.UnlockOrder(itm);
-                    _db.RemoveLock(itm.Id);
+                    if (Connector.Instance.UnlockOrder(itm))
+                        _db.RemoveLock(itm.Id);
                 }
             }) {IsBackground = true}.Start();
         }
