@@ -37,12 +37,12 @@ namespace Dradario.Isupos.Client.Base.Modules.AggregatedOrder.Extensions
 
                         // Only the last line of an order gets the notes, taken from rows with zero
                         // quantity that carry a non-blank receipt note, joined by CRLF. If Data or
-                        // Rows is null, string.Join receives null and throws.
+                        // Rows is null, the notes are empty.
                         if (lastArtForOrderRef)
                         {
                             me.PostText = string.Join("\r\n",
                                 orderData.ServeItOrders[article.OrderNumber].Data?.Rows?.Where(x => x.Quantity == 0)
-                                    .Where(x => !string.IsNullOrWhiteSpace(x.ReceiptNote)).Select(x => x.ReceiptNote));
+                                    .Where(x => !string.IsNullOrWhiteSpace(x.ReceiptNote)).Select(x => x.ReceiptNote) ?? Enumerable.Empty<string>());
                         }
                         else
                         {
