@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Runtime.ExceptionServices;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -62,10 +63,18 @@ namespace Dradario.Isupos.Client.Base.Modules
             {
                 // This stays default(T) unless func completes and assigns it.
                 T result = default(T);
+                ExceptionDispatchInfo error = null;
 
                 var backgroundThread = new Thread(() =>
                 {
-                    result = func();
+                    try
+                    {
+                        result = func();
+                    }
+                    catch (Exception e)
+                    {
+                        error = ExceptionDispatchInfo.Capture(e);
+                    }
                 })
                 {
                     // A background thread does not keep the process alive on shutdown.
@@ -76,6 +85,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                 // Join blocks the caller, so Run is synchronous even though the work runs
                 // elsewhere.
                 backgroundThread.Join();
+                error?.Throw();
 
                 return result;
             }
@@ -175,6 +185,8 @@ namespace Dradario.Isupos.Client.Base.Modules
 
         #region File download
 
+        private bool downloadSucceeded;
+
         /// <summary>
         /// No exception leaves this method. HTTP, status and IO failures are only logged.
         /// </summary>
@@ -199,6 +211,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                                 using (Stream contentStream = await response.Content.ReadAsStreamAsync(), stream = new FileStream(filename, FileMode.Create, FileAccess.Write, FileShare.None, 4096, true))
                                 {
                                     await contentStream.CopyToAsync(stream);
+                                    downloadSucceeded = true;
                                 }
                             }
                             catch (IOException)
@@ -277,10 +290,13 @@ namespace Dradario.Isupos.Client.Base.Modules
             // The download runs on its own background thread, and this method returns immediately.
             var worker = new Thread(() =>
             {
-                new AppsApi().DownloadAsync(uri, filename).Wait();
-                // This runs once DownloadAsync completes. Because that method swallows failures,
-                // it does not by itself show that a file was written.
-                OnDownloadOk?.Invoke();
+                var api = new AppsApi();
+                api.DownloadAsync(uri, filename).Wait();
+                // This runs once DownloadAsync completes, and only when the file was written.
+                if (api.downloadSucceeded)
+                {
+                    OnDownloadOk?.Invoke();
+                }
             })
             {
                 IsBackground = true
