@@ -49,6 +49,10 @@ namespace Dradario.Isupos.Client.Base.Modules.ArticleUpdater
         /// Same rule as fileCacheLoaded1, but for the groups file.
         /// </summary>
         private static bool fileCacheLoaded2 = false;
+        /// <summary>
+        /// Set when any page of the current load threw, so an incomplete list is not published.
+        /// </summary>
+        private static bool pageLoadFailed = false;
 
         private ClientAuthentication auth;
         private string url;
@@ -133,6 +137,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ArticleUpdater
                     {
                         // Cleared so codes from an earlier run are not mixed with this one.
                         accountCodes = new List<AccountCodeEntry>();
+                        pageLoadFailed = false;
                     }
                     new AccountCodeLoader(0, PageSize).Load();
                 });
@@ -143,7 +148,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ArticleUpdater
                 {
                     // Zero codes is treated as offline or failed, and the previous snapshot or the
                     // file cache is used instead.
-                    if (accountCodes.Count > 0)
+                    if (accountCodes.Count > 0 && !pageLoadFailed)
                     {
                         try
                         {
@@ -315,6 +320,10 @@ namespace Dradario.Isupos.Client.Base.Modules.ArticleUpdater
             catch (Exception ex)
             {
                 log.ErrorFormat("Unable to load and update account codes from Apps. Page:{0}, PageSize: {1}\n{2}", page, pageSize, ex);
+                lock (DavyJonesLocker)
+                {
+                    pageLoadFailed = true;
+                }
             }
             // Each page waits for its child, so the page 0 loader returns only after the last page
             // is done.
