@@ -22,6 +22,8 @@ namespace Dradario.Isupos.Client.Base.Modules.ArticleUpdater
 
         private static readonly object DavyJonesLocker = new object();
 
+        private static volatile bool pageFailed;
+
         /// <summary>
         /// Articles per request; each page is stored as its own file in the pending directory.
         /// </summary>
@@ -70,11 +72,15 @@ namespace Dradario.Isupos.Client.Base.Modules.ArticleUpdater
 
                 log.DebugFormat("Updating articles from apps, updated after {0:yyyy-MM-dd HH:mm:ss}", LastUpdated);
 
+                pageFailed = false;
                 new ArticleLoader(0, PageSize, LastUpdated).Load();
 
-                // Saved only after the whole chain has joined; if no page had data, the value
-                // stays as it was.
-                Cashier.SetSetting(LAST_UPDATED_SETTING, LastUpdated);
+                // Saved only after the whole chain has joined; if no page had data or a page
+                // failed, the value stays as it was.
+                if (!pageFailed)
+                {
+                    Cashier.SetSetting(LAST_UPDATED_SETTING, LastUpdated);
+                }
             }
         }
 
@@ -145,6 +151,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ArticleUpdater
             catch (Exception ex)
             {
                 log.ErrorFormat("Unable to load and update articles from Apps. Page:{0}, PageSize: {1}\n{2}", page, pageSize, ex);
+                pageFailed = true;
             }
             // Join keeps LoadData waiting until the whole chain is done before it saves the
             // watermark.
