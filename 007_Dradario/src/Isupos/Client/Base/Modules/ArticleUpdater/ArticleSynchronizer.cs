@@ -152,6 +152,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ArticleUpdater
                         if (restart)
                         {
                             restart = false;
+                            Cashier.SetSetting("CentralServiceLastArticleSync", DateTime.MinValue);
                             i = ArticleUpdateInterval;
                         }
                     }
