@@ -193,7 +193,17 @@ namespace Dradario.Isupos.Client.Base.Modules.ArticleUpdater
                     }
                 }
                 // All remaining articles are written in one call after the loop.
-                Cashier.DS.ArticleDatastore.UpsertBulk(addme);
+                try
+                {
+                    Cashier.DS.ArticleDatastore.UpsertBulk(addme);
+                }
+                catch (Exception ex)
+                {
+                    // The file is kept, so its articles are imported again in the next pass.
+                    log.Error("Error occurred when importing articles into DB", ex);
+                    CurrentUpdateCount = 0;
+                    return;
+                }
 
                 if (tobeAdded.list.Count > 0)
                 {
