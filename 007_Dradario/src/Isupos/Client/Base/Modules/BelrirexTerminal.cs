@@ -153,6 +153,11 @@ namespace Dradario.Isupos.Client.Base.Modules
 			// instead of throwing.
 			ignoreVoidException = true;
 			MalfunctionReversal();
+			// The aborted payment must not be reported as successful to the waiting Transaction.
+			lock (DavyJonesLocker)
+			{
+				TransactionSuccessfull = 0;
+			}
 		}
 
 		private void Belrirex_VoidTransaction(object sender, EventArgs e)
