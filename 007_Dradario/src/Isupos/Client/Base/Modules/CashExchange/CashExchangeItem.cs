@@ -12,7 +12,7 @@ namespace Dradario.Isupos.Client.Base.Modules.CashExchange
     {
         protected Data.CashExchange.CashExchangeEntry.CashExchangeEntryType _type;
         protected readonly int _entryId;
-        protected readonly string _legal;
+        protected string _legal;
 
         protected CashExchangeItem(DateTime dateOfTransactionUtc, decimal amount, int entryId, bool accounted, Data.CashExchange.CashExchangeEntry.CashExchangeEntryType type)
         {
@@ -20,8 +20,8 @@ namespace Dradario.Isupos.Client.Base.Modules.CashExchange
             Amount = amount;
             _accounted = accounted;
             _entryId = entryId;
-            // The legal entity is taken from the current cashier state when the item is built, not
-            // from the stored entry, so mapping back stamps the current legal.
+            // The legal entity is taken from the current cashier state when the item is built;
+            // items loaded from a stored entry then take the entry's legal.
             _legal = Cashier.CurrentLegal;
             _type = type;
         }
@@ -38,12 +38,18 @@ namespace Dradario.Isupos.Client.Base.Modules.CashExchange
         {
             if (entry.Type == CashExchangeEntry.CashExchangeEntryType.CashIn && !entry.Accounted)
                 
-                return new UnaccountedCashExchangeInItem(entry.DateOfTransactionUtc, entry.Amount, entry.DatastoreId);
+                return WithLegal(new UnaccountedCashExchangeInItem(entry.DateOfTransactionUtc, entry.Amount, entry.DatastoreId), entry.Legal);
             if (entry.Type == CashExchangeEntry.CashExchangeEntryType.CashOut && !entry.Accounted)
-                return new UnaccountedCashExchangeOutItem(entry.DateOfTransactionUtc, entry.Amount, entry.DatastoreId);
+                return WithLegal(new UnaccountedCashExchangeOutItem(entry.DateOfTransactionUtc, entry.Amount, entry.DatastoreId), entry.Legal);
             if (entry.Type == CashExchangeEntry.CashExchangeEntryType.CashToFloat && !entry.Accounted)
-                return new UnaccountedCashExchangeCashToFloatItem(entry.DateOfTransactionUtc, entry.Amount, entry.DatastoreId);
+                return WithLegal(new UnaccountedCashExchangeCashToFloatItem(entry.DateOfTransactionUtc, entry.Amount, entry.DatastoreId), entry.Legal);
             throw new NotImplementedException(string.Format("Missing implementation for type {0} with accounted set to {1}", entry.Type, entry.Accounted));
+        }
+
+        protected static T WithLegal<T>(T item, string legal) where T : CashExchangeItem
+        {
+            item._legal = legal;
+            return item;
         }
 
         /// <summary>

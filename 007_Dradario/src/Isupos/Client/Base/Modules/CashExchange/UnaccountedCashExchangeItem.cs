@@ -5,7 +5,7 @@ namespace Dradario.Isupos.Client.Base.Modules.CashExchange
 {
     /// <summary>
     /// Unreconciled state; AccountingDone returns the reconciled counterpart with the same date,
-    /// amount and entry id, and leaves this instance unchanged.
+    /// amount, entry id and legal, and leaves this instance unchanged.
     /// </summary>
     public abstract class UnaccountedCashExchangeItem : CashExchangeItem
     {
@@ -34,7 +34,7 @@ namespace Dradario.Isupos.Client.Base.Modules.CashExchange
         /// </summary>
         public override AccountedCashExchangeItem AccountingDone()
         {
-            return new AccountedCashExchangeCashToFloatItem(DateOfTransactionUtc, Amount, _entryId);
+            return WithLegal(new AccountedCashExchangeCashToFloatItem(DateOfTransactionUtc, Amount, _entryId), _legal);
         }
     }
 
@@ -52,7 +52,7 @@ namespace Dradario.Isupos.Client.Base.Modules.CashExchange
 
         public override AccountedCashExchangeItem AccountingDone()
         {
-            return new AccountedCashExchangeOutItem(DateOfTransactionUtc, Amount, _entryId);
+            return WithLegal(new AccountedCashExchangeOutItem(DateOfTransactionUtc, Amount, _entryId), _legal);
         }
     }
 
@@ -70,7 +70,7 @@ namespace Dradario.Isupos.Client.Base.Modules.CashExchange
 
         public override AccountedCashExchangeItem AccountingDone()
         {
-            return new AccountedCashExchangeInItem(DateOfTransactionUtc, Amount, _entryId);
+            return WithLegal(new AccountedCashExchangeInItem(DateOfTransactionUtc, Amount, _entryId), _legal);
         }
     }
 }
