@@ -100,7 +100,12 @@ namespace Dradario.Isupos.Client.Base.Modules
                 memStream.Position = 0;
                 using (var gZipStream = new GZipStream(memStream, CompressionMode.Decompress))
                 {
-                    gZipStream.Read(buffer, 0, buffer.Length);
+                    int total = 0;
+                    int read;
+                    while (total < buffer.Length && (read = gZipStream.Read(buffer, total, buffer.Length - total)) > 0)
+                    {
+                        total += read;
+                    }
                 }
 
                 return Encoding.UTF8.GetString(buffer);
