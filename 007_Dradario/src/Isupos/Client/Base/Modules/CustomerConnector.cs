@@ -39,8 +39,8 @@ namespace Dradario.Isupos.Client.Base.Modules
             Active = true;
             // A value of 0 means the entry has no row in the till's datastore.
             DatastoreId = 0;
-            // A member card entry is always marked blocked, whatever the card's own state.
-            Blocked = true;
+            // A member card entry is listed as active and not blocked.
+            Blocked = false;
         }
         
         /// <summary>
