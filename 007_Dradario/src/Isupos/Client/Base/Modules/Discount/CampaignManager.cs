@@ -55,7 +55,7 @@ namespace Dradario.Isupos.Client.Base.Modules.Discount
                 lock (listLockObj)
                 {
                     // Recalculation only happens when the receipt holds at least one article from
-                    // an active campaign.
+                    // an enabled campaign that has not ended.
                     hit = affectedArticles.AsQueryable().Any(x => articles.Contains(x));
                 }
 
@@ -181,10 +181,10 @@ namespace Dradario.Isupos.Client.Base.Modules.Discount
                 {
                     // Create lookup list of current campaigns in use
                     affectedArticles = new List<string>();
-                    // The list of affected articles is rebuilt from campaigns that are currently
-                    // active. It decides whether the timer starts a calculation, and it is only
+                    // The list of affected articles is rebuilt from campaigns that are enabled and
+                    // not yet ended. It decides whether the timer starts a calculation, and it is only
                     // refreshed when campaign data arrives.
-                    Campaigns.Values.Where(x => x.Enabled && x.StartTime <= DateTime.Now && x.EndTime > DateTime.Now).ToList().ForEach(i =>
+                    Campaigns.Values.Where(x => x.Enabled && x.EndTime > DateTime.Now).ToList().ForEach(i =>
                     {
                         // ..in each campaign there are affected articles, add them.
                         i.Articles.ForEach(f => affectedArticles.Add(f.ArticleNumber));
@@ -196,7 +196,10 @@ namespace Dradario.Isupos.Client.Base.Modules.Discount
         private void DeleteCampaign(int id)
         {
             log.DebugFormat("Removing campaign ´{0}´ because it has been deleted in Central.", id);
-            Campaigns.Remove(id);
+            lock (Cashier.ReceiptLockObject)
+            {
+                Campaigns.Remove(id);
+            }
         }
 
         // Start the timer so CampaignEngine gets started after a while.
