@@ -119,7 +119,11 @@ namespace Dradario.Isupos.Client.Base.Modules.Discount
                             decimal newDisc = campaignDisc.TotalDiscount;
                             // articlesLeft counts only lines that get a share, so the last such
                             // line takes the remainder and the parts add up to TotalDiscount.
-                            int articlesLeft = vAdiscount.ReferencedArticles.Count();
+                            int articlesLeft = vAdiscount.ReferencedArticles.Count(s =>
+                            {
+                                ReceiptArticleEntry line = r.Articles.FirstOrDefault(x => x.ArticleGuid == s.ReferenceId);
+                                return line != null && line.Quantity != Decimal.Zero;
+                            });
 
                             foreach (ArticleSetDiscountReferenceEntry refArt in vAdiscount.ReferencedArticles)
                             {
