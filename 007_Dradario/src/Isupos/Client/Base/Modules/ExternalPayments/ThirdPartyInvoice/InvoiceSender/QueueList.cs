@@ -54,7 +54,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.ThirdPartyInvoice
         }
 
         public static QueueList Instance { get; } = new QueueList();
-        public List<QueueInfo> Queue { get; private set; }
+        public List<QueueInfo> Queue { get; private set; } = new List<QueueInfo>();
 
         readonly object Kraken = new object();
         private QueueList() { }
@@ -70,7 +70,11 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.ThirdPartyInvoice
             var fileList = SyncInfo.FileList;
             // Files on disk that are not yet in the index are added, so invoices saved just before
             // a crash are still sent.
-            var newFiles = fileList.Except(Queue.Select(e => e.Filename));
+            List<string> newFiles;
+            lock (Kraken)
+            {
+                newFiles = fileList.Except(Queue.Select(e => e.Filename)).ToList();
+            }
 
             foreach (var file in newFiles)
             {
@@ -96,7 +100,11 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.ThirdPartyInvoice
 
             // Index entries whose file is gone are dropped, so the index always matches the folder
             // after Load.
-            var removedFiles = Queue.Select(e => e.Filename).Except(fileList).ToList();
+            List<string> removedFiles;
+            lock (Kraken)
+            {
+                removedFiles = Queue.Select(e => e.Filename).Except(fileList).ToList();
+            }
             foreach (var file in removedFiles)
             {
                 lock (Kraken)
