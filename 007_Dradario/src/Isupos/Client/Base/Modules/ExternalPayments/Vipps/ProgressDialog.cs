@@ -30,6 +30,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.Vipps
 		/// </summary>
 		private readonly Timer _egoTimer = new Timer();
 		private Timer detachTimer = new Timer();
+		private EventHandler _detachTickHandler;
 
 		/// <summary>
 		/// When true it allows to detach the payment process from this GUI.
@@ -435,10 +436,8 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.Vipps
 
 			try
 			{
-				detachBtn.Click += delegate (object sender, EventArgs args)
-				{
-					DetachtPayment?.Invoke();
-				};
+				detachBtn.Click -= DetachBtn_Click;
+				detachBtn.Click += DetachBtn_Click;
 			}
 			catch (Exception ex)
 			{
@@ -446,7 +445,8 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.Vipps
 			}
 
 			detachTimer.Interval = 2000;
-			detachTimer.Tick += async delegate (object sender, EventArgs args)
+			detachTimer.Tick -= _detachTickHandler;
+			_detachTickHandler = async delegate (object sender, EventArgs args)
 			{
 				// Stopped first so a slow source read cannot overlap with the next tick; it is
 				// restarted only to poll again.
@@ -480,6 +480,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.Vipps
 				}
 
 			};
+			detachTimer.Tick += _detachTickHandler;
 
 			if (InvokeRequired)
 			{
@@ -494,19 +495,25 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.Vipps
 			}
 		}
 
+		private void DetachBtn_Click(object sender, EventArgs args)
+		{
+			DetachtPayment?.Invoke();
+		}
+
 		protected override void Dispose(bool disposing)
 		{
-			if (disposing && components != null)
+			if (disposing)
 			{
 				try
 				{
 					_egoTimer.Dispose();
+					detachTimer.Dispose();
 				}
 				catch (Exception)
 				{
 					// don't care anymore, dispose anyways
 				}
-				components.Dispose();
+				components?.Dispose();
 			}
 			base.Dispose(disposing);
 		}
