@@ -98,6 +98,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.Vipps
                 }
                 catch (Exception e)
                 {
+                    _paymentTransaction = null;
                     Log.Error("An issue during disposing of Vipps terminal transaction object", e);
                 }
 
@@ -138,6 +139,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.Vipps
                 }
                 catch (Exception e)
                 {
+                    _paymentTransaction = null;
                     Log.Error("An issue during disposing of Vipps terminal transaction object", e);
                 }
 
