@@ -45,6 +45,11 @@ namespace Dradario.Isupos.Client.Base.Modules.Orders
 			Cashier.UI.PleaseWait(Translation.Manager.Tr("Hämtar orderinformation"));
 			// Load order from central
 			var order = await manager.LoadOrder();
+			if (order == null)
+			{
+				Cashier.UI.PleaseDontWait();
+				return false;
+			}
 			// The status is set before any branch. An unpaid order that is added to the receipt
 			// therefore carries COMPLETED, and CloseAllInApps sends that status when the receipt
 			// is finished.
@@ -153,6 +158,8 @@ namespace Dradario.Isupos.Client.Base.Modules.Orders
 			var result = true;
 			var manager = new AppsOrderManager(orderGuid);
 			var order = await manager.LoadOrder();
+			if (order == null)
+				return false;
 			var receipt = Cashier.GetCurrentReceipt();
 			if (receipt.V3Orders == null)
 				receipt.V3Orders = new List<V3OrderEntry>();
@@ -175,6 +182,11 @@ namespace Dradario.Isupos.Client.Base.Modules.Orders
 			Cashier.UI.PleaseWait(Translation.Manager.Tr("Hämtar orderinformation"));
 			// Load order from central
 			var entry = await manager.LoadOrder();
+			if (entry == null)
+			{
+				Cashier.UI.PleaseDontWait();
+				return false;
+			}
 			// PayOrder never takes a paid order, whether or not the receipt already has articles.
 			// It only returns false, without alerting the user.
 			if (entry.PaymentStatus == PaymentStatus.PAID && Cashier.GetCurrentReceipt().Articles.Count > 0)
@@ -218,6 +230,11 @@ namespace Dradario.Isupos.Client.Base.Modules.Orders
 			Cashier.UI.PleaseWait(Translation.Manager.Tr("Hämtar orderinformation"));
 			// Load order from central
 			var order = await manager.LoadOrder();
+			if (order == null)
+			{
+				Cashier.UI.PleaseDontWait();
+				return false;
+			}
 			order.Status = OrderStatus.COMPLETED;
 			// Handing out against invoice is refused while the current receipt already has
 			// articles, because the order's rows would be mixed into that sale.
@@ -471,7 +488,7 @@ namespace Dradario.Isupos.Client.Base.Modules.Orders
 									},
 								DiscountType = DiscountType.Amount,
 								OrginalAmount = orderArticle.RetailPrice,
-								Value = orderArticle.Discount / orderArticle.Quantity,
+								Value = Math.Min(1, orderArticle.Quantity - i) * (orderArticle.Discount / orderArticle.Quantity),
 								ArticleNumber = receipt.Articles[newArticlesPos].ArticleNumber,
 								Name = "Rabatt",
 								Note = ""
