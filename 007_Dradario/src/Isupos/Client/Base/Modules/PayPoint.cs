@@ -305,8 +305,10 @@ namespace Dradario.Isupos.Client.Base.Modules
             }
             catch (PaypointIntegrationException e)
             {
-                // If the request itself throws, the status stays OngoingTransaction and the result
-                // is whatever the previous transaction left behind.
+                // If the request itself throws, the transaction counts as failed and the status
+                // returns to Ready.
+                transactionSuccessfull = false;
+                OperationalStatus = OperationalStatusEnum.Ready;
                 HandlePaypointException(e.Message);
             }
 
