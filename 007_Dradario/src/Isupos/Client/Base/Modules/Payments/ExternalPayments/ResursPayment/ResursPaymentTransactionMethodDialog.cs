@@ -78,8 +78,12 @@ namespace Dradario.Isupos.Client.Base.Modules.Payments.ExternalPayments.ResursPa
             // Sizes the option to its measured multi-line text plus 5 px.
             optionRadio.Height = TextRenderer.MeasureText(text, optionRadio.Font).Height + 5;
 
-            // ChosenPaymentMethod is written only here, when an option is clicked. Setting Checked
-            // through isActive does not write it.
+            // ChosenPaymentMethod is written when an option is clicked, and for the option that
+            // starts checked through isActive.
+            if (isActive)
+            {
+                ChosenPaymentMethod = method.methodName;
+            }
             optionRadio.Click += (o, e) => { ChosenPaymentMethod = method.methodName; };
             paymentOptionsPnl.Controls.Add(optionRadio);
 
