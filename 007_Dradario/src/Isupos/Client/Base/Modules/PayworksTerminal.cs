@@ -294,14 +294,14 @@ namespace Dradario.Isupos.Client.Base.Modules
 		void miura_Disconnected(object sender, EventArgs e)
 		{
 			log.Debug("** Disconnected");
-			if (OperationalStatus != OperationalStatusEnum.OngoingTransaction) { OperationalStatus = OperationalStatusEnum.Connected; }
+			if (OperationalStatus != OperationalStatusEnum.OngoingTransaction) { OperationalStatus = OperationalStatusEnum.Disconnected; }
 		}
 
 		void miura_ConnectionFailed(object sender, ErrorEventArgs e)
 		{
 			log.Debug("** ConnectionFailed");
-			// A failed connection sets Disconnected, while Disconnected and DisconnectionFailed
-			// both set Connected.
+			// A failed connection sets Disconnected, as does Disconnected, while DisconnectionFailed
+			// sets Connected.
 			if (OperationalStatus != OperationalStatusEnum.OngoingTransaction) { OperationalStatus = OperationalStatusEnum.Disconnected; }
 		}
 
