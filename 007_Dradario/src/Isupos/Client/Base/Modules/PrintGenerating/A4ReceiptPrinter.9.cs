@@ -314,7 +314,7 @@ namespace Dradario.Isupos.Client.Base.Modules.PrintGenerating
         /// </summary>
         private void AddBNPLDetails(ContainerSection s)
         {
-            var p = receiptData.Payments.FirstOrDefault(e => e.SoldatixBnplPayment != null);
+            var p = receiptData.Payments?.FirstOrDefault(e => e.SoldatixBnplPayment != null);
             if (p == null)
                 return;
 
