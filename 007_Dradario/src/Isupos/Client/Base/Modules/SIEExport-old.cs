@@ -34,13 +34,14 @@ namespace Dradario.Isupos.Client.Base.Modules
       try
       {
         FileStream fs = File.Open(filename, FileMode.Create);
-        using (StreamWriter w = new StreamWriter(fs, Encoding.GetEncoding("iso-8859-15")))
+        using (StreamWriter w = new StreamWriter(fs, Encoding.GetEncoding(437)))
         {
           w.Write(ToString());
         }
       }
       catch (Exception)
       {
+        throw;
       }
     }
 
