@@ -42,9 +42,9 @@ namespace Dradario.Isupos.Client.Base.Modules.SIEExport
 
 		public void ExportFile(string filename)
 		{
-			// The text is written as ISO-8859-15, so characters outside that set cannot be stored
+			// The text is written as PC8 (code page 437), so characters outside that set cannot be stored
 			// as they are.
-			using (StreamWriter sw = new StreamWriter(File.Open(filename, FileMode.Create), Encoding.GetEncoding("iso-8859-15")))
+			using (StreamWriter sw = new StreamWriter(File.Open(filename, FileMode.Create), Encoding.GetEncoding(437)))
 			{
 				sw.Write(this.ToString());
 			}
