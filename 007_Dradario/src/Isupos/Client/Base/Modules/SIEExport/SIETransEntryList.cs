@@ -16,13 +16,13 @@ namespace Dradario.Isupos.Client.Base.Modules.SIEExport
 		public string VerificationFormat { get; set; }
 
 		/// <summary>
-		/// Each Add replaces ObjectConfig with a fresh, empty one, so a config assigned before
-		/// adding entries is lost.
+		/// Each Add supplies a fresh, empty ObjectConfig when none is set, so a config assigned
+		/// before adding entries is kept.
 		/// </summary>
 		public new void Add(SIETransEntry entry)
 		{
 			base.Add(entry);
-			ObjectConfig = new SIEObjectConfig();
+			ObjectConfig = ObjectConfig ?? new SIEObjectConfig();
 		}
 
 		public string ToString()
