@@ -60,6 +60,11 @@ namespace Dradario.Isupos.Client.Base.Modules.ServeItFileCache
         /// worker share.
         /// </summary>
         private static object DavyJonesLocker = new object();
+        /// <summary>
+        /// Taken by Save and by LoadFiles around each read, so a load never sees a file that Save
+        /// has only half written.
+        /// </summary>
+        private static object CacheFileLocker = new object();
         private static volatile bool restartRequested = false;
         private static Task Worker = null;
         /// <summary>
@@ -163,26 +168,33 @@ namespace Dradario.Isupos.Client.Base.Modules.ServeItFileCache
                 bool rs = true;
                 while (rs)
                 {
-                    // LoadFiles may run the full rebuild first while the rebuild setting is on.
-                    foreach (var file in LoadFiles())
+                    try
                     {
-                        lock (DavyJonesLocker)
+                        // LoadFiles may run the full rebuild first while the rebuild setting is on.
+                        foreach (var file in LoadFiles())
                         {
-                            // Stop is checked between files, so a stop waits for at most one
-                            // Resend.
-                            if (DesiredRunState == RunState.Stopped)
+                            lock (DavyJonesLocker)
                             {
-                                rs = false;
+                                // Stop is checked between files, so a stop waits for at most one
+                                // Resend.
+                                if (DesiredRunState == RunState.Stopped)
+                                {
+                                    rs = false;
+                                }
                             }
+
+                            if (!rs)
+                                break;
+
+                            // Gives each file a 30-minute back-off, counted from the LastRetry saved
+                            // after a failed attempt.
+                            if(file.LastRetry.AddMinutes(30) < DateTime.Now)
+                                file.Resend();
                         }
-
-                        if (!rs)
-                            break;
-
-                        // Gives each file a 30-minute back-off, counted from the LastRetry saved
-                        // after a failed attempt.
-                        if(file.LastRetry.AddMinutes(30) < DateTime.Now)
-                            file.Resend();
+                    }
+                    catch (Exception ex)
+                    {
+                        log.Error(ex);
                     }
 
                     log.Debug("ServeIt order cache resend worker going into hybernation for 60 sec.");
@@ -274,7 +286,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ServeItFileCache
         }
 
         /// <summary>
-        /// Files that cannot be read or parsed are deleted. The rebuild passes true here so it does
+        /// Files that cannot be parsed are deleted; locked files are skipped. The rebuild passes true here so it does
         /// not start itself again.
         /// </summary>
         private static List<ServeItOrderCache> LoadFiles(bool ignoreSyncAll = false)
@@ -300,7 +312,17 @@ namespace Dradario.Isupos.Client.Base.Modules.ServeItFileCache
                 }
                 foreach (var file in Directory.GetFiles(cachePath))
                 {
-                    var sc = Load(file);
+                    ServeItOrderCache sc;
+                    try
+                    {
+                        lock (CacheFileLocker)
+                            sc = Load(file);
+                    }
+                    catch (IOException ex)
+                    {
+                        log.Warn(ex);
+                        continue;
+                    }
                     if (sc == null)
                     { File.Delete(file); continue; }
                     orders.Add(sc);
@@ -323,9 +345,13 @@ namespace Dradario.Isupos.Client.Base.Modules.ServeItFileCache
             ServeItOrderCache tmp = null;
             try
             {
-                // Any read or parse error makes Load return null.
+                // A parse error makes Load return null; an IO error is thrown to the caller.
                 tmp = JsonConvert.DeserializeObject<ServeItOrderCache>(File.ReadAllText(filename));
                 tmp.Filename = Path.GetFileName(filename);
+            }
+            catch (IOException)
+            {
+                throw;
             }
             catch
             {
@@ -400,7 +426,8 @@ namespace Dradario.Isupos.Client.Base.Modules.ServeItFileCache
             string cachePath = Cashier.CommonAppDataPath + CACHE_PATH;
             try
             {
-                File.WriteAllText(String.Format("{0}\\{1}", cachePath, Filename), JsonConvert.SerializeObject(this, Formatting.Indented));
+                lock (CacheFileLocker)
+                    File.WriteAllText(String.Format("{0}\\{1}", cachePath, Filename), JsonConvert.SerializeObject(this, Formatting.Indented));
             }
             catch (Exception ex)
             {
