@@ -106,8 +106,13 @@ namespace Dradario.Isupos.Client.Base.Modules
           }
           else
           {
-            // The previous image is replaced without being disposed.
+            // The previous image is disposed once the new one is in place.
+            Image previousImage = control.BackgroundImage;
             control.BackgroundImage = Image.FromFile(e.Filename, true);
+            if (previousImage != null)
+            {
+              previousImage.Dispose();
+            }
             control.BackgroundImageLayout = BackgroundSettings.ImageLayout;
           }
         }
