@@ -123,8 +123,8 @@ namespace Dradario.Isupos.Client.Base
                 vatCodes.Add(new auditfileCompanyVatCodeDetail
                 {
                     dateOfEntry = vat10first.Value,
-                    standardVatCode = "1",
-                    vatCode = "33",
+                    standardVatCode = "33",
+                    vatCode = "1",
                     vatDesc = "VAT 10%"
                 });
             }
@@ -239,6 +239,12 @@ namespace Dradario.Isupos.Client.Base
 
                         break;
                     case nameof(LorbeDorEventType.ZReport):
+                        if (entry.ReportData == null)
+                        {
+                            log.InfoFormat("Data for Z-Day report from {0} does not exist.", entry.Timestamp);
+                            break;
+                        }
+
                         // When no JSON was stored, the report is rebuilt from the stored EOD
                         // report and its receipt range.
                         if (string.IsNullOrWhiteSpace(entry.ReportData.JsonReport))
@@ -359,7 +365,7 @@ namespace Dradario.Isupos.Client.Base
             var transactionEntry = new auditfileCompanyLocationCashregisterCashtransaction
             {
                 nr = transaction.ReceiptNumber.ToString(),
-                transID = receipt.DatastoreId.ToString(),
+                transID = transIdString,
                 transType = transaction.TransactionType.ToString(),
                 transAmntIn = Math.Abs(transaction.TotalAmountIncludingVat),
                 transAmntEx = Math.Abs(transaction.TotalAmountExcludingVat),
