@@ -59,6 +59,7 @@ namespace Dradario.Isupos.Client.CashierUI
             }
             catch
             {
+                this.result = null;
             }
         }
 
