@@ -58,7 +58,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                 receipt.ExternalOrderHasVatIncludedOnArticles = data.VATIncluded;
 
                 int lineNumber = 1;
-                int addedReceiptArticle = 0;
+                int addedReceiptArticle = receipt.Articles.Count;
                 foreach (var article in data.Articles)
                 {
                     if (!string.IsNullOrWhiteSpace(article.ArticleNumber))
@@ -72,12 +72,15 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                         Cashier.AddArticleToCurrentReceiptAsNonAccumulative(article.ArticleNumber, Convert.ToDecimal(article.Quantity.ToString("0.####")));
                         // The receipt line is addressed by addedReceiptArticle, not by the loop
                         // position, because rows without an article number are skipped and add no
-                        // receipt line. This assumes the receipt held no articles before this
-                        // order was loaded. Unit prices are the order's totals divided by
+                        // receipt line. It starts after any lines the receipt already held
+                        // before this order was loaded. Unit prices are the order's totals divided by
                         // quantity, so a row of 3 with 300 ex VAT and 375 inc VAT gives 100 and
                         // 125 per unit, while the line total stays the order's 375. A zero
-                        // quantity makes these divisions fail.
-                        receipt.Articles[addedReceiptArticle].SetNewNetPriceSum(article.TotalPriceExVat / article.Quantity, article.TotalPriceIncVat / article.Quantity, article.TotalPriceIncVat, false);
+                        // quantity keeps the article's own prices, since the divisions would fail.
+                        if (article.Quantity != 0)
+                        {
+                            receipt.Articles[addedReceiptArticle].SetNewNetPriceSum(article.TotalPriceExVat / article.Quantity, article.TotalPriceIncVat / article.Quantity, article.TotalPriceIncVat, false);
+                        }
                         // ExternalOrderLineNumber keeps the row's position in the source order,
                         // counting skipped rows too. With rows A, (blank), B, article B gets line
                         // number 3 on receipt line 2.
