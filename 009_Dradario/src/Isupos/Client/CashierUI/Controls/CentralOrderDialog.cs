@@ -49,6 +49,9 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
 
                         var article = Cashier.DS.ArticleDatastore.GetArticleEntry(entry.ArticleNumber);
 
+                        if (article == null)
+                            throw new InvalidOperationException("Article not found: " + entry.ArticleNumber);
+
                         if (article != null) {
                             if (article.NonAccumulative)
                                 mergedArticles.Add(entry);
@@ -86,7 +89,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                                     ArticleRef = receipt.Articles[indexOnReceipt].ArticleGuid,
                                     DiscountType = DiscountType.Amount,
                                     OrginalAmount = e.RetailPrice,
-                                    Value = (e.Discount / e.Quantity),
+                                    Value = (e.Discount / Math.Ceiling(e.Quantity)),
                                     ArticleNumber = receipt.Articles[indexOnReceipt].ArticleNumber,
                                     Name = "Rabatt",
                                     Note = ""
