@@ -92,7 +92,12 @@ namespace Dradario.Isupos.Client.CashierUI.Controls {
                     sortedButtons[matrixButtonEntry.SortOrder].Add(matrixButtonEntry);
                 }
             }
+            var oldButtons = new Control[buttonPanel.Controls.Count];
+            buttonPanel.Controls.CopyTo(oldButtons, 0);
             buttonPanel.Controls.Clear();
+            foreach (Control oldButton in oldButtons) {
+                oldButton.Dispose();
+            }
 
             MatrixButton newButton;
             foreach (List<Base.Data.Settings.MatrixButtonEntry> matrixButtonEntryList in sortedButtons.Values) {
@@ -261,6 +266,8 @@ namespace Dradario.Isupos.Client.CashierUI.Controls {
                         } catch { }
                     } else if (buttonItem.Function == Base.Data.Settings.MatrixButtonFunctionEnum.TableMarker) {
                         Cashier.DS.CurrentReceipt.TableMarker = buttonItem.ButtonData;
+                        SetTableMarker();
+                        return true;
                     }
                 }
             }
