@@ -493,13 +493,33 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
 
           log.Error("Unable to complete transaction.", ex);
 
-          // On any other error the card slip is printed and the card data is dropped, but no
-          // terminal reversal is requested.
+          // On any other error the card slip is printed, each active terminal is asked to reverse
+          // the transaction unless the receipt was already stored, and the card data is dropped.
           if (Cashier.GetCurrentReceipt().CardReciptContent != null)
           {
             //if there was a transaction with Westerr card, 
             //then we must cancel the transaction
             Cashier.PrintCardReceipt(Cashier.GetCurrentReceipt().CardReciptContent);
+
+            if (Cashier.GetCurrentReceipt().Status != ReceiptEntryStatus.TransactionComplete)
+            {
+              if ((bool)Cashier.GetSetting("WestActive", false))
+              {
+                Cashier.WestTerminal.MalfunctionReversal();
+              }
+              if ((bool)Cashier.GetSetting("PaypointActive", false))
+              {
+                Cashier.PaypointTerminal.MalfunctionReversal();
+              }
+              if ((bool)Cashier.GetSetting("PayworksActive", false))
+              {
+                Cashier.PayworksTerminal.MalfunctionReversal();
+              }
+              if ((bool)Cashier.GetSetting("BelrirexActive", false))
+              {
+                Cashier.BelrirexTerminal.MalfunctionReversal();
+              }
+            }
             Cashier.GetCurrentReceipt().CardReciptContent = null;
 
             // Remove the get the transaction messages as well
