@@ -184,7 +184,16 @@ namespace Dradario.Isupos.Client.ControlBox
                         throw new ControlBoxConnectException(opRes.ToString());
                     }
                     // _connected is set only after both open and status check succeed.
-                    __checkStatus();
+                    try
+                    {
+                        __checkStatus();
+                    }
+                    catch
+                    {
+                        _ccCom.Close();
+                        log.Debug("ccCom.Close " + instanceInfo);
+                        throw;
+                    }
                     _connected = true;
                 }
             }
