@@ -50,6 +50,7 @@ namespace Dradario.Isupos.Client.ControlBox
 
         private string controlBoxId = null;
         private object threadLock = new object();
+        private object claimLock = new object();
         private string errorMessage = "";
 
         /// <summary>
@@ -201,6 +202,11 @@ namespace Dradario.Isupos.Client.ControlBox
         {
             // sendingHeartbeat makes receipt commands wait in WaitForHartbeat;
             // sendReciveInProgress keeps SendCommand from starting its own exchange.
+            if (!this.TryClaimLine())
+            {
+                this.heartbeatTimer.Start();
+                return;
+            }
             this.sendingHeartbeat = true;
             this.sendReciveInProgress = true;
 
@@ -504,6 +510,19 @@ namespace Dradario.Isupos.Client.ControlBox
             return "";
         }
 
+        private bool TryClaimLine()
+        {
+            lock (this.claimLock)
+            {
+                if (this.sendReciveInProgress)
+                {
+                    return false;
+                }
+                this.sendReciveInProgress = true;
+                return true;
+            }
+        }
+
         /// <summary>
         /// CRC-16 seeded with zero over the ASCII bytes, written as uppercase hex without zero
         /// padding, so it can have one to four characters.
@@ -530,7 +549,7 @@ namespace Dradario.Isupos.Client.ControlBox
 
             // Waits for any running exchange, such as a heartbeat, to finish; the wait dialog
             // appears after one second of waiting.
-            while (this.sendReciveInProgress)
+            while (!this.TryClaimLine())
             {
                 System.Windows.Forms.Application.DoEvents();
                 Thread.Sleep(10);
@@ -700,8 +719,8 @@ namespace Dradario.Isupos.Client.ControlBox
             }
         }
         /// <summary>
-        /// Polls every 100 ms while holding threadLock, so no other exchange can start until the
-        /// heartbeat flag clears.
+        /// Polls every 100 ms, releasing threadLock between polls so the pending heartbeat can
+        /// finish and clear its flag.
         /// </summary>
         private void WaitForHartbeat()
         {
@@ -714,7 +733,7 @@ namespace Dradario.Isupos.Client.ControlBox
                     while (this.sendingHeartbeat)
                     {
                         System.Windows.Forms.Application.DoEvents();
-                        Thread.Sleep(100);
+                        Monitor.Wait(this.threadLock, 100);
                     }
                 }
             }
