@@ -186,11 +186,14 @@ namespace Dradario.BRIBERA.CashGuard
         
         /// <summary>
         /// The argument is handed to the raw enum's CompareTo. A boxed raw code or null compares
-        /// normally, but a boxed wrapper is a different type, so the enum rejects it with an
-        /// ArgumentException.
+        /// normally, and a boxed wrapper is first reduced to its raw code.
         /// </summary>
         int IComparable.CompareTo(object value1)
         {
+            if (value1 is DOMNodeType)
+            {
+                value1 = ((DOMNodeType) value1)._value;
+            }
             return ((IComparable) this._value).CompareTo(value1);
         }
     }
