@@ -59,10 +59,10 @@ namespace Dradario.BRIBERA.CashGuard
 		/// </summary>
 		public override bool Equals(object value)
 		{
-			return (((value.GetType() == typeof(IDL_CS_CONVERT))  
+			return ((value != null) && (((value.GetType() == typeof(IDL_CS_CONVERT))  
 						&& (this._value == ((IDL_CS_CONVERT)(value))._value))  
 						|| ((value.GetType() == typeof(_IDL_CS_CONVERT)) 
-						&& this._value.Equals(value)));
+						&& this._value.Equals(value))));
 		}
 		
 		/// <summary>
@@ -167,7 +167,7 @@ namespace Dradario.BRIBERA.CashGuard
 		/// </summary>
 		int System.IComparable.CompareTo(object value1)
 		{
-			return ((IComparable)(this._value)).CompareTo(value1);
+			return ((IComparable)(this._value)).CompareTo(((value1 is IDL_CS_CONVERT) ? ((object)(((IDL_CS_CONVERT)(value1))._value)) : value1));
 		}
 		
 		/// <summary>
