@@ -168,6 +168,10 @@ namespace Dradario.BRIBERA.CashGuard
 		/// </summary>
 		int System.IComparable.CompareTo(object value1)
 		{
+			if (value1 is RPC_NOTIFICATIONS)
+			{
+				value1 = ((RPC_NOTIFICATIONS)(value1))._value;
+			}
 			return ((IComparable)(this._value)).CompareTo(value1);
 		}
 		
