@@ -168,7 +168,7 @@ namespace Dradario.BRIBERA.CashGuard
 		/// </summary>
 		int System.IComparable.CompareTo(object value1)
 		{
-			return ((IComparable)(this._value)).CompareTo(value1);
+			return ((IComparable)(this._value)).CompareTo(((value1 is RpcLocalAddressFormat) ? ((object)(((RpcLocalAddressFormat)(value1))._value)) : value1));
 		}
 		
 		/// <summary>
