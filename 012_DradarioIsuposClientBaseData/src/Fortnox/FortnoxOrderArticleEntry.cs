@@ -77,7 +77,7 @@ namespace Dradario.Isupos.Client.Base.Data.Fortnox
 
         /// <summary>
         /// A percent discount is taken from the ex-VAT total, while a value discount is taken as
-        /// given. VAT is added unless VatIncluded is set. Example: net 100, Vat 25, 10 percent
+        /// given. VAT is added, except to a value discount when VatIncluded is set. Example: net 100, Vat 25, 10 percent
         /// gives 10, then 12.5.
         /// </summary>
         public decimal TotalDiscountIncVat
@@ -106,7 +106,7 @@ namespace Dradario.Isupos.Client.Base.Data.Fortnox
 
                 // Returning early keeps zero from being multiplied by the VAT factor.
                 if (discount == decimal.Zero) { return decimal.Zero; }
-                if (VatIncluded) { return discount; }
+                if (VatIncluded && DiscountType == DiscountType.Value) { return discount; }
                 return discount * (decimal.One + (Vat / 100.0m));
             }
         }
