@@ -85,9 +85,9 @@ namespace Dradario.Isupos.Client.Base.Data.Order.v2
             {
                 // With no parent or a positive order cash total, any row with an article number is
                 // invoiced too, so a row can be both cash and invoice. Without an article number,
-                // the fallback reads Parent, which throws if Parent is null.
+                // the fallback reads Parent, and is false if Parent is null.
                 if (Parent == null || Parent.TotalCashAmountInclVat > 0)
-                    return !String.IsNullOrWhiteSpace(ArticleNumber) || (TotalCashAmountInclVatInclDiscount == 0 && TotalInvoicedAmountInclVatInclDiscount == 0 && Parent.TotalCashAmountInclVat == 0);
+                    return !String.IsNullOrWhiteSpace(ArticleNumber) || (TotalCashAmountInclVatInclDiscount == 0 && TotalInvoicedAmountInclVatInclDiscount == 0 && Parent?.TotalCashAmountInclVat == 0);
                 // Here the order has no positive cash total, so every row is invoiced unless both
                 // order totals are zero.
                 return !(Parent.TotalCashAmountInclVat == 0 && Parent.TotalInvoiceAmountInclVat == 0);
@@ -134,9 +134,9 @@ namespace Dradario.Isupos.Client.Base.Data.Order.v2
             set
             {
                 _data = value;
-                // Back-links every row to its order after deserialization or assignment. This
-                // throws if the order has a null Rows list.
-                _data?.Rows.ForEach(e => e.Parent = _data);
+                // Back-links every row to its order after deserialization or assignment. A null
+                // Rows list is skipped.
+                _data?.Rows?.ForEach(e => e.Parent = _data);
             }
         }
     }
