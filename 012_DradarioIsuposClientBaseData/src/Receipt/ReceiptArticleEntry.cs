@@ -818,6 +818,10 @@ namespace Dradario.Isupos.Client.Base.Data.Receipt
 				{
 					_discount = value;
 				}
+				if (_quantity != 0)
+				{
+					_discount = _discount / _quantity;
+				}
                 if (AmountChanged != null)
                 {
                     AmountChanged();
@@ -1351,7 +1355,7 @@ namespace Dradario.Isupos.Client.Base.Data.Receipt
 				DiscountSum = DiscountSum,
 				DiscountType = this.DiscountType,
 				ExternalOrderLineNumber = ExternalOrderLineNumber,
-				GrossPrice = GrossPrice,
+				GrossPrice = _grossPrice,
 				GroupName = GroupName,
 				InheritDiscount = InheritDiscount,
 				IsArticleSetArticle = IsArticleSetArticle,
@@ -1363,7 +1367,7 @@ namespace Dradario.Isupos.Client.Base.Data.Receipt
 				PrepayNumber = PrepayNumber,
 				MarginProfitTax = MarginProfitTax,
 				Name = Name,
-				NetPrice = NetPrice,
+				NetPrice = _netPrice,
 				OpType = OpType,
 				OrderRowInVisma = OrderRowInVisma,
 				Quantity = Quantity,
