@@ -412,6 +412,10 @@ namespace Dradario.Isupos.Client.EsentDatastore.Article
                     AddEntry(upgrArticle);
                 }
             }
+            if (upgrArticle == null)
+            {
+                return null;
+            }
             // update infor in ListCache
             var cArticle = upgrArticle.GetCacheEntry();
             // Copying the central timestamp is what marks this entry as up to date. Without it,
