@@ -892,8 +892,8 @@ ORDER BY SalesAccount
 
         /// <summary>
         /// Counts only active quick-button articles in the group, in both tables, split into
-        /// TicketType 2 and every other ticket type. It returns true only when both counts are
-        /// zero. Errors are not caught here.
+        /// TicketType 2 and every other ticket type. It returns true only when the TicketType 2
+        /// count is above zero and the other count is zero. Errors are not caught here.
         /// </summary>
         public bool HasReservationRequiredOnly(string groupGuid)
         {
@@ -936,7 +936,7 @@ ORDER BY SalesAccount
                 }
             }
 
-            return countOther == 0 && count == 0;
+            return countOther == 0 && count > 0;
         }
 
         #region productfiles
