@@ -610,7 +610,7 @@ VALUES
                     currentFiles = existing.ProductFiles.ToList();
             }
 
-            ae.ArticleType = (ArticleTypeEnum)my.ArticleType;
+            ae.ArticleType = (ArticleTypeEnum)(my.ArticleType == (int)ArticleTypeEnum.DeprecatedButSaved ? (int)ArticleTypeEnum.Disabled : my.ArticleType);
             ae.AccountNumber = my.SalesAccount;
             ae.Active = my.Active;
             ae.ArticleNumber = my.ArticleNumber;
