@@ -406,9 +406,9 @@ namespace Dradario.Isupos.Client.EsentDatastore.Receipt
         {
             List<ReceiptEntry> local = _GetPausedReceiptEntryList(FromDate, ToDate, Legal);
 
-            // For a null or empty Legal, the entries stored under a null Legal are added in front
+            // For an empty Legal, the entries stored under a null Legal are added in front
             // of the ones found for the given value.
-            if (string.IsNullOrEmpty(Legal))
+            if (Legal != null && Legal.Length == 0)
             {
                 List<ReceiptEntry> all = _GetPausedReceiptEntryList(FromDate, ToDate, null);
                 all.AddRange(local);
