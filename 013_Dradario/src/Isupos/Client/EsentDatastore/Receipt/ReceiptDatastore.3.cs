@@ -233,6 +233,8 @@ namespace Dradario.Isupos.Client.EsentDatastore.Receipt
                     }
                 }
             }
+            if (Result == null)
+                return null;
             Result.DatastoreId = PausedReceiptId;
             Result.Articles = GetPausedArticleEntryList(Result);
             Result.DatastoreId = 0;
