@@ -33,7 +33,7 @@ namespace Dradario.Isupos.Client.EsentDatastore.Receipt {
                 var legalColumnId = columnDictionary[tableDef.Columns["Legal"].Name];
 
                 Api.JetSetCurrentIndex(session, table, tableDef.Indexes["Legal"].Name);
-                Api.MakeKey(session, table, Legal, Encoding.Unicode, MakeKeyGrbit.NewKey);
+                Api.MakeKey(session, table, String.IsNullOrEmpty(Legal) ? null : Legal, Encoding.Unicode, MakeKeyGrbit.NewKey);
                 var success = Api.TrySeek(session, table, SeekGrbit.SeekEQ);
 
 
@@ -53,8 +53,8 @@ namespace Dradario.Isupos.Client.EsentDatastore.Receipt {
                     using (var update = new Update(session, table, JET_prep.Insert)) {
                         Api.SetColumn(session, table, nextIdColumnId, nextNumber +1 );
                         // A null or empty legal entity gets a counter row with the Legal column
-                        // left unset; such a row is keyed by the unset value when later calls seek
-                        // with a null or empty string.
+                        // left unset; the seek above uses the unset value for both, so later calls
+                        // with a null or empty string find this row.
                         if (!String.IsNullOrEmpty(Legal)) {
                             Api.SetColumn(session, table, legalColumnId, Legal, Encoding.Unicode);
                         }
