@@ -86,14 +86,14 @@ namespace Dradario.Isupos.Client.EsentDatastore.Receipt
         }
 
         /// <summary>
-        /// When Legal is null or empty, the rows stored under a null Legal key come first in the
-        /// result, followed by the rows from the first query. When Legal is set, only that entity's
-        /// invoices are returned.
+        /// When Legal is empty, the rows stored under a null Legal key come first in the result,
+        /// followed by the rows from the first query. Otherwise only the rows stored under Legal
+        /// itself are returned.
         /// </summary>
         public List<ReceiptEntry> GetInvoiceEntryList(DateTime FromDate, DateTime ToDate, string Legal = null)
         {
             var invoicedList = _GetInvoiceEntryList(FromDate, ToDate, Legal);
-            if (string.IsNullOrEmpty(Legal))
+            if (Legal == string.Empty)
             {
                 var nullInvList = _GetInvoiceEntryList(FromDate, ToDate, null);
                 nullInvList.AddRange(invoicedList);
@@ -237,13 +237,13 @@ namespace Dradario.Isupos.Client.EsentDatastore.Receipt
 
         
         /// <summary>
-        /// Merges rows the same way as GetInvoiceEntryList: when Legal is null or empty, the
-        /// null-key rows are placed first.
+        /// Merges rows the same way as GetInvoiceEntryList: when Legal is empty, the null-key rows
+        /// are placed first.
         /// </summary>
         public List<ReceiptArticleEntry> GetInvoiceArticleEntryList(DateTime FromDate, DateTime ToDate, string Legal = null)
         {
             var invoiceArticleList = _GetInvoiceArticleEntryList(FromDate, ToDate, Legal);
-            if (string.IsNullOrEmpty(Legal))
+            if (Legal == string.Empty)
             {
                 var nullInvList = _GetInvoiceArticleEntryList(FromDate, ToDate, null);
                 nullInvList.AddRange(invoiceArticleList);
