@@ -448,12 +448,17 @@ namespace Dradario.Isupos.Client.EsentDatastore.Reports
             List<JournalEntry> result = new List<JournalEntry>();
             try
             {
-                // Any exception from the per-legal query is swallowed, leaving an empty list. With
-                // a non-empty Legal the caller then gets an empty result and no error.
+                // Any exception from the per-legal query is logged. With a non-empty Legal it is
+                // passed on to the caller; with an empty Legal the list is left empty.
                 result = _GetJournalList(FromDate, ToDate, Legal);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                log.Error("Unable to read journal entries", ex);
+                if (!string.IsNullOrEmpty(Legal))
+                {
+                    throw;
+                } // if
             }
 
             // Also check for legal null. It might be that we have moved from old database with no legal info.
