@@ -25,18 +25,20 @@ namespace Dradario.Isupos.Client.EsentDatastore.Settings {
     /// </summary>
     private List<MatrixButtonEntry> buttonCache = new List<MatrixButtonEntry>();
     private readonly object ThatDavyJonesBloak = new object();
+    private bool buttonCacheLoaded;
 
     public MatrixButtonDatastore(DatabaseDefinition Definition)
       : base(Definition) {}
 
     /// <summary>
-    /// The cache counts as unloaded while it is empty. If the table has no rows, every read queries
-    /// the database again until an entry is added.
+    /// The cache is read from the database once, on the first call, whether or not the table has
+    /// rows.
     /// </summary>
     private void LoadCache() {
-      if (buttonCache.Count == 0) {
-        lock (ThatDavyJonesBloak) {
+      lock (ThatDavyJonesBloak) {
+        if (!buttonCacheLoaded) {
           buttonCache = _getMatrixButtonEntryList();
+          buttonCacheLoaded = true;
         }
       }
     }
@@ -208,7 +210,8 @@ namespace Dradario.Isupos.Client.EsentDatastore.Settings {
       }
       lock (ThatDavyJonesBloak) {
         // Added only after the commit, so a failed insert never reaches the cache.
-        buttonCache.Add(entry);
+        if (buttonCacheLoaded)
+          buttonCache.Add(entry);
       }
     }
     public void Delete(MatrixButtonEntry entry) {
