@@ -517,7 +517,7 @@ namespace Dradario.Isupos.Fortnox
 			if (projectResult != null)
 			{
 				DateTime startDate = DateTime.Parse(projectResult.StartDate);
-				DateTime endDate = DateTime.Parse(projectResult.EndDate);
+				DateTime endDate = string.IsNullOrEmpty(projectResult.EndDate) ? DateTime.MaxValue.Date : DateTime.Parse(projectResult.EndDate);
 
 				if (projectResult.Status == ProjectConnector.Status.ONGOING)
 				{
