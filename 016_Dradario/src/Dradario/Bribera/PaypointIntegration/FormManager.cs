@@ -180,6 +180,9 @@ namespace Dradario.Bribera.PaypointIntegration
             // when ShowDialog runs.
             _controlPanelViewModel.Show(this, integration, account);
 
+            // A panel still open keeps its dialog thread.
+            if (_controlPanelThread != null && _controlPanelThread.IsAlive) return;
+
             // ShowDialog blocks until the form closes, so it runs on its own thread and this
             // method returns at once. Errors are logged rather than rethrown, because an unhandled
             // exception on a worker thread ends the process.
@@ -206,6 +209,9 @@ namespace Dradario.Bribera.PaypointIntegration
             _showHideEvents = showHideEvents;
 
             _transactionViewModel.StartTransaction(transactionType, account, amount, cashbackAmount);
+
+            // A form still open shows the new transaction through its view model.
+            if (_transactionFormThread != null && _transactionFormThread.IsAlive) return;
 
             _transactionFormThread = new Thread(() =>
             {
