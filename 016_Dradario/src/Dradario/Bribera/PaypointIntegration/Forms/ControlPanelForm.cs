@@ -86,8 +86,8 @@ namespace Dradario.Bribera.PaypointIntegration.Forms
             try
             {
                 // Subscribing and binding come before _vm.Load so that events and the Title
-                // binding are live while it runs. A failure is only logged, and the form stays
-                // open.
+                // binding are live while it runs. A failure is logged, and the form is then
+                // closed.
                 _vm = container.Resolve<ControlPanelViewModel>();
                 SubscribeToEvents();
                 _vmBindingSource.Add(_vm);
@@ -96,6 +96,7 @@ namespace Dradario.Bribera.PaypointIntegration.Forms
             catch (Exception exc)
             {
                 log.Error("Load failed", exc);
+                BeginInvoke(new MethodInvoker(Close));
             }
         }
 
@@ -114,6 +115,10 @@ namespace Dradario.Bribera.PaypointIntegration.Forms
         {
             // This is the situation when the form is somehow "forced" to close. For example
             // when the application is closed in some other way than the Close-button.
+            if (_vm == null)
+            {
+                return;
+            }
             _vm.FormClosed();
             UnsubscribeFromEvents();
         }
