@@ -70,6 +70,7 @@ namespace Dradario.Bribera.PaypointIntegration.Forms
             catch (Exception exc)
             {
                 _log.Error("Exception in Load", exc);
+                Close();
             }
         }
 
@@ -81,6 +82,8 @@ namespace Dradario.Bribera.PaypointIntegration.Forms
 
         private void TransactionFormFormClosed(object sender, FormClosedEventArgs e)
         {
+            if (_vm == null)
+                return;
             _vm.FormClosed();
             // Runs on every close, including closes the view model did not start.
             UnsubscribeFromEvents();
