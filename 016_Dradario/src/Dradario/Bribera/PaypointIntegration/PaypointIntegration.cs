@@ -485,11 +485,10 @@ namespace Dradario.Bribera.PaypointIntegration
         
         private void Open(string hostOrPort, PimBaudrates baudrate, PimProtocols protocol, string logPath)
         {
+            if (_state != States.Default)
+                throw new InvalidOperationException("Cannot connect when in state " + _state);
             try
             {
-                if (_state != States.Default)
-                    throw new InvalidOperationException("Cannot connect when in state " + _state);
-                
                 _log.Debug("Configuring pim");
                 CreatePim();
 
@@ -827,6 +826,10 @@ namespace Dradario.Bribera.PaypointIntegration
                         }, this));
                 Disconnect((int) e.ErrorCode);
                 throw new PaypointIntegrationException(e.Message, (int) e.ErrorCode, e.ErrorCode.ToString());
+            }
+            catch (PaypointIntegrationException)
+            {
+                throw;
             }
             catch (Exception e)
             {
