@@ -74,7 +74,7 @@ namespace Dradario.Bribera.PaypointIntegration.ViewModels
                     return;
                 _account = value;
                 OnPropertyChanged(AccountPropName);
-                AccountString = _account.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                AccountString = _account == null ? null : _account.ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 
