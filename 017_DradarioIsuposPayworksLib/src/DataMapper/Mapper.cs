@@ -111,7 +111,7 @@ namespace Dradario.Isupos.PayworksLib.DataMapper
             newEventArg.TransactionType = GetLineValue(customerLines, PWReceipts.ReceiptLineItemKey.TransactionType);
             newEventArg.TransactionId = transaction.Identifier;
             // The receipt identifier is cut into 16-character pieces; a trailing part shorter than
-            // 16 characters is dropped, so a 40-character id gives two pieces.
+            // 16 characters is kept, so a 40-character id gives three pieces.
             newEventArg.PWID = Split(transaction.CustomerReceipt.Identifier.Value, 16).ToArray();
             // Source joins the entry-mode label and value with a space, so it is a single space
             // when neither is present.
@@ -336,13 +336,13 @@ namespace Dradario.Isupos.PayworksLib.DataMapper
         }
 
         /// <summary>
-        /// Yields only whole chunks; a string shorter than chunkSize yields nothing and a null
+        /// Yields chunks of chunkSize; the last chunk may be shorter, and a null
         /// string throws.
         /// </summary>
         private static IEnumerable<string> Split(string str, int chunkSize)
         {
-            return Enumerable.Range(0, str.Length / chunkSize)
-                .Select(i => str.Substring(i * chunkSize, chunkSize));
+            return Enumerable.Range(0, (str.Length + chunkSize - 1) / chunkSize)
+                .Select(i => str.Substring(i * chunkSize, Math.Min(chunkSize, str.Length - i * chunkSize)));
         }
     }
 }
