@@ -173,7 +173,7 @@ namespace Dradario.Isupos.Client.ReceiptPrinting.v2.Model
             area = new RectangleF(InnerX + printSectionX, InnerY, imgMaxWidth, InnerHeight);
 
             //Part of image height in pixels that is printed
-            printableHeightPixels = (int)((area.Height / 100) * scaledImage.VerticalResolution);
+            printableHeightPixels = (int)((area.Height / 100) * Image.VerticalResolution);
 
             //Set section height
             if (NeedReprint && PrintCount == 0)
