@@ -78,12 +78,12 @@ namespace Dradario.Bribera.Scale.Itab
 
             try
             {
-                // Write or wait failures return early and leave the port open with the handler
-                // still attached.
+                // Write or wait failures are reported as an error once the port has been closed
+                // and the handler detached.
                 port.Write(new byte[] { (byte)'W', 13 }, 0, 2);
                 this.WaitForResult(0);
             }
-            catch { return WeightStatusEnum.UndefinedError; }
+            catch { weightQueryStatus = WeightStatusEnum.UndefinedError; }
 
             if (!this.hasResult)
                 weightQueryStatus = WeightStatusEnum.UndefinedError;
