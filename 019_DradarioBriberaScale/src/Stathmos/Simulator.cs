@@ -46,39 +46,57 @@ namespace Dradario.Bribera.Scale.Stathmos
 
             // ReadChar blocks, so after Stop the loop only exits once another character arrives or
             // the port read timeout throws.
-            while (this.SimulatorRunning)
+            try
             {
-                int readValue = port.ReadChar();
-
-                if (readValue != 13)
+                while (this.SimulatorRunning)
                 {
-                    buffer += ((char)readValue).ToString();
-                }
-                else
-                {
-                    if (buffer.StartsWith("WS"))
+                    int readValue;
+                    try
                     {
-                        port.Write(new byte[] { (byte)'w', (byte)'s', (byte)'0', (byte)'0', (byte)'0', (byte)'0', 13 }, 0, 7);
+                        readValue = port.ReadChar();
                     }
-                    else if (buffer.StartsWith("WE"))
+                    catch (TimeoutException)
                     {
-                        // Format 000.000 gives 7 characters for weights under 1000, for example
-                        // 12.5 becomes "012.500". Comma decimal separators are replaced so the
-                        // scale side can parse the value. Weights of 1000 or more give 8
-                        // characters and overwrite the space before "kg".
-                        byte[] simulatedWeightBytes = Encoding.ASCII.GetBytes(string.Format("{0:000.000}", this.SimulatedWeight).Replace(',', '.'));
-                        // A template of 16 bytes: 15 characters plus CR, matching the length
-                        // Stathmos ParseResult expects. Bytes 3 to 9 are overwritten with the
-                        // weight.
-                        byte[] resultBytes = new byte[] { (byte)'w', (byte)'e', (byte)' ', (byte)'1', (byte)'3', (byte)'2', (byte)'4', (byte)'.', (byte)'5', (byte)'7', (byte)' ', (byte)'k', (byte)'g', (byte)' ', (byte)' ', 13 };
-                        simulatedWeightBytes.CopyTo(resultBytes, 3);
-
-                        port.Write(resultBytes, 0, 16);
+                        continue;
                     }
-                    buffer = "";
 
-                }
-            } // while (SimulatorRunning)
+                    if (readValue != 13)
+                    {
+                        buffer += ((char)readValue).ToString();
+                    }
+                    else
+                    {
+                        if (buffer.StartsWith("WS"))
+                        {
+                            port.Write(new byte[] { (byte)'w', (byte)'s', (byte)'0', (byte)'0', (byte)'0', (byte)'0', 13 }, 0, 7);
+                        }
+                        else if (buffer.StartsWith("WE"))
+                        {
+                            // Format 000.000 gives 7 characters for weights under 1000, for example
+                            // 12.5 becomes "012.500". Comma decimal separators are replaced so the
+                            // scale side can parse the value. Weights of 1000 or more give 8
+                            // characters and overwrite the space before "kg".
+                            byte[] simulatedWeightBytes = Encoding.ASCII.GetBytes(string.Format("{0:000.000}", this.SimulatedWeight).Replace(',', '.'));
+                            // A template of 16 bytes: 15 characters plus CR, matching the length
+                            // Stathmos ParseResult expects. Bytes 3 to 9 are overwritten with the
+                            // weight.
+                            byte[] resultBytes = new byte[] { (byte)'w', (byte)'e', (byte)' ', (byte)'1', (byte)'3', (byte)'2', (byte)'4', (byte)'.', (byte)'5', (byte)'7', (byte)' ', (byte)'k', (byte)'g', (byte)' ', (byte)' ', 13 };
+                            simulatedWeightBytes.CopyTo(resultBytes, 3);
+
+                            port.Write(resultBytes, 0, 16);
+                        }
+                        buffer = "";
+
+                    }
+                } // while (SimulatorRunning)
+            }
+            catch
+            {
+            }
+            finally
+            {
+                port.Close();
+            }
         }
 
         public void Stop()
