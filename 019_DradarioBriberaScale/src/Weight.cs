@@ -49,7 +49,7 @@ namespace Dradario.Bribera.Scale
         }
 
         /// <summary>
-        /// Example: 1.325 kg becomes 1325 g. Grams (and Hectograms) pass through with only the unit
+        /// Example: 1.325 kg becomes 1325 g. Grams pass through with only the unit
         /// relabelled.
         /// </summary>
         protected void ConvertToGrams()
@@ -62,6 +62,10 @@ namespace Dradario.Bribera.Scale
 
                 case WeightUnitEnum.Tons:
                     this.Amount *= 1000000;
+                    break;
+
+                case WeightUnitEnum.Hectograms:
+                    this.Amount *= 100;
                     break;
             }
 
@@ -82,6 +86,10 @@ namespace Dradario.Bribera.Scale
                 case WeightUnitEnum.Tons:
                     this.Amount = this.Amount * 1000;
                     break;
+
+                case WeightUnitEnum.Hectograms:
+                    this.Amount = this.Amount / 10;
+                    break;
             }
 
             this.Unit = WeightUnitEnum.Kilograms;
@@ -100,6 +108,10 @@ namespace Dradario.Bribera.Scale
 
                 case WeightUnitEnum.Kilograms:
                     this.Amount = this.Amount / 1000;
+                    break;
+
+                case WeightUnitEnum.Hectograms:
+                    this.Amount = this.Amount / 10000;
                     break;
             }
 
