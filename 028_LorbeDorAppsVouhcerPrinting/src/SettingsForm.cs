@@ -42,6 +42,10 @@ namespace LorbeDor.Apps.Vouhcer.Printing
             // Only the first printer list is limited to its entries; the other four also accept
             // typed names.
             this.comboPrinter1.DropDownStyle = ComboBoxStyle.DropDownList;
+            this.comboPrinter2.TextChanged += new System.EventHandler(this.comboPrinter2_SelectedIndexChanged);
+            this.comboPrinter3.TextChanged += new System.EventHandler(this.comboPrinter3_SelectedIndexChanged);
+            this.comboPrinter4.TextChanged += new System.EventHandler(this.comboPrinter4_SelectedIndexChanged);
+            this.comboPrinter5.TextChanged += new System.EventHandler(this.comboPrinter5_SelectedIndexChanged);
         }
 
         private void SettingsForm_Shown(object sender, EventArgs e)
