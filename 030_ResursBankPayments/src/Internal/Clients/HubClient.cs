@@ -11,12 +11,13 @@ using ResursBankPayments.Models;
 namespace ResursBankPayments.Internal.Clients
 {
     /// <summary>
-    /// Each call builds its own HttpClient from the stored credentials; any non-OK status gives an
+    /// Calls share one HttpClient built from the stored credentials; any non-OK status gives an
     /// empty or unsuccessful response instead of an exception.
     /// </summary>
     class HubClient : IHubClient
     {
         private readonly HubCredentials _credentials;
+        private HttpClient _sharedClient;
 
         internal HubClient(HubCredentials credentials)
         {
@@ -29,8 +30,10 @@ namespace ResursBankPayments.Internal.Clients
         /// </summary>
         protected HttpClient GetClient(HubCredentials credentials)
         {
+            if (_sharedClient != null && ReferenceEquals(credentials, _credentials))
+                return _sharedClient;
             // This client is used to communicate with A port service.
-            return new HttpClient
+            var client = new HttpClient
             {
                 BaseAddress = new Uri(credentials.BaseUrl),
                 DefaultRequestHeaders =
@@ -40,6 +43,9 @@ namespace ResursBankPayments.Internal.Clients
                         Convert.ToBase64String(Encoding.UTF8.GetBytes($"{_credentials.Username}:{credentials.Password}")))
                 }
             };
+            if (ReferenceEquals(credentials, _credentials))
+                _sharedClient = client;
+            return client;
         }
         public async Task<GetPaymentMethodsResponse> GetPaymentMethods()
         {

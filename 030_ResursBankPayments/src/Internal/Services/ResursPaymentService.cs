@@ -153,9 +153,8 @@ namespace ResursBankPayments.Internal.Services
                         (PaymentProcessingState.NotSupportedState, null, null));
                 }
 
-                // Polls about five times a second with a fresh HTTP client each time; there is no
-                // local timeout, so the loop ends only on an accepted, rejected or cancelled
-                // payment.
+                // Polls about five times a second; there is no local timeout, so the loop ends
+                // only on an accepted, rejected or cancelled payment.
                 await Task.Delay(200);
             }
         }
