@@ -116,15 +116,15 @@ namespace ResursBankPayments.Internal.Services
             while (true)
             {
                 var getPayment = new GetPaymentRequest(paymentId);
-                // A non-OK reply yields an empty response, and reading Payment on it may fail
-                // here.
+                // A non-OK reply yields an empty response; it reports no status, but a cancel
+                // request is still acted on and the payment is polled again.
                 var response = await _hubClient.GetPayment(getPayment);
-                if (response.Payment.Status == GetPaymentResponseStatus.ACCEPTED)
+                if (response?.Payment?.Status == GetPaymentResponseStatus.ACCEPTED)
                 {
                     return (PaymentState.Success, paymentId);
                 }
 
-                if (response.Payment.Status == GetPaymentResponseStatus.REJECTED)
+                if (response?.Payment?.Status == GetPaymentResponseStatus.REJECTED)
                 {
                     return (PaymentState.Rejected, null);
                 }
@@ -142,12 +142,12 @@ namespace ResursBankPayments.Internal.Services
                         cancellationFailed?.Invoke();
                     }
                 }
-                else if (response.Payment.Status == GetPaymentResponseStatus.IN_PROGRESS)
+                else if (response?.Payment?.Status == GetPaymentResponseStatus.IN_PROGRESS)
                 {
                     ProcessingStatus?.Invoke(this,
                         (PaymentProcessingState.WaitingOnCustomer, response.Payment.TaskStatus?.Merchant?.MerchantUrl, endTime));
                 }
-                else
+                else if (response?.Payment != null)
                 {
                     ProcessingStatus?.Invoke(this,
                         (PaymentProcessingState.NotSupportedState, null, null));
