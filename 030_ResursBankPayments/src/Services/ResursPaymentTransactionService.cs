@@ -137,6 +137,16 @@ namespace ResursBankPayments.Services
         {
             service.ProcessingStatus += (o, status) =>
             {
+                // Handlers from earlier payments stay attached to the service; they ignore events
+                // once their own source has been disposed.
+                try
+                {
+                    _ = cts.Token;
+                }
+                catch (ObjectDisposedException)
+                {
+                    return;
+                }
                 switch (status.Item1)
                 {
                     case PaymentProcessingState.NotSupportedState:
