@@ -113,6 +113,8 @@ namespace ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.MonetPlus
                         if (!isFinished)
                             Thread.Sleep(STATUS_RETRY_SLEEPTIME);
                     }
+                    if (!withoutErrors)
+                        TransactionEnded?.Invoke(withoutErrors, response);
                     return withoutErrors;
                 })
 
@@ -121,6 +123,11 @@ namespace ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.MonetPlus
                     // TransactionResult always returns true, so status here is true even when
                     // fetching the result failed.
                     bool status = TransactionResult(ref response);
+                    if (response == null)
+                    {
+                        TransactionEnded?.Invoke(false, response);
+                        return false;
+                    }
                     response.ResponseMessage = "TRANSAKTION MAKULERAD";
                     response.ResponseCode = "malfunction_reversal";
                     PrintCanceledReceipt?.Invoke(response);
@@ -163,6 +170,8 @@ namespace ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.MonetPlus
                         if (!isFinished)
                             Thread.Sleep(STATUS_RETRY_SLEEPTIME);
                     }
+                    if (!withoutErrors)
+                        TransactionEnded?.Invoke(withoutErrors, response);
                     return withoutErrors;
                 })
 
@@ -171,8 +180,8 @@ namespace ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.MonetPlus
                     bool status = TransactionResult(ref response);
 
                     // TransactionResult does not report the terminal's verdict, so success is
-                    // judged from the response code alone.
-                    if (!ResultCodeParser.IsSuccess(response.ResponseCode))
+                    // judged from the response and its code alone.
+                    if (response == null || !ResultCodeParser.IsSuccess(response.ResponseCode))
                     {
                         status = false;
                         TransactionEnded?.Invoke(status, response);
@@ -254,6 +263,8 @@ namespace ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.MonetPlus
                         if (!isFinished)
                             Thread.Sleep(STATUS_RETRY_SLEEPTIME);
                     }
+                    if (!withoutErrors)
+                        TransactionEnded?.Invoke(withoutErrors, response);
                     return withoutErrors;
                 })
 
@@ -282,10 +293,12 @@ namespace ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.MonetPlus
                             response.AppLabel = refundCardProduct;
                     }
 
-                    if (!ResultCodeParser.IsSuccess(response.ResponseCode))
+                    if (response == null || !ResultCodeParser.IsSuccess(response.ResponseCode))
                     {
                         status = false;
                         TransactionEnded?.Invoke(status, response);
+                        if (response == null)
+                            return status;
                     }
                     // The terminal may leave the time out for referral refunds. The local time is
                     // used then, so receipts never show DateTime.MinValue.
@@ -365,12 +378,14 @@ namespace ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.MonetPlus
                         if (!isFinished)
                             Thread.Sleep(STATUS_RETRY_SLEEPTIME);
                     }
+                    if (!withoutErrors)
+                        TransactionEnded?.Invoke(withoutErrors, response);
                     return withoutErrors;
                 })
                 .Do((ref ResultResponse response) =>
                 {
                     bool status = TransactionResult(ref response);
-                    if (!ResultCodeParser.IsSuccess(response.ResponseCode))
+                    if (response == null || !ResultCodeParser.IsSuccess(response.ResponseCode))
                     {
                         status = false;
                         TransactionEnded?.Invoke(status, response);
@@ -602,12 +617,14 @@ namespace ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.MonetPlus
                         if (!isFinished)
                             Thread.Sleep(STATUS_RETRY_SLEEPTIME);
                     }
+                    if (!withoutErrors)
+                        TransactionEnded?.Invoke(withoutErrors, response);
                     return withoutErrors;
                 })
                 .Do((ref ResultResponse response) =>
                 {
                     bool status = TransactionResult(ref response);
-                    if (response.ResponseCode != "OK")
+                    if (response == null || response.ResponseCode != "OK")
                     {
                         status = false;
                         TransactionEnded?.Invoke(status, response);
