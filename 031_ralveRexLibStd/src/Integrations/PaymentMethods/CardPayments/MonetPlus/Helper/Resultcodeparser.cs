@@ -14,7 +14,7 @@ namespace ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.MonetPlus.He
         {
             // Each label is already lowercase, so a new label must also be written in lowercase or
             // it can never match.
-            switch (responseCode.ToLower())
+            switch (responseCode.ToLowerInvariant())
             {
                 // To make a code count as approved, add it to this group. The order of labels
                 // within a group does not matter.
