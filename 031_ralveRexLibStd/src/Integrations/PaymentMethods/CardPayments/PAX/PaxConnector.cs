@@ -117,7 +117,7 @@ namespace ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.PAX
                        UpdateDisplayStatus?.Invoke(99, "Unable to verify transaction and will therefor cancel any ongoing transactions.");
                        RepeatedCancel();
                        TransactionEnded?.Invoke(false, null);
-                       return true;
+                       return false;
                    })
                 .Do((ref TransactionResponse response) => WaitForTransaction(ref response));
             })
