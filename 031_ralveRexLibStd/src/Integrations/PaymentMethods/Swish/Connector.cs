@@ -183,8 +183,8 @@ namespace ralveRex.Lib.Std.Integrations.PaymentMethods.Swish
         {
             var result = ResultStatus.Created;
             // Static, so the most recent WaitForTransactionAsync on any Connector replaces this
-            // action. The cancelRetry flag it sets is never reset to false, so after one cancel
-            // every later communication error on this instance ends that transaction at once.
+            // action. The cancelRetry flag it sets is cleared when each wait starts.
+            cancelRetry = false;
             RequestCancelRetry = () =>
             {
                 cancelRetry = true;
