@@ -695,7 +695,7 @@ VALUES
             ae.AgeLimit = my.AgeLimit;
             // Yields a fresh list of barcode strings taken from the server record's alternatives,
             // replacing whatever alternatives the entry held before.
-            ae.BarcodeAlternatives = my.BarcodeAlternatives.Select(e => e.Barcode).ToList();
+            ae.BarcodeAlternatives = my.BarcodeAlternatives?.Select(e => e.Barcode).ToList() ?? new List<string>();
             return ae;
         }
 
@@ -730,7 +730,7 @@ VALUES
             ale.ConnectedCompany = my.ConnectedCompany;
             ale.IsOpenArticle = my.IsOpenArticle;
             ale.GroupName = my.GroupName;
-            ale.BarcodeAlternatives = my.BarcodeAlternatives.Select(e => e.Barcode).ToList();
+            ale.BarcodeAlternatives = my.BarcodeAlternatives?.Select(e => e.Barcode).ToList() ?? new List<string>();
             ale.GoodsType = my.ArticleGoodsType;
             return ale;
         }
