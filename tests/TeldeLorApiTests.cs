@@ -75,5 +75,18 @@ namespace Tests
                 wrongPassword.Dispose();
             }
         }
+
+        [Fact]
+        public void AConnectionStringWithTheValidateCertOptionReachesTheUnit()
+        {
+            var com = new Communication();
+            using (var unit = new ControlUnitStandIn("pos", "secret"))
+            {
+                unit.Start();
+                Assert.Equal(CommunicationResult.RC_SUCCESS, com.Open(unit.ConnectionString + ";validate_cert"));
+                Assert.Equal(CommunicationResult.RC_SUCCESS, com.CheckStatusEx(OrgNo, "POS1"));
+                com.Dispose();
+            }
+        }
     }
 }
