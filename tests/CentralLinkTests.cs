@@ -423,5 +423,29 @@ namespace Tests
                 return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
             }
         }
+
+        [Fact]
+        public void AnArticleFromTheServerWithoutAlternativeBarcodesIsStored()
+        {
+            var article = CentralArticle("3004", "Saft", 15M);
+            article.Remove("BarcodeAlternatives");
+            central.Articles["3004"] = article;
+            string dir = Till.Open("central-nobarcodes");
+            try
+            {
+                Cashier.SetSetting("CentralServiceActive", true);
+                Cashier.SetSetting("CentralServiceUrl", central.Url);
+                Cashier.SetSetting("CentralServiceUsername", "till");
+                Cashier.SetSetting("CentralServicePassword", "secret");
+
+                Cashier.UpdateOneArticleFromCentral("3004");
+
+                Assert.Equal("Saft", Cashier.DS.ArticleDatastore.GetArticleEntry("3004")?.Name);
+            }
+            finally
+            {
+                Till.Close(dir);
+            }
+        }
     }
 }
