@@ -333,8 +333,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ArticleSet
 			};
 
 			// Waits once for the Central connection; if it is still null, AddTask throws and the
-			// updater stays unstarted, though the task field is already set so a later Enable will
-			// not retry.
+			// task is dropped so a later Enable can retry.
 			if (Cashier.Central == null)
 			{
 				Thread.Sleep(1000);
@@ -346,6 +345,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ArticleSet
 			}
 			catch (Exception exc)
 			{
+				checkForUpdateTask = null;
 				log.Fatal("Unable to start ArticleSet updater. Central connection has not been initialized.", exc);
 			}
 		}
