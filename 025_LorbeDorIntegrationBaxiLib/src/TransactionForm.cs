@@ -10,7 +10,8 @@ namespace LorbeDor.Integration.Baxi.Lib
 {
     /// <summary>
     /// One modal waiting window, shown again and again on new threads, showing terminal display
-    /// text with a cancel button. Closing is always cancelled, so it only ever hides.
+    /// text with a cancel button. Closing is cancelled unless UnbindEventsAndTerminate asks for
+    /// it, so otherwise it only ever hides.
     /// </summary>
     public class TransactionForm : Form
     {
@@ -29,6 +30,7 @@ namespace LorbeDor.Integration.Baxi.Lib
         public event EventHandler<EventArgs> Hidden;
 
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        private volatile bool isTerminating = false;
 
         public TransactionForm()
         {
@@ -82,6 +84,7 @@ namespace LorbeDor.Integration.Baxi.Lib
         public void UnbindEventsAndTerminate(Terminal baxi)
         {
             baxi.DisplayUpdated -= new System.EventHandler<DisplayEventArgs>(this.OnDisplayUpdated);
+            isTerminating = true;
 
             if (this.InvokeRequired)
             {
@@ -154,12 +157,13 @@ namespace LorbeDor.Integration.Baxi.Lib
         }
 
         /// <summary>
-        /// Cancelling every close keeps the single instance alive for reuse. The title bar close
-        /// does nothing, and the window leaves the screen only through Hide.
+        /// Cancelling every close other than the one from UnbindEventsAndTerminate keeps the single
+        /// instance alive for reuse. The title bar close does nothing, and the window otherwise
+        /// leaves the screen only through Hide.
         /// </summary>
         void TransactionForm_FormClosing(object sender, FormClosingEventArgs e)
         {
-            e.Cancel = true;
+            e.Cancel = !isTerminating;
         }
 
         void _cancelButton_Click(object sender, EventArgs e)
