@@ -447,5 +447,24 @@ namespace Tests
                 Till.Close(dir);
             }
         }
+
+        [Fact]
+        public void BookingOrderTheServerDoesNotKnowIsRefusedAndTheReceiptStaysEmpty()
+        {
+            Cashier.UI = new CashUI();
+            Cashier.NewReceipt();
+            try
+            {
+                var closing = BookingOrderManager.CloseOrder(Guid.NewGuid().ToString());
+                Assert.True(WaitFor(() => closing.IsCompleted, 30));
+                Assert.False(closing.Result);
+                Assert.Empty(Cashier.GetCurrentReceipt().Articles);
+            }
+            finally
+            {
+                Cashier.UI.Dispose();
+                Cashier.UI = null;
+            }
+        }
     }
 }
