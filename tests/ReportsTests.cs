@@ -341,5 +341,33 @@ namespace Tests
                 Cashier.DS = original;
             }
         }
+
+        [Fact]
+        public void SieVoucherStaysBalancedForACardTipOnAReceiptPaidPartlyInCash()
+        {
+            // The tip the card terminal reports (Gratuity) on a receipt paid in cash and by card.
+            Cashier.DS.NewReceipt("", "5566778899");
+            ReceiptEntry receipt = Cashier.DS.CurrentReceipt;
+            receipt.AddArticle(Article("1001", 100.00M, 25M), 1, false);
+            receipt.Refresh();
+            receipt.PaymentCashAmount = 40.00M;
+            receipt.PaymentCreditCardAmount = 60.00M;
+            receipt.Payments.Single(p => p.PaymentType == ReceiptPaymentEnum.CreditCard).BookkeepingAccount = 1920;
+            receipt.Gratuity = 10.00M;
+            receipt.Refresh();
+            Cashier.DS.ReceiptDatastore.Store(receipt);
+            ReportEntry z = Cashier.GenerateNewZReport(false, true);
+            string file = Path.Combine(dir, "tip.se");
+
+            Cashier.ExportSIE(z, file);
+
+            var trans = File.ReadAllLines(file, System.Text.Encoding.GetEncoding("iso-8859-15"))
+                .Where(l => l.TrimStart().StartsWith("#TRANS")).ToList();
+            Func<string, decimal> amount = l => decimal.Parse(l.Substring(l.IndexOf('}') + 1).Trim().Split(' ')[0], System.Globalization.CultureInfo.InvariantCulture);
+            Assert.Equal(0M, trans.Sum(amount));
+            // The card account takes the card payment with its tip (60.00 + 10.00) besides the
+            // 56.00 card receipt; the tip is paid out of the cash.
+            Assert.Equal(126.00M, trans.Where(l => l.TrimStart().StartsWith("#TRANS 1920 ")).Sum(amount));
+        }
     }
 }
