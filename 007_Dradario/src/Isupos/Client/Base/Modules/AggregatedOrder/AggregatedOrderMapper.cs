@@ -124,7 +124,7 @@ namespace Dradario.Isupos.Client.Base.Modules.AggregatedOrder
             List<WebAPI.AggregatedOrders.AggregatedOrderArticleTextRow> textRows = new List<WebAPI.AggregatedOrders.AggregatedOrderArticleTextRow>();
 
             int rowNum = 0;
-            string[] rows = Regex.Split( VoucherNote, "\r\n" );
+            string[] rows = Regex.Split( VoucherNote ?? "", "\r\n" );
             foreach( string row in rows )
             {
                 if( !String.IsNullOrWhiteSpace( row ) )
