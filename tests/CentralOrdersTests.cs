@@ -210,5 +210,19 @@ namespace Tests
                 Cashier.ArticleSetManager.Disable();
             }
         }
+
+        [Fact]
+        public void ReceiptLineWithoutTextIsParkedAsAnOrderLine()
+        {
+            Cashier.NewReceipt();
+            Cashier.AddArticleToCurrentReceipt("1001", 2M, false);
+
+            // The order the till parks on the server for the receipt (CheckInNewOrderFromReceipt).
+            // It is built here without the parked-order manager, whose lock store stays in the
+            // data folder of the first test that uses it.
+            var line = AggregatedOrderMapper.ToAggregatedOrder(Cashier.GetCurrentReceipt()).AggregatedOrderArticles.Single();
+            Assert.Equal(("1001", 2M), (line.ArticleNumber, line.Quantity));
+            Assert.Empty(line.TextRows);
+        }
     }
 }
