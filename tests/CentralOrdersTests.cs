@@ -224,5 +224,18 @@ namespace Tests
             Assert.Equal(("1001", 2M), (line.ArticleNumber, line.Quantity));
             Assert.Empty(line.TextRows);
         }
+
+        [Fact]
+        public void CashCardLookUpWithTheServerDownSaysSoRatherThanThatTheCardIsMissing()
+        {
+            // The central address points at a port nothing listens on.
+            var free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            Cashier.SetSetting("CentralServiceUrl", "http://127.0.0.1:" + port);
+
+            Assert.StartsWith(Dradario.Bribera.Translation.Manager.Tr("Kan inte ansluta till Apps"), Shown("9001"));
+        }
     }
 }
