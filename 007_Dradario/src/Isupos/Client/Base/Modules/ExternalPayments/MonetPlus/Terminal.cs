@@ -158,6 +158,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.MonetPlus
 
             var settings = Settings.GetMonetPlusSettings();
             var saleCompleted = false;
+            TransResponse = null;
             using (var dlg = new TransactionDialog())
             {
                 var monetplus = new Connector(settings)
