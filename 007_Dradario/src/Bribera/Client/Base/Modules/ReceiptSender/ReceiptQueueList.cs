@@ -66,7 +66,9 @@ namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
             var fileList = ReceiptSyncInfo.FileList;
 
             // Check for any missing files in the queue (i.e. from previous corruption)
-            foreach (string file in fileList.Except(Queue.Select(e => e.Filename)))
+            List<string> newFiles;
+            lock (Kraken) newFiles = fileList.Except(Queue.Select(e => e.Filename)).ToList();
+            foreach (string file in newFiles)
             {
                 // The index file sits in the same directory, so it must not be read as a receipt.
                 if (file != FILE_NAME)
@@ -84,7 +86,9 @@ namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
             }
 
             // Remove queue entries for any missing files
-            foreach (string file in Queue.Select(e => e.Filename).Except(fileList).ToList())
+            List<string> removedFiles;
+            lock (Kraken) removedFiles = Queue.Select(e => e.Filename).Except(fileList).ToList();
+            foreach (string file in removedFiles)
             {
                 lock (Kraken) Queue.RemoveAll(e => e.Filename == file);
             }
