@@ -608,5 +608,29 @@ namespace Tests
 
         private static IEnumerable<Control> All(Control c) =>
             new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(All));
+
+        [Fact]
+        public void ResursCreditIsTakenWithThePreselectedMethodWhenTheCashierPicksNone()
+        {
+            using (var hub = new ResursHub())
+            {
+                var service = new ResursPaymentTransactionService(new HubCredentials(hub.Url, "pos", "secret"));
+                var customer = new PaymentCustomer(false, "19800101-0000", "NATURAL", "0701234567", "a@b.se", "Kund");
+                var order = new PaymentOrder(new[] { new PaymentOrderLine(25m, "st", 1, 12, "NORMAL", "1001", "Kaffe") }, customer);
+                var progress = new ResursProgress();
+                using (var dialog = new ResursPaymentTransactionMethodDialog(25m))
+                {
+                    // The first method with a credit limit starts checked; the cashier only ticks the consent.
+                    WhenShown(f => f == dialog, f =>
+                    {
+                        ((CheckBox)Find(f, "approvedCreditChk")).Checked = true;
+                        ((Button)Find(f, "okBtn")).PerformClick();
+                    });
+                    var (action, id) = Pump(service.StartPayment(order, true, "kassa1", progress, dialog));
+                    Assert.Equal(PaymentFormAction.ContinueWithPayment, action);
+                    Assert.Contains(TransactionStatus.PaymentDone, progress.Statuses);
+                }
+            }
+        }
     }
 }
