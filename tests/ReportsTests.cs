@@ -369,5 +369,19 @@ namespace Tests
             // 56.00 card receipt; the tip is paid out of the cash.
             Assert.Equal(126.00M, trans.Where(l => l.TrimStart().StartsWith("#TRANS 1920 ")).Sum(amount));
         }
+
+        [Fact]
+        public void SieFileIsWrittenInThePc8CodePageItDeclares()
+        {
+            Cashier.SetSetting("CompanyName", "Kaffebaren Åre AB");
+            ReportEntry z = Cashier.GenerateNewZReport(false, true);
+            string file = Path.Combine(dir, "z.se");
+
+            Cashier.ExportSIE(z, file);
+
+            string[] lines = File.ReadAllLines(file, System.Text.Encoding.GetEncoding(437));
+            Assert.Contains("#FORMAT PC8", lines);
+            Assert.Contains("#FNAMN \"Kaffebaren Åre AB\"", lines);
+        }
     }
 }
