@@ -160,10 +160,9 @@ namespace Dradario.BRIBERA.CashGuard
 
 		int IComparable.CompareTo(object value1)
 		{
-			// Delegates to the enumeration, which throws ArgumentException when given a wrapper
-			// rather than an _APTTYPEQUALIFIER, so sorting a collection of wrappers through this
-			// interface fails.
-			return ((IComparable)_value).CompareTo(value1);
+			// Delegates to the enumeration, which accepts only an _APTTYPEQUALIFIER, so a wrapper argument
+			// is unwrapped first.
+			return ((IComparable)_value).CompareTo(value1 is APTTYPEQUALIFIER ? (object)((APTTYPEQUALIFIER)value1)._value : value1);
 		}
 
 		#endregion

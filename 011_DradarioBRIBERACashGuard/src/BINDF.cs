@@ -68,7 +68,7 @@ namespace Dradario.BRIBERA.CashGuard {
 		/// <summary>
 		/// Comparison is delegated to the underlying value's own IComparable.
 		/// </summary>
-		int IComparable.CompareTo (object value1) { return ((IComparable) this._value).CompareTo (value1); }
+		int IComparable.CompareTo (object value1) { return ((IComparable) this._value).CompareTo (value1 is BINDF ? (object)((BINDF)value1)._value : value1); }
 		/// <summary>
 		/// These are static readonly aliases rather than const. They cannot appear in switch case
 		/// labels or attribute arguments, and combined flags need a bitwise OR on the underlying

@@ -170,12 +170,12 @@ namespace Dradario.BRIBERA.CashGuard
         }
         
         /// <summary>
-        /// Only a boxed raw code or null is a valid argument. A wrapper is rejected by the enum's
-        /// CompareTo with an ArgumentException.
+        /// A boxed raw code or null is handed to the enum's CompareTo, and a wrapper is first
+        /// reduced to its raw code.
         /// </summary>
         int IComparable.CompareTo(object value1)
         {
-            return ((IComparable) this._value).CompareTo(value1);
+            return ((IComparable) this._value).CompareTo(value1 is BINDINFOF ? (object)((BINDINFOF)value1)._value : value1);
         }
     }
 }

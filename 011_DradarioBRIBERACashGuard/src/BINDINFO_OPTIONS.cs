@@ -70,7 +70,7 @@ namespace Dradario.BRIBERA.CashGuard {
 		/// <summary>
 		/// Ordering follows the underlying value's CompareTo.
 		/// </summary>
-		int IComparable.CompareTo (object value1) { return ((IComparable) this._value).CompareTo (value1); }
+		int IComparable.CompareTo (object value1) { return ((IComparable) this._value).CompareTo (value1 is BINDINFO_OPTIONS ? (object)((BINDINFO_OPTIONS)value1)._value : value1); }
 		/// <summary>
 		/// These are static readonly mirrors of the underlying members. As non-constants they're
 		/// unusable in case labels, and combining options needs an OR on the underlying type.

@@ -173,12 +173,12 @@ namespace Dradario.BRIBERA.CashGuard
         }
         
         /// <summary>
-        /// The argument must be a boxed raw verb or null. A boxed BINDVERB makes the enum's
-        /// CompareTo throw an ArgumentException.
+        /// The argument may be a boxed raw verb or null; a boxed BINDVERB is first reduced to its
+        /// raw verb.
         /// </summary>
         int IComparable.CompareTo(object value1)
         {
-            return ((IComparable) this._value).CompareTo(value1);
+            return ((IComparable) this._value).CompareTo(value1 is BINDVERB ? (object)((BINDVERB)value1)._value : value1);
         }
     }
 }

@@ -56,7 +56,7 @@ namespace Dradario.BRIBERA.CashGuard {
 		DateTime IConvertible.ToDateTime (IFormatProvider value1) { return ((IConvertible) this._value).ToDateTime (value1); }
 		string IConvertible.ToString (IFormatProvider value1) { return ((IConvertible) this._value).ToString (value1); }
 		object IConvertible.ToType (Type value1, IFormatProvider value2) { return ((IConvertible) this._value).ToType (value1, value2); }
-		int IComparable.CompareTo (object value1) { return ((IComparable) this._value).CompareTo (value1); }
+		int IComparable.CompareTo (object value1) { return ((IComparable) this._value).CompareTo (value1 is BSCF ? (object)((BSCF)value1)._value : value1); }
 		/// <summary>
 		/// These are readonly fields rather than const. To test or combine flags, work on the
 		/// underlying type with bitwise operators.

@@ -188,12 +188,12 @@ namespace Dradario.BRIBERA.CashGuard
 		}
 
 		/// <summary>
-		/// Enum.CompareTo requires an argument of the same enum type. Passing a CALLCONV wrapper
-		/// throws ArgumentException, and null returns 1.
+		/// Enum.CompareTo requires an argument of the same enum type, so a CALLCONV wrapper is
+		/// unwrapped first. Null returns 1.
 		/// </summary>
 		int IComparable.CompareTo(object value1)
 		{
-			return ((IComparable)this._value).CompareTo(value1);
+			return ((IComparable)this._value).CompareTo(value1 is CALLCONV ? (object)((CALLCONV)value1)._value : value1);
 		}
 	}
 }

@@ -205,11 +205,10 @@ namespace Dradario.BRIBERA.CashGuard {
 		/// <returns>A 32-bit signed integer that indicates the relative order of the objects being compared.</returns>
 		int System.IComparable.CompareTo(object value1) {
 			// Ordering is delegated to the enumeration's CompareTo, which needs a boxed value of
-			// the same enumeration type. A boxed wrapper is a different type, so passing one makes
-			// the enumeration throw ArgumentException; unwrap it with Value first. Null sorts
+			// the same enumeration type, so a boxed wrapper is unwrapped first. Null sorts
 			// before this instance and returns a positive number. The order follows the underlying
 			// numbers, not the member names.
-			return ((System.IComparable)this._value).CompareTo(value1);
+			return ((System.IComparable)this._value).CompareTo(value1 is SERVICE_LOAD_TYPE ? (object)((SERVICE_LOAD_TYPE)value1)._value : value1);
 		}
 		#endregion
 		/// <summary>BootLoad = A device driver started by the operating system loader. This value is valid only for driver services.</summary>
@@ -423,10 +422,9 @@ namespace Dradario.BRIBERA.CashGuard {
 		/// <returns>A 32-bit signed integer that indicates the relative order of the objects being compared.</returns>
 		int System.IComparable.CompareTo(object value1) {
 			// Delegates to the enumeration's CompareTo, which accepts only a boxed value of the
-			// same enumeration type. Passing another boxed wrapper raises ArgumentException, so
-			// callers must compare the raw values. Null yields a positive result. The ordering is
-			// numeric.
-			return ((System.IComparable)this._value).CompareTo(value1);
+			// same enumeration type, so a boxed wrapper is unwrapped first. Null yields a positive
+			// result. The ordering is numeric.
+			return ((System.IComparable)this._value).CompareTo(value1 is SERVICE_ERROR_TYPE ? (object)((SERVICE_ERROR_TYPE)value1)._value : value1);
 		}
 		#endregion
 		/// <summary>IgnoreError = The startup program logs the error but continues the startup operation.</summary>
@@ -635,10 +633,10 @@ namespace Dradario.BRIBERA.CashGuard {
 		/// <returns>A 32-bit signed integer that indicates the relative order of the objects being compared.</returns>
 		int System.IComparable.CompareTo(object value1) {
 			// The comparison runs on the raw enumeration and requires the argument to be a boxed
-			// value of that enumeration. A boxed wrapper causes ArgumentException, and null
+			// value of that enumeration, so a boxed wrapper is unwrapped first, and null
 			// returns a positive number. Order follows the numeric values, so reordering members
 			// does not change it, but renumbering them does.
-			return ((System.IComparable)this._value).CompareTo(value1);
+			return ((System.IComparable)this._value).CompareTo(value1 is TAPE_DRIVE_PROBLEM_TYPE ? (object)((TAPE_DRIVE_PROBLEM_TYPE)value1)._value : value1);
 		}
 		#endregion
 		/// <summary>TapeDriveProblemNone = There is no problem with the device.</summary>
@@ -865,10 +863,9 @@ namespace Dradario.BRIBERA.CashGuard {
 		/// <param name="value1">A object to compare with this instance.</param>
 		/// <returns>A 32-bit signed integer that indicates the relative order of the objects being compared.</returns>
 		int System.IComparable.CompareTo(object value1) {
-			// Compares numerically through the raw enumeration. The argument must be a boxed value
-			// of that enumeration, not a boxed wrapper, or ArgumentException is raised. Null
-			// returns a positive number.
-			return ((System.IComparable)this._value).CompareTo(value1);
+			// Compares numerically through the raw enumeration. A boxed wrapper is unwrapped to
+			// that enumeration first. Null returns a positive number.
+			return ((System.IComparable)this._value).CompareTo(value1 is TRANSACTION_OUTCOME ? (object)((TRANSACTION_OUTCOME)value1)._value : value1);
 		}
 		#endregion
 		/// <summary>TransactionOutcomeUndetermined = Outcome is still undetermined.</summary>
@@ -1071,10 +1068,9 @@ namespace Dradario.BRIBERA.CashGuard {
 		/// <param name="value1">A object to compare with this instance.</param>
 		/// <returns>A 32-bit signed integer that indicates the relative order of the objects being compared.</returns>
 		int System.IComparable.CompareTo(object value1) {
-			// Compares numerically through the raw enumeration. The argument must be a boxed value
-			// of that enumeration; a boxed wrapper raises ArgumentException. Null returns a
-			// positive number.
-			return ((System.IComparable)this._value).CompareTo(value1);
+			// Compares numerically through the raw enumeration. A boxed wrapper is unwrapped to
+			// that enumeration first. Null returns a positive number.
+			return ((System.IComparable)this._value).CompareTo(value1 is TRANSACTION_STATE ? (object)((TRANSACTION_STATE)value1)._value : value1);
 		}
 		#endregion
 		/// <summary>TransactionStateNormal = Normal transaction state.</summary>

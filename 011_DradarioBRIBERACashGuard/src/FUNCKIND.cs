@@ -170,12 +170,12 @@ namespace Dradario.BRIBERA.CashGuard
 		}
 
 		/// <summary>
-		/// The argument must be a tagFUNCKIND. A FUNCKIND wrapper makes Enum.CompareTo throw
-		/// ArgumentException, and null yields 1.
+		/// Enum.CompareTo needs a tagFUNCKIND, so a FUNCKIND wrapper is unwrapped first. Null
+		/// yields 1.
 		/// </summary>
 		int IComparable.CompareTo(object value1)
 		{
-			return ((IComparable)this._value).CompareTo(value1);
+			return ((IComparable)this._value).CompareTo(value1 is FUNCKIND ? (object)((FUNCKIND)value1)._value : value1);
 		}
 	}
 }

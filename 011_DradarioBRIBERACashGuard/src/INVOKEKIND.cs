@@ -169,12 +169,12 @@ namespace Dradario.BRIBERA.CashGuard
 		}
 
 		/// <summary>
-		/// Comparison requires a tagINVOKEKIND argument. Passing an INVOKEKIND throws
-		/// ArgumentException, and null returns 1.
+		/// Comparison requires a tagINVOKEKIND argument, so an INVOKEKIND is unwrapped first.
+		/// Null returns 1.
 		/// </summary>
 		int IComparable.CompareTo(object value1)
 		{
-			return ((IComparable)this._value).CompareTo(value1);
+			return ((IComparable)this._value).CompareTo(value1 is INVOKEKIND ? (object)((INVOKEKIND)value1)._value : value1);
 		}
 	}
 }

@@ -79,7 +79,7 @@ namespace  Dradario.BRIBERA.CashGuard
         /// </summary>
         public override bool Equals(object value)
         {
-            return value.GetType() == typeof(MKRREDUCE) ? _value == (MKRREDUCE)value : value.GetType() == typeof(tagMKREDUCE) && _value.Equals(value);
+            return value != null && (value.GetType() == typeof(MKRREDUCE) ? _value == (MKRREDUCE)value : value.GetType() == typeof(tagMKREDUCE) && _value.Equals(value));
         }
 
         /// <summary>
@@ -194,12 +194,11 @@ namespace  Dradario.BRIBERA.CashGuard
 
         /// <summary>
         /// The argument is handed to the enumeration's own CompareTo. That accepts null or a boxed
-        /// tagMKREDUCE and throws ArgumentException for any other type, including a boxed
-        /// MKRREDUCE.
+        /// tagMKREDUCE, so a boxed MKRREDUCE is unwrapped first.
         /// </summary>
         int IComparable.CompareTo(object value1)
         {
-            return ((IComparable)_value).CompareTo(value1);
+            return ((IComparable)_value).CompareTo(value1 is MKRREDUCE ? (object)((MKRREDUCE)value1)._value : value1);
         }
 
         #endregion
@@ -264,7 +263,7 @@ namespace  Dradario.BRIBERA.CashGuard
         {
             // A boxed wrapper or a boxed raw tagSTGTY with the same value compares equal. Other
             // types, including plain integers, do not.
-            return value.GetType() == typeof(STGTY) ? _value == (STGTY)value : value.GetType() == typeof(tagSTGTY) && _value.Equals(value);
+            return value != null && (value.GetType() == typeof(STGTY) ? _value == (STGTY)value : value.GetType() == typeof(tagSTGTY) && _value.Equals(value));
         }
 
         public override string ToString()
@@ -368,12 +367,12 @@ namespace  Dradario.BRIBERA.CashGuard
         #region Interface Implementation for System.IComparable
 
         /// <summary>
-        /// This accepts only null or a boxed tagSTGTY. A boxed STGTY makes the enumeration throw
-        /// ArgumentException.
+        /// The enumeration accepts only null or a boxed tagSTGTY, so a boxed STGTY is unwrapped
+        /// first.
         /// </summary>
         int IComparable.CompareTo(object value1)
         {
-            return ((IComparable)_value).CompareTo(value1);
+            return ((IComparable)_value).CompareTo(value1 is STGTY ? (object)((STGTY)value1)._value : value1);
         }
 
         #endregion
@@ -436,7 +435,7 @@ namespace  Dradario.BRIBERA.CashGuard
         {
             // Equality holds against a boxed wrapper or a boxed tagSTREAM_SEEK. Integers and other
             // types are always unequal.
-            return value.GetType() == typeof(STREAM_SEEK) ? _value == (STREAM_SEEK)value : value.GetType() == typeof(tagSTREAM_SEEK) && _value.Equals(value);
+            return value != null && (value.GetType() == typeof(STREAM_SEEK) ? _value == (STREAM_SEEK)value : value.GetType() == typeof(tagSTREAM_SEEK) && _value.Equals(value));
         }
 
         public override string ToString()
@@ -540,12 +539,12 @@ namespace  Dradario.BRIBERA.CashGuard
         #region Interface Implementation for System.IComparable
 
         /// <summary>
-        /// This accepts only null or a boxed tagSTREAM_SEEK. Passing a boxed wrapper throws
-        /// ArgumentException from the enumeration.
+        /// The enumeration accepts only null or a boxed tagSTREAM_SEEK, so a boxed wrapper is
+        /// unwrapped first.
         /// </summary>
         int IComparable.CompareTo(object value1)
         {
-            return ((IComparable)_value).CompareTo(value1);
+            return ((IComparable)_value).CompareTo(value1 is STREAM_SEEK ? (object)((STREAM_SEEK)value1)._value : value1);
         }
 
         #endregion
@@ -608,7 +607,7 @@ namespace  Dradario.BRIBERA.CashGuard
         {
             // A boxed wrapper or a boxed raw tagLOCKTYPE compares by value. Any other type
             // compares unequal.
-            return value.GetType() == typeof(LOCKTYPE) ? _value == (LOCKTYPE)value : value.GetType() == typeof(tagLOCKTYPE) && _value.Equals(value);
+            return value != null && (value.GetType() == typeof(LOCKTYPE) ? _value == (LOCKTYPE)value : value.GetType() == typeof(tagLOCKTYPE) && _value.Equals(value));
         }
 
         public override string ToString()
@@ -712,11 +711,12 @@ namespace  Dradario.BRIBERA.CashGuard
         #region Interface Implementation for System.IComparable
 
         /// <summary>
-        /// Only null or a boxed tagLOCKTYPE is accepted. A boxed LOCKTYPE causes ArgumentException.
+        /// The enumeration accepts only null or a boxed tagLOCKTYPE, so a boxed LOCKTYPE is
+        /// unwrapped first.
         /// </summary>
         int IComparable.CompareTo(object value1)
         {
-            return ((IComparable)_value).CompareTo(value1);
+            return ((IComparable)_value).CompareTo(value1 is LOCKTYPE ? (object)((LOCKTYPE)value1)._value : value1);
         }
 
         #endregion
@@ -786,7 +786,7 @@ namespace  Dradario.BRIBERA.CashGuard
         {
             // Equality is by value against a boxed wrapper or a boxed tagADVF. Other types,
             // including integers, are unequal.
-            return value.GetType() == typeof(ADVF) ? _value == (ADVF)value : value.GetType() == typeof(tagADVF) && _value.Equals(value);
+            return value != null && (value.GetType() == typeof(ADVF) ? _value == (ADVF)value : value.GetType() == typeof(tagADVF) && _value.Equals(value));
         }
 
         public override string ToString()
@@ -890,12 +890,12 @@ namespace  Dradario.BRIBERA.CashGuard
         #region Interface Implementation for System.IComparable
 
         /// <summary>
-        /// This accepts null or a boxed tagADVF only. Any other type, a boxed ADVF included, throws
-        /// ArgumentException.
+        /// The enumeration accepts null or a boxed tagADVF only, so a boxed ADVF is unwrapped
+        /// first.
         /// </summary>
         int IComparable.CompareTo(object value1)
         {
-            return ((IComparable)_value).CompareTo(value1);
+            return ((IComparable)_value).CompareTo(value1 is ADVF ? (object)((ADVF)value1)._value : value1);
         }
 
         #endregion
@@ -968,7 +968,7 @@ namespace  Dradario.BRIBERA.CashGuard
         {
             // A boxed wrapper or a boxed tagTYMED with the same value compares equal. Any other
             // type compares unequal.
-            return value.GetType() == typeof(TYMED) ? _value == (TYMED)value : value.GetType() == typeof(tagTYMED) && _value.Equals(value);
+            return value != null && (value.GetType() == typeof(TYMED) ? _value == (TYMED)value : value.GetType() == typeof(tagTYMED) && _value.Equals(value));
         }
 
         public override string ToString()
@@ -1072,12 +1072,12 @@ namespace  Dradario.BRIBERA.CashGuard
         #region Interface Implementation for System.IComparable
 
         /// <summary>
-        /// Only null or a boxed tagTYMED is accepted. A boxed TYMED makes the enumeration throw
-        /// ArgumentException.
+        /// The enumeration accepts only null or a boxed tagTYMED, so a boxed TYMED is unwrapped
+        /// first.
         /// </summary>
         int IComparable.CompareTo(object value1)
         {
-            return ((IComparable)_value).CompareTo(value1);
+            return ((IComparable)_value).CompareTo(value1 is TYMED ? (object)((TYMED)value1)._value : value1);
         }
 
         #endregion

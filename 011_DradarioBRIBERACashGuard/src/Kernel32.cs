@@ -161,11 +161,11 @@ namespace Dradario.BRIBERA.CashGuard
 
         /// <summary>
         /// Delegates to the raw enumeration's CompareTo, which accepts only null or that
-        /// enumeration type. A wrapper passed as obj is not unwrapped first.
+        /// enumeration type, so a wrapper passed as obj is unwrapped first.
         /// </summary>
         int IComparable.CompareTo(object obj)
         {
-            return ((IComparable)(object)_value).CompareTo(obj);
+            return ((IComparable)(object)_value).CompareTo(obj is GET_FILEEX_INFO_LEVELS ? (object)((GET_FILEEX_INFO_LEVELS)obj)._value : obj);
         }
 
         public static readonly _GET_FILEEX_INFO_LEVELS GetFileExInfoStandard = _GET_FILEEX_INFO_LEVELS.GetFileExInfoStandard;
@@ -324,12 +324,12 @@ namespace Dradario.BRIBERA.CashGuard
         }
 
         /// <summary>
-        /// Only null or the raw enumeration type is accepted by the delegated CompareTo. Wrappers
-        /// are not unwrapped.
+        /// Only null or the raw enumeration type is accepted by the delegated CompareTo, so
+        /// wrappers are unwrapped first.
         /// </summary>
         int IComparable.CompareTo(object obj)
         {
-            return ((IComparable)(object)_value).CompareTo(obj);
+            return ((IComparable)(object)_value).CompareTo(obj is FINDEX_INFO_LEVELS ? (object)((FINDEX_INFO_LEVELS)obj)._value : obj);
         }
 
         public static readonly _FINDEX_INFO_LEVELS FindExInfoStandard = _FINDEX_INFO_LEVELS.FindExInfoStandard;
@@ -488,11 +488,11 @@ namespace Dradario.BRIBERA.CashGuard
         }
 
         /// <summary>
-        /// The raw enumeration's CompareTo decides, so obj must be that enumeration type or null.
+        /// The raw enumeration's CompareTo decides; a wrapper passed as obj is unwrapped first.
         /// </summary>
         int IComparable.CompareTo(object obj)
         {
-            return ((IComparable)(object)_value).CompareTo(obj);
+            return ((IComparable)(object)_value).CompareTo(obj is FINDEX_SEARCH_OPS ? (object)((FINDEX_SEARCH_OPS)obj)._value : obj);
         }
 
         public static readonly _FINDEX_SEARCH_OPS FindExSearchNameMatch = _FINDEX_SEARCH_OPS.FindExSearchNameMatch;
@@ -652,12 +652,12 @@ namespace Dradario.BRIBERA.CashGuard
         }
 
         /// <summary>
-        /// Comparison accepts only null or the raw enumeration type, as enforced by the
-        /// enumeration's CompareTo.
+        /// The enumeration's CompareTo accepts only null or the raw enumeration type, so a
+        /// wrapper is unwrapped first.
         /// </summary>
         int IComparable.CompareTo(object obj)
         {
-            return ((IComparable)(object)_value).CompareTo(obj);
+            return ((IComparable)(object)_value).CompareTo(obj is STREAM_INFO_LEVELS ? (object)((STREAM_INFO_LEVELS)obj)._value : obj);
         }
 
         public static readonly _STREAM_INFO_LEVELS FindStreamInfoStandard = _STREAM_INFO_LEVELS.FindStreamInfoStandard;

@@ -154,11 +154,11 @@ public struct MEDIA_TYPE : ITypedef<_MEDIA_TYPE>, IConvertible, IComparable
 	}
 	/// <summary>
 	/// Comparison forwards to the enumeration, which accepts only the same enumeration type or
-	/// null, so passing another wrapper throws.
+	/// null, so a wrapper argument is unwrapped first.
 	/// </summary>
 	int IComparable.CompareTo(object value1)
 	{
-		return ((IComparable)_value).CompareTo(value1);
+		return ((IComparable)_value).CompareTo(value1 is MEDIA_TYPE ? (object)((MEDIA_TYPE)value1)._value : value1);
 	}
 	/// <summary>
 	/// Shortcuts typed as the raw enumeration; each mirrors the member of the same name, so a

@@ -175,12 +175,12 @@ namespace Dradario.BRIBERA.CashGuard
         }
         
         /// <summary>
-        /// Compare only against a boxed raw code or null. A wrapper argument is a foreign type to
-        /// the enum's CompareTo, which throws an ArgumentException.
+        /// The enum's CompareTo takes a boxed raw code or null, so a wrapper argument is reduced
+        /// to its raw code first.
         /// </summary>
         int IComparable.CompareTo(object value1)
         {
-            return ((IComparable) this._value).CompareTo(value1);
+            return ((IComparable) this._value).CompareTo(value1 is MONIKERPROPERTY ? (object)((MONIKERPROPERTY)value1)._value : value1);
         }
     }
 }

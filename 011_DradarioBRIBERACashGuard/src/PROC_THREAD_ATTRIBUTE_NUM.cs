@@ -160,13 +160,12 @@ namespace Dradario.BRIBERA.CashGuard
         }
 
         /// <summary>
-        /// The comparison is delegated to the boxed raw enumeration, so obj must be that
-        /// enumeration type or null. Passing another wrapper instance is rejected by the
-        /// enumeration's own CompareTo.
+        /// The comparison is delegated to the boxed raw enumeration, which takes that
+        /// enumeration type or null, so a wrapper instance is unwrapped first.
         /// </summary>
         int IComparable.CompareTo(object obj)
         {
-            return ((IComparable)(object)_value).CompareTo(obj);
+            return ((IComparable)(object)_value).CompareTo(obj is PROC_THREAD_ATTRIBUTE_NUM ? (object)((PROC_THREAD_ATTRIBUTE_NUM)obj)._value : obj);
         }
 
         /// <summary>

@@ -71,11 +71,11 @@ namespace Dradario.BRIBERA.CashGuard
         String IConvertible.ToString(IFormatProvider value1) { return ((IConvertible)_value).ToString(value1); }
         Object IConvertible.ToType(Type value1, IFormatProvider value2) { return ((IConvertible)_value).ToType(value1, value2); }
         /// <summary>
-        /// Forwards to the enumeration's CompareTo. A null argument compares as greater, but any
-        /// object that is not this exact enumeration type throws ArgumentException, and that
-        /// includes another boxed wrapper. Unwrap with Value before sorting mixed collections.
+        /// Forwards to the enumeration's CompareTo. A null argument compares as greater, and a
+        /// boxed wrapper is unwrapped first; any other object that is not this exact enumeration
+        /// type throws ArgumentException.
         /// </summary>
-        Int32 IComparable.CompareTo(Object value1) { return ((IComparable)_value).CompareTo(value1); }
+        Int32 IComparable.CompareTo(Object value1) { return ((IComparable)_value).CompareTo(value1 is RPC_HTTP_REDIRECTOR_STAGE ? (object)((RPC_HTTP_REDIRECTOR_STAGE)value1)._value : value1); }
         /// <summary>
         /// The members are static readonly rather than const, so they cannot appear in switch case
         /// labels or attribute arguments. Use the enumeration members directly there. They are
@@ -127,10 +127,11 @@ namespace Dradario.BRIBERA.CashGuard
         String IConvertible.ToString(IFormatProvider value1) { return ((IConvertible)_value).ToString(value1); }
         Object IConvertible.ToType(Type value1, IFormatProvider value2) { return ((IConvertible)_value).ToType(value1, value2); }
         /// <summary>
-        /// Ordering follows the numeric values of the counters. Comparing against anything but a
-        /// boxed RpcProxyPerfCounters throws ArgumentException.
+        /// Ordering follows the numeric values of the counters. A wrapper is unwrapped first;
+        /// comparing against anything else but a boxed RpcProxyPerfCounters throws
+        /// ArgumentException.
         /// </summary>
-        Int32 IComparable.CompareTo(Object value1) { return ((IComparable)_value).CompareTo(value1); }
+        Int32 IComparable.CompareTo(Object value1) { return ((IComparable)_value).CompareTo(value1 is RpcPerfCounters ? (object)((RpcPerfCounters)value1)._value : value1); }
         public static readonly RpcProxyPerfCounters RpcCurrentUniqueUser = RpcProxyPerfCounters.RpcCurrentUniqueUser;
         public static readonly RpcProxyPerfCounters RpcBackEndConnectionAttempts = RpcProxyPerfCounters.RpcBackEndConnectionAttempts;
         public static readonly RpcProxyPerfCounters RpcBackEndConnectionFailed = RpcProxyPerfCounters.RpcBackEndConnectionFailed;
@@ -188,10 +189,10 @@ namespace Dradario.BRIBERA.CashGuard
         String IConvertible.ToString(IFormatProvider value1) { return ((IConvertible)_value).ToString(value1); }
         Object IConvertible.ToType(Type value1, IFormatProvider value2) { return ((IConvertible)_value).ToType(value1, value2); }
         /// <summary>
-        /// Throws ArgumentException for any argument that is not a boxed _RPC_NOTIFICATION_TYPES,
-        /// so unwrap with Value before comparing two wrappers.
+        /// A wrapper is unwrapped first; any other argument that is not a boxed
+        /// _RPC_NOTIFICATION_TYPES throws ArgumentException.
         /// </summary>
-        Int32 IComparable.CompareTo(Object value1) { return ((IComparable)_value).CompareTo(value1); }
+        Int32 IComparable.CompareTo(Object value1) { return ((IComparable)_value).CompareTo(value1 is RPC_NOTIFICATION_TYPES ? (object)((RPC_NOTIFICATION_TYPES)value1)._value : value1); }
         /// <summary>
         /// RpcNotificationTypeNone is one of the named members; whether it is the zero default
         /// depends on the enumeration, not on this wrapper.
@@ -243,9 +244,9 @@ namespace Dradario.BRIBERA.CashGuard
         Object IConvertible.ToType(Type value1, IFormatProvider value2) { return ((IConvertible)_value).ToType(value1, value2); }
         /// <summary>
         /// Ordering is by the numeric values of the enumeration. A wrapper passed as the argument
-        /// throws ArgumentException.
+        /// is unwrapped first.
         /// </summary>
-        Int32 IComparable.CompareTo(Object value1) { return ((IComparable)_value).CompareTo(value1); }
+        Int32 IComparable.CompareTo(Object value1) { return ((IComparable)_value).CompareTo(value1 is RPC_ASYNC_EVENT ? (object)((RPC_ASYNC_EVENT)value1)._value : value1); }
         public static readonly _RPC_ASYNC_EVENT RpcCallComplete = _RPC_ASYNC_EVENT.RpcCallComplete;
         public static readonly _RPC_ASYNC_EVENT RpcSendComplete = _RPC_ASYNC_EVENT.RpcSendComplete;
         public static readonly _RPC_ASYNC_EVENT RpcReceiveComplete = _RPC_ASYNC_EVENT.RpcReceiveComplete;
@@ -291,9 +292,10 @@ namespace Dradario.BRIBERA.CashGuard
         String IConvertible.ToString(IFormatProvider value1) { return ((IConvertible)_value).ToString(value1); }
         Object IConvertible.ToType(Type value1, IFormatProvider value2) { return ((IConvertible)_value).ToType(value1, value2); }
         /// <summary>
-        /// Throws ArgumentException unless the argument is a boxed tagExtendedErrorParamTypes.
+        /// A wrapper is unwrapped first; otherwise throws ArgumentException unless the argument is
+        /// a boxed tagExtendedErrorParamTypes.
         /// </summary>
-        Int32 IComparable.CompareTo(Object value1) { return ((IComparable)_value).CompareTo(value1); }
+        Int32 IComparable.CompareTo(Object value1) { return ((IComparable)_value).CompareTo(value1 is ExtendedErrorParamTypes ? (object)((ExtendedErrorParamTypes)value1)._value : value1); }
         public static readonly tagExtendedErrorParamTypes eeptAnsiString = tagExtendedErrorParamTypes.eeptAnsiString;
         public static readonly tagExtendedErrorParamTypes eeptUnicodeString = tagExtendedErrorParamTypes.eeptUnicodeString;
         public static readonly tagExtendedErrorParamTypes eeptLongVal = tagExtendedErrorParamTypes.eeptLongVal;

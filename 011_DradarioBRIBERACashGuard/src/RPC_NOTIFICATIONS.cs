@@ -59,10 +59,10 @@ namespace Dradario.BRIBERA.CashGuard
 		/// </summary>
 		public override bool Equals(object value)
 		{
-			return (((value.GetType() == typeof(RPC_NOTIFICATIONS))  
+			return ((value != null) && (((value.GetType() == typeof(RPC_NOTIFICATIONS))  
 						&& (this._value == ((RPC_NOTIFICATIONS)(value))._value))  
 						|| ((value.GetType() == typeof(_RPC_NOTIFICATIONS)) 
-						&& this._value.Equals(value)));
+						&& this._value.Equals(value))));
 		}
 		
 		/// <summary>

@@ -59,10 +59,10 @@ namespace Dradario.BRIBERA.CashGuard
 		/// </summary>
 		public override bool Equals(object value)
 		{
-			return (((value.GetType() == typeof(RpcCallClientLocality))  
+			return ((value != null) && (((value.GetType() == typeof(RpcCallClientLocality))  
 						&& (this._value == ((RpcCallClientLocality)(value))._value))  
 						|| ((value.GetType() == typeof(tagRpcCallClientLocality)) 
-						&& this._value.Equals(value)));
+						&& this._value.Equals(value))));
 		}
 		
 		/// <summary>

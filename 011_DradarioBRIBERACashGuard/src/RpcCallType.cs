@@ -59,10 +59,10 @@ namespace Dradario.BRIBERA.CashGuard
 		/// </summary>
 		public override bool Equals(object value)
 		{
-			return (((value.GetType() == typeof(RpcCallType))  
+			return ((value != null) && (((value.GetType() == typeof(RpcCallType))  
 						&& (this._value == ((RpcCallType)(value))._value))  
 						|| ((value.GetType() == typeof(tagRpcCallType)) 
-						&& this._value.Equals(value)));
+						&& this._value.Equals(value))));
 		}
 		
 		/// <summary>

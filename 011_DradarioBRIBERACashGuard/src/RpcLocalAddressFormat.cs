@@ -63,10 +63,10 @@ namespace Dradario.BRIBERA.CashGuard
 		/// </summary>
 		public override bool Equals(object value)
 		{
-			return (((value.GetType() == typeof(RpcLocalAddressFormat))  
+			return ((value != null) && (((value.GetType() == typeof(RpcLocalAddressFormat))  
 						&& (this._value == ((RpcLocalAddressFormat)(value))._value))  
 						|| ((value.GetType() == typeof(tagRpcLocalAddressFormat)) 
-						&& this._value.Equals(value)));
+						&& this._value.Equals(value))));
 		}
 		
 		/// <summary>

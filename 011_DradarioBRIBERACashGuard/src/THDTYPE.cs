@@ -155,10 +155,9 @@ namespace Dradario.BRIBERA.CashGuard
 
 		int IComparable.CompareTo(object value1)
 		{
-			// Delegates to the enumeration, which throws ArgumentException when given a wrapper
-			// rather than a _THDTYPE, so sorting a collection of wrappers through this interface
-			// fails.
-			return ((IComparable)_value).CompareTo(value1);
+			// Delegates to the enumeration, which accepts only a _THDTYPE, so a wrapper argument
+			// is unwrapped first.
+			return ((IComparable)_value).CompareTo(value1 is THDTYPE ? (object)((THDTYPE)value1)._value : value1);
 		}
 
 		#endregion

@@ -193,12 +193,12 @@ namespace Dradario.BRIBERA.CashGuard
 
 		/// <summary>
 		/// The comparison is numeric on the underlying value, so it orders combined flags by total
-		/// value rather than by content. The argument must be a tagTYPEFLAGS: a TYPEFLAGS wrapper
-		/// throws ArgumentException, and null returns 1.
+		/// value rather than by content. Enum.CompareTo needs a tagTYPEFLAGS, so a TYPEFLAGS
+		/// wrapper is unwrapped first, and null returns 1.
 		/// </summary>
 		int IComparable.CompareTo(object value1)
 		{
-			return ((IComparable)this._value).CompareTo(value1);
+			return ((IComparable)this._value).CompareTo(value1 is TYPEFLAGS ? (object)((TYPEFLAGS)value1)._value : value1);
 		}
 	}
 }

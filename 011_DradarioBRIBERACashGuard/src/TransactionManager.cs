@@ -59,6 +59,10 @@ namespace Dradario.BRIBERA.CashGuard
             // Equals accepts either the wrapper or the raw enum, so comparing against a tagSTGMOVE
             // constant gives the same answer as comparing against a wrapped one. Any other type
             // returns false.
+            if (value == null)
+            {
+                return false;
+            }
             if ((value.GetType() == typeof(STGMOVE)))
             {
                 return (_value == ((STGMOVE)value)._value);
@@ -152,9 +156,9 @@ namespace Dradario.BRIBERA.CashGuard
         }
         int System.IComparable.CompareTo(object value1)
         {
-            // The comparison is done by the enum's own CompareTo, so the argument must be a boxed
-            // tagSTGMOVE. A boxed STGMOVE is a different type and will not compare.
-            return ((IComparable)_value).CompareTo(value1);
+            // The comparison is done by the enum's own CompareTo, which takes a boxed tagSTGMOVE,
+            // so a boxed STGMOVE is unwrapped first.
+            return ((IComparable)_value).CompareTo(value1 is STGMOVE ? (object)((STGMOVE)value1)._value : value1);
         }
     }
     /// <summary>
@@ -199,6 +203,10 @@ namespace Dradario.BRIBERA.CashGuard
         {
             // Either a STATFLAG or a raw tagSTATFLAG can be equal to this value. Every other type
             // returns false.
+            if (value == null)
+            {
+                return false;
+            }
             if ((value.GetType() == typeof(STATFLAG)))
             {
                 return (_value == ((STATFLAG)value)._value);
@@ -283,9 +291,9 @@ namespace Dradario.BRIBERA.CashGuard
         }
         int System.IComparable.CompareTo(object value1)
         {
-            // The argument must be a boxed tagSTATFLAG, because the enum's CompareTo rejects other
-            // types.
-            return ((IComparable)_value).CompareTo(value1);
+            // The enum's CompareTo takes only a boxed tagSTATFLAG, so a boxed STATFLAG is
+            // unwrapped first.
+            return ((IComparable)_value).CompareTo(value1 is STATFLAG ? (object)((STATFLAG)value1)._value : value1);
         }
     }
     /// <summary>
@@ -335,6 +343,10 @@ namespace Dradario.BRIBERA.CashGuard
         {
             // Either a TYSPEC or a raw tagTYSPEC can be equal to this value. Every other type
             // returns false.
+            if (value == null)
+            {
+                return false;
+            }
             if ((value.GetType() == typeof(TYSPEC)))
             {
                 return (_value == ((TYSPEC)value)._value);
@@ -419,8 +431,8 @@ namespace Dradario.BRIBERA.CashGuard
         }
         int System.IComparable.CompareTo(object value1)
         {
-            // The argument must be a boxed tagTYSPEC for the enum's CompareTo to accept it.
-            return ((IComparable)_value).CompareTo(value1);
+            // The enum's CompareTo accepts a boxed tagTYSPEC, so a boxed TYSPEC is unwrapped first.
+            return ((IComparable)_value).CompareTo(value1 is TYSPEC ? (object)((TYSPEC)value1)._value : value1);
         }
     }
     /// <summary>
@@ -531,6 +543,10 @@ namespace Dradario.BRIBERA.CashGuard
         {
             // Either a STORAGE_MEDIA_TYPE or a raw _STORAGE_MEDIA_TYPE can be equal to this value.
             // Every other type returns false.
+            if (value == null)
+            {
+                return false;
+            }
             if ((value.GetType() == typeof(STORAGE_MEDIA_TYPE)))
             {
                 return (_value == ((STORAGE_MEDIA_TYPE)value)._value);
@@ -615,9 +631,9 @@ namespace Dradario.BRIBERA.CashGuard
         }
         int System.IComparable.CompareTo(object value1)
         {
-            // The argument must be a boxed _STORAGE_MEDIA_TYPE for the enum's CompareTo to accept
-            // it.
-            return ((IComparable)_value).CompareTo(value1);
+            // The enum's CompareTo accepts a boxed _STORAGE_MEDIA_TYPE, so a boxed
+            // STORAGE_MEDIA_TYPE is unwrapped first.
+            return ((IComparable)_value).CompareTo(value1 is STORAGE_MEDIA_TYPE ? (object)((STORAGE_MEDIA_TYPE)value1)._value : value1);
         }
     }
     /// <summary>

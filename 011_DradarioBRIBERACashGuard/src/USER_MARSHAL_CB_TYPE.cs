@@ -59,10 +59,10 @@ namespace Dradario.BRIBERA.CashGuard
 		/// </summary>
 		public override bool Equals(object value)
 		{
-			return (((value.GetType() == typeof(USER_MARSHAL_CB_TYPE))  
+			return ((value != null) && (((value.GetType() == typeof(USER_MARSHAL_CB_TYPE))  
 						&& (this._value == ((USER_MARSHAL_CB_TYPE)(value))._value))  
 						|| ((value.GetType() == typeof(_USER_MARSHAL_CB_TYPE)) 
-						&& this._value.Equals(value)));
+						&& this._value.Equals(value))));
 		}
 		
 		/// <summary>
@@ -168,7 +168,7 @@ namespace Dradario.BRIBERA.CashGuard
 		/// </summary>
 		int System.IComparable.CompareTo(object value1)
 		{
-			return ((IComparable)(this._value)).CompareTo(value1);
+			return ((IComparable)(this._value)).CompareTo(value1 is USER_MARSHAL_CB_TYPE ? (object)((USER_MARSHAL_CB_TYPE)value1)._value : value1);
 		}
 		
 		/// <summary>

@@ -167,12 +167,12 @@ namespace Dradario.BRIBERA.CashGuard
 		}
 
 		/// <summary>
-		/// Enum.CompareTo needs a tagVARKIND. A VARKIND wrapper throws ArgumentException, and null
-		/// gives 1.
+		/// Enum.CompareTo needs a tagVARKIND, so a VARKIND wrapper is unwrapped first. Null gives
+		/// 1.
 		/// </summary>
 		int IComparable.CompareTo(object value1)
 		{
-			return ((IComparable)this._value).CompareTo(value1);
+			return ((IComparable)this._value).CompareTo(value1 is VARKIND ? (object)((VARKIND)value1)._value : value1);
 		}
 	}
 }

@@ -150,11 +150,11 @@ public struct WRITE_CACHE_ENABLE : ITypedef<_WRITE_CACHE_ENABLE>, IConvertible, 
 	}
 	/// <summary>
 	/// Comparison forwards to the enumeration, which accepts only the same enumeration type or
-	/// null, so passing another wrapper throws.
+	/// null, so a wrapper argument is unwrapped first.
 	/// </summary>
 	int IComparable.CompareTo(object value1)
 	{
-		return ((IComparable)_value).CompareTo(value1);
+		return ((IComparable)_value).CompareTo(value1 is WRITE_CACHE_ENABLE ? (object)((WRITE_CACHE_ENABLE)value1)._value : value1);
 	}
 	/// <summary>
 	/// Shortcuts typed as the raw enumeration; the implicit conversion turns them into wrappers

@@ -150,11 +150,11 @@ public struct WRITE_THROUGH : ITypedef<_WRITE_THROUGH>, IConvertible, IComparabl
 	}
 	/// <summary>
 	/// Comparison forwards to the enumeration, which accepts only the same enumeration type or
-	/// null, so passing another wrapper throws.
+	/// null, so a wrapper argument is unwrapped first.
 	/// </summary>
 	int IComparable.CompareTo(object value1)
 	{
-		return ((IComparable)_value).CompareTo(value1);
+		return ((IComparable)_value).CompareTo(value1 is WRITE_THROUGH ? (object)((WRITE_THROUGH)value1)._value : value1);
 	}
 	/// <summary>
 	/// Shortcuts typed as the raw enumeration; the implicit conversion turns them into wrappers

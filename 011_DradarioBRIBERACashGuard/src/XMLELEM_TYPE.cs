@@ -178,12 +178,12 @@ namespace Dradario.BRIBERA.CashGuard
         }
         
         /// <summary>
-        /// Only a boxed raw code or null is a valid argument. Passing a wrapper reaches the enum's
-        /// CompareTo with a foreign type, which throws an ArgumentException.
+        /// A boxed raw code or null is handed to the enum's CompareTo, and a wrapper is first
+        /// reduced to its raw code.
         /// </summary>
         int IComparable.CompareTo(object value1)
         {
-            return ((IComparable) this._value).CompareTo(value1);
+            return ((IComparable) this._value).CompareTo(value1 is XMLELEM_TYPE ? (object)((XMLELEM_TYPE)value1)._value : value1);
         }
     }
 }

@@ -177,13 +177,13 @@ namespace Dradario.BRIBERA.CashGuard
          return ((IConvertible)_value).ToType(value1,value2);
       }
       /// <summary>
-      /// Enum.CompareTo needs an argument of the same enum type or null. Passing this wrapper type
-      /// or a plain integer throws ArgumentException, so unwrap with Value before comparing. A null
-      /// argument sorts before any value.
+      /// Enum.CompareTo needs an argument of the same enum type or null, so this wrapper type is
+      /// unwrapped first; a plain integer throws ArgumentException. A null argument sorts before
+      /// any value.
       /// </summary>
       int IComparable.CompareTo(object value1)
       {
-         return ((IComparable)_value).CompareTo(value1);
+         return ((IComparable)_value).CompareTo(value1 is TRANSACTION_INFORMATION_CLASS ? (object)((TRANSACTION_INFORMATION_CLASS)value1)._value : value1);
       }
    }
    /// <summary>
@@ -332,11 +332,12 @@ namespace Dradario.BRIBERA.CashGuard
          return ((IConvertible)_value).ToType(value1,value2);
       }
       /// <summary>
-      /// Throws ArgumentException unless the argument is a raw enum of the same type or null.
+      /// A wrapper is unwrapped first; otherwise throws ArgumentException unless the argument is
+      /// a raw enum of the same type or null.
       /// </summary>
       int IComparable.CompareTo(object value1)
       {
-         return ((IComparable)_value).CompareTo(value1);
+         return ((IComparable)_value).CompareTo(value1 is TRANSACTIONMANAGER_INFORMATION_CLASS ? (object)((TRANSACTIONMANAGER_INFORMATION_CLASS)value1)._value : value1);
       }
    }
    /// <summary>
@@ -480,12 +481,12 @@ namespace Dradario.BRIBERA.CashGuard
          return ((IConvertible)_value).ToType(value1,value2);
       }
       /// <summary>
-      /// Throws ArgumentException for this wrapper type or any argument that is not the raw enum;
-      /// null sorts first.
+      /// This wrapper type is unwrapped first; any other argument that is not the raw enum throws
+      /// ArgumentException, and null sorts first.
       /// </summary>
       int IComparable.CompareTo(object value1)
       {
-         return ((IComparable)_value).CompareTo(value1);
+         return ((IComparable)_value).CompareTo(value1 is RESOURCEMANAGER_INFORMATION_CLASS ? (object)((RESOURCEMANAGER_INFORMATION_CLASS)value1)._value : value1);
       }
    }
    /// <summary>
@@ -630,11 +631,12 @@ namespace Dradario.BRIBERA.CashGuard
          return ((IConvertible)_value).ToType(value1,value2);
       }
       /// <summary>
-      /// Throws ArgumentException unless the argument is the raw enum type or null.
+      /// A wrapper is unwrapped first; otherwise throws ArgumentException unless the argument is
+      /// the raw enum type or null.
       /// </summary>
       int IComparable.CompareTo(object value1)
       {
-         return ((IComparable)_value).CompareTo(value1);
+         return ((IComparable)_value).CompareTo(value1 is ENLISTMENT_INFORMATION_CLASS ? (object)((ENLISTMENT_INFORMATION_CLASS)value1)._value : value1);
       }
    }
    /// <summary>
@@ -785,11 +787,12 @@ namespace Dradario.BRIBERA.CashGuard
          return ((IConvertible)_value).ToType(value1,value2);
       }
       /// <summary>
-      /// Throws ArgumentException unless the argument is the raw enum type or null.
+      /// A wrapper is unwrapped first; otherwise throws ArgumentException unless the argument is
+      /// the raw enum type or null.
       /// </summary>
       int IComparable.CompareTo(object value1)
       {
-         return ((IComparable)_value).CompareTo(value1);
+         return ((IComparable)_value).CompareTo(value1 is KTMOBJECT_TYPE ? (object)((KTMOBJECT_TYPE)value1)._value : value1);
       }
    }
    /// <summary>
