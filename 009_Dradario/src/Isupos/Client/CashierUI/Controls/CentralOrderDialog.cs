@@ -69,7 +69,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                         }
                     }
 
-                    int indexOnReceipt = 0;
+                    int indexOnReceipt = receipt.Articles.Count;
 
                     foreach (var e in mergedArticles)
                     {
