@@ -237,5 +237,41 @@ namespace Tests
 
             Assert.StartsWith(Dradario.Bribera.Translation.Manager.Tr("Kan inte ansluta till Apps"), Shown("9001"));
         }
+
+        [Fact]
+        public void ServiceOrderLoadedOntoAReceiptWithARowGivesItsDiscountOnceToItsOwnRow()
+        {
+            central.Articles["2001"] = new JObject
+            {
+                ["ArticleNumber"] = "2001", ["Name"] = "Klippning", ["GroupName"] = "Frisör", ["PriceIncVat"] = 300M, ["Vat"] = 25,
+                ["Active"] = true, ["IsActive"] = true, ["InfoUpdateTime"] = DateTime.Now, ["BarcodeAlternatives"] = new JArray(),
+            };
+            central.ServiceOrders["8"] = Order(8, 2, new JObject
+            {
+                ["ArticleNumber"] = "2001", ["ArticleName"] = "Klippning", ["Quantity"] = 2.5M, ["RetailPrice"] = 300M, ["Discount"] = 30M, ["RowSum"] = 720M,
+            });
+            central.ServiceOrders["8"]["MemberNo"] = "K8";
+            Cashier.DS.ArticleDatastore.StoreCustomer(new CustomerEntry { CustomerNumber = "K8", Name = "Anna Andersson" });
+            Cashier.SetSetting("EnableCentralServiceOrder", true);
+            Cashier.NewReceipt();
+            Cashier.AddArticleToCurrentReceipt("1001", 1M, false);
+
+            using (var dialog = new CentralOrderDialog())
+            {
+                dialog.Show();
+                var tabs = (TabControl)Find(dialog, "orderTypesTabs");
+                tabs.SelectedTab = tabs.TabPages["bookingTab"];
+                tabs.SelectedTab = tabs.TabPages["serviceOrderTab"];
+                var orders = (DataGridView)Find(dialog, "serviceOrderDataGrid");
+                Assert.True(WaitFor(() => orders.Rows.Count == 1, 20));
+                orders.Rows[0].Selected = true;
+                ((Button)Find(dialog, "CreateReceiptFromServiceOrder")).PerformClick();
+                Assert.True(WaitFor(() => dialog.DialogResult == DialogResult.OK, 30));
+            }
+            // The order's discount of 30 is given once, to the haircuts' row, not to the coffee rung up before.
+            ReceiptEntry receipt = Cashier.GetCurrentReceipt();
+            Assert.Equal(30M, receipt.TotalDiscount);
+            Assert.All(receipt.Discount.OfType<ArticleDiscountEntry>(), d => Assert.Equal("2001", receipt.Articles.Single(a => a.ArticleGuid == d.ArticleRef).ArticleNumber));
+        }
     }
 }
