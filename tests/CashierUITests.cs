@@ -599,5 +599,23 @@ namespace Tests
             Assert.Equal(2, Cashier.DS.ReceiptDatastore.GetReceiptEntry(2, Cashier.CurrentLegal).ReceiptNumber);
             Assert.Empty(_messages);
         }
+
+        [Fact]
+        public void SaleView_ScannedTableMarkerCode_SetsTheTableAndRingsUpNothing()
+        {
+            Dradario.Isupos.Client.Base.Data.Settings.MatrixButtonEntry marker = Cashier.DS.MatrixButtonDatastore.NewMatrixButtonEntry();
+            marker.Name = "Bord 5";
+            marker.Function = Dradario.Isupos.Client.Base.Data.Settings.MatrixButtonFunctionEnum.TableMarker;
+            marker.ButtonData = "5";
+            marker.Barcode = "B5";
+            Cashier.DS.MatrixButtonDatastore.Store(marker);
+            Find<Button>(_window, "btnSales").PerformClick();
+
+            RingUp("B5");
+            Assert.Equal("5", Cashier.GetCurrentReceipt().TableMarker);
+            Assert.EndsWith("#5", Find<Label>(SaleView(), "TableMarkerLabel").Text);
+            Assert.Equal(0, ReceiptRows().Rows.Count);
+            Assert.Empty(_messages);
+        }
     }
 }
