@@ -79,7 +79,7 @@ namespace Dradario.Isupos.Client.EsentDatastore.Receipt {
                 var legalColumnId = columnDictionary[tableDef.Columns["Legal"].Name];
 
                 Api.JetSetCurrentIndex(session, table, tableDef.Indexes["Legal"].Name);
-                Api.MakeKey(session, table, Legal, Encoding.Unicode, MakeKeyGrbit.NewKey);
+                Api.MakeKey(session, table, String.IsNullOrEmpty(Legal) ? null : Legal, Encoding.Unicode, MakeKeyGrbit.NewKey);
                 var success = Api.TrySeek(session, table, SeekGrbit.SeekEQ);
 
 
