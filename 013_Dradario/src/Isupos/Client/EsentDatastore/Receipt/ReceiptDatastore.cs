@@ -165,7 +165,7 @@ namespace Dradario.Isupos.Client.EsentDatastore.Receipt
         public List<ReceiptEntry> GetReceiptEntryList(DateTime FromDate, DateTime ToDate, string Legal)
         {
             List<ReceiptEntry> rl = _GetReceiptEntryList(FromDate, ToDate, Legal);
-            if (String.IsNullOrEmpty(Legal))
+            if (Legal == String.Empty)
             {
                 List<ReceiptEntry> rln = _GetReceiptEntryList(FromDate, ToDate, null);
 
@@ -272,7 +272,7 @@ namespace Dradario.Isupos.Client.EsentDatastore.Receipt
         {
             List<ReceiptArticleEntry> returnEntryList = _GetArticleEntryList(FromDate, ToDate, Legal);
 
-            if (String.IsNullOrEmpty(Legal))
+            if (Legal == String.Empty)
             {
                 List<ReceiptArticleEntry> returnEntryListn = _GetArticleEntryList(FromDate, ToDate, null);
                 returnEntryListn.AddRange(returnEntryList);
