@@ -448,21 +448,21 @@ namespace Dradario.Isupos.Client.EsentDatastore.Reports
             List<JournalEntry> result = new List<JournalEntry>();
             try
             {
-                // Any exception from the per-legal query is logged. With a non-empty Legal it is
-                // passed on to the caller; with an empty Legal the list is left empty.
+                // Any exception from the per-legal query is logged. With an empty Legal the list
+                // is left empty; otherwise it is passed on to the caller.
                 result = _GetJournalList(FromDate, ToDate, Legal);
             }
             catch (Exception ex)
             {
                 log.Error("Unable to read journal entries", ex);
-                if (!string.IsNullOrEmpty(Legal))
+                if (Legal != string.Empty)
                 {
                     throw;
                 } // if
             }
 
             // Also check for legal null. It might be that we have moved from old database with no legal info.
-            if (string.IsNullOrEmpty(Legal))
+            if (Legal == string.Empty)
             {
                 // The rows stored without a legal are put first. An exception here is not caught.
                 List<JournalEntry> resultLegalNull = _GetJournalList(FromDate, ToDate, null);
