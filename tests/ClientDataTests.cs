@@ -97,5 +97,17 @@ namespace Tests
 
             Assert.Throws<ReceiptCompletedException>(() => receipt.AddArticle(Article("1001", 100.00M, 25M), 1));
         }
+
+        [Fact]
+        public void ReturnedRowKeepsItsNegativeSumInTheCustomerDisplayList()
+        {
+            var receipt = new ReceiptEntry("1");
+            receipt.AddArticle(Article("2002", 24.95M, 12M), 1);
+            receipt.AddArticle(Article("1001", 100.00M, 25M), 1, isReturn: true);
+
+            // The customer display lists the receipt's rows through VirtualArticleList.
+            ReceiptArticleEntry shown = receipt.VirtualArticleList.Find(a => a.ArticleNumber == "1001");
+            Assert.Equal(-100.00M, shown.NetPriceSum);
+        }
     }
 }
