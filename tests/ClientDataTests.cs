@@ -109,5 +109,22 @@ namespace Tests
             ReceiptArticleEntry shown = receipt.VirtualArticleList.Find(a => a.ArticleNumber == "1001");
             Assert.Equal(-100.00M, shown.NetPriceSum);
         }
+
+        [Fact]
+        public void FortnoxOrderRowWithVatIncludedTakesThePercentDiscountIncludingVat()
+        {
+            // The Fortnox order dialog shows each row's total after its discount.
+            var row = new Dradario.Isupos.Client.Base.Data.Fortnox.FortnoxOrderArticleEntry
+            {
+                ArticleNumber = "1001",
+                VatIncluded = true,
+                TotalPrice = 125.00M,
+                Vat = 25M,
+                Discount = 10M,
+                DiscountType = FenviFen.Discount.DiscountType.Percent,
+            };
+
+            Assert.Equal(112.50M, row.TotalPriceIncVatIncDiscount);
+        }
     }
 }
