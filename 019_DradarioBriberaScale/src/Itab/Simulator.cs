@@ -42,30 +42,48 @@ namespace Dradario.Bribera.Scale.Itab
                 return;
             }
 
-            while (this.SimulatorRunning)
+            try
             {
-                int readValue = port.ReadChar();
-
-                if (readValue != 13)
+                while (this.SimulatorRunning)
                 {
-                    buffer += ((char)readValue).ToString();
-                }
-                else
-                {
-                    if (buffer.StartsWith("W"))
+                    int readValue;
+                    try
                     {
-                        // Written from offset 3 so the 7 characters fill exactly the amount field
-                        // that Itab ParseResult reads at 3..9. For example, 0.87 becomes
-                        // "000.870".
-                        byte[] simulatedWeightBytes = Encoding.ASCII.GetBytes(string.Format("{0:000.000}", this.SimulatedWeight).Replace(',', '.'));
-                        byte[] resultBytes = new byte[] { (byte)'w', (byte)' ', (byte)' ', (byte)' ', (byte)'0', (byte)'.', (byte)'8', (byte)'7', (byte)'0', (byte)' ', (byte)'k', (byte)'g', (byte)' ', (byte)' ', (byte)' ', (byte)'0', (byte)'0', (byte)'0', 13 };
-                        simulatedWeightBytes.CopyTo(resultBytes, 3);
-
-                        port.Write(resultBytes, 0, 19);
-
+                        readValue = port.ReadChar();
                     }
-                    buffer = "";
+                    catch (TimeoutException)
+                    {
+                        continue;
+                    }
+
+                    if (readValue != 13)
+                    {
+                        buffer += ((char)readValue).ToString();
+                    }
+                    else
+                    {
+                        if (buffer.StartsWith("W"))
+                        {
+                            // Written from offset 3 so the 7 characters fill exactly the amount field
+                            // that Itab ParseResult reads at 3..9. For example, 0.87 becomes
+                            // "000.870".
+                            byte[] simulatedWeightBytes = Encoding.ASCII.GetBytes(string.Format("{0:000.000}", this.SimulatedWeight).Replace(',', '.'));
+                            byte[] resultBytes = new byte[] { (byte)'w', (byte)' ', (byte)' ', (byte)' ', (byte)'0', (byte)'.', (byte)'8', (byte)'7', (byte)'0', (byte)' ', (byte)'k', (byte)'g', (byte)' ', (byte)' ', (byte)' ', (byte)'0', (byte)'0', (byte)'0', 13 };
+                            simulatedWeightBytes.CopyTo(resultBytes, 3);
+
+                            port.Write(resultBytes, 0, 19);
+
+                        }
+                        buffer = "";
+                    }
                 }
+            }
+            catch
+            {
+            }
+            finally
+            {
+                port.Close();
             }
         }
 
