@@ -200,5 +200,18 @@ namespace Tests
                 }
             }
         }
+
+        [Fact]
+        public void MonetPlusSaleWhoseTerminalStopsAnsweringStatusEndsTheTransaction()
+        {
+            // The terminal takes the payment, then answers its status polls with an error.
+            using (var terminal = new HttpServer((method, path, body, request) => path.EndsWith("/payment")
+                ? (200, "{\"isStarted\":true,\"status\":\"Started\"}")
+                : (503, "{\"message\":\"Restarting\"}")))
+            {
+                var settings = new MonetPlus.Settings { Enabled = true, TerminalAddress = new Uri(terminal.Url).Authority, SecureString = "terminal-secret", CurrencyCode = 752 };
+                Assert.False(MonetPlusSale(settings, 50m).Approved);
+            }
+        }
     }
 }
