@@ -86,5 +86,36 @@ namespace Tests
                 Assert.Contains(TransactionStatus.PaymentRejected, dialog.Statuses);
             }
         }
+
+        [Fact]
+        public void ResursPaymentIsApprovedAfterAPollTheHubCouldNotAnswer()
+        {
+            // The hub takes the payment, fails the first status poll, then reports it accepted.
+            string id = null;
+            var polls = 0;
+            using (var hub = new HttpServer((method, path, body, request) =>
+            {
+                if (path.EndsWith("/payment-methods"))
+                    return (200, "{\"Success\":true,\"Items\":[{\"Id\":\"m0\",\"Name\":\"Faktura\"},{\"Id\":\"m1\",\"Name\":\"Delbetalning\"}]}");
+                if (method == "POST")
+                {
+                    id = (string)Newtonsoft.Json.Linq.JObject.Parse(body)["RequestId"];
+                    return (200, "{\"Success\":true,\"Payment\":{\"Id\":\"" + id + "\",\"TimeToLiveInMinutes\":5}}");
+                }
+                return Interlocked.Increment(ref polls) == 1 ? (503, "") : (200, "{\"Success\":true,\"Payment\":{\"Id\":\"" + id + "\",\"Status\":\"ACCEPTED\"}}");
+            }))
+            {
+                var service = new ResursPaymentTransactionService(new HubCredentials(hub.Url, "pos", "secret"));
+                var customer = new PaymentCustomer(false, "", "NATURAL", "0701234567", "a@b.se", "Kund");
+                var order = new PaymentOrder(new[] { new PaymentOrderLine(149.50m, "st", 1, 25, "NORMAL", "1001", "Jacka") }, customer);
+                var dialog = new Dialog();
+
+                var (action, paid) = service.StartPayment(order, false, "kassa1", dialog, dialog).Result;
+
+                Assert.Equal(PaymentFormAction.ContinueWithPayment, action);
+                Assert.Equal(id, paid.ToString());
+                Assert.Contains(TransactionStatus.PaymentDone, dialog.Statuses);
+            }
+        }
     }
 }
