@@ -101,7 +101,8 @@ namespace Dradario.Bribera.Scale.Stathmos
             {
                 this.readInProgress = true;
                 this.resultString = "";
-                port.Write(new byte[] { (byte)'W', (byte)'S', 13 }, 0, 3);
+                try { port.Write(new byte[] { (byte)'W', (byte)'S', 13 }, 0, 3); }
+                catch { port.Close(); return WeightStatusEnum.UndefinedError; }
                 // statusTick carries over between polls, so StatusReadTimeout limits the total
                 // status wait, not each poll.
                 statusTick = this.WaitForResult(statusTick);
@@ -135,7 +136,8 @@ namespace Dradario.Bribera.Scale.Stathmos
             this.readInProgress = true;
             this.hasResult = true;
 
-            port.Write(new byte[] { (byte)'W', (byte)'E', 13 }, 0, 3);
+            try { port.Write(new byte[] { (byte)'W', (byte)'E', 13 }, 0, 3); }
+            catch { port.Close(); return WeightStatusEnum.UndefinedError; }
             int requestTick = this.WaitForResult(0);
             // hasResult is cleared only by WaitForResult timing out.
             if (!this.hasResult)
