@@ -447,13 +447,13 @@ namespace Dradario.Isupos.Client.Base
       Dradario.Isupos.Client.Base.Data.Receipt.ReceiptEntry receiptEntry = Cashier.DS.ReceiptDatastore.GetReceiptEntry(1, "");
       if (receiptEntry == null)
       {
-        Cashier.SetSetting("__DatabaseCreatedDate", (object) DateTime.Now);
+        Cashier.SetSetting("__DatabaseCreatedDate", DateTime.Now);
       }
       else
       {
         if (!receiptEntry.TransactionCompletedTime.HasValue)
           return;
-        Cashier.SetSetting("__DatabaseCreatedDate", (object) receiptEntry.TransactionCompletedTime.Value);
+        Cashier.SetSetting("__DatabaseCreatedDate", receiptEntry.TransactionCompletedTime.Value);
       }
     }
 
@@ -462,322 +462,322 @@ namespace Dradario.Isupos.Client.Base
       object setting1 = Cashier.GetSetting("AccountSaleServiceVat0");
       if (setting1 == null)
       {
-        Cashier.SetSetting("AccountSaleServiceVat0", (object) 3044);
-        Cashier.SetSetting("AccountSaleServiceVat0_Label", (object) Manager.Tr("Tjänster"));
+        Cashier.SetSetting("AccountSaleServiceVat0", 3044);
+        Cashier.SetSetting("AccountSaleServiceVat0_Label", Manager.Tr("Tjänster"));
       }
 
       object setting2 = Cashier.GetSetting("AccountSaleServiceVat1");
       if (setting2 == null)
       {
-        Cashier.SetSetting("AccountSaleServiceVat1", (object) 3043);
-        Cashier.SetSetting("AccountSaleServiceVat1_Label", (object) Manager.Tr("Tjänster"));
+        Cashier.SetSetting("AccountSaleServiceVat1", 3043);
+        Cashier.SetSetting("AccountSaleServiceVat1_Label", Manager.Tr("Tjänster"));
       }
 
       object setting3 = Cashier.GetSetting("AccountSaleServiceVat2");
       if (setting3 == null)
       {
-        Cashier.SetSetting("AccountSaleServiceVat2", (object) 3042);
-        Cashier.SetSetting("AccountSaleServiceVat2_Label", (object) Manager.Tr("Tjänster"));
+        Cashier.SetSetting("AccountSaleServiceVat2", 3042);
+        Cashier.SetSetting("AccountSaleServiceVat2_Label", Manager.Tr("Tjänster"));
       }
 
       object setting4 = Cashier.GetSetting("AccountSaleServiceVat3");
       if (setting4 == null)
       {
-        Cashier.SetSetting("AccountSaleServiceVat3", (object) 3041);
-        Cashier.SetSetting("AccountSaleServiceVat3_Label", (object) Manager.Tr("Tjänster"));
+        Cashier.SetSetting("AccountSaleServiceVat3", 3041);
+        Cashier.SetSetting("AccountSaleServiceVat3_Label", Manager.Tr("Tjänster"));
       }
 
       object setting5 = Cashier.GetSetting("AccountSaleServiceVat4");
       if (setting5 == null)
       {
-        Cashier.SetSetting("AccountSaleServiceVat4", (object) 0);
-        Cashier.SetSetting("AccountSaleServiceVat4_Label", (object) Manager.Tr("Tjänster"));
+        Cashier.SetSetting("AccountSaleServiceVat4", 0);
+        Cashier.SetSetting("AccountSaleServiceVat4_Label", Manager.Tr("Tjänster"));
       }
 
       object setting6 = Cashier.GetSetting("AccountSaleServiceVat5");
       if (setting6 == null)
       {
-        Cashier.SetSetting("AccountSaleServiceVat5", (object) 0);
-        Cashier.SetSetting("AccountSaleServiceVat5_Label", (object) Manager.Tr("Tjänster"));
+        Cashier.SetSetting("AccountSaleServiceVat5", 0);
+        Cashier.SetSetting("AccountSaleServiceVat5_Label", Manager.Tr("Tjänster"));
       }
 
       object setting7 = Cashier.GetSetting("AccountSaleServiceVat6");
       if (setting7 == null)
       {
-        Cashier.SetSetting("AccountSaleServiceVat6", (object) 0);
-        Cashier.SetSetting("AccountSaleServiceVat6_Label", (object) Manager.Tr("Tjänster"));
+        Cashier.SetSetting("AccountSaleServiceVat6", 0);
+        Cashier.SetSetting("AccountSaleServiceVat6_Label", Manager.Tr("Tjänster"));
       }
 
       object setting8 = Cashier.GetSetting("AccountSaleGoodsVat0");
       if (setting8 == null)
       {
-        Cashier.SetSetting("AccountSaleGoodsVat0", (object) 3054);
-        Cashier.SetSetting("AccountSaleGoodsVat0_Label", (object) Manager.Tr("Varor"));
+        Cashier.SetSetting("AccountSaleGoodsVat0", 3054);
+        Cashier.SetSetting("AccountSaleGoodsVat0_Label", Manager.Tr("Varor"));
       }
 
       object setting9 = Cashier.GetSetting("AccountSaleGoodsVat1");
       if (setting9 == null)
       {
-        Cashier.SetSetting("AccountSaleGoodsVat1", (object) 3053);
-        Cashier.SetSetting("AccountSaleGoodsVat1_Label", (object) Manager.Tr("Varor"));
+        Cashier.SetSetting("AccountSaleGoodsVat1", 3053);
+        Cashier.SetSetting("AccountSaleGoodsVat1_Label", Manager.Tr("Varor"));
       }
 
       object setting10 = Cashier.GetSetting("AccountSaleGoodsVat2");
       if (setting10 == null)
       {
-        Cashier.SetSetting("AccountSaleGoodsVat2", (object) 3052);
-        Cashier.SetSetting("AccountSaleGoodsVat2_Label", (object) Manager.Tr("Varor"));
+        Cashier.SetSetting("AccountSaleGoodsVat2", 3052);
+        Cashier.SetSetting("AccountSaleGoodsVat2_Label", Manager.Tr("Varor"));
       }
 
       object setting11 = Cashier.GetSetting("AccountSaleGoodsVat3");
       if (setting11 == null)
       {
-        Cashier.SetSetting("AccountSaleGoodsVat3", (object) 3051);
-        Cashier.SetSetting("AccountSaleGoodsVat3_Label", (object) Manager.Tr("Varor"));
+        Cashier.SetSetting("AccountSaleGoodsVat3", 3051);
+        Cashier.SetSetting("AccountSaleGoodsVat3_Label", Manager.Tr("Varor"));
       }
 
       object setting12 = Cashier.GetSetting("AccountSaleGoodsVat4");
       if (setting12 == null)
       {
-        Cashier.SetSetting("AccountSaleGoodsVat4", (object) 0);
-        Cashier.SetSetting("AccountSaleGoodsVat4_Label", (object) Manager.Tr("Varor"));
+        Cashier.SetSetting("AccountSaleGoodsVat4", 0);
+        Cashier.SetSetting("AccountSaleGoodsVat4_Label", Manager.Tr("Varor"));
       }
 
       object setting13 = Cashier.GetSetting("AccountSaleGoodsVat5");
       if (setting13 == null)
       {
-        Cashier.SetSetting("AccountSaleGoodsVat5", (object) 0);
-        Cashier.SetSetting("AccountSaleGoodsVat5_Label", (object) Manager.Tr("Varor"));
+        Cashier.SetSetting("AccountSaleGoodsVat5", 0);
+        Cashier.SetSetting("AccountSaleGoodsVat5_Label", Manager.Tr("Varor"));
       }
 
       object setting14 = Cashier.GetSetting("AccountSaleGoodsVat6");
       if (setting14 == null)
       {
-        Cashier.SetSetting("AccountSaleGoodsVat6", (object) 0);
-        Cashier.SetSetting("AccountSaleGoodsVat6_Label", (object) Manager.Tr("Varor"));
+        Cashier.SetSetting("AccountSaleGoodsVat6", 0);
+        Cashier.SetSetting("AccountSaleGoodsVat6_Label", Manager.Tr("Varor"));
       }
 
       object setting15 = Cashier.GetSetting("AccountSaleGiftcardVat0");
       if (setting15 == null)
       {
-        Cashier.SetSetting("AccountSaleGiftcardVat0", (object) 2421);
-        Cashier.SetSetting("AccountSaleGiftcardVat0_Label", (object) Manager.Tr("Presentkort"));
+        Cashier.SetSetting("AccountSaleGiftcardVat0", 2421);
+        Cashier.SetSetting("AccountSaleGiftcardVat0_Label", Manager.Tr("Presentkort"));
       }
 
       object setting16 = Cashier.GetSetting("AccountSaleCouponVat0");
       if (setting16 == null)
       {
-        Cashier.SetSetting("AccountSaleCouponVat0", (object) 2420);
-        Cashier.SetSetting("AccountSaleCouponVat0_Label", (object) Manager.Tr("Övrigt"));
+        Cashier.SetSetting("AccountSaleCouponVat0", 2420);
+        Cashier.SetSetting("AccountSaleCouponVat0_Label", Manager.Tr("Övrigt"));
       }
 
       object setting17 = Cashier.GetSetting("AccountSalePrepayVat0");
       if (setting17 == null)
       {
-        Cashier.SetSetting("AccountSalePrepayVat0", (object) 2420);
-        Cashier.SetSetting("AccountSalePrepayVat0_Label", (object) Manager.Tr("Övrigt"));
+        Cashier.SetSetting("AccountSalePrepayVat0", 2420);
+        Cashier.SetSetting("AccountSalePrepayVat0_Label", Manager.Tr("Övrigt"));
       }
 
       object setting18 = Cashier.GetSetting("AccountSaleCashRefundSlipVat0");
       if (setting18 == null)
       {
-        Cashier.SetSetting("AccountSaleCashRefundSlipVat0", (object) 2420);
-        Cashier.SetSetting("AccountSaleCashRefundSlipVat0_Label", (object) Manager.Tr("Tillgodokvitto"));
+        Cashier.SetSetting("AccountSaleCashRefundSlipVat0", 2420);
+        Cashier.SetSetting("AccountSaleCashRefundSlipVat0_Label", Manager.Tr("Tillgodokvitto"));
       }
 
       object setting19 = Cashier.GetSetting("AccountSaleDebitVat0");
       if (setting19 == null)
       {
-        Cashier.SetSetting("AccountSaleDebitVat0", (object) 2420);
-        Cashier.SetSetting("AccountSaleDebitVat0_Label", (object) Manager.Tr("Övrigt"));
+        Cashier.SetSetting("AccountSaleDebitVat0", 2420);
+        Cashier.SetSetting("AccountSaleDebitVat0_Label", Manager.Tr("Övrigt"));
       }
 
       object setting20 = Cashier.GetSetting("AccountSaleValueCardVat0");
       if (setting20 == null)
       {
-        Cashier.SetSetting("AccountSaleValueCardVat0", (object) 2420);
-        Cashier.SetSetting("AccountSaleValueCardVat0_Label", (object) Manager.Tr("Värdekort"));
+        Cashier.SetSetting("AccountSaleValueCardVat0", 2420);
+        Cashier.SetSetting("AccountSaleValueCardVat0_Label", Manager.Tr("Värdekort"));
       }
 
       object setting21 = Cashier.GetSetting("AccountPaymentCard");
       if (setting21 == null)
       {
-        Cashier.SetSetting("AccountPaymentCard", (object) 1920);
-        Cashier.SetSetting("AccountPaymentCard_Label", (object) Manager.Tr("Kortbetalning"));
+        Cashier.SetSetting("AccountPaymentCard", 1920);
+        Cashier.SetSetting("AccountPaymentCard_Label", Manager.Tr("Kortbetalning"));
       }
 
       object setting22 = Cashier.GetSetting("AccountPaymentCash");
       if (setting22 == null)
       {
-        Cashier.SetSetting("AccountPaymentCash", (object) 1910);
-        Cashier.SetSetting("AccountPaymentCash_Label", (object) Manager.Tr("Kassa"));
+        Cashier.SetSetting("AccountPaymentCash", 1910);
+        Cashier.SetSetting("AccountPaymentCash_Label", Manager.Tr("Kassa"));
       }
 
       object setting23 = Cashier.GetSetting("AccountPaymentCheckAlias");
       if (setting23 == null)
-        Cashier.SetSetting("AccountPaymentCheckAlias", (object) "Swish");
+        Cashier.SetSetting("AccountPaymentCheckAlias", "Swish");
 
       object setting24 = Cashier.GetSetting("AccountPaymentCheck");
       if (setting24 == null)
       {
-        Cashier.SetSetting("AccountPaymentCheck", (object) 1930);
-        Cashier.SetSetting("AccountPaymentCheck_Label", (object) Manager.Tr("Vipps"));
-        Cashier.SetSetting("AccountPaymentCheckAlias", (object) "Vipps");
+        Cashier.SetSetting("AccountPaymentCheck", 1930);
+        Cashier.SetSetting("AccountPaymentCheck_Label", Manager.Tr("Vipps"));
+        Cashier.SetSetting("AccountPaymentCheckAlias", "Vipps");
       }
 
       object setting25 = Cashier.GetSetting("AccountPaymentInternalGiftcard");
       if (setting25 == null)
       {
-        Cashier.SetSetting("AccountPaymentInternalGiftcard", (object) 1910);
-        Cashier.SetSetting("AccountPaymentInternalGiftcard_Label", (object) Manager.Tr("Kassa"));
+        Cashier.SetSetting("AccountPaymentInternalGiftcard", 1910);
+        Cashier.SetSetting("AccountPaymentInternalGiftcard_Label", Manager.Tr("Kassa"));
       }
 
       object setting26 = Cashier.GetSetting("AccountPaymentExternalGiftcard");
       if (setting26 == null)
       {
-        Cashier.SetSetting("AccountPaymentExternalGiftcard", (object) 1910);
-        Cashier.SetSetting("AccountPaymentExternalGiftcard_Label", (object) Manager.Tr("Kassa"));
+        Cashier.SetSetting("AccountPaymentExternalGiftcard", 1910);
+        Cashier.SetSetting("AccountPaymentExternalGiftcard_Label", Manager.Tr("Kassa"));
       }
 
       object setting27 = Cashier.GetSetting("AccountPaymentCoupon");
       if (setting27 == null)
       {
-        Cashier.SetSetting("AccountPaymentCoupon", (object) 1910);
-        Cashier.SetSetting("AccountPaymentCoupon_Label", (object) Manager.Tr("Kassa"));
+        Cashier.SetSetting("AccountPaymentCoupon", 1910);
+        Cashier.SetSetting("AccountPaymentCoupon_Label", Manager.Tr("Kassa"));
       }
 
       object setting28 = Cashier.GetSetting("AccountPaymentPrepay");
       if (setting28 == null)
       {
-        Cashier.SetSetting("AccountPaymentPrepay", (object) 1910);
-        Cashier.SetSetting("AccountPaymentPrepay_Label", (object) Manager.Tr("Kassa"));
+        Cashier.SetSetting("AccountPaymentPrepay", 1910);
+        Cashier.SetSetting("AccountPaymentPrepay_Label", Manager.Tr("Kassa"));
       }
 
       object setting29 = Cashier.GetSetting("AccountPaymentDebit");
       if (setting29 == null)
       {
-        Cashier.SetSetting("AccountPaymentDebit", (object) 1910);
-        Cashier.SetSetting("AccountPaymentDebit_Label", (object) Manager.Tr("Kassa"));
+        Cashier.SetSetting("AccountPaymentDebit", 1910);
+        Cashier.SetSetting("AccountPaymentDebit_Label", Manager.Tr("Kassa"));
       }
 
       object setting30 = Cashier.GetSetting("AccountPaymentValueCard");
       if (setting30 == null)
       {
-        Cashier.SetSetting("AccountPaymentValueCard", (object) 1910);
-        Cashier.SetSetting("AccountPaymentValueCard_Label", (object) Manager.Tr("Värdekort"));
+        Cashier.SetSetting("AccountPaymentValueCard", 1910);
+        Cashier.SetSetting("AccountPaymentValueCard_Label", Manager.Tr("Värdekort"));
       }
 
       object setting31 = Cashier.GetSetting("AccountPaymentOwn0");
       if (setting31 == null)
       {
-        Cashier.SetSetting("AccountPaymentOwn0", (object) 0);
-        Cashier.SetSetting("AccountPaymentOwn0_Label", (object) "");
+        Cashier.SetSetting("AccountPaymentOwn0", 0);
+        Cashier.SetSetting("AccountPaymentOwn0_Label", "");
       }
 
       object setting32 = Cashier.GetSetting("AccountPaymentOwn1");
       if (setting32 == null)
       {
-        Cashier.SetSetting("AccountPaymentOwn1", (object) 0);
-        Cashier.SetSetting("AccountPaymentOwn1_Label", (object) "");
+        Cashier.SetSetting("AccountPaymentOwn1", 0);
+        Cashier.SetSetting("AccountPaymentOwn1_Label", "");
       }
 
       object setting33 = Cashier.GetSetting("AccountPaymentOwn2");
       if (setting33 == null)
       {
-        Cashier.SetSetting("AccountPaymentOwn2", (object) 0);
-        Cashier.SetSetting("AccountPaymentOwn2_Label", (object) "");
+        Cashier.SetSetting("AccountPaymentOwn2", 0);
+        Cashier.SetSetting("AccountPaymentOwn2_Label", "");
       }
 
       object setting34 = Cashier.GetSetting("AccountPaymentOwn3");
       if (setting34 == null)
       {
-        Cashier.SetSetting("AccountPaymentOwn3", (object) 0);
-        Cashier.SetSetting("AccountPaymentOwn3_Label", (object) "");
+        Cashier.SetSetting("AccountPaymentOwn3", 0);
+        Cashier.SetSetting("AccountPaymentOwn3_Label", "");
       }
 
       object setting35 = Cashier.GetSetting("AccountPaymentKlarna");
       if (setting35 == null)
       {
-        Cashier.SetSetting("AccountPaymentKlarna", (object) 1950);
-        Cashier.SetSetting("AccountPaymentKlarna_Label", (object) "Klarna");
+        Cashier.SetSetting("AccountPaymentKlarna", 1950);
+        Cashier.SetSetting("AccountPaymentKlarna_Label", "Klarna");
       }
 
       object setting36 = Cashier.GetSetting("AccountPaymentCashRefundSlip");
       if (setting36 == null)
       {
-        Cashier.SetSetting("AccountPaymentCashRefundSlip", (object) 1955);
-        Cashier.SetSetting("AccountPaymentCashRefundSlip_Label", (object) Manager.Tr("Tillgodokvitto"));
+        Cashier.SetSetting("AccountPaymentCashRefundSlip", 1955);
+        Cashier.SetSetting("AccountPaymentCashRefundSlip_Label", Manager.Tr("Tillgodokvitto"));
       }
 
       object setting37 = Cashier.GetSetting("AccountOutputVat0");
       if (setting37 == null)
       {
-        Cashier.SetSetting("AccountOutputVat0", (object) 0);
-        Cashier.SetSetting("AccountOutputVat0_Label", (object) "");
+        Cashier.SetSetting("AccountOutputVat0", 0);
+        Cashier.SetSetting("AccountOutputVat0_Label", "");
       }
 
       object setting38 = Cashier.GetSetting("AccountOutputVat1");
       if (setting38 == null)
       {
-        Cashier.SetSetting("AccountOutputVat1", (object) 2630);
-        Cashier.SetSetting("AccountOutputVat1_Label", (object) Manager.Tr("Utgående mva 10%"));
+        Cashier.SetSetting("AccountOutputVat1", 2630);
+        Cashier.SetSetting("AccountOutputVat1_Label", Manager.Tr("Utgående mva 10%"));
       }
 
       object setting39 = Cashier.GetSetting("AccountOutputVat2");
       if (setting39 == null)
       {
-        Cashier.SetSetting("AccountOutputVat2", (object) 2620);
-        Cashier.SetSetting("AccountOutputVat2_Label", (object) Manager.Tr("Utgående mva 15%"));
+        Cashier.SetSetting("AccountOutputVat2", 2620);
+        Cashier.SetSetting("AccountOutputVat2_Label", Manager.Tr("Utgående mva 15%"));
       }
 
       object setting40 = Cashier.GetSetting("AccountOutputVat3");
       if (setting40 == null)
       {
-        Cashier.SetSetting("AccountOutputVat3", (object) 2610);
-        Cashier.SetSetting("AccountOutputVat3_Label", (object) Manager.Tr("Utgående mva 25%"));
+        Cashier.SetSetting("AccountOutputVat3", 2610);
+        Cashier.SetSetting("AccountOutputVat3_Label", Manager.Tr("Utgående mva 25%"));
       }
 
       object setting41 = Cashier.GetSetting("AccountOutputVat4");
       if (setting41 == null)
       {
-        Cashier.SetSetting("AccountOutputVat4", (object) 0);
-        Cashier.SetSetting("AccountOutputVat4_Label", (object) "");
+        Cashier.SetSetting("AccountOutputVat4", 0);
+        Cashier.SetSetting("AccountOutputVat4_Label", "");
       }
 
       object setting42 = Cashier.GetSetting("AccountOutputVat5");
       if (setting42 == null)
       {
-        Cashier.SetSetting("AccountOutputVat5", (object) 0);
-        Cashier.SetSetting("AccountOutputVat5_Label", (object) "");
+        Cashier.SetSetting("AccountOutputVat5", 0);
+        Cashier.SetSetting("AccountOutputVat5_Label", "");
       }
 
       object setting43 = Cashier.GetSetting("AccountOutputVat6");
       if (setting43 == null)
       {
-        Cashier.SetSetting("AccountOutputVat6", (object) 0);
-        Cashier.SetSetting("AccountOutputVat6_Label", (object) "");
+        Cashier.SetSetting("AccountOutputVat6", 0);
+        Cashier.SetSetting("AccountOutputVat6_Label", "");
       }
 
       object setting44 = Cashier.GetSetting("AccountRounding");
       if (setting44 == null)
       {
-        Cashier.SetSetting("AccountRounding", (object) 3740);
-        Cashier.SetSetting("AccountRounding_Label", (object) Manager.Tr("Öresutjämning"));
+        Cashier.SetSetting("AccountRounding", 3740);
+        Cashier.SetSetting("AccountRounding_Label", Manager.Tr("Öresutjämning"));
       }
 
       object setting45 = Cashier.GetSetting("AccountOtherAllowances");
       if (setting45 == null)
       {
-        Cashier.SetSetting("AccountOtherAllowances", (object) 3999);
-        Cashier.SetSetting("AccountOtherAllowances_Label", (object) Manager.Tr("Övriga ersättningar och intäkter"));
+        Cashier.SetSetting("AccountOtherAllowances", 3999);
+        Cashier.SetSetting("AccountOtherAllowances_Label", Manager.Tr("Övriga ersättningar och intäkter"));
       }
 
-      Cashier.SetSettingIfNotExists("AccountPrepaymentBalanceExVat", (object) 2421);
-      Cashier.SetSettingIfNotExists("AccountPrepaymentBalanceVat", (object) 2422);
-      Cashier.SetSettingIfNotExists("AccountFortnoxOrderSales", (object) 0);
+      Cashier.SetSettingIfNotExists("AccountPrepaymentBalanceExVat", 2421);
+      Cashier.SetSettingIfNotExists("AccountPrepaymentBalanceVat", 2422);
+      Cashier.SetSettingIfNotExists("AccountFortnoxOrderSales", 0);
       object setting46 = Cashier.GetSetting("Vat0");
       if (setting46 == null)
-        Cashier.SetSetting("Vat0", (object) 0M);
+        Cashier.SetSetting("Vat0", 0M);
       if (setting46 is int)
       {
         int setting47 = (int) setting46;
@@ -786,7 +786,7 @@ namespace Dradario.Isupos.Client.Base
 
       object setting48 = Cashier.GetSetting("Vat1");
       if (setting48 == null)
-        Cashier.SetSetting("Vat1", (object) 10M);
+        Cashier.SetSetting("Vat1", 10M);
       if (setting48 is int)
       {
         int setting49 = (int) setting48;
@@ -795,7 +795,7 @@ namespace Dradario.Isupos.Client.Base
 
       object setting50 = Cashier.GetSetting("Vat2");
       if (setting50 == null)
-        Cashier.SetSetting("Vat2", (object) 15M);
+        Cashier.SetSetting("Vat2", 15M);
       if (setting50 is int)
       {
         int setting51 = (int) setting50;
@@ -804,7 +804,7 @@ namespace Dradario.Isupos.Client.Base
 
       object setting52 = Cashier.GetSetting("Vat3");
       if (setting52 == null)
-        Cashier.SetSetting("Vat3", (object) 25M);
+        Cashier.SetSetting("Vat3", 25M);
       if (setting52 is int)
       {
         int setting53 = (int) setting52;
@@ -813,7 +813,7 @@ namespace Dradario.Isupos.Client.Base
 
       object setting54 = Cashier.GetSetting("Vat4");
       if (setting54 == null)
-        Cashier.SetSetting("Vat4", (object) 0M);
+        Cashier.SetSetting("Vat4", 0M);
       if (setting54 is int)
       {
         int setting55 = (int) setting54;
@@ -822,7 +822,7 @@ namespace Dradario.Isupos.Client.Base
 
       object setting56 = Cashier.GetSetting("Vat5");
       if (setting56 == null)
-        Cashier.SetSetting("Vat5", (object) 0M);
+        Cashier.SetSetting("Vat5", 0M);
       if (setting56 is int)
       {
         int setting57 = (int) setting56;
@@ -831,39 +831,39 @@ namespace Dradario.Isupos.Client.Base
 
       object setting58 = Cashier.GetSetting("Vat6");
       if (setting58 == null)
-        Cashier.SetSetting("Vat6", (object) 0M);
+        Cashier.SetSetting("Vat6", 0M);
       if (setting58 is int)
       {
         int setting59 = (int) setting58;
         Cashier.SetSetting("Vat6", (object) (decimal) setting59);
       }
 
-      Cashier.SetSettingIfNotExists("DefaultVatType", (object) 3);
-      Cashier.SetSettingIfNotExists("DefaultArticleType", (object) 0);
+      Cashier.SetSettingIfNotExists("DefaultVatType", 3);
+      Cashier.SetSettingIfNotExists("DefaultArticleType", 0);
       object setting60 = Cashier.GetSetting("AccountSaleGoodsMarginProfit");
       if (setting60 == null)
       {
-        Cashier.SetSetting("AccountSaleGoodsMarginProfit", (object) 3220);
-        Cashier.SetSetting("AccountSaleGoodsMarginProfit_Label", (object) Manager.Tr("Vinstmarginalvaror"));
+        Cashier.SetSetting("AccountSaleGoodsMarginProfit", 3220);
+        Cashier.SetSetting("AccountSaleGoodsMarginProfit_Label", Manager.Tr("Vinstmarginalvaror"));
       }
 
       object setting61 = Cashier.GetSetting("AccountBuyGoodsMarginProfit");
       if (setting61 == null)
       {
-        Cashier.SetSetting("AccountBuyGoodsMarginProfit", (object) 4220);
-        Cashier.SetSetting("AccountBuyGoodsMarginProfit_Label", (object) Manager.Tr("Inköp Vinstmarginalvaror"));
+        Cashier.SetSetting("AccountBuyGoodsMarginProfit", 4220);
+        Cashier.SetSetting("AccountBuyGoodsMarginProfit_Label", Manager.Tr("Inköp Vinstmarginalvaror"));
       }
 
       object setting62 = Cashier.GetSetting("AccountOutputVatMarginProfit");
       if (setting62 == null)
       {
-        Cashier.SetSetting("AccountOutputVatMarginProfit", (object) 2616);
-        Cashier.SetSetting("AccountOutputVatMarginProfit_Label", (object) Manager.Tr("Utgående moms Vinstmarginalvaror"));
+        Cashier.SetSetting("AccountOutputVatMarginProfit", 2616);
+        Cashier.SetSetting("AccountOutputVatMarginProfit_Label", Manager.Tr("Utgående moms Vinstmarginalvaror"));
       }
 
       object setting63 = Cashier.GetSetting("VatMarginProfit");
       if (setting63 == null)
-        Cashier.SetSetting("VatMarginProfit", (object) 25M);
+        Cashier.SetSetting("VatMarginProfit", 25M);
       if (setting63 is int)
       {
         int setting64 = (int) setting63;
@@ -873,16 +873,16 @@ namespace Dradario.Isupos.Client.Base
       object setting65 = Cashier.GetSetting("VatMarginProfit_Update");
       if (setting65 == null)
       {
-        Cashier.SetSetting("VatMarginProfit", (object) 25M);
-        Cashier.SetSetting("VatMarginProfit_Update", (object) DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+        Cashier.SetSetting("VatMarginProfit", 25M);
+        Cashier.SetSetting("VatMarginProfit_Update", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
       }
 
-      Cashier.SetSettingIfNotExists("__NO_SALE_DONE_SINCE_LAST_CLOSURE", (object) true);
-      Cashier.SetSettingIfNotExists("ReceiptImageFile", (object) "");
-      Cashier.SetSettingIfNotExists("ReceiptImageMaxHeight", (object) 30f);
-      Cashier.SetSettingIfNotExists("ReceiptImageMaxWidth", (object) 72f);
-      Cashier.SetSettingIfNotExists("OrderButtonName", (object) "Order");
-      Cashier.SetSettingIfNotExists("CentralServiceNameSetting", (object) 1);
+      Cashier.SetSettingIfNotExists("__NO_SALE_DONE_SINCE_LAST_CLOSURE", true);
+      Cashier.SetSettingIfNotExists("ReceiptImageFile", "");
+      Cashier.SetSettingIfNotExists("ReceiptImageMaxHeight", 30f);
+      Cashier.SetSettingIfNotExists("ReceiptImageMaxWidth", 72f);
+      Cashier.SetSettingIfNotExists("OrderButtonName", "Order");
+      Cashier.SetSettingIfNotExists("CentralServiceNameSetting", 1);
       Cashier.SetSettingIfNotExists("ControlUnit.Overall.Information", (object) new ControlUnitInformationCollection().ToJson());
       try
       {
@@ -890,12 +890,12 @@ namespace Dradario.Isupos.Client.Base
         string setting67 = Cashier.GetSetting<string>("AccountPaymentCheck_Label", "");
         if (setting66 != setting67)
         {
-          Cashier.SetSetting("AccountPaymentCheck_Label", (object) setting66);
+          Cashier.SetSetting("AccountPaymentCheck_Label", setting66);
         }
       }
       catch (Exception ex)
       {
-        log.Fatal((object) "Unable to handle FPT-388 bugfix!", ex);
+        log.Fatal("Unable to handle FPT-388 bugfix!", ex);
       }
     }
 
@@ -908,153 +908,153 @@ namespace Dradario.Isupos.Client.Base
     private static void PresetSettings()
     {
       Cashier.SetSettingIfNotExists("LicenseKey", (object) "");
-      Cashier.SetSettingIfNotExists("__currentCash", (object) 0M);
-      Cashier.SetSettingIfNotExists("__float", (object) 0M);
-      Cashier.SetSettingIfNotExists("__floatChange", (object) 0M);
-      Cashier.SetSettingIfNotExists("__floatChangeCount", (object) 0M);
+      Cashier.SetSettingIfNotExists("__currentCash", 0M);
+      Cashier.SetSettingIfNotExists("__float", 0M);
+      Cashier.SetSettingIfNotExists("__floatChange", 0M);
+      Cashier.SetSettingIfNotExists("__floatChangeCount", 0M);
       Cashier.SetSettingIfNotExists("__forceRegisterCash", (object) true);
-      Cashier.SetSettingIfNotExists("__drawerOpened", (object) 0M);
-      Cashier.SetSettingIfNotExists("__receiptCancel", (object) 0M);
-      Cashier.SetSettingIfNotExists("CashierNumber", (object) 1);
-      Cashier.SetSettingIfNotExists("__grandSales", (object) 0M);
-      Cashier.SetSettingIfNotExists("__grandReturn", (object) 0M);
-      Cashier.SetSettingIfNotExists("__ZReportLastReceipt", (object) 0);
+      Cashier.SetSettingIfNotExists("__drawerOpened", 0M);
+      Cashier.SetSettingIfNotExists("__receiptCancel", 0M);
+      Cashier.SetSettingIfNotExists("CashierNumber", 1);
+      Cashier.SetSettingIfNotExists("__grandSales", 0M);
+      Cashier.SetSettingIfNotExists("__grandReturn", 0M);
+      Cashier.SetSettingIfNotExists("__ZReportLastReceipt", 0);
       Cashier.SetSettingIfNotExists("__isLockedDown", (object) false);
       Cashier.SetSettingIfNotExists("PosSerialNumber", (object) "DEMO");
-      Cashier.SetSettingIfNotExists("BabsLanAddress", (object) "");
-      Cashier.SetSettingIfNotExists("BabsLanPort", (object) 2000);
-      Cashier.SetSettingIfNotExists("BabsComPort", (object) 1);
-      Cashier.SetSettingIfNotExists("BabsRs232Config", (object) "");
-      Cashier.SetSettingIfNotExists("BabsUseLan", (object) true);
-      Cashier.SetSettingIfNotExists("BabsActive", (object) false);
-      Cashier.SetSettingIfNotExists("WestActive", (object) false);
-      Cashier.SetSettingIfNotExists("WestTxnAddress", (object) "203.0.113.42:55002");
-      Cashier.SetSettingIfNotExists("WestConfigAddress", (object) "203.0.113.42:55001");
-      Cashier.SetSettingIfNotExists("WestTerminalPort", (object) "3000");
-      Cashier.SetSettingIfNotExists("VismaActive", (object) false);
-      Cashier.SetSettingIfNotExists("VismaUrl", (object) "");
-      Cashier.SetSettingIfNotExists("VismaUser", (object) "");
-      Cashier.SetSettingIfNotExists("VismaPass", (object) "");
-      Cashier.SetSettingIfNotExists("VismaDefaultCustomer", (object) "");
-      Cashier.SetSettingIfNotExists("VismaNotePerClosure", (object) false);
-      Cashier.SetSettingIfNotExists("StartInFullScreen", (object) true);
-      Cashier.SetSettingIfNotExists("ShowConsole", (object) false);
-      Cashier.SetSettingIfNotExists("DisableCC", (object) false);
-      Cashier.SetSettingIfNotExists("ControlBoxType", (object) "CleanCash");
-      Cashier.SetSettingIfNotExists("VismaServiceActive", (object) false);
-      Cashier.SetSettingIfNotExists("VismaServicePort", (object) "");
-      Cashier.SetSettingIfNotExists("VismaSericeHost", (object) "");
-      Cashier.SetSettingIfNotExists("CentralServiceActive", (object) false);
-      Cashier.SetSettingIfNotExists("CentralServiceUrl", (object) "https://internal.vendor.example");
-      Cashier.SetSettingIfNotExists("CentralServiceUsername", (object) "");
-      Cashier.SetSettingIfNotExists("CentralServicePassword", (object) "");
+      Cashier.SetSettingIfNotExists("BabsLanAddress", "");
+      Cashier.SetSettingIfNotExists("BabsLanPort", 2000);
+      Cashier.SetSettingIfNotExists("BabsComPort", 1);
+      Cashier.SetSettingIfNotExists("BabsRs232Config", "");
+      Cashier.SetSettingIfNotExists("BabsUseLan", true);
+      Cashier.SetSettingIfNotExists("BabsActive", false);
+      Cashier.SetSettingIfNotExists("WestActive", false);
+      Cashier.SetSettingIfNotExists("WestTxnAddress", "203.0.113.42:55002");
+      Cashier.SetSettingIfNotExists("WestConfigAddress", "203.0.113.42:55001");
+      Cashier.SetSettingIfNotExists("WestTerminalPort", "3000");
+      Cashier.SetSettingIfNotExists("VismaActive", false);
+      Cashier.SetSettingIfNotExists("VismaUrl", "");
+      Cashier.SetSettingIfNotExists("VismaUser", "");
+      Cashier.SetSettingIfNotExists("VismaPass", "");
+      Cashier.SetSettingIfNotExists("VismaDefaultCustomer", "");
+      Cashier.SetSettingIfNotExists("VismaNotePerClosure", false);
+      Cashier.SetSettingIfNotExists("StartInFullScreen", true);
+      Cashier.SetSettingIfNotExists("ShowConsole", false);
+      Cashier.SetSettingIfNotExists("DisableCC", false);
+      Cashier.SetSettingIfNotExists("ControlBoxType", "CleanCash");
+      Cashier.SetSettingIfNotExists("VismaServiceActive", false);
+      Cashier.SetSettingIfNotExists("VismaServicePort", "");
+      Cashier.SetSettingIfNotExists("VismaSericeHost", "");
+      Cashier.SetSettingIfNotExists("CentralServiceActive", false);
+      Cashier.SetSettingIfNotExists("CentralServiceUrl", "https://internal.vendor.example");
+      Cashier.SetSettingIfNotExists("CentralServiceUsername", "");
+      Cashier.SetSettingIfNotExists("CentralServicePassword", "");
       Cashier.SetSettingIfNotExists("CentralServiceLastArticleSync", (object) new DateTime(1970, 1, 1));
-      Cashier.SetSettingIfNotExists("CentralServiceSynkOnLogin", (object) false);
-      Cashier.SetSettingIfNotExists("CentralServiceSyncAfterReceipt", (object) false);
-      Cashier.SetSettingIfNotExists("CentralParkedReceiptWarehousing", (object) false);
-      Cashier.SetSettingIfNotExists("CentralServiceUseCampaigns", (object) true);
-      Cashier.SetSettingIfNotExists("CentralWarnForUnupdatedArticles", (object) true);
-      Cashier.SetSettingIfNotExists("EnableCentralMemberCard", (object) false);
-      Cashier.SetSettingIfNotExists("EnableCentralCustomers", (object) false);
-      Cashier.SetSettingIfNotExists("CentralOrderV2Enable", (object) false);
-      Cashier.SetSettingIfNotExists("SerialLCDPort", (object) "");
-      Cashier.SetSettingIfNotExists("TableMarkerActive", (object) false);
-      Cashier.SetSettingIfNotExists("TableMarkerRequired", (object) false);
-      Cashier.SetSettingIfNotExists("UseAccountCodesOnArticles", (object) false);
+      Cashier.SetSettingIfNotExists("CentralServiceSynkOnLogin", false);
+      Cashier.SetSettingIfNotExists("CentralServiceSyncAfterReceipt", false);
+      Cashier.SetSettingIfNotExists("CentralParkedReceiptWarehousing", false);
+      Cashier.SetSettingIfNotExists("CentralServiceUseCampaigns", true);
+      Cashier.SetSettingIfNotExists("CentralWarnForUnupdatedArticles", true);
+      Cashier.SetSettingIfNotExists("EnableCentralMemberCard", false);
+      Cashier.SetSettingIfNotExists("EnableCentralCustomers", false);
+      Cashier.SetSettingIfNotExists("CentralOrderV2Enable", false);
+      Cashier.SetSettingIfNotExists("SerialLCDPort", "");
+      Cashier.SetSettingIfNotExists("TableMarkerActive", false);
+      Cashier.SetSettingIfNotExists("TableMarkerRequired", false);
+      Cashier.SetSettingIfNotExists("UseAccountCodesOnArticles", false);
       if ((string) Cashier.GetSetting("LCDType") == null)
       {
-        Cashier.SetSetting("LCDType", (object) "NONE");
-        Cashier.SetSetting("SerialLCDPort", (object) "");
+        Cashier.SetSetting("LCDType", "NONE");
+        Cashier.SetSetting("SerialLCDPort", "");
       }
-      Cashier.SetSettingIfNotExists("DefaultPriceList", (object) "");
-      Cashier.SetSettingIfNotExists("GiftCardScanSuffix", (object) "");
-      Cashier.SetSettingIfNotExists("PrepayScanPrefix", (object) "");
-      Cashier.SetSettingIfNotExists("PrepayScanSuffix", (object) "");
-      Cashier.SetSettingIfNotExists("NewGiftCardValidDays", (object) 730);
-      Cashier.SetSettingIfNotExists("NewValueCardValidDays", (object) 360);
-      Cashier.SetSettingIfNotExists("NewPrepayValidDays", (object) 30);
-      Cashier.SetSettingIfNotExists("VoucherPrinterName1", (object) "");
-      Cashier.SetSettingIfNotExists("VoucherPrinterName2", (object) "");
-      Cashier.SetSettingIfNotExists("VoucherPrinterName3", (object) "");
-      Cashier.SetSettingIfNotExists("VoucherPrinterName4", (object) "");
-      Cashier.SetSettingIfNotExists("VoucherPrinterName5", (object) "");
-      Cashier.SetSettingIfNotExists("ParkedReceiptSortOrder", (object) 0);
-      Cashier.SetSettingIfNotExists("PrintVoucher", (object) 2);
+      Cashier.SetSettingIfNotExists("DefaultPriceList", "");
+      Cashier.SetSettingIfNotExists("GiftCardScanSuffix", "");
+      Cashier.SetSettingIfNotExists("PrepayScanPrefix", "");
+      Cashier.SetSettingIfNotExists("PrepayScanSuffix", "");
+      Cashier.SetSettingIfNotExists("NewGiftCardValidDays", 730);
+      Cashier.SetSettingIfNotExists("NewValueCardValidDays", 360);
+      Cashier.SetSettingIfNotExists("NewPrepayValidDays", 30);
+      Cashier.SetSettingIfNotExists("VoucherPrinterName1", "");
+      Cashier.SetSettingIfNotExists("VoucherPrinterName2", "");
+      Cashier.SetSettingIfNotExists("VoucherPrinterName3", "");
+      Cashier.SetSettingIfNotExists("VoucherPrinterName4", "");
+      Cashier.SetSettingIfNotExists("VoucherPrinterName5", "");
+      Cashier.SetSettingIfNotExists("ParkedReceiptSortOrder", 0);
+      Cashier.SetSettingIfNotExists("PrintVoucher", 2);
       if (Cashier.GetSetting("VoucherNumber") == null)
       {
-        Cashier.SetSetting("VoucherNumber", (object) 0);
-        Cashier.SetSetting("VoucherNumberLastReset", (object) DateTime.Today);
+        Cashier.SetSetting("VoucherNumber", 0);
+        Cashier.SetSetting("VoucherNumberLastReset", DateTime.Today);
       }
-      Cashier.SetSettingIfNotExists("AutomaticDiscountForValueCard", (object) false);
-      Cashier.SetSettingIfNotExists("AutomaticDiscountForValueCardPercent", (object) 0M);
+      Cashier.SetSettingIfNotExists("AutomaticDiscountForValueCard", false);
+      Cashier.SetSettingIfNotExists("AutomaticDiscountForValueCardPercent", 0M);
       if (Cashier.GetSetting("EnableCashGuard") == null)
       {
-        Cashier.SetSetting("EnableCashGuard", (object) false);
-        Cashier.SetSetting("CashGuardPort", (object) "");
+        Cashier.SetSetting("EnableCashGuard", false);
+        Cashier.SetSetting("CashGuardPort", "");
       }
-      Cashier.SetSettingIfNotExists("SIEExportAutomatic", (object) false);
-      Cashier.SetSettingIfNotExists("SIEExportPath", (object) "C:\\");
-      Cashier.SetSettingIfNotExists("SIEExportFilename", (object) "ZDagrapport_{0}_{1}");
-      Cashier.SetSettingIfNotExists("ReceiptPrinter80mm", (object) true);
-      Cashier.SetSettingIfNotExists("UseSecondaryMonitor", (object) false);
-      Cashier.SetSettingIfNotExists("SecondaryMonitorNumber", (object) 1);
-      Cashier.SetSettingIfNotExists("SecondaryMonitorRotatePictureTimeout", (object) 30);
-      Cashier.SetSettingIfNotExists("SecondaryMonitorImageDirectory", (object) "");
-      Cashier.SetSettingIfNotExists("SecondaryMonitorImageFilnamePattern", (object) "");
-      Cashier.SetSettingIfNotExists("SecondaryMonitorReceiptOrientation", (object) 2);
-      Cashier.SetSettingIfNotExists("FortnoxExportEODActive", (object) false);
-      Cashier.SetSettingIfNotExists("FortnoxEODVoucherSeries", (object) "A");
-      Cashier.SetSettingIfNotExists("FortnoxAccessToken", (object) "");
-      Cashier.SetSettingIfNotExists("FortnoxEODCostCenter", (object) "");
-      Cashier.SetSettingIfNotExists("FortnoxEODProject", (object) "");
+      Cashier.SetSettingIfNotExists("SIEExportAutomatic", false);
+      Cashier.SetSettingIfNotExists("SIEExportPath", "C:\\");
+      Cashier.SetSettingIfNotExists("SIEExportFilename", "ZDagrapport_{0}_{1}");
+      Cashier.SetSettingIfNotExists("ReceiptPrinter80mm", true);
+      Cashier.SetSettingIfNotExists("UseSecondaryMonitor", false);
+      Cashier.SetSettingIfNotExists("SecondaryMonitorNumber", 1);
+      Cashier.SetSettingIfNotExists("SecondaryMonitorRotatePictureTimeout", 30);
+      Cashier.SetSettingIfNotExists("SecondaryMonitorImageDirectory", "");
+      Cashier.SetSettingIfNotExists("SecondaryMonitorImageFilnamePattern", "");
+      Cashier.SetSettingIfNotExists("SecondaryMonitorReceiptOrientation", 2);
+      Cashier.SetSettingIfNotExists("FortnoxExportEODActive", false);
+      Cashier.SetSettingIfNotExists("FortnoxEODVoucherSeries", "A");
+      Cashier.SetSettingIfNotExists("FortnoxAccessToken", "");
+      Cashier.SetSettingIfNotExists("FortnoxEODCostCenter", "");
+      Cashier.SetSettingIfNotExists("FortnoxEODProject", "");
       Cashier.SetSettingIfNotExists("__clientID", (object) Guid.NewGuid().ToString());
-      Cashier.SetSettingIfNotExists("EnableCentralServiceOrder", (object) false);
-      Cashier.SetSettingIfNotExists("EnableCentralOrder", (object) false);
-      Cashier.SetSettingIfNotExists("PaypointActive", (object) false);
-      Cashier.SetSettingIfNotExists("PaypointPort", (object) "");
-      Cashier.SetSettingIfNotExists("PaypointBAX", (object) "");
-      Cashier.SetSettingIfNotExists("SelectedThemeName", (object) "Light");
-      Cashier.SetSettingIfNotExists("PayworksActive", (object) false);
-      Cashier.SetSettingIfNotExists("PayworksTestEnvironment", (object) false);
-      Cashier.SetSettingIfNotExists("PayworksCardReaderID", (object) "");
-      Cashier.SetSettingIfNotExists("PayworksMerchantID", (object) "");
-      Cashier.SetSettingIfNotExists("PayworksMerchantKey", (object) "");
-      Cashier.SetSettingIfNotExists("PayworksServerHost", (object) "127.0.0.1");
-      Cashier.SetSettingIfNotExists("PayworksServerPort", (object) 8080);
-      Cashier.SetSettingIfNotExists("PayworksRefundPin", (object) "0000");
-      Cashier.SetSettingIfNotExists("PayworksAutoBindTerminal", (object) false);
-      Cashier.SetSettingIfNotExists("PayworksBindTerminalId", (object) "");
-      Cashier.SetSettingIfNotExists("AskToPrintReceipt", (object) false);
-      Cashier.SetSettingIfNotExists("BelrirexActive", (object) false);
-      Cashier.SetSettingIfNotExists("BelrirexIP", (object) "");
-      Cashier.SetSettingIfNotExists("BelrirexPort", (object) 1337);
-      Cashier.SetSettingIfNotExists("BelrirexComPort", (object) 0);
-      Cashier.SetSettingIfNotExists("BelrirexBaudRate", (object) 115200);
-      Cashier.SetSettingIfNotExists("BelrirexUseSerial", (object) false);
-      Cashier.SetSettingIfNotExists("KlarnaEnable", (object) false);
-      Cashier.SetSettingIfNotExists("KlarnaCustomerLocale", (object) "sv-SE");
-      Cashier.SetSettingIfNotExists("KlarnaMerchantID", (object) "");
-      Cashier.SetSettingIfNotExists("KlarnaTestEnvironment", (object) false);
-      Cashier.SetSettingIfNotExists("KlarnaSharedSecret", (object) "");
-      Cashier.SetSettingIfNotExists("KlarnaSmsSenderID", (object) "");
+      Cashier.SetSettingIfNotExists("EnableCentralServiceOrder", false);
+      Cashier.SetSettingIfNotExists("EnableCentralOrder", false);
+      Cashier.SetSettingIfNotExists("PaypointActive", false);
+      Cashier.SetSettingIfNotExists("PaypointPort", "");
+      Cashier.SetSettingIfNotExists("PaypointBAX", "");
+      Cashier.SetSettingIfNotExists("SelectedThemeName", "Light");
+      Cashier.SetSettingIfNotExists("PayworksActive", false);
+      Cashier.SetSettingIfNotExists("PayworksTestEnvironment", false);
+      Cashier.SetSettingIfNotExists("PayworksCardReaderID", "");
+      Cashier.SetSettingIfNotExists("PayworksMerchantID", "");
+      Cashier.SetSettingIfNotExists("PayworksMerchantKey", "");
+      Cashier.SetSettingIfNotExists("PayworksServerHost", "127.0.0.1");
+      Cashier.SetSettingIfNotExists("PayworksServerPort", 8080);
+      Cashier.SetSettingIfNotExists("PayworksRefundPin", "0000");
+      Cashier.SetSettingIfNotExists("PayworksAutoBindTerminal", false);
+      Cashier.SetSettingIfNotExists("PayworksBindTerminalId", "");
+      Cashier.SetSettingIfNotExists("AskToPrintReceipt", false);
+      Cashier.SetSettingIfNotExists("BelrirexActive", false);
+      Cashier.SetSettingIfNotExists("BelrirexIP", "");
+      Cashier.SetSettingIfNotExists("BelrirexPort", 1337);
+      Cashier.SetSettingIfNotExists("BelrirexComPort", 0);
+      Cashier.SetSettingIfNotExists("BelrirexBaudRate", 115200);
+      Cashier.SetSettingIfNotExists("BelrirexUseSerial", false);
+      Cashier.SetSettingIfNotExists("KlarnaEnable", false);
+      Cashier.SetSettingIfNotExists("KlarnaCustomerLocale", "sv-SE");
+      Cashier.SetSettingIfNotExists("KlarnaMerchantID", "");
+      Cashier.SetSettingIfNotExists("KlarnaTestEnvironment", false);
+      Cashier.SetSettingIfNotExists("KlarnaSharedSecret", "");
+      Cashier.SetSettingIfNotExists("KlarnaSmsSenderID", "");
       Cashier.SetSettingIfNotExists("KlarnaPurchaseCountry", (object) "SE");
-      Cashier.SetSettingIfNotExists("KlarnaCurrency", (object) "SEK");
-      Cashier.SetSettingIfNotExists("KlarnaSmsText", (object) "Gå till länken {url} för att slutföra ditt köp.");
-      Cashier.SetSettingIfNotExists("CustomerDatasource", (object) Dradario.Isupos.Client.Base.Data.Customer.CustomerDatasourceEnum.Local);
-      Cashier.SetSettingIfNotExists("CentralStoreType", (object) StoreTypeEnum.None);
-      Cashier.SetSettingIfNotExists("CashPaymentDisabled", (object) false);
+      Cashier.SetSettingIfNotExists("KlarnaCurrency", "SEK");
+      Cashier.SetSettingIfNotExists("KlarnaSmsText", "Gå till länken {url} för att slutföra ditt köp.");
+      Cashier.SetSettingIfNotExists("CustomerDatasource", Dradario.Isupos.Client.Base.Data.Customer.CustomerDatasourceEnum.Local);
+      Cashier.SetSettingIfNotExists("CentralStoreType", StoreTypeEnum.None);
+      Cashier.SetSettingIfNotExists("CashPaymentDisabled", false);
       if (Cashier.GetSetting("BaxiActive") == null)
       {
-        Cashier.SetSetting("BaxiActive", (object) false);
-        Cashier.SetSetting("BaxiUseIniFile", (object) false);
+        Cashier.SetSetting("BaxiActive", false);
+        Cashier.SetSetting("BaxiUseIniFile", false);
         Cashier.SetSetting("BaxiConnectionType", (object) (int) ConnectionTypeEnum.Serial);
-        Cashier.SetSetting("BaxiComPort", (object) 0);
+        Cashier.SetSetting("BaxiComPort", 0);
         Cashier.SetSetting("BaxiOperationalCountry", (object) (int) CountryEnum.Sweden);
       }
 
       if (Cashier.GetSetting<bool>("FortnoxExportEODActive", false))
-        Cashier.SetSetting("Fortnox.EOD.WasOnceActive", (object) true);
-      Cashier.SetSetting("FortnoxExportEODActive", (object) false);
+        Cashier.SetSetting("Fortnox.EOD.WasOnceActive", true);
+      Cashier.SetSetting("FortnoxExportEODActive", false);
       Cashier.SetSettingIfNotExists("ArticleAccessRights.UserType.SelfService", (object) new ArticleAccessRights(true, false)
       {
         AllowOpenArticles = new bool?(false),
@@ -1081,11 +1081,11 @@ namespace Dradario.Isupos.Client.Base
     {
       object setting = Cashier.GetSetting("SelectedThemeName");
       if (setting == null)
-        Cashier.SetSetting("SelectedThemeName", (object) "Light");
+        Cashier.SetSetting("SelectedThemeName", "Light");
       else if ((string) setting == "Purple")
-        Cashier.SetSetting("SelectedThemeName", (object) "Light");
+        Cashier.SetSetting("SelectedThemeName", "Light");
       else if ((string) setting == "Classic")
-        Cashier.SetSetting("SelectedThemeName", (object) "Light");
+        Cashier.SetSetting("SelectedThemeName", "Light");
     }
 
     private string GetCompanyOrgNumber() => (string) Cashier.GetSetting("CompanyOrgNr") ?? "";
@@ -1107,12 +1107,12 @@ namespace Dradario.Isupos.Client.Base
       if(str == "https://central.legacy.example" || str == "http://central.legacy.example" ||
             str == "http://stock.legacy.example" || str == "https://apps.vendor.example" ||
             str == "https://internal.vendor.example/")
-            Cashier.SetSetting("CentralServiceUrl", (object) "https://internal.vendor.example");
+            Cashier.SetSetting("CentralServiceUrl", "https://internal.vendor.example");
     }
 
     private bool AttachDatabase()
     {
-      Main.log.Info((object) "Attaching databases...");
+      Main.log.Info("Attaching databases...");
             Cashier.ConnectToDatabase();
             string setting = null;
       bool flag = false;
@@ -1123,7 +1123,7 @@ namespace Dradario.Isupos.Client.Base
       }
       catch (Exception ex)
       {
-        Main.log.Fatal((object) "Unable to read data from database.", ex);
+        Main.log.Fatal("Unable to read data from database.", ex);
         empty = ex.Message;
         flag = true;
         Cashier.DisconnectFromDatabase();
@@ -1132,13 +1132,13 @@ namespace Dradario.Isupos.Client.Base
       {
         try
         {
-          Main.log.Debug((object) "Spawning auto-recovery tool MfEseAutoRecTool");
+          Main.log.Debug("Spawning auto-recovery tool MfEseAutoRecTool");
           RecoveryManager.RunTool(Cashier.CommonAppDataPath, empty, AppContext.BaseDirectory);
           return false;
         }
         catch (Exception ex)
         {
-          Main.log.ErrorFormat("Couldn't start Auto recovert tool. Reason: {0}", (object) ex.Message);
+          Main.log.ErrorFormat("Couldn't start Auto recovert tool. Reason: {0}", ex.Message);
           int num2 = (int) MessageBox.Show("Unable to read database.\n\nError message: " + empty + "\n\nPlease contact support.", "LorbeDor 3 - Fatal error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
           return false;
         }
@@ -1146,7 +1146,7 @@ namespace Dradario.Isupos.Client.Base
       else
       {
         if (string.IsNullOrEmpty(setting))
-          Cashier.SetSetting("__db_language_id", (object) LocaleManager.ExpectedDatabaseLanguageID);
+          Cashier.SetSetting("__db_language_id", LocaleManager.ExpectedDatabaseLanguageID);
         else if (setting != LocaleManager.ExpectedDatabaseLanguageID)
         {
           BriberaMain.log.Fatal((object) "The database has been created with a different language version of this program and does not match. Please install the correct language version.");
@@ -1346,7 +1346,7 @@ namespace Dradario.Isupos.Client.Base
         ExecuteAfter = DateTime.Now,
         IsRecurring = false,
         RecurringInterval = 0,
-        OnExecution = (CentralTaskDelegate) (x => Main.log.Debug((object) "CentralUsers population start.")),
+        OnExecution = (CentralTaskDelegate) (x => Main.log.Debug("CentralUsers population start.")),
         OnOKAfterExecution = (CentralTaskDelegate) (x =>
         {
           Dradario.Isupos.Client.Base.Data.WebAPI.CashierUsers.CashierUsersResult result = (Dradario.Isupos.Client.Base.Data.WebAPI.CashierUsers.CashierUsersResult) x.TaskResult.Result;
@@ -1354,7 +1354,7 @@ namespace Dradario.Isupos.Client.Base
           {
             if (result.list.FirstOrDefault<Dradario.Isupos.Client.Base.Data.WebAPI.CashierUsers.CashierUserResult>((Func<Dradario.Isupos.Client.Base.Data.WebAPI.CashierUsers.CashierUserResult, bool>) (onlineUser => onlineUser.CashierUser.UserName.ToLower() == userToClear.Username.ToLower())) == null)
             {
-              Main.log.DebugFormat("Disabeling non used Central online user account: {0}", (object) "******");
+              Main.log.DebugFormat("Disabeling non used Central online user account: {0}", "******");
               userToClear.IsActive = false;
               Cashier.DS.UserDatastore.Store(userToClear);
             }
@@ -1364,7 +1364,7 @@ namespace Dradario.Isupos.Client.Base
             UserEntry userEntry = Cashier.DS.UserDatastore.GetUserEntry(cashierUserResult.CashierUser.UserName);
             if (userEntry == null)
             {
-              Main.log.DebugFormat("Creating Cashier login for user {0} from Central.", (object) "******");
+              Main.log.DebugFormat("Creating Cashier login for user {0} from Central.", "******");
               try
               {
                 UserEntry userEntry1 = new UserEntry(cashierUserResult.CashierUser.UserName);
@@ -1383,12 +1383,12 @@ namespace Dradario.Isupos.Client.Base
               }
               catch (Exception ex)
               {
-                Main.log.Error((object) "Unable to create Cashier login.", ex);
+                Main.log.Error("Unable to create Cashier login.", ex);
               }
             }
             else if (userEntry.CentralAccount)
             {
-              Main.log.DebugFormat("Updating Cashier login for user {0} from Central.", (object) "******");
+              Main.log.DebugFormat("Updating Cashier login for user {0} from Central.", "******");
               try
               {
                 int num = (int) cashierUserResult.CashierUser.AccessRight.Value;
@@ -1405,15 +1405,15 @@ namespace Dradario.Isupos.Client.Base
               }
               catch (Exception ex)
               {
-                Main.log.Error((object) "Unable to create Cashier login.", ex);
+                Main.log.Error("Unable to create Cashier login.", ex);
               }
             }
             else
-              Main.log.DebugFormat("User {0} is a local account and therefor won't be updated from Central.", (object) "******");
+              Main.log.DebugFormat("User {0} is a local account and therefor won't be updated from Central.", "******");
           }
-          Main.log.Debug((object) "CentralUsers population executed.");
+          Main.log.Debug("CentralUsers population executed.");
         }),
-        OnErrorAfterExecution = (CentralTaskDelegate) (x => Main.log.Debug((object) "CentralUsers population failed."))
+        OnErrorAfterExecution = (CentralTaskDelegate) (x => Main.log.Debug("CentralUsers population failed."))
       });
     }
   }
