@@ -230,7 +230,7 @@ namespace Dradario.Isupos.Client.Base
                 r.Fields.Add("CardDccExchangeText", string.Format("1 {0} = {1:0.####} {2}", receipt.CardMisc2, receipt.CardDccExchangeRate, receipt.CardDccCurrencySymbol));
 
                 //Ätteknån fördelar texten hela bredden "-80" -> 80 teckenbredd
-                var temp0 = 0;
+                var merchantRow80 = 0;
                 // Regex.Split puts the captured row text into the result, and the text between
                 // matches is empty, so the Length filter keeps only the rows. A row holds at most
                 // 58 characters and breaks at whitespace. A run with no whitespace longer than 58
@@ -239,34 +239,34 @@ namespace Dradario.Isupos.Client.Base
                 System.Text.RegularExpressions.Regex.Split(receipt.CardDccMerchantDisclaimer, @"(.{1,58})(?:\s|$)|(.{58})")
                     .Where(x => x.Length > 0).ToList().ForEach(row =>
                     {
-                        r.Fields.Add($"CardDccMDisclaimer{temp0++}-80", row);
+                        r.Fields.Add($"CardDccMDisclaimer{merchantRow80++}-80", row);
                     });
 
                 //Ätteknån fördelar texten hela bredden "-80" -> 80 teckenbredd
-                var temp1 = 0;
+                var cardholderRow80 = 0;
                 System.Text.RegularExpressions.Regex.Split(receipt.CardDccCardholderDisclaimer, @"(.{1,58})(?:\s|$)|(.{58})")
                 .Where(x => x.Length > 0).ToList().ForEach(row =>
                 {
-                    r.Fields.Add($"CardDccCDisclaimer{temp1++}-80", row);
+                    r.Fields.Add($"CardDccCDisclaimer{cardholderRow80++}-80", row);
                 });
 
                 //Ätteknån fördelar texten hela bredden "-57"
-                var temp2 = 0;
+                var merchantRow57 = 0;
                 // This uses the same splitting at 40 characters for the narrower "-57" layout. The
                 // -80 and -57 row sets are both always added, and the template picks one by its
                 // suffix.
                 System.Text.RegularExpressions.Regex.Split(receipt.CardDccMerchantDisclaimer, @"(.{1,40})(?:\s|$)|(.{40})")
                   .Where(x => x.Length > 0).ToList().ForEach(row =>
                   {
-                      r.Fields.Add($"CardDccMDisclaimer{temp2++}-57", row);
+                      r.Fields.Add($"CardDccMDisclaimer{merchantRow57++}-57", row);
                   });
 
                 //Ätteknån fördelar texten hela bredden "-57"
-                var temp3 = 0;
+                var cardholderRow57 = 0;
                 System.Text.RegularExpressions.Regex.Split(receipt.CardDccCardholderDisclaimer, @"(.{1,40})(?:\s|$)|(.{40})")
                   .Where(x => x.Length > 0).ToList().ForEach(row =>
                   {
-                      r.Fields.Add($"CardDccCDisclaimer{temp3++}-57", row);
+                      r.Fields.Add($"CardDccCDisclaimer{cardholderRow57++}-57", row);
                   });
             }
 
