@@ -535,16 +535,16 @@ namespace Dradario.Isupos.Client.Base.Modules.EOD
 
                 for (int i5 = 0; i5 < 10; i5++)
                 {
-                    string string0 = string.Format("noprepay_{0}_tot_count",
+                    string countKey = string.Format("noprepay_{0}_tot_count",
                         prodVat[i5]);
-                    string string1 = string.Format("noprepay_{0}_tot_gross",
+                    string grossKey = string.Format("noprepay_{0}_tot_gross",
                         prodVat[i5]);
 
                     if (
-                        (me.Fields.ContainsKey(string0) &&
-                         me.Fields[string0] != decimal.Zero) ||
-                        (me.Fields.ContainsKey(string1) &&
-                         me.Fields[string1] != decimal.Zero))
+                        (me.Fields.ContainsKey(countKey) &&
+                         me.Fields[countKey] != decimal.Zero) ||
+                        (me.Fields.ContainsKey(grossKey) &&
+                         me.Fields[grossKey] != decimal.Zero))
                     {
                         prepayReceiptReportRows.Add(new ReceiptReportRow
                         {
