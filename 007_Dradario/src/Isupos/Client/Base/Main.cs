@@ -459,314 +459,269 @@ namespace Dradario.Isupos.Client.Base
 
     private static void PresetAccountSettings()
     {
-      object setting1 = Cashier.GetSetting("AccountSaleServiceVat0");
-      if (setting1 == null)
+      if (Cashier.GetSetting("AccountSaleServiceVat0") == null)
       {
         Cashier.SetSetting("AccountSaleServiceVat0", 3044);
         Cashier.SetSetting("AccountSaleServiceVat0_Label", Manager.Tr("Tjänster"));
       }
 
-      object setting2 = Cashier.GetSetting("AccountSaleServiceVat1");
-      if (setting2 == null)
+      if (Cashier.GetSetting("AccountSaleServiceVat1") == null)
       {
         Cashier.SetSetting("AccountSaleServiceVat1", 3043);
         Cashier.SetSetting("AccountSaleServiceVat1_Label", Manager.Tr("Tjänster"));
       }
 
-      object setting3 = Cashier.GetSetting("AccountSaleServiceVat2");
-      if (setting3 == null)
+      if (Cashier.GetSetting("AccountSaleServiceVat2") == null)
       {
         Cashier.SetSetting("AccountSaleServiceVat2", 3042);
         Cashier.SetSetting("AccountSaleServiceVat2_Label", Manager.Tr("Tjänster"));
       }
 
-      object setting4 = Cashier.GetSetting("AccountSaleServiceVat3");
-      if (setting4 == null)
+      if (Cashier.GetSetting("AccountSaleServiceVat3") == null)
       {
         Cashier.SetSetting("AccountSaleServiceVat3", 3041);
         Cashier.SetSetting("AccountSaleServiceVat3_Label", Manager.Tr("Tjänster"));
       }
 
-      object setting5 = Cashier.GetSetting("AccountSaleServiceVat4");
-      if (setting5 == null)
+      if (Cashier.GetSetting("AccountSaleServiceVat4") == null)
       {
         Cashier.SetSetting("AccountSaleServiceVat4", 0);
         Cashier.SetSetting("AccountSaleServiceVat4_Label", Manager.Tr("Tjänster"));
       }
 
-      object setting6 = Cashier.GetSetting("AccountSaleServiceVat5");
-      if (setting6 == null)
+      if (Cashier.GetSetting("AccountSaleServiceVat5") == null)
       {
         Cashier.SetSetting("AccountSaleServiceVat5", 0);
         Cashier.SetSetting("AccountSaleServiceVat5_Label", Manager.Tr("Tjänster"));
       }
 
-      object setting7 = Cashier.GetSetting("AccountSaleServiceVat6");
-      if (setting7 == null)
+      if (Cashier.GetSetting("AccountSaleServiceVat6") == null)
       {
         Cashier.SetSetting("AccountSaleServiceVat6", 0);
         Cashier.SetSetting("AccountSaleServiceVat6_Label", Manager.Tr("Tjänster"));
       }
 
-      object setting8 = Cashier.GetSetting("AccountSaleGoodsVat0");
-      if (setting8 == null)
+      if (Cashier.GetSetting("AccountSaleGoodsVat0") == null)
       {
         Cashier.SetSetting("AccountSaleGoodsVat0", 3054);
         Cashier.SetSetting("AccountSaleGoodsVat0_Label", Manager.Tr("Varor"));
       }
 
-      object setting9 = Cashier.GetSetting("AccountSaleGoodsVat1");
-      if (setting9 == null)
+      if (Cashier.GetSetting("AccountSaleGoodsVat1") == null)
       {
         Cashier.SetSetting("AccountSaleGoodsVat1", 3053);
         Cashier.SetSetting("AccountSaleGoodsVat1_Label", Manager.Tr("Varor"));
       }
 
-      object setting10 = Cashier.GetSetting("AccountSaleGoodsVat2");
-      if (setting10 == null)
+      if (Cashier.GetSetting("AccountSaleGoodsVat2") == null)
       {
         Cashier.SetSetting("AccountSaleGoodsVat2", 3052);
         Cashier.SetSetting("AccountSaleGoodsVat2_Label", Manager.Tr("Varor"));
       }
 
-      object setting11 = Cashier.GetSetting("AccountSaleGoodsVat3");
-      if (setting11 == null)
+      if (Cashier.GetSetting("AccountSaleGoodsVat3") == null)
       {
         Cashier.SetSetting("AccountSaleGoodsVat3", 3051);
         Cashier.SetSetting("AccountSaleGoodsVat3_Label", Manager.Tr("Varor"));
       }
 
-      object setting12 = Cashier.GetSetting("AccountSaleGoodsVat4");
-      if (setting12 == null)
+      if (Cashier.GetSetting("AccountSaleGoodsVat4") == null)
       {
         Cashier.SetSetting("AccountSaleGoodsVat4", 0);
         Cashier.SetSetting("AccountSaleGoodsVat4_Label", Manager.Tr("Varor"));
       }
 
-      object setting13 = Cashier.GetSetting("AccountSaleGoodsVat5");
-      if (setting13 == null)
+      if (Cashier.GetSetting("AccountSaleGoodsVat5") == null)
       {
         Cashier.SetSetting("AccountSaleGoodsVat5", 0);
         Cashier.SetSetting("AccountSaleGoodsVat5_Label", Manager.Tr("Varor"));
       }
 
-      object setting14 = Cashier.GetSetting("AccountSaleGoodsVat6");
-      if (setting14 == null)
+      if (Cashier.GetSetting("AccountSaleGoodsVat6") == null)
       {
         Cashier.SetSetting("AccountSaleGoodsVat6", 0);
         Cashier.SetSetting("AccountSaleGoodsVat6_Label", Manager.Tr("Varor"));
       }
 
-      object setting15 = Cashier.GetSetting("AccountSaleGiftcardVat0");
-      if (setting15 == null)
+      if (Cashier.GetSetting("AccountSaleGiftcardVat0") == null)
       {
         Cashier.SetSetting("AccountSaleGiftcardVat0", 2421);
         Cashier.SetSetting("AccountSaleGiftcardVat0_Label", Manager.Tr("Presentkort"));
       }
 
-      object setting16 = Cashier.GetSetting("AccountSaleCouponVat0");
-      if (setting16 == null)
+      if (Cashier.GetSetting("AccountSaleCouponVat0") == null)
       {
         Cashier.SetSetting("AccountSaleCouponVat0", 2420);
         Cashier.SetSetting("AccountSaleCouponVat0_Label", Manager.Tr("Övrigt"));
       }
 
-      object setting17 = Cashier.GetSetting("AccountSalePrepayVat0");
-      if (setting17 == null)
+      if (Cashier.GetSetting("AccountSalePrepayVat0") == null)
       {
         Cashier.SetSetting("AccountSalePrepayVat0", 2420);
         Cashier.SetSetting("AccountSalePrepayVat0_Label", Manager.Tr("Övrigt"));
       }
 
-      object setting18 = Cashier.GetSetting("AccountSaleCashRefundSlipVat0");
-      if (setting18 == null)
+      if (Cashier.GetSetting("AccountSaleCashRefundSlipVat0") == null)
       {
         Cashier.SetSetting("AccountSaleCashRefundSlipVat0", 2420);
         Cashier.SetSetting("AccountSaleCashRefundSlipVat0_Label", Manager.Tr("Tillgodokvitto"));
       }
 
-      object setting19 = Cashier.GetSetting("AccountSaleDebitVat0");
-      if (setting19 == null)
+      if (Cashier.GetSetting("AccountSaleDebitVat0") == null)
       {
         Cashier.SetSetting("AccountSaleDebitVat0", 2420);
         Cashier.SetSetting("AccountSaleDebitVat0_Label", Manager.Tr("Övrigt"));
       }
 
-      object setting20 = Cashier.GetSetting("AccountSaleValueCardVat0");
-      if (setting20 == null)
+      if (Cashier.GetSetting("AccountSaleValueCardVat0") == null)
       {
         Cashier.SetSetting("AccountSaleValueCardVat0", 2420);
         Cashier.SetSetting("AccountSaleValueCardVat0_Label", Manager.Tr("Värdekort"));
       }
 
-      object setting21 = Cashier.GetSetting("AccountPaymentCard");
-      if (setting21 == null)
+      if (Cashier.GetSetting("AccountPaymentCard") == null)
       {
         Cashier.SetSetting("AccountPaymentCard", 1920);
         Cashier.SetSetting("AccountPaymentCard_Label", Manager.Tr("Kortbetalning"));
       }
 
-      object setting22 = Cashier.GetSetting("AccountPaymentCash");
-      if (setting22 == null)
+      if (Cashier.GetSetting("AccountPaymentCash") == null)
       {
         Cashier.SetSetting("AccountPaymentCash", 1910);
         Cashier.SetSetting("AccountPaymentCash_Label", Manager.Tr("Kassa"));
       }
 
-      object setting23 = Cashier.GetSetting("AccountPaymentCheckAlias");
-      if (setting23 == null)
+      if (Cashier.GetSetting("AccountPaymentCheckAlias") == null)
         Cashier.SetSetting("AccountPaymentCheckAlias", "Swish");
 
-      object setting24 = Cashier.GetSetting("AccountPaymentCheck");
-      if (setting24 == null)
+      if (Cashier.GetSetting("AccountPaymentCheck") == null)
       {
         Cashier.SetSetting("AccountPaymentCheck", 1930);
         Cashier.SetSetting("AccountPaymentCheck_Label", Manager.Tr("Vipps"));
         Cashier.SetSetting("AccountPaymentCheckAlias", "Vipps");
       }
 
-      object setting25 = Cashier.GetSetting("AccountPaymentInternalGiftcard");
-      if (setting25 == null)
+      if (Cashier.GetSetting("AccountPaymentInternalGiftcard") == null)
       {
         Cashier.SetSetting("AccountPaymentInternalGiftcard", 1910);
         Cashier.SetSetting("AccountPaymentInternalGiftcard_Label", Manager.Tr("Kassa"));
       }
 
-      object setting26 = Cashier.GetSetting("AccountPaymentExternalGiftcard");
-      if (setting26 == null)
+      if (Cashier.GetSetting("AccountPaymentExternalGiftcard") == null)
       {
         Cashier.SetSetting("AccountPaymentExternalGiftcard", 1910);
         Cashier.SetSetting("AccountPaymentExternalGiftcard_Label", Manager.Tr("Kassa"));
       }
 
-      object setting27 = Cashier.GetSetting("AccountPaymentCoupon");
-      if (setting27 == null)
+      if (Cashier.GetSetting("AccountPaymentCoupon") == null)
       {
         Cashier.SetSetting("AccountPaymentCoupon", 1910);
         Cashier.SetSetting("AccountPaymentCoupon_Label", Manager.Tr("Kassa"));
       }
 
-      object setting28 = Cashier.GetSetting("AccountPaymentPrepay");
-      if (setting28 == null)
+      if (Cashier.GetSetting("AccountPaymentPrepay") == null)
       {
         Cashier.SetSetting("AccountPaymentPrepay", 1910);
         Cashier.SetSetting("AccountPaymentPrepay_Label", Manager.Tr("Kassa"));
       }
 
-      object setting29 = Cashier.GetSetting("AccountPaymentDebit");
-      if (setting29 == null)
+      if (Cashier.GetSetting("AccountPaymentDebit") == null)
       {
         Cashier.SetSetting("AccountPaymentDebit", 1910);
         Cashier.SetSetting("AccountPaymentDebit_Label", Manager.Tr("Kassa"));
       }
 
-      object setting30 = Cashier.GetSetting("AccountPaymentValueCard");
-      if (setting30 == null)
+      if (Cashier.GetSetting("AccountPaymentValueCard") == null)
       {
         Cashier.SetSetting("AccountPaymentValueCard", 1910);
         Cashier.SetSetting("AccountPaymentValueCard_Label", Manager.Tr("Värdekort"));
       }
 
-      object setting31 = Cashier.GetSetting("AccountPaymentOwn0");
-      if (setting31 == null)
+      if (Cashier.GetSetting("AccountPaymentOwn0") == null)
       {
         Cashier.SetSetting("AccountPaymentOwn0", 0);
         Cashier.SetSetting("AccountPaymentOwn0_Label", "");
       }
 
-      object setting32 = Cashier.GetSetting("AccountPaymentOwn1");
-      if (setting32 == null)
+      if (Cashier.GetSetting("AccountPaymentOwn1") == null)
       {
         Cashier.SetSetting("AccountPaymentOwn1", 0);
         Cashier.SetSetting("AccountPaymentOwn1_Label", "");
       }
 
-      object setting33 = Cashier.GetSetting("AccountPaymentOwn2");
-      if (setting33 == null)
+      if (Cashier.GetSetting("AccountPaymentOwn2") == null)
       {
         Cashier.SetSetting("AccountPaymentOwn2", 0);
         Cashier.SetSetting("AccountPaymentOwn2_Label", "");
       }
 
-      object setting34 = Cashier.GetSetting("AccountPaymentOwn3");
-      if (setting34 == null)
+      if (Cashier.GetSetting("AccountPaymentOwn3") == null)
       {
         Cashier.SetSetting("AccountPaymentOwn3", 0);
         Cashier.SetSetting("AccountPaymentOwn3_Label", "");
       }
 
-      object setting35 = Cashier.GetSetting("AccountPaymentKlarna");
-      if (setting35 == null)
+      if (Cashier.GetSetting("AccountPaymentKlarna") == null)
       {
         Cashier.SetSetting("AccountPaymentKlarna", 1950);
         Cashier.SetSetting("AccountPaymentKlarna_Label", "Klarna");
       }
 
-      object setting36 = Cashier.GetSetting("AccountPaymentCashRefundSlip");
-      if (setting36 == null)
+      if (Cashier.GetSetting("AccountPaymentCashRefundSlip") == null)
       {
         Cashier.SetSetting("AccountPaymentCashRefundSlip", 1955);
         Cashier.SetSetting("AccountPaymentCashRefundSlip_Label", Manager.Tr("Tillgodokvitto"));
       }
 
-      object setting37 = Cashier.GetSetting("AccountOutputVat0");
-      if (setting37 == null)
+      if (Cashier.GetSetting("AccountOutputVat0") == null)
       {
         Cashier.SetSetting("AccountOutputVat0", 0);
         Cashier.SetSetting("AccountOutputVat0_Label", "");
       }
 
-      object setting38 = Cashier.GetSetting("AccountOutputVat1");
-      if (setting38 == null)
+      if (Cashier.GetSetting("AccountOutputVat1") == null)
       {
         Cashier.SetSetting("AccountOutputVat1", 2630);
         Cashier.SetSetting("AccountOutputVat1_Label", Manager.Tr("Utgående mva 10%"));
       }
 
-      object setting39 = Cashier.GetSetting("AccountOutputVat2");
-      if (setting39 == null)
+      if (Cashier.GetSetting("AccountOutputVat2") == null)
       {
         Cashier.SetSetting("AccountOutputVat2", 2620);
         Cashier.SetSetting("AccountOutputVat2_Label", Manager.Tr("Utgående mva 15%"));
       }
 
-      object setting40 = Cashier.GetSetting("AccountOutputVat3");
-      if (setting40 == null)
+      if (Cashier.GetSetting("AccountOutputVat3") == null)
       {
         Cashier.SetSetting("AccountOutputVat3", 2610);
         Cashier.SetSetting("AccountOutputVat3_Label", Manager.Tr("Utgående mva 25%"));
       }
 
-      object setting41 = Cashier.GetSetting("AccountOutputVat4");
-      if (setting41 == null)
+      if (Cashier.GetSetting("AccountOutputVat4") == null)
       {
         Cashier.SetSetting("AccountOutputVat4", 0);
         Cashier.SetSetting("AccountOutputVat4_Label", "");
       }
 
-      object setting42 = Cashier.GetSetting("AccountOutputVat5");
-      if (setting42 == null)
+      if (Cashier.GetSetting("AccountOutputVat5") == null)
       {
         Cashier.SetSetting("AccountOutputVat5", 0);
         Cashier.SetSetting("AccountOutputVat5_Label", "");
       }
 
-      object setting43 = Cashier.GetSetting("AccountOutputVat6");
-      if (setting43 == null)
+      if (Cashier.GetSetting("AccountOutputVat6") == null)
       {
         Cashier.SetSetting("AccountOutputVat6", 0);
         Cashier.SetSetting("AccountOutputVat6_Label", "");
       }
 
-      object setting44 = Cashier.GetSetting("AccountRounding");
-      if (setting44 == null)
+      if (Cashier.GetSetting("AccountRounding") == null)
       {
         Cashier.SetSetting("AccountRounding", 3740);
         Cashier.SetSetting("AccountRounding_Label", Manager.Tr("Öresutjämning"));
       }
 
-      object setting45 = Cashier.GetSetting("AccountOtherAllowances");
-      if (setting45 == null)
+      if (Cashier.GetSetting("AccountOtherAllowances") == null)
       {
         Cashier.SetSetting("AccountOtherAllowances", 3999);
         Cashier.SetSetting("AccountOtherAllowances_Label", Manager.Tr("Övriga ersättningar och intäkter"));
@@ -775,103 +730,99 @@ namespace Dradario.Isupos.Client.Base
       Cashier.SetSettingIfNotExists("AccountPrepaymentBalanceExVat", 2421);
       Cashier.SetSettingIfNotExists("AccountPrepaymentBalanceVat", 2422);
       Cashier.SetSettingIfNotExists("AccountFortnoxOrderSales", 0);
-      object setting46 = Cashier.GetSetting("Vat0");
-      if (setting46 == null)
+      object vat0 = Cashier.GetSetting("Vat0");
+      if (vat0 == null)
         Cashier.SetSetting("Vat0", 0M);
-      if (setting46 is int)
+      if (vat0 is int)
       {
-        int setting47 = (int) setting46;
-        Cashier.SetSetting("Vat0", (object) (decimal) setting47);
+        int vat0Whole = (int) vat0;
+        Cashier.SetSetting("Vat0", (decimal) vat0Whole);
       }
 
-      object setting48 = Cashier.GetSetting("Vat1");
-      if (setting48 == null)
+      object vat1 = Cashier.GetSetting("Vat1");
+      if (vat1 == null)
         Cashier.SetSetting("Vat1", 10M);
-      if (setting48 is int)
+      if (vat1 is int)
       {
-        int setting49 = (int) setting48;
-        Cashier.SetSetting("Vat1", (object) (decimal) setting49);
+        int vat1Whole = (int) vat1;
+        Cashier.SetSetting("Vat1", (decimal) vat1Whole);
       }
 
-      object setting50 = Cashier.GetSetting("Vat2");
-      if (setting50 == null)
+      object vat2 = Cashier.GetSetting("Vat2");
+      if (vat2 == null)
         Cashier.SetSetting("Vat2", 15M);
-      if (setting50 is int)
+      if (vat2 is int)
       {
-        int setting51 = (int) setting50;
-        Cashier.SetSetting("Vat2", (object) (decimal) setting51);
+        int vat2Whole = (int) vat2;
+        Cashier.SetSetting("Vat2", (decimal) vat2Whole);
       }
 
-      object setting52 = Cashier.GetSetting("Vat3");
-      if (setting52 == null)
+      object vat3 = Cashier.GetSetting("Vat3");
+      if (vat3 == null)
         Cashier.SetSetting("Vat3", 25M);
-      if (setting52 is int)
+      if (vat3 is int)
       {
-        int setting53 = (int) setting52;
-        Cashier.SetSetting("Vat3", (object) (decimal) setting53);
+        int vat3Whole = (int) vat3;
+        Cashier.SetSetting("Vat3", (decimal) vat3Whole);
       }
 
-      object setting54 = Cashier.GetSetting("Vat4");
-      if (setting54 == null)
+      object vat4 = Cashier.GetSetting("Vat4");
+      if (vat4 == null)
         Cashier.SetSetting("Vat4", 0M);
-      if (setting54 is int)
+      if (vat4 is int)
       {
-        int setting55 = (int) setting54;
-        Cashier.SetSetting("Vat4", (object) (decimal) setting55);
+        int vat4Whole = (int) vat4;
+        Cashier.SetSetting("Vat4", (decimal) vat4Whole);
       }
 
-      object setting56 = Cashier.GetSetting("Vat5");
-      if (setting56 == null)
+      object vat5 = Cashier.GetSetting("Vat5");
+      if (vat5 == null)
         Cashier.SetSetting("Vat5", 0M);
-      if (setting56 is int)
+      if (vat5 is int)
       {
-        int setting57 = (int) setting56;
-        Cashier.SetSetting("Vat5", (object) (decimal) setting57);
+        int vat5Whole = (int) vat5;
+        Cashier.SetSetting("Vat5", (decimal) vat5Whole);
       }
 
-      object setting58 = Cashier.GetSetting("Vat6");
-      if (setting58 == null)
+      object vat6 = Cashier.GetSetting("Vat6");
+      if (vat6 == null)
         Cashier.SetSetting("Vat6", 0M);
-      if (setting58 is int)
+      if (vat6 is int)
       {
-        int setting59 = (int) setting58;
-        Cashier.SetSetting("Vat6", (object) (decimal) setting59);
+        int vat6Whole = (int) vat6;
+        Cashier.SetSetting("Vat6", (decimal) vat6Whole);
       }
 
       Cashier.SetSettingIfNotExists("DefaultVatType", 3);
       Cashier.SetSettingIfNotExists("DefaultArticleType", 0);
-      object setting60 = Cashier.GetSetting("AccountSaleGoodsMarginProfit");
-      if (setting60 == null)
+      if (Cashier.GetSetting("AccountSaleGoodsMarginProfit") == null)
       {
         Cashier.SetSetting("AccountSaleGoodsMarginProfit", 3220);
         Cashier.SetSetting("AccountSaleGoodsMarginProfit_Label", Manager.Tr("Vinstmarginalvaror"));
       }
 
-      object setting61 = Cashier.GetSetting("AccountBuyGoodsMarginProfit");
-      if (setting61 == null)
+      if (Cashier.GetSetting("AccountBuyGoodsMarginProfit") == null)
       {
         Cashier.SetSetting("AccountBuyGoodsMarginProfit", 4220);
         Cashier.SetSetting("AccountBuyGoodsMarginProfit_Label", Manager.Tr("Inköp Vinstmarginalvaror"));
       }
 
-      object setting62 = Cashier.GetSetting("AccountOutputVatMarginProfit");
-      if (setting62 == null)
+      if (Cashier.GetSetting("AccountOutputVatMarginProfit") == null)
       {
         Cashier.SetSetting("AccountOutputVatMarginProfit", 2616);
         Cashier.SetSetting("AccountOutputVatMarginProfit_Label", Manager.Tr("Utgående moms Vinstmarginalvaror"));
       }
 
-      object setting63 = Cashier.GetSetting("VatMarginProfit");
-      if (setting63 == null)
+      object vatMarginProfit = Cashier.GetSetting("VatMarginProfit");
+      if (vatMarginProfit == null)
         Cashier.SetSetting("VatMarginProfit", 25M);
-      if (setting63 is int)
+      if (vatMarginProfit is int)
       {
-        int setting64 = (int) setting63;
-        Cashier.SetSetting("VatMarginProfit", (object) (decimal) setting64);
+        int vatMarginProfitWhole = (int) vatMarginProfit;
+        Cashier.SetSetting("VatMarginProfit", (decimal) vatMarginProfitWhole);
       }
 
-      object setting65 = Cashier.GetSetting("VatMarginProfit_Update");
-      if (setting65 == null)
+      if (Cashier.GetSetting("VatMarginProfit_Update") == null)
       {
         Cashier.SetSetting("VatMarginProfit", 25M);
         Cashier.SetSetting("VatMarginProfit_Update", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
@@ -886,11 +837,11 @@ namespace Dradario.Isupos.Client.Base
       Cashier.SetSettingIfNotExists("ControlUnit.Overall.Information", (object) new ControlUnitInformationCollection().ToJson());
       try
       {
-        string setting66 = Cashier.GetSetting<string>("AccountPaymentCheckAlias", "");
-        string setting67 = Cashier.GetSetting<string>("AccountPaymentCheck_Label", "");
-        if (setting66 != setting67)
+        string checkAlias = Cashier.GetSetting<string>("AccountPaymentCheckAlias", "");
+        string checkLabel = Cashier.GetSetting<string>("AccountPaymentCheck_Label", "");
+        if (checkAlias != checkLabel)
         {
-          Cashier.SetSetting("AccountPaymentCheck_Label", setting66);
+          Cashier.SetSetting("AccountPaymentCheck_Label", checkAlias);
         }
       }
       catch (Exception ex)
