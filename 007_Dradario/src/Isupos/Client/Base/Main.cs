@@ -834,7 +834,7 @@ namespace Dradario.Isupos.Client.Base
       Cashier.SetSettingIfNotExists("ReceiptImageMaxWidth", 72f);
       Cashier.SetSettingIfNotExists("OrderButtonName", "Order");
       Cashier.SetSettingIfNotExists("CentralServiceNameSetting", 1);
-      Cashier.SetSettingIfNotExists("ControlUnit.Overall.Information", (object) new ControlUnitInformationCollection().ToJson());
+      Cashier.SetSettingIfNotExists("ControlUnit.Overall.Information", new ControlUnitInformationCollection().ToJson());
       try
       {
         string checkAlias = Cashier.GetSetting<string>("AccountPaymentCheckAlias", "");
@@ -899,7 +899,7 @@ namespace Dradario.Isupos.Client.Base
       Cashier.SetSettingIfNotExists("CentralServiceUrl", "https://internal.vendor.example");
       Cashier.SetSettingIfNotExists("CentralServiceUsername", "");
       Cashier.SetSettingIfNotExists("CentralServicePassword", "");
-      Cashier.SetSettingIfNotExists("CentralServiceLastArticleSync", (object) new DateTime(1970, 1, 1));
+      Cashier.SetSettingIfNotExists("CentralServiceLastArticleSync", new DateTime(1970, 1, 1));
       Cashier.SetSettingIfNotExists("CentralServiceSynkOnLogin", false);
       Cashier.SetSettingIfNotExists("CentralServiceSyncAfterReceipt", false);
       Cashier.SetSettingIfNotExists("CentralParkedReceiptWarehousing", false);
@@ -998,15 +998,15 @@ namespace Dradario.Isupos.Client.Base
       {
         Cashier.SetSetting("BaxiActive", false);
         Cashier.SetSetting("BaxiUseIniFile", false);
-        Cashier.SetSetting("BaxiConnectionType", (object) (int) ConnectionTypeEnum.Serial);
+        Cashier.SetSetting("BaxiConnectionType", (int) ConnectionTypeEnum.Serial);
         Cashier.SetSetting("BaxiComPort", 0);
-        Cashier.SetSetting("BaxiOperationalCountry", (object) (int) CountryEnum.Sweden);
+        Cashier.SetSetting("BaxiOperationalCountry", (int) CountryEnum.Sweden);
       }
 
       if (Cashier.GetSetting<bool>("FortnoxExportEODActive", false))
         Cashier.SetSetting("Fortnox.EOD.WasOnceActive", true);
       Cashier.SetSetting("FortnoxExportEODActive", false);
-      Cashier.SetSettingIfNotExists("ArticleAccessRights.UserType.SelfService", (object) new ArticleAccessRights(true, false)
+      Cashier.SetSettingIfNotExists("ArticleAccessRights.UserType.SelfService", new ArticleAccessRights(true, false)
       {
         AllowOpenArticles = new bool?(false),
         AllowGambling = new bool?(),
@@ -1090,7 +1090,7 @@ namespace Dradario.Isupos.Client.Base
         catch (Exception ex)
         {
           Main.log.ErrorFormat("Couldn't start Auto recovert tool. Reason: {0}", ex.Message);
-          int num2 = (int) MessageBox.Show("Unable to read database.\n\nError message: " + empty + "\n\nPlease contact support.", "LorbeDor 3 - Fatal error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+          MessageBox.Show("Unable to read database.\n\nError message: " + empty + "\n\nPlease contact support.", "LorbeDor 3 - Fatal error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
           return false;
         }
       }
@@ -1101,7 +1101,7 @@ namespace Dradario.Isupos.Client.Base
         else if (setting != LocaleManager.ExpectedDatabaseLanguageID)
         {
           BriberaMain.log.Fatal((object) "The database has been created with a different language version of this program and does not match. Please install the correct language version.");
-          int num1 = (int) MessageBox.Show("The database has been created with a different language version if this program and does not match.\n\nPlease install the correct language version.", "Fatal error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+          MessageBox.Show("The database has been created with a different language version if this program and does not match.\n\nPlease install the correct language version.", "Fatal error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
           Cashier.DisconnectFromDatabase();
           return false;
         }
