@@ -358,17 +358,17 @@ namespace TeldeLor.Api.W32SerialPort
             if (bytes.Length == 0) {
                 return 0;
             }
-            int num;
+            int readResult;
             int bytesRead = 0;
-            fixed(byte* numRef = bytes) {
+            fixed(byte* bytesPtr = bytes) {
                 if (_isAsync) {
-                    num = Kernel32.ReadFile(_hPort, numRef + offset, count, IntPtr.Zero, overlapped);
+                    readResult = Kernel32.ReadFile(_hPort, bytesPtr + offset, count, IntPtr.Zero, overlapped);
                 }
                 else {
-                    num = Kernel32.ReadFile(_hPort, numRef + offset, count, out bytesRead, IntPtr.Zero);
+                    readResult = Kernel32.ReadFile(_hPort, bytesPtr + offset, count, out bytesRead, IntPtr.Zero);
                 }
             }
-            if (num == 0) {
+            if (readResult == 0) {
                 hr = Marshal.GetLastWin32Error();
                 if (hr == 6) {
                     _hPort.SetHandleAsInvalid();
@@ -388,15 +388,15 @@ namespace TeldeLor.Api.W32SerialPort
                 hr = 0;
                 return 0;
             }
-            int num2 = 0;
+            int writeResult = 0;
             int bytesWritten = 0;
-            fixed(byte* numRef = bytes) {
+            fixed(byte* bytesPtr = bytes) {
                 if (_isAsync) {
                     throw new NotSupportedException();
                 }
-                num2 = Kernel32.WriteFile(_hPort, numRef + offset, count, out bytesWritten, IntPtr.Zero);
+                writeResult = Kernel32.WriteFile(_hPort, bytesPtr + offset, count, out bytesWritten, IntPtr.Zero);
             }
-            if (num2 == 0) {
+            if (writeResult == 0) {
                 hr = Marshal.GetLastWin32Error();
                 if (hr == 6) {
                     _hPort.SetHandleAsInvalid();
