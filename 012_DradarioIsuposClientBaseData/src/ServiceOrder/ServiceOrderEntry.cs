@@ -191,8 +191,8 @@ namespace Dradario.Isupos.Client.Base.Data.ServiceOrder
                 decimal val = this.Articles?.Sum(e => e.RowSum) ?? decimal.Zero;
                 if (this.Discount > decimal.Zero)
                 {
-                    decimal num2 = Math.Round((this.Discount / 100) * val, 2);
-                    val -= num2;
+                    decimal discountAmount = Math.Round((this.Discount / 100) * val, 2);
+                    val -= discountAmount;
                 }
                 return val;
             }
