@@ -48,9 +48,8 @@ namespace Dradario.Isupos.Client.Base.Modules.ArticleSet
 				{
 					CacheData cacheData = Util.ToObjet<CacheData>(this.DecompressString(File.ReadAllBytes(Cashier.CommonAppDataPath + CACHE_FILENAME)));
 					lastUpdated = cacheData.LastUpdatedTime;
-					// The next cleanup is due 48 hours after the stored one, matching
-					// CLEANUP_INTERVAL.
-					lastCleanup = cacheData.LastCleanUp.AddSeconds(172800);
+					// The next cleanup is due 48 hours after the stored one.
+					lastCleanup = cacheData.LastCleanUp.AddSeconds(CLEANUP_INTERVAL);
 					ArticleSetData = cacheData.Data;
 				}
 				catch (Exception)
