@@ -149,7 +149,7 @@ namespace Dradario.Isupos.Client.Base
                     // is off or has nothing to do. The first false stops checkout, and the failing
                     // step has already cleared its amount and recalculated what is left to pay. A
                     // later failure does not undo terminals that already succeeded.
-                    if (!PayWithBabsIntegrationAsync(currentReceipt)) return;
+                    if (!PayWithBabsIntegration(currentReceipt)) return;
 
                     if (!await PayWithWestIntIntegrationAsync(currentReceipt)) return;
 
@@ -488,7 +488,7 @@ namespace Dradario.Isupos.Client.Base
         /// Shows the card dialog for the card amount. Cancelling zeroes the card amount and stops
         /// checkout.
         /// </summary>
-        private static bool PayWithBabsIntegrationAsync(ReceiptEntry e)
+        private static bool PayWithBabsIntegration(ReceiptEntry e)
         {
             if ((bool)GetSetting("BabsActive") && e.PaymentCreditCardAmount != 0)
             {
