@@ -202,10 +202,10 @@ namespace Dradario.Isupos.Client.Base.Modules.EOD
 
             // Keys follow "{type}_tot_count", "_tot_gross", "_tot_vat" and "_tot_net". The same
             // pattern is used below with the prefixes "sale_", "return_", "noprepay_" and "inv_".
-            for (int i1 = 0; i1 < 10; i1++)
+            for (int i = 0; i < 10; i++)
             {
-                string tot_count = string.Format("{0}_tot_count", prodVat[i1]);
-                string tot_gross = string.Format("{0}_tot_gross", prodVat[i1]);
+                string tot_count = string.Format("{0}_tot_count", prodVat[i]);
+                string tot_gross = string.Format("{0}_tot_gross", prodVat[i]);
                 
                 // A type is listed when either its count or its gross is non-zero. A type with
                 // zero count but a non-zero amount still shows up. A missing key is treated like
@@ -216,16 +216,16 @@ namespace Dradario.Isupos.Client.Base.Modules.EOD
                 {
                     receiptReportRows.Add(new ReceiptReportRow
                     {
-                        Title = prodTitles[i1],
-                        Count = me.v2("{0}_tot_count", prodVat[i1]).ToDec(),
-                        TotalExlVat = me.v1("{0}_tot_gross", prodVat[i1]).ToDec(),
-                        TotalVat = me.v1("{0}_tot_vat", prodVat[i1]).ToDec(),
-                        TotalIncVat = prodVat[i1] != "singlefunctionvoucher" ? me.v1("{0}_tot_net", prodVat[i1]).ToDec() : decimal.Zero,
+                        Title = prodTitles[i],
+                        Count = me.v2("{0}_tot_count", prodVat[i]).ToDec(),
+                        TotalExlVat = me.v1("{0}_tot_gross", prodVat[i]).ToDec(),
+                        TotalVat = me.v1("{0}_tot_vat", prodVat[i]).ToDec(),
+                        TotalIncVat = prodVat[i] != "singlefunctionvoucher" ? me.v1("{0}_tot_net", prodVat[i]).ToDec() : decimal.Zero,
                     });
                     // The part's total count is summed only from the rows actually listed. It is
                     // not read from a stored total, so it equals the sum of the visible row
                     // counts.
-                    TotalReceipts += me.v2("{0}_tot_count", prodVat[i1]).ToDec();
+                    TotalReceipts += me.v2("{0}_tot_count", prodVat[i]).ToDec();
                 }
             }
 
@@ -325,14 +325,14 @@ namespace Dradario.Isupos.Client.Base.Modules.EOD
             List<PaymentRow> paymentRows=new List<PaymentRow>();
             // Unlike the sales rows, a payment row is added whenever its key exists, even with a
             // zero amount. A method with no field at all is omitted.
-            for (int i2 = 0; i2 < pay.Count; i2++)
+            for (int i = 0; i < pay.Count; i++)
             {
-                if (!me.Fields.ContainsKey(string.Format("payment_{0}_tot", pay[i2])))
+                if (!me.Fields.ContainsKey(string.Format("payment_{0}_tot", pay[i])))
                     continue;
                 paymentRows.Add(new PaymentRow
                 {
-                    Title = payNames[i2],
-                    Total = me.v1("payment_{0}_tot", pay[i2]).ToDec(),
+                    Title = payNames[i],
+                    Total = me.v1("payment_{0}_tot", pay[i]).ToDec(),
                 });
             }
 
@@ -358,22 +358,22 @@ namespace Dradario.Isupos.Client.Base.Modules.EOD
 
             // Same loop as the first part, but over "sale_" fields, which exclude returns. Rows
             // are filtered on count only, not on gross.
-            for (int i3 = 0; i3 < 10; i3++)
+            for (int i = 0; i < 10; i++)
             {
-                string str = string.Format("sale_{0}_tot_count", prodVat[i3]);
+                string str = string.Format("sale_{0}_tot_count", prodVat[i]);
 
                 if (me.Fields.ContainsKey(str) && me.Fields[str] != decimal.Zero)
                 {
                     salesReceiptReportRows.Add(new ReceiptReportRow
                     {
-                        Title = prodTitles[i3],
-                        Count = me.v2("sale_{0}_tot_count", prodVat[i3]).ToDec(),
-                        TotalExlVat = me.v1("sale_{0}_tot_gross", prodVat[i3]).ToDec(),
-                        TotalVat = me.v1("sale_{0}_tot_vat", prodVat[i3]).ToDec(),
-                        TotalIncVat = prodVat[i3] != "singlefunctionvoucher" ? me.v1("sale_{0}_tot_net", prodVat[i3]).ToDec() : decimal.Zero,
+                        Title = prodTitles[i],
+                        Count = me.v2("sale_{0}_tot_count", prodVat[i]).ToDec(),
+                        TotalExlVat = me.v1("sale_{0}_tot_gross", prodVat[i]).ToDec(),
+                        TotalVat = me.v1("sale_{0}_tot_vat", prodVat[i]).ToDec(),
+                        TotalIncVat = prodVat[i] != "singlefunctionvoucher" ? me.v1("sale_{0}_tot_net", prodVat[i]).ToDec() : decimal.Zero,
                     });
                     // The part count is the sum of listed row counts, as in the first part.
-                    totalSales += me.v2("sale_{0}_tot_count", prodVat[i3]).ToDec();
+                    totalSales += me.v2("sale_{0}_tot_count", prodVat[i]).ToDec();
                 }
             }
 
@@ -436,10 +436,10 @@ namespace Dradario.Isupos.Client.Base.Modules.EOD
             decimal returnTotalReceipts = 0;
 
             List <ReceiptReportRow> returnReceiptReportRows=new List<ReceiptReportRow>();
-            for (int i4 = 0; i4 < 10; i4++)
+            for (int i = 0; i < 10; i++)
             {
-                string rewStr = string.Format("return_{0}_tot_count", prodVat[i4]);
-                string rewStr2 = string.Format("return_{0}_tot_gross", prodVat[i4]);
+                string rewStr = string.Format("return_{0}_tot_count", prodVat[i]);
+                string rewStr2 = string.Format("return_{0}_tot_gross", prodVat[i]);
 
                 if (
                     (me.Fields.ContainsKey(rewStr) && me.Fields[rewStr] != decimal.Zero) ||
@@ -447,13 +447,13 @@ namespace Dradario.Isupos.Client.Base.Modules.EOD
                 {
                     returnReceiptReportRows.Add(new ReceiptReportRow
                     {
-                        Title = prodTitles[i4],
-                        Count = me.v2("return_{0}_tot_count", prodVat[i4]).ToDec(),
-                        TotalExlVat = me.v1("return_{0}_tot_gross", prodVat[i4]).ToDec(),
-                        TotalVat = me.v1("return_{0}_tot_vat", prodVat[i4]).ToDec(),
-                        TotalIncVat = prodVat[i4] != "singlefunctionvoucher" ? me.v1("return_{0}_tot_net", prodVat[i4]).ToDec() : decimal.Zero,
+                        Title = prodTitles[i],
+                        Count = me.v2("return_{0}_tot_count", prodVat[i]).ToDec(),
+                        TotalExlVat = me.v1("return_{0}_tot_gross", prodVat[i]).ToDec(),
+                        TotalVat = me.v1("return_{0}_tot_vat", prodVat[i]).ToDec(),
+                        TotalIncVat = prodVat[i] != "singlefunctionvoucher" ? me.v1("return_{0}_tot_net", prodVat[i]).ToDec() : decimal.Zero,
                     });
-                    returnTotalReceipts += me.v2("return_{0}_tot_count", prodVat[i4]).ToDec();
+                    returnTotalReceipts += me.v2("return_{0}_tot_count", prodVat[i]).ToDec();
                 }
             }
 
@@ -533,12 +533,12 @@ namespace Dradario.Isupos.Client.Base.Modules.EOD
                 List<ReceiptReportRow> prepayReceiptReportRows=new List<ReceiptReportRow>();
                 List<ReceiptVatRow> prepayReceiptVatRows=new List<ReceiptVatRow>();
 
-                for (int i5 = 0; i5 < 10; i5++)
+                for (int i = 0; i < 10; i++)
                 {
                     string countKey = string.Format("noprepay_{0}_tot_count",
-                        prodVat[i5]);
+                        prodVat[i]);
                     string grossKey = string.Format("noprepay_{0}_tot_gross",
-                        prodVat[i5]);
+                        prodVat[i]);
 
                     if (
                         (me.Fields.ContainsKey(countKey) &&
@@ -548,20 +548,20 @@ namespace Dradario.Isupos.Client.Base.Modules.EOD
                     {
                         prepayReceiptReportRows.Add(new ReceiptReportRow
                         {
-                            Title = prodTitles[i5],
+                            Title = prodTitles[i],
                             Count = me.v2("noprepay_{0}_tot_count",
-                                prodVat[i5]).ToDec(),
+                                prodVat[i]).ToDec(),
                             TotalExlVat = me.v1("noprepay_{0}_tot_gross",
-                                prodVat[i5]).ToDec(),
+                                prodVat[i]).ToDec(),
                             TotalVat = me.v1("noprepay_{0}_tot_vat",
-                                prodVat[i5]).ToDec(),
-                            TotalIncVat = prodVat[i5] != "singlefunctionvoucher" ? me.v1(
+                                prodVat[i]).ToDec(),
+                            TotalIncVat = prodVat[i] != "singlefunctionvoucher" ? me.v1(
                                 "noprepay_{0}_tot_net",
-                                prodVat[i5]).ToDec() : decimal.Zero,
+                                prodVat[i]).ToDec() : decimal.Zero,
                         });
                         // The count comes from the listed rows, matching the other parts.
                         totalNoPrepay += me.v2("noprepay_{0}_tot_count",
-                            prodVat[i5]).ToDec();
+                            prodVat[i]).ToDec();
                     }
                 }
 
@@ -672,10 +672,10 @@ namespace Dradario.Isupos.Client.Base.Modules.EOD
                 decimal InvoiceTotalReceipts = 0;
                 List<InvoiceReportRow> invoiceReportRows = new List<InvoiceReportRow>();
                 List<InvoiceVatRow> invoiceVatRows = new List<InvoiceVatRow>();
-                for (int i1 = 0; i1 < 10; i1++)
+                for (int i = 0; i < 10; i++)
                 {
-                    string tot_count = string.Format("inv_{0}_tot_count", prodVat[i1]);
-                    string tot_gross = string.Format("inv_{0}_tot_gross", prodVat[i1]);
+                    string tot_count = string.Format("inv_{0}_tot_count", prodVat[i]);
+                    string tot_gross = string.Format("inv_{0}_tot_gross", prodVat[i]);
 
                     if (
                         (me.Fields.ContainsKey(tot_count) && me.Fields[tot_count] != decimal.Zero) ||
@@ -683,15 +683,15 @@ namespace Dradario.Isupos.Client.Base.Modules.EOD
                     {
                         invoiceReportRows.Add(new InvoiceReportRow
                         {
-                            Title = prodTitles[i1],
-                            Count = me.v2("inv_{0}_tot_count", prodVat[i1]).ToDec(),
-                            TotalExlVat = me.v1("inv_{0}_tot_gross", prodVat[i1]).ToDec(),
-                            TotalVat = me.v1("inv_{0}_tot_vat", prodVat[i1]).ToDec(),
-                            TotalIncVat = prodVat[i1] != "singlefunctionvoucher" ? me.v1("inv_{0}_tot_net", prodVat[i1]).ToDec() : decimal.Zero,
+                            Title = prodTitles[i],
+                            Count = me.v2("inv_{0}_tot_count", prodVat[i]).ToDec(),
+                            TotalExlVat = me.v1("inv_{0}_tot_gross", prodVat[i]).ToDec(),
+                            TotalVat = me.v1("inv_{0}_tot_vat", prodVat[i]).ToDec(),
+                            TotalIncVat = prodVat[i] != "singlefunctionvoucher" ? me.v1("inv_{0}_tot_net", prodVat[i]).ToDec() : decimal.Zero,
                         });
                         // The invoice count is summed from the listed rows, as in the receipt
                         // parts.
-                        InvoiceTotalReceipts += me.v2("inv_{0}_tot_count", prodVat[i1]).ToDec();
+                        InvoiceTotalReceipts += me.v2("inv_{0}_tot_count", prodVat[i]).ToDec();
                     }
                 }
 
