@@ -360,9 +360,9 @@ namespace Dradario.Isupos.Client.Base.Modules.EOD
             // are filtered on count only, not on gross.
             for (int i = 0; i < 10; i++)
             {
-                string str = string.Format("sale_{0}_tot_count", prodVat[i]);
+                string countKey = string.Format("sale_{0}_tot_count", prodVat[i]);
 
-                if (me.Fields.ContainsKey(str) && me.Fields[str] != decimal.Zero)
+                if (me.Fields.ContainsKey(countKey) && me.Fields[countKey] != decimal.Zero)
                 {
                     salesReceiptReportRows.Add(new ReceiptReportRow
                     {
@@ -438,12 +438,12 @@ namespace Dradario.Isupos.Client.Base.Modules.EOD
             List <ReceiptReportRow> returnReceiptReportRows=new List<ReceiptReportRow>();
             for (int i = 0; i < 10; i++)
             {
-                string rewStr = string.Format("return_{0}_tot_count", prodVat[i]);
-                string rewStr2 = string.Format("return_{0}_tot_gross", prodVat[i]);
+                string countKey = string.Format("return_{0}_tot_count", prodVat[i]);
+                string grossKey = string.Format("return_{0}_tot_gross", prodVat[i]);
 
                 if (
-                    (me.Fields.ContainsKey(rewStr) && me.Fields[rewStr] != decimal.Zero) ||
-                    (me.Fields.ContainsKey(rewStr2) && me.Fields[rewStr2] != decimal.Zero))
+                    (me.Fields.ContainsKey(countKey) && me.Fields[countKey] != decimal.Zero) ||
+                    (me.Fields.ContainsKey(grossKey) && me.Fields[grossKey] != decimal.Zero))
                 {
                     returnReceiptReportRows.Add(new ReceiptReportRow
                     {
