@@ -36,14 +36,14 @@ namespace Dradario.Isupos.Client.Base.Modules
         }
         protected void Connect(bool ignoreCurrencyCheck)
         {
-            string str = string.Format("{0}/integration/isupos3/Isupos3Integration.svc", (object)(string)Cashier.GetSetting("CentralServiceUrl"));
+            string str = string.Format("{0}/integration/isupos3/Isupos3Integration.svc", (string)Cashier.GetSetting("CentralServiceUrl"));
             EndpointAddress remoteAddress = new EndpointAddress(new Uri(str));
             BasicHttpBinding binding = new BasicHttpBinding();
             if (str.ToLower().StartsWith("https:"))
                 binding.Security.Mode = BasicHttpSecurityMode.Transport;
-            binding.MaxReceivedMessageSize = (long)int.MaxValue;
-            binding.MaxBufferSize = (int)int.MaxValue;
-            factory = new ChannelFactory<IIsupos3Service>((Binding)binding, remoteAddress);
+            binding.MaxReceivedMessageSize = int.MaxValue;
+            binding.MaxBufferSize = int.MaxValue;
+            factory = new ChannelFactory<IIsupos3Service>(binding, remoteAddress);
             service = factory.CreateChannel();
             username = (string)Cashier.GetSetting("CentralServiceUsername");
             password = (string)Cashier.GetSetting("CentralServicePassword");
@@ -54,14 +54,14 @@ namespace Dradario.Isupos.Client.Base.Modules
 
         private IIsupos3Service PrivateConnect()
         {
-            string str = string.Format("{0}/integration/isupos3/Isupos3Integration.svc", (object)(string)Cashier.GetSetting("CentralServiceUrl"));
+            string str = string.Format("{0}/integration/isupos3/Isupos3Integration.svc", (string)Cashier.GetSetting("CentralServiceUrl"));
             EndpointAddress remoteAddress = new EndpointAddress(new Uri(str));
             BasicHttpBinding binding = new BasicHttpBinding();
             if (str.ToLower().StartsWith("https:"))
                 binding.Security.Mode = BasicHttpSecurityMode.Transport;
-            binding.MaxReceivedMessageSize = (long)int.MaxValue;
-            binding.MaxBufferSize = (int)int.MaxValue;
-            ChannelFactory<IIsupos3Service> privateFactory = new ChannelFactory<IIsupos3Service>((Binding)binding, remoteAddress);
+            binding.MaxReceivedMessageSize = int.MaxValue;
+            binding.MaxBufferSize = int.MaxValue;
+            ChannelFactory<IIsupos3Service> privateFactory = new ChannelFactory<IIsupos3Service>(binding, remoteAddress);
             IIsupos3Service thisService = privateFactory.CreateChannel();
             username = (string)Cashier.GetSetting("CentralServiceUsername");
             password = (string)Cashier.GetSetting("CentralServicePassword");
@@ -493,7 +493,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                 Status = ResultStatusEnum.Error,
                 Message = Translation.Manager.Tr("Kan inte ansluta till Apps")
             };
-            IIsupos3Service service = (IIsupos3Service)null;
+            IIsupos3Service service = null;
             try
             {
                 service = this.PrivateConnect();
@@ -520,7 +520,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                 Status = ResultStatusEnum.Error,
                 Message = Translation.Manager.Tr("Kan inte ansluta till Apps")
             };
-            IIsupos3Service service = (IIsupos3Service)null;
+            IIsupos3Service service = null;
             try
             {
                 service = this.PrivateConnect();
@@ -541,7 +541,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                     if (warehouseDataEntry.Status != ResultStatusEnum.Ok)
                     {
                         result.Status = warehouseDataEntry.Status;
-                        result.Message = string.Format(Translation.Manager.Tr("Posten är låst av {0} ({1})"), (object)warehouseDataEntry.LastChangedBy, (object)warehouseDataEntry.LastChangedTime);
+                        result.Message = string.Format(Translation.Manager.Tr("Posten är låst av {0} ({1})"), warehouseDataEntry.LastChangedBy, warehouseDataEntry.LastChangedTime);
                         return result;
                     }
                     lockKey = warehouseDataEntry.LockKey;
@@ -563,14 +563,14 @@ namespace Dradario.Isupos.Client.Base.Modules
                 Status = ResultStatusEnum.Error,
                 Message = Translation.Manager.Tr("Kan inte ansluta till Apps")
             };
-            IIsupos3Service service = (IIsupos3Service)null;
+            IIsupos3Service service = null;
             try
             {
                 service = this.PrivateConnect();
             }
             catch
             {
-                return (object)warehouseDataEntryResult;
+                return warehouseDataEntryResult;
             }
             try
             {
@@ -578,7 +578,7 @@ namespace Dradario.Isupos.Client.Base.Modules
             }
             catch
             {
-                return (object)null;
+                return null;
             }
             this.PrivateClose(service);
             MemoryStream memoryStream = new MemoryStream(warehouseDataEntryResult.Data);
@@ -594,7 +594,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                 Status = ResultStatusEnum.Error,
                 Message = Translation.Manager.Tr("Kan inte ansluta till Apps")
             };
-            IIsupos3Service service = (IIsupos3Service)null;
+            IIsupos3Service service = null;
             try
             {
                 service = this.PrivateConnect();
@@ -609,7 +609,7 @@ namespace Dradario.Isupos.Client.Base.Modules
                 if (warehouseDataEntry.Status != ResultStatusEnum.Ok)
                 {
                     result.Status = warehouseDataEntry.Status;
-                    result.Message = string.Format(Translation.Manager.Tr("Posten är låst av {0} ({1})"), (object)warehouseDataEntry.LastChangedBy, (object)warehouseDataEntry.LastChangedTime);
+                    result.Message = string.Format(Translation.Manager.Tr("Posten är låst av {0} ({1})"), warehouseDataEntry.LastChangedBy, warehouseDataEntry.LastChangedTime);
                     return result;
                 }
                 string lockKey = warehouseDataEntry.LockKey;
@@ -654,9 +654,9 @@ namespace Dradario.Isupos.Client.Base.Modules
                 {
                     WarehouseDataEntryInfo dataEntryInfo = dataEntryList.WarehouseDataEntryInfoList.FirstOrDefault<WarehouseDataEntryInfo>();
                     if (dataEntryInfo != null)
-                        this.StoreWarehouseDataEntry(dataEntryInfo.EntryId, WarehouseEntryType.ParkedReceiptLastUpdateTime, (object)DateTime.Now, DateTime.Now.ToShortTimeString(), "");
+                        this.StoreWarehouseDataEntry(dataEntryInfo.EntryId, WarehouseEntryType.ParkedReceiptLastUpdateTime, DateTime.Now, DateTime.Now.ToShortTimeString(), "");
                     else
-                        this.StoreWarehouseDataEntry(0, WarehouseEntryType.ParkedReceiptLastUpdateTime, (object)DateTime.Now, DateTime.Now.ToShortTimeString(), "");
+                        this.StoreWarehouseDataEntry(0, WarehouseEntryType.ParkedReceiptLastUpdateTime, DateTime.Now, DateTime.Now.ToShortTimeString(), "");
                 }
             }
             catch (Exception ex)
