@@ -98,8 +98,8 @@ namespace Dradario.Isupos.Client.Base
             // TotalNetPrice is added here, while the journal line above logs the ex-VAT total and
             // the VAT separately.
             proformaSum = proformaSum + entry.TotalNetPrice;
-            Cashier.SetSetting("__proforma_count", (object)proformaCount);
-            Cashier.SetSetting("__proforma_sum", (object)proformaSum);
+            Cashier.SetSetting("__proforma_count", proformaCount);
+            Cashier.SetSetting("__proforma_sum", proformaSum);
         }
 
         private static void WriteInvoiceToJournal()
