@@ -423,5 +423,48 @@ namespace Tests
                 return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
             }
         }
+
+        [Fact]
+        public void AnArticleFromTheServerWithoutAlternativeBarcodesIsStored()
+        {
+            var article = CentralArticle("3004", "Saft", 15M);
+            article.Remove("BarcodeAlternatives");
+            central.Articles["3004"] = article;
+            string dir = Till.Open("central-nobarcodes");
+            try
+            {
+                Cashier.SetSetting("CentralServiceActive", true);
+                Cashier.SetSetting("CentralServiceUrl", central.Url);
+                Cashier.SetSetting("CentralServiceUsername", "till");
+                Cashier.SetSetting("CentralServicePassword", "secret");
+
+                Cashier.UpdateOneArticleFromCentral("3004");
+
+                Assert.Equal("Saft", Cashier.DS.ArticleDatastore.GetArticleEntry("3004")?.Name);
+            }
+            finally
+            {
+                Till.Close(dir);
+            }
+        }
+
+        [Fact]
+        public void BookingOrderTheServerDoesNotKnowIsRefusedAndTheReceiptStaysEmpty()
+        {
+            Cashier.UI = new CashUI();
+            Cashier.NewReceipt();
+            try
+            {
+                var closing = BookingOrderManager.CloseOrder(Guid.NewGuid().ToString());
+                Assert.True(WaitFor(() => closing.IsCompleted, 30));
+                Assert.False(closing.Result);
+                Assert.Empty(Cashier.GetCurrentReceipt().Articles);
+            }
+            finally
+            {
+                Cashier.UI.Dispose();
+                Cashier.UI = null;
+            }
+        }
     }
 }

@@ -59,10 +59,10 @@ namespace Dradario.BRIBERA.CashGuard
 		/// </summary>
 		public override bool Equals(object value)
 		{
-			return (((value.GetType() == typeof(RpcCallType))  
+			return ((value != null) && (((value.GetType() == typeof(RpcCallType))  
 						&& (this._value == ((RpcCallType)(value))._value))  
 						|| ((value.GetType() == typeof(tagRpcCallType)) 
-						&& this._value.Equals(value)));
+						&& this._value.Equals(value))));
 		}
 		
 		/// <summary>
@@ -168,7 +168,7 @@ namespace Dradario.BRIBERA.CashGuard
 		/// </summary>
 		int System.IComparable.CompareTo(object value1)
 		{
-			return ((IComparable)(this._value)).CompareTo(value1);
+			return ((IComparable)(this._value)).CompareTo(((value1 is RpcCallType) ? ((object)(((RpcCallType)(value1))._value)) : value1));
 		}
 		
 		/// <summary>

@@ -63,10 +63,10 @@ namespace Dradario.BRIBERA.CashGuard
 		/// </summary>
 		public override bool Equals(object value)
 		{
-			return (((value.GetType() == typeof(RpcLocalAddressFormat))  
+			return ((value != null) && (((value.GetType() == typeof(RpcLocalAddressFormat))  
 						&& (this._value == ((RpcLocalAddressFormat)(value))._value))  
 						|| ((value.GetType() == typeof(tagRpcLocalAddressFormat)) 
-						&& this._value.Equals(value)));
+						&& this._value.Equals(value))));
 		}
 		
 		/// <summary>
@@ -168,7 +168,7 @@ namespace Dradario.BRIBERA.CashGuard
 		/// </summary>
 		int System.IComparable.CompareTo(object value1)
 		{
-			return ((IComparable)(this._value)).CompareTo(value1);
+			return ((IComparable)(this._value)).CompareTo(((value1 is RpcLocalAddressFormat) ? ((object)(((RpcLocalAddressFormat)(value1))._value)) : value1));
 		}
 		
 		/// <summary>
