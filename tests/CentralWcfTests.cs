@@ -176,6 +176,15 @@ namespace Tests
         }
 
         [Fact]
+        public void AWarehouseEntryHoldingSomethingElseThanAParkedReceiptIsNotReadBack()
+        {
+            var data = new System.IO.MemoryStream();
+            new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(data, new System.Collections.ArrayList { "Kaffe" });
+            central.Central.WarehouseEntries[1] = new Isupos3Service.WarehouseEntry { RowType = (int)WarehouseEntryType.ParkedReceipt, Data = data.ToArray(), Tag = "", LastChangedBy = "" };
+            Assert.Throws<System.Runtime.Serialization.SerializationException>(() => Cashier.CentralWcf.GetWarehouseDataEntry(1));
+        }
+
+        [Fact]
         public void TheButtonMatrixChecksAPersonInAndOutAtTheCentral()
         {
             foreach (var function in new[] { MatrixButtonFunctionEnum.CentralCheckin, MatrixButtonFunctionEnum.CentralCheckout })
