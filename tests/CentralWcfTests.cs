@@ -185,6 +185,21 @@ namespace Tests
         }
 
         [Fact]
+        public void AFullCustomerSyncThatTheCentralRefusesKeepsTheTillsCustomers()
+        {
+            Cashier.SetSetting("CustomerDatasource", CustomerDatasourceEnum.OfflineWithCentral.ToString());
+            Cashier.SetSetting("EnableCentralCustomers", true);
+            Cashier.SetSetting("CentralServicePassword", "fel");
+            CustomerEntry local = Cashier.DS.ArticleDatastore.NewCustomerEntry();
+            local.CustomerNumber = "K9";
+            local.Name = "Kiosken";
+            Cashier.DS.ArticleDatastore.StoreCustomer(local);
+
+            CustomerConnectorFactory.GetConnector().FullCustomerSync();
+            Assert.NotNull(Cashier.DS.ArticleDatastore.GetCustomerEntry("K9"));
+        }
+
+        [Fact]
         public void TheButtonMatrixChecksAPersonInAndOutAtTheCentral()
         {
             foreach (var function in new[] { MatrixButtonFunctionEnum.CentralCheckin, MatrixButtonFunctionEnum.CentralCheckout })

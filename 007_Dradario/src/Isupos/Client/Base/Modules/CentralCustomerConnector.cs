@@ -625,9 +625,9 @@ namespace Dradario.Isupos.Client.Base.Modules
         }
 
         /// <summary>
-        /// Removes every local customer whose number is not in central's full card list. Deletions
-        /// are collected first and applied in a second pass, so the datastore list is not changed
-        /// while it is being enumerated.
+        /// Removes every local customer whose number is not in central's full card list; when that
+        /// list cannot be fetched, nothing is removed. Deletions are collected first and applied in
+        /// a second pass, so the datastore list is not changed while it is being enumerated.
         /// </summary>
         public void DeleteCustomers()
         {
@@ -636,6 +636,10 @@ namespace Dradario.Isupos.Client.Base.Modules
                 return;
             }
             MemberCardListEntryResult mcler = Cashier.CentralWcf.GetUpdatedMemberCardList(DateTime.MinValue);
+            if (mcler.Status != ResultStatusEnum.Ok)
+            {
+                return;
+            }
 
             List<CustomerEntry> deleted = new List<CustomerEntry>();
             List<CustomerEntry> cashiersCustomers = Cashier.DS.ArticleDatastore.GetCustomerEntryList();
