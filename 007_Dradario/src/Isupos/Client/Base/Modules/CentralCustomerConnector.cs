@@ -332,10 +332,11 @@ namespace Dradario.Isupos.Client.Base.Modules
                 mce.MemberReferenceNo = mcr.MemberCard.MemberReferenceNo;
             }
 
-            // A flagged entry whose last sync is not later than central's update time is treated
-            // as older than central. The flags are cleared and nothing is sent. The method returns
-            // before StoreCustomer, so these flag changes are not stored here.
-            if (e.SyncToCentral &&
+            // A flagged entry whose last sync is not later than the central card's update time is
+            // treated as older than central. The flags are cleared and nothing is sent. The method
+            // returns before StoreCustomer, so these flag changes are not stored here. With no card
+            // centrally the entry is always sent.
+            if (e.SyncToCentral && mcr.Status == ResultStatusEnum.Ok &&
                 e.LastCentralSync <= mcr.MemberCard.TimeUpdated)
             {
                 e.ExistsInCentral = true;
