@@ -116,11 +116,11 @@ namespace Dradario.Isupos.Client.Base.Modules
 
             
             MemberCardListEntryResult mcler = Cashier.CentralWcf.GetUpdatedMemberCardList(LastSyncTime);
-            log.Debug("Loaded " + mcler.MemberCardList.Count.ToString() + " updated entries from Central. " + LastSyncTime.ToString());
             if (mcler.Status != ResultStatusEnum.Ok)
             {
                 return customerList;
             }
+            log.Debug("Loaded " + mcler.MemberCardList.Count.ToString() + " updated entries from Central. " + LastSyncTime.ToString());
             // Saved as LastSyncTime only after every entry has been updated.
             DateTime newSyncTime = DateTime.Now;
             foreach (MemberCardListEntry i in mcler.MemberCardList)
