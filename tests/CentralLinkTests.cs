@@ -323,6 +323,33 @@ namespace Tests
         }
 
         [Fact]
+        public void AnOrderWhoseCloseFailsWithoutAnAnswerIsNamedInTheWarning()
+        {
+            central.Dispose();      // the server is down: the close request fails with no answer
+            Cashier.UI = new CashUI();
+            string shown = null;
+            var poll = new System.Windows.Forms.Timer { Interval = 200 };
+            poll.Tick += (sender, e) =>
+            {
+                var box = Application.OpenForms.OfType<FocusedAutoCloseMessageBox>().FirstOrDefault(f => f.Modal);
+                shown = box?.Information.Text ?? shown;
+                box?.Close();
+            };
+            poll.Start();
+            try
+            {
+                new OrderV2Manager().CloseCentralV2Orders(new List<string> { "55" }, "kassa", "Kim Kassa", "1", DateTime.Now, false);
+            }
+            finally
+            {
+                poll.Stop();
+                Cashier.UI.Dispose();
+                Cashier.UI = null;
+            }
+            Assert.Contains("Order 55 kunde inte kvitteras", shown);
+        }
+
+        [Fact]
         public void CustomerIsFoundByNumberOnTheServer()
         {
             central.Customers["5501"] = new JObject { ["CustomerNumber"] = "5501", ["Name"] = "Anna Andersson", ["City"] = "Umeå" };

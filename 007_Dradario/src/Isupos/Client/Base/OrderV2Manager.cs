@@ -270,6 +270,8 @@ namespace Dradario.Isupos.Client.Base
              }
              catch
              {
+               // No result: the summary lists the order as neither closed nor invoiced, as it is cached.
+               OrderResponse.Add(new CloseCentralV2OrderResponse { OrderData = new OrderData { Data = new Order { Number = int.TryParse(orderId, out int number) ? number : 0 } } });
                var csc = new ServeItOrderCache
                {
                  CashierId = cashierID,
@@ -363,6 +365,8 @@ namespace Dradario.Isupos.Client.Base
              }
              catch
              {
+               // No result: the summary lists the order as neither closed nor invoiced, as it is cached.
+               OrderResponse.Add(new CloseCentralV2OrderResponse { OrderData = new OrderData { Data = new Order { Number = int.TryParse(orderId, out int number) ? number : 0 } } });
                var csc = new ServeItOrderCache
                {
                  CashierId = cashierID,
