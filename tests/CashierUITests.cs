@@ -617,5 +617,21 @@ namespace Tests
             Assert.Equal(0, ReceiptRows().Rows.Count);
             Assert.Empty(_messages);
         }
+
+        [Fact]
+        public void ArticleSettings_FilterWithAParenthesis_FindsTheArticle()
+        {
+            ArticleEntry article = Cashier.DS.ArticleDatastore.NewArticle();
+            article.ArticleNumber = "1003";
+            article.Name = "Saft (röd)";
+            article.GroupName = "";
+            article.NetPrice = 12m;
+            article.Active = true;
+            Cashier.DS.ArticleDatastore.Store(article);
+            var settings = new ISUArticleSettingsControl();
+
+            settings.UpdateArticleList("(röd", ArticleFilterField.ArticleName, true);
+            Assert.Equal(new[] { "1003" }, Find<DataGridView>(settings, "articleList").Rows.Cast<DataGridViewRow>().Select(r => ((ArticleEntry)r.DataBoundItem).ArticleNumber));
+        }
     }
 }

@@ -303,6 +303,8 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             }
             List<ArticleEntry> filteredList = new List<ArticleEntry>();
             List<string> groups = new List<string>();
+            // The filter is plain text, as in the sale view's article list.
+            filterText = Regex.Escape(filterText);
 
             int i = 0;
             foreach (ArticleEntry article in articleEntryList)
@@ -317,9 +319,8 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                 bool addToResult = false;
                 if (useFilter)
                 {
-                    // filterText is a regular expression, not plain text. Characters such as "."
-                    // or "(" act as pattern syntax, an invalid pattern makes Regex.IsMatch throw
-                    // ArgumentException, and a null field value also throws. AllFields tries name,
+                    // filterText is escaped above, so characters such as "." or "(" match
+                    // themselves. A null field value makes Regex.IsMatch throw. AllFields tries name,
                     // article number, barcode and group in that order and stops at the first
                     // match. Product model and attributes are searched only by their own options.
                     switch (filterOption)
