@@ -619,6 +619,26 @@ namespace Tests
         }
 
         [Fact]
+        public void ArticleSettings_AllFieldsFilter_HighlightsTheShownArticle()
+        {
+            // The datastore lists "100-5" first; the filter's sort by number puts it last.
+            ArticleEntry article = Cashier.DS.ArticleDatastore.NewArticle();
+            article.ArticleNumber = "100-5";
+            article.Name = "Te";
+            article.GroupName = "";
+            article.NetPrice = 20m;
+            article.Active = true;
+            Cashier.DS.ArticleDatastore.Store(article);
+            var settings = new ISUArticleSettingsControl();
+            settings.ShowSelectedEntry(Cashier.DS.ArticleDatastore.GetArticleEntryList().Single(a => a.ArticleNumber == "1002").DatastoreId);
+
+            settings.UpdateArticleList("100", ArticleFilterField.AllFields, true);
+            DataGridView list = Find<DataGridView>(settings, "articleList");
+            Assert.Equal("1002", ((ArticleEntry)list.SelectedRows[0].DataBoundItem).ArticleNumber);
+            Assert.Equal("1002", Find<TextBox>(settings, "txtArticleNumber").Text);
+        }
+
+        [Fact]
         public void ArticleSettings_FilterWithAParenthesis_FindsTheArticle()
         {
             ArticleEntry article = Cashier.DS.ArticleDatastore.NewArticle();

@@ -414,6 +414,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                         // strings, so "1000" sorts before "999". The other options keep datastore
                         // order.
                         filteredList = (from x in filteredList orderby x.ArticleNumber ascending select x).ToList();
+                        rowIndex = Math.Max(0, filteredList.FindIndex(x => x.DatastoreId == datastoreId));
                         break;
                 }
             }
