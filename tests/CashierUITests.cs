@@ -619,6 +619,15 @@ namespace Tests
         }
 
         [Fact]
+        public void ArticleSettings_Opened_ShowsTheHighlightedArticle()
+        {
+            var settings = new ISUArticleSettingsControl();
+            DataGridView list = Find<DataGridView>(settings, "articleList");
+            Assert.Equal("1001", ((ArticleEntry)list.SelectedRows[0].DataBoundItem).ArticleNumber);
+            Assert.Equal("1001", Find<TextBox>(settings, "txtArticleNumber").Text);
+        }
+
+        [Fact]
         public void ArticleSettings_AllFieldsFilter_HighlightsTheShownArticle()
         {
             // The datastore lists "100-5" first; the filter's sort by number puts it last.

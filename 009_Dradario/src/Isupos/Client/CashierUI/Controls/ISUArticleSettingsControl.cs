@@ -282,8 +282,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             articleList.DataSource = null;
             txtGroup.DataSource = null;
             // If the previously shown article is not in the new list, rowIndex and datastoreId
-            // both stay 0. The first row is then highlighted while ShowSelectedEntry(0) takes its
-            // empty-entry path, which writes to the current _article.
+            // both stay 0. The first row is then highlighted and its article shown.
             string selectedArticleNumber = "";
             int rowIndex = 0;
             int datastoreId = 0;
@@ -426,7 +425,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             {
                 articleList.Rows[rowIndex].Selected = true;
                 articleList.FirstDisplayedScrollingRowIndex = rowIndex;
-                ShowSelectedEntry(datastoreId);
+                ShowSelectedEntry(filteredList[rowIndex].DatastoreId);
             }
             articleList.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.DisplayedCells;
             articleList.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.DisplayedCellsExceptHeader;
