@@ -12,6 +12,7 @@ using Dradario.Isupos.Client.Base.Data.Receipt;
 using Dradario.Isupos.Client.Base.Data.Reports;
 using Dradario.Isupos.Client.Base.Data.User;
 using Dradario.Isupos.Client.Base.Modules.DataBackup;
+using Dradario.Isupos.Client.Base.Modules.EOD;
 using Dradario.Isupos.Client.Base.Modules.PrintGenerating;
 using Dradario.Isupos.Client.ReceiptPrinting.v2.Model;
 using FenviFen.LicenseHandler;
@@ -255,6 +256,17 @@ namespace Tests
             string text = string.Join("\n", Texts(doc.Content));
             Assert.Contains("Artikel 1001", text);
             Assert.Contains("125", text);
+        }
+
+        [Fact]
+        public void EndOfDayReportKeepsTheReceiptPartsOfItsDocument()
+        {
+            var document = Cashier.GetReportDocument(Cashier.GenerateNewXReport(true), true);
+            document.IsLicenced = true;   // a licensed till's report
+
+            var eod = new EodReportGenerator(document).AddReceipts().EndOfDayReport;
+
+            Assert.NotEmpty(eod.ReceiptsSection.ReceiptReportParts);
         }
 
         private static System.Collections.Generic.IEnumerable<string> Texts(IPrintSection section)

@@ -230,10 +230,10 @@ namespace Dradario.Isupos.Client.Base.Modules.EOD
             }
 
             // Needs at least two receipts, so a single receipt gives a range but no receipts
-            // section.
+            // section of its own; the one the report document filled is kept.
             if (FromReceiptNumber < ToReceiptNumber)
             {
-                eod.ReceiptsSection = receiptsSection;
+                eod.ReceiptsSection = eod.ReceiptsSection ?? receiptsSection;
             }
         }
 
