@@ -14,6 +14,7 @@ using Dradario.Isupos.Client.Base.Data.User;
 using Dradario.Isupos.Client.Base.Modules.DataBackup;
 using Dradario.Isupos.Client.Base.Modules.EOD;
 using Dradario.Isupos.Client.Base.Modules.PrintGenerating;
+using Dradario.Isupos.Client.Base.Modules.ReceiptSender;
 using Dradario.Isupos.Client.ReceiptPrinting.v2.Model;
 using FenviFen.LicenseHandler;
 using Xunit;
@@ -267,6 +268,16 @@ namespace Tests
             var eod = new EodReportGenerator(document).AddReceipts().EndOfDayReport;
 
             Assert.NotEmpty(eod.ReceiptsSection.ReceiptReportParts);
+        }
+
+        [Fact]
+        public void MappedReceiptDoesNotGiveTheFaxAsTheMerchantsEmail()
+        {
+            Cashier.SetSetting("CompanyFax", "08-555 12 34");
+
+            var mapped = ReceiptMapper.GetReceipt(Cashier.DS.ReceiptDatastore.GetReceiptEntry(1, ""));
+
+            Assert.Equal("", mapped.Merchant.Email);
         }
 
         private static System.Collections.Generic.IEnumerable<string> Texts(IPrintSection section)

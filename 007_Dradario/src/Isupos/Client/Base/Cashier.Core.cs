@@ -408,6 +408,7 @@ namespace Dradario.Isupos.Client.Base
         public static string CompanyCity { get { return Value(e => e.CompanyCity, "CompanyCity"); } }
         public static string CompanyPhone { get { return Value(e => e.CompanyPhone, "CompanyPhone"); } }
         public static string CompanyFax { get { return Value(e => e.CompanyFax, "CompanyFax"); } }
+        public static string CompanyEmail { get { return Value(e => e.CompanyEmail, "CompanyEmail"); } }
         public static string CompanyHomePage { get { return Value(e => e.CompanyHomePage, "CompanyHomePage"); } }
         public static string ReceiptHeaderLine1 { get { return Value(e => e.ReceiptHeaderLine1, "ReceiptHeaderLine1"); } }
         public static string ReceiptHeaderLine2 { get { return Value(e => e.ReceiptHeaderLine2, "ReceiptHeaderLine2"); } }

@@ -71,7 +71,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ReceiptSender
                     Name = Legal.CompanyName,
                     Phone = Legal.CompanyPhone,
                     ZipCode = Legal.CompanyPostalCode,
-                    Email = Legal.CompanyFax
+                    Email = Legal.CompanyEmail
                 },
                 ClientDetails = new Data.WebAPI.Receipts.ClientDetails()
                 {
