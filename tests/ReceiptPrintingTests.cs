@@ -177,5 +177,19 @@ namespace Tests
                 Assert.Contains("'discounts'", ex.Message);
             }
         }
+
+        [Fact]
+        public void PreviewingTwiceLeavesDiscountsOfOneNameAsTheyWere()
+        {
+            var r = NewReceipt();
+            r.Discounts.Add(new ReceiptDocument.Discount { Name = "Stammis", Amount = 5m });
+            r.Discounts.Add(new ReceiptDocument.Discount { Name = "Stammis", Amount = 5m });
+
+            LaidOutHeight(r);
+            LaidOutHeight(r);
+
+            Assert.Equal(new[] { 5m, 5m }, r.Discounts.Select(d => d.Amount));
+        }
+
     }
 }

@@ -1379,7 +1379,7 @@ namespace Dradario.Isupos.Client.ReceiptPrinting
                         item.Amount += entry.Amount;
                         continue;
                     }
-                    list.Add(entry);
+                    list.Add(new Discount { Ref = entry.Ref, Name = entry.Name, Amount = entry.Amount, Note1 = entry.Note1, Note2 = entry.Note2, Note3 = entry.Note3, Note4 = entry.Note4, Note5 = entry.Note5 });
                 }
                 return list;
             }
