@@ -191,5 +191,16 @@ namespace Tests
             Assert.Equal(new[] { 5m, 5m }, r.Discounts.Select(d => d.Amount));
         }
 
+        [Fact]
+        public void ANoteAfterAnArticleWithPreTextIsPrinted()
+        {
+            string template = Template.Replace("</articles>", @"<note type=""articlenote""><text field=""Note""/></note></articles>");
+            var plain = NewReceipt(template: template);
+            var r = NewReceipt(template: template);
+            plain.Articles[0].PreText = r.Articles[0].PreText = "Bord 4";
+            r.ReceiptNotes.Add(new ReceiptNote { AfterArticle = 1, Note = "Utan socker" });
+
+            Assert.True(LaidOutHeight(r) > LaidOutHeight(plain));
+        }
     }
 }

@@ -291,7 +291,7 @@ namespace Dradario.Isupos.Client.ReceiptPrinting
 
                 if (!string.IsNullOrWhiteSpace(node.PreText))
                 {
-                    if (art++ > 0 && string.IsNullOrWhiteSpace(lastArtPostText))
+                    if (art > 0 && string.IsNullOrWhiteSpace(lastArtPostText))
                         SetArticleField("ArticlePreSpace", "Ya man!");
                     else
                         SetArticleField("ArticlePreSpace", "");
