@@ -1,6 +1,8 @@
 using System;
 using System.Data.SQLite;
 using System.IO;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using Dradario.Isupos.Client.Base;
 using Dradario.Isupos.Client.Base.Data.CashExchange;
 using Dradario.Isupos.Client.Base.Data.Common;
@@ -138,6 +140,36 @@ namespace Tests
             ds.CashExchangeDatastore.Store(new CashExchangeEntry { Amount = 500m, DateOfTransactionUtc = DateTime.UtcNow, Legal = "556677-8899" });
             Assert.Equal(500m, Assert.Single(ds.CashExchangeDatastore.GetAllUnaccounted()).Amount);
             ds.Disconnect();
+        }
+
+        [Serializable]
+        public class OtherBlob
+        {
+            public static bool Built;
+            [OnDeserialized] private void Done(StreamingContext context) { Built = true; }
+        }
+
+        [Fact]
+        public void CashExchangeRowWhoseBlobHoldsAnotherTypeIsRefusedBeforeThatTypeIsBuilt()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "fentelor" + Guid.NewGuid().ToString("N")) + "/";
+            Directory.CreateDirectory(path);
+            var ds = new Fentelor.DbManager.Datastore(path);
+            ds.Init();
+            Cashier.DS = ds;
+            ds.CashExchangeDatastore.Store(new CashExchangeEntry { Amount = 500m, DateOfTransactionUtc = DateTime.UtcNow, Legal = "" });
+            using (var cn = new SQLiteConnection(ds.DbPath))
+            using (var cmd = new SQLiteCommand("UPDATE CashExchanges SET Data = @Data", cn))
+            using (var blob = new MemoryStream())
+            {
+                new BinaryFormatter().Serialize(blob, new OtherBlob());
+                cmd.Parameters.AddWithValue("@Data", blob.ToArray());
+                cn.Open();
+                cmd.ExecuteNonQuery();
+            }
+
+            Assert.Throws<SerializationException>(() => ds.CashExchangeDatastore.GetAllUnaccounted());
+            Assert.False(OtherBlob.Built);
         }
     }
 }
