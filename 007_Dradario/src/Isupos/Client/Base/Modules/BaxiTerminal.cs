@@ -18,8 +18,9 @@ namespace Dradario.Isupos.Client.Base.Modules
         private volatile bool OngoingTransaction = false;
         private volatile bool TerminalReady = false;
         /// <summary>
-        /// Only read once OngoingTransaction has been cleared, which is also where it is set, so it
-        /// always holds the result of the last finished operation.
+        /// The payment events set it just before they clear OngoingTransaction, and it is only read
+        /// once that has been cleared, so the volatile write makes it visible to the waiting loop
+        /// and it always holds the result of the last finished operation.
         /// </summary>
         private bool TransactionOk = false;
         private Terminal baxi = null;
@@ -172,14 +173,14 @@ namespace Dradario.Isupos.Client.Base.Modules
 
         private void Baxi_TransactionFailed(object sender, TransactionEndedEventArgs e)
         {
-            OngoingTransaction = false;
             TransactionOk = false;
+            OngoingTransaction = false;
         }
 
         private void Baxi_TransactionCompleted(object sender, TransactionEndedEventArgs e)
         {
-            OngoingTransaction = false;
             TransactionOk = true;
+            OngoingTransaction = false;
 
             // The AID from a successful card payment is passed on so the account can be resolved
             // for this card.
