@@ -212,6 +212,20 @@ namespace Tests
         }
 
         [Fact]
+        public void CustomerDisplay_PortSettingUnreadable_StaysDarkAndTheSaleGoesOn()
+        {
+            // The display as StartUI turns it on, on a till whose port setting is not text: reading it throws.
+            Cashier.SetSetting("SerialLCDPort", 3);
+            Cashier.SetLCDType("STAR");
+            Cashier.LCD.On();
+
+            Cashier.SetSetting("ReceiptPrinterName", Queue);
+            RingUp("1001");
+            PayByCheck();
+            Assert.Equal(25m, Cashier.DS.ReceiptDatastore.GetReceiptEntry(1, Cashier.CurrentLegal).TotalNetPrice);
+        }
+
+        [Fact]
         public void CashKey_NothingTyped_PaysTheRoundedRestOnce_SaleAndReturn_CardPaysExact()
         {
             ReceiptEntry.RoundingType = LocaleManager.RoundingType;

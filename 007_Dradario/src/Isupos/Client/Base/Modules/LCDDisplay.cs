@@ -58,7 +58,7 @@ namespace Dradario.Isupos.Client.Base.Modules
 					display = new SerialPort();
 				}
 			}
-			catch { }
+			catch { display = new SerialPort(); }
 
 			if (display.IsOpen)
 			{

@@ -56,9 +56,9 @@ namespace Dradario.Isupos.Client.Base.Modules
             }
             catch(Exception) // Oops, no com port or cannot open it...
             {
+                // Left unopened, as for an empty setting.
+                display = new SerialPort();
             }
-            // If the constructor or Open threw before display was assigned, display may still be
-            // null here.
             if(display.IsOpen)
             {
                 try
