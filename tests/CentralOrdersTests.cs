@@ -226,6 +226,20 @@ namespace Tests
         }
 
         [Fact]
+        public void NationalHealthCardOnAParkedLineComesBackWithTheOrder()
+        {
+            Cashier.NewReceipt();
+            Cashier.AddArticleToCurrentReceipt("1001", 1M, false);
+            ReceiptArticleEntry row = Cashier.GetCurrentReceipt().Articles.Single();
+            row.CardType = CardTypeEnum.NationalHealth;
+            row.CardNumber = "FK-4711";
+            row.CardAmount = 120M;
+
+            var back = AggregatedOrderMapper.ToRecetiptEntry(AggregatedOrderMapper.ToAggregatedOrder(Cashier.GetCurrentReceipt())).Articles.Single();
+            Assert.Equal((CardTypeEnum.NationalHealth, "FK-4711", 120M), (back.CardType, back.CardNumber, back.CardAmount));
+        }
+
+        [Fact]
         public void CashCardLookUpWithTheServerDownSaysSoRatherThanThatTheCardIsMissing()
         {
             // The central address points at a port nothing listens on.

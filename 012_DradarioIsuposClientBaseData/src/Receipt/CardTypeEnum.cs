@@ -10,7 +10,7 @@ namespace Dradario.Isupos.Client.Base.Data.Receipt
         Prepay,
         None,
         CashRefundSlip,
-        /// <summary>National health card shown on a row (no card data is kept for it).</summary>
+        /// <summary>National health card shown on a row.</summary>
         NationalHealth
     }
 }

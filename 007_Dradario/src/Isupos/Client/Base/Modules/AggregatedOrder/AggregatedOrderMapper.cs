@@ -149,10 +149,10 @@ namespace Dradario.Isupos.Client.Base.Modules.AggregatedOrder
 
         private static WebAPI.AggregatedOrders.AggregatedOrderArticle GetArticle( Dradario.Isupos.Client.Base.Data.Receipt.ReceiptArticleEntry rArt, Dradario.Isupos.Client.Base.Data.Receipt.ReceiptEntry r )
         {
-            // Card data is serialized for every card type except NationalHealth. The result is
-            // stored as a National_health_card attribute, and ToRecetiptEntry reads it back from
-            // there. Changing either side breaks the round trip.
-            var cd = rArt.CardType != Data.Receipt.CardTypeEnum.NationalHealth ? CardData.From( rArt ) : null;
+            // Card data is serialized for every card type. The result is stored as a
+            // National_health_card attribute, and ToRecetiptEntry reads it back from there.
+            // Changing either side breaks the round trip.
+            var cd = CardData.From( rArt );
             string cardObj = cd != null ? JsonConvert.SerializeObject( cd ) : null;
 
             WebAPI.AggregatedOrders.AggregatedOrderArticle artObj = new Data.WebAPI.AggregatedOrders.AggregatedOrderArticle()
