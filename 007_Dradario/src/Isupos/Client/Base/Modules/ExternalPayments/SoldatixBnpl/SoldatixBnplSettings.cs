@@ -46,7 +46,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.SoldatixBnpl
                 }
                 if (screens.Length > 2)
                 {
-                    var externalDisplay = (int)Cashier.GetSetting("SecondaryMonitorNumber");
+                    var externalDisplay = Cashier.GetSetting("SecondaryMonitorNumber", 1);
                     // Indexing errors are logged rather than thrown, and the property then falls
                     // through to false.
                     try
@@ -91,7 +91,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.SoldatixBnpl
                 }
                 else if (screens.Length > 2)
                 {
-                    var externalDisplay = (int)Cashier.GetSetting("SecondaryMonitorNumber");
+                    var externalDisplay = Cashier.GetSetting("SecondaryMonitorNumber", 1);
                     try
                     {
                         if (externalDisplay > 0 || externalDisplay < screens.Length)

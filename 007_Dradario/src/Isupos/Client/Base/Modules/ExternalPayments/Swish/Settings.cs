@@ -66,8 +66,8 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.Swish
 					return screens.FirstOrDefault(e => !e.Primary);
 				else if (screens.Length > 2) {
 					// With three or more screens the setting is a zero-based index into
-					// Screen.AllScreens.
-					int monitor = (int)Cashier.GetSetting("SecondaryMonitorNumber");
+					// Screen.AllScreens; unset, it is 1, as the start presets it.
+					int monitor = Cashier.GetSetting<int>("SecondaryMonitorNumber", 1);
 
 					try {
 						// An index that is out of range, or that points at the primary screen,

@@ -71,7 +71,7 @@ namespace Dradario.Isupos.Client.Base.Modules.ExternalPayments.Vipps
 
 				// Zero-based index into Screen.AllScreens; an index pointing at the primary screen
 				// yields null.
-				var montorId = (int)Cashier.GetSetting("SecondaryMonitorNumber");
+				var montorId = Cashier.GetSetting("SecondaryMonitorNumber", 1);
 				try
 				{
 					if (montorId > 0 || montorId < displays.Length)
