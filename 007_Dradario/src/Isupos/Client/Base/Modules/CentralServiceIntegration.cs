@@ -450,9 +450,13 @@ namespace Dradario.Isupos.Client.Base.Modules
                 MemberCardListEntryResult cardListEntryResult3 = this.service.GetChangedMemberCardList(this.username, this.password, MemberCardTypeEnum.Member, lastUpdate);
                 foreach (MemberCardListEntry memberCard in cardListEntryResult3.MemberCardList)
                     cardListEntryResult1.MemberCardList.Add(memberCard);
+                // Without the member cards the list is not whole, and a full sync would delete those customers.
+                if (cardListEntryResult3.Status != ResultStatusEnum.Ok)
+                    cardListEntryResult1.Status = cardListEntryResult3.Status;
             }
             catch
             {
+                cardListEntryResult1.Status = ResultStatusEnum.Error;
             }
             this.Close();
             return cardListEntryResult1;
