@@ -212,6 +212,20 @@ namespace Tests
         }
 
         [Fact]
+        public void CustomerDisplay_PortSettingUnreadable_StaysDarkAndTheSaleGoesOn()
+        {
+            // The display as StartUI turns it on, on a till whose port setting is not text: reading it throws.
+            Cashier.SetSetting("SerialLCDPort", 3);
+            Cashier.SetLCDType("STAR");
+            Cashier.LCD.On();
+
+            Cashier.SetSetting("ReceiptPrinterName", Queue);
+            RingUp("1001");
+            PayByCheck();
+            Assert.Equal(25m, Cashier.DS.ReceiptDatastore.GetReceiptEntry(1, Cashier.CurrentLegal).TotalNetPrice);
+        }
+
+        [Fact]
         public void CashKey_NothingTyped_PaysTheRoundedRestOnce_SaleAndReturn_CardPaysExact()
         {
             ReceiptEntry.RoundingType = LocaleManager.RoundingType;
@@ -616,6 +630,51 @@ namespace Tests
             Assert.EndsWith("#5", Find<Label>(SaleView(), "TableMarkerLabel").Text);
             Assert.Equal(0, ReceiptRows().Rows.Count);
             Assert.Empty(_messages);
+        }
+
+        [Fact]
+        public void ArticleSettings_Opened_ShowsTheHighlightedArticle()
+        {
+            var settings = new ISUArticleSettingsControl();
+            DataGridView list = Find<DataGridView>(settings, "articleList");
+            Assert.Equal("1001", ((ArticleEntry)list.SelectedRows[0].DataBoundItem).ArticleNumber);
+            Assert.Equal("1001", Find<TextBox>(settings, "txtArticleNumber").Text);
+        }
+
+        [Fact]
+        public void ArticleSettings_AllFieldsFilter_HighlightsTheShownArticle()
+        {
+            // The datastore lists "100-5" first; the filter's sort by number puts it last.
+            ArticleEntry article = Cashier.DS.ArticleDatastore.NewArticle();
+            article.ArticleNumber = "100-5";
+            article.Name = "Te";
+            article.GroupName = "";
+            article.NetPrice = 20m;
+            article.Active = true;
+            Cashier.DS.ArticleDatastore.Store(article);
+            var settings = new ISUArticleSettingsControl();
+            settings.ShowSelectedEntry(Cashier.DS.ArticleDatastore.GetArticleEntryList().Single(a => a.ArticleNumber == "1002").DatastoreId);
+
+            settings.UpdateArticleList("100", ArticleFilterField.AllFields, true);
+            DataGridView list = Find<DataGridView>(settings, "articleList");
+            Assert.Equal("1002", ((ArticleEntry)list.SelectedRows[0].DataBoundItem).ArticleNumber);
+            Assert.Equal("1002", Find<TextBox>(settings, "txtArticleNumber").Text);
+        }
+
+        [Fact]
+        public void ArticleSettings_FilterWithAParenthesis_FindsTheArticle()
+        {
+            ArticleEntry article = Cashier.DS.ArticleDatastore.NewArticle();
+            article.ArticleNumber = "1003";
+            article.Name = "Saft (röd)";
+            article.GroupName = "";
+            article.NetPrice = 12m;
+            article.Active = true;
+            Cashier.DS.ArticleDatastore.Store(article);
+            var settings = new ISUArticleSettingsControl();
+
+            settings.UpdateArticleList("(röd", ArticleFilterField.ArticleName, true);
+            Assert.Equal(new[] { "1003" }, Find<DataGridView>(settings, "articleList").Rows.Cast<DataGridViewRow>().Select(r => ((ArticleEntry)r.DataBoundItem).ArticleNumber));
         }
     }
 }

@@ -116,11 +116,11 @@ namespace Dradario.Isupos.Client.Base.Modules
 
             
             MemberCardListEntryResult mcler = Cashier.CentralWcf.GetUpdatedMemberCardList(LastSyncTime);
-            log.Debug("Loaded " + mcler.MemberCardList.Count.ToString() + " updated entries from Central. " + LastSyncTime.ToString());
             if (mcler.Status != ResultStatusEnum.Ok)
             {
                 return customerList;
             }
+            log.Debug("Loaded " + mcler.MemberCardList.Count.ToString() + " updated entries from Central. " + LastSyncTime.ToString());
             // Saved as LastSyncTime only after every entry has been updated.
             DateTime newSyncTime = DateTime.Now;
             foreach (MemberCardListEntry i in mcler.MemberCardList)
@@ -332,10 +332,11 @@ namespace Dradario.Isupos.Client.Base.Modules
                 mce.MemberReferenceNo = mcr.MemberCard.MemberReferenceNo;
             }
 
-            // A flagged entry whose last sync is not later than central's update time is treated
-            // as older than central. The flags are cleared and nothing is sent. The method returns
-            // before StoreCustomer, so these flag changes are not stored here.
-            if (e.SyncToCentral &&
+            // A flagged entry whose last sync is not later than the central card's update time is
+            // treated as older than central. The flags are cleared and nothing is sent. The method
+            // returns before StoreCustomer, so these flag changes are not stored here. With no card
+            // centrally the entry is always sent.
+            if (e.SyncToCentral && mcr.Status == ResultStatusEnum.Ok &&
                 e.LastCentralSync <= mcr.MemberCard.TimeUpdated)
             {
                 e.ExistsInCentral = true;
@@ -625,9 +626,9 @@ namespace Dradario.Isupos.Client.Base.Modules
         }
 
         /// <summary>
-        /// Removes every local customer whose number is not in central's full card list. Deletions
-        /// are collected first and applied in a second pass, so the datastore list is not changed
-        /// while it is being enumerated.
+        /// Removes every local customer whose number is not in central's full card list; when that
+        /// list cannot be fetched, nothing is removed. Deletions are collected first and applied in
+        /// a second pass, so the datastore list is not changed while it is being enumerated.
         /// </summary>
         public void DeleteCustomers()
         {
@@ -636,6 +637,10 @@ namespace Dradario.Isupos.Client.Base.Modules
                 return;
             }
             MemberCardListEntryResult mcler = Cashier.CentralWcf.GetUpdatedMemberCardList(DateTime.MinValue);
+            if (mcler.Status != ResultStatusEnum.Ok)
+            {
+                return;
+            }
 
             List<CustomerEntry> deleted = new List<CustomerEntry>();
             List<CustomerEntry> cashiersCustomers = Cashier.DS.ArticleDatastore.GetCustomerEntryList();

@@ -282,8 +282,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             articleList.DataSource = null;
             txtGroup.DataSource = null;
             // If the previously shown article is not in the new list, rowIndex and datastoreId
-            // both stay 0. The first row is then highlighted while ShowSelectedEntry(0) takes its
-            // empty-entry path, which writes to the current _article.
+            // both stay 0. The first row is then highlighted and its article shown.
             string selectedArticleNumber = "";
             int rowIndex = 0;
             int datastoreId = 0;
@@ -303,6 +302,8 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             }
             List<ArticleEntry> filteredList = new List<ArticleEntry>();
             List<string> groups = new List<string>();
+            // The filter is plain text, as in the sale view's article list.
+            filterText = Regex.Escape(filterText);
 
             int i = 0;
             foreach (ArticleEntry article in articleEntryList)
@@ -317,9 +318,8 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                 bool addToResult = false;
                 if (useFilter)
                 {
-                    // filterText is a regular expression, not plain text. Characters such as "."
-                    // or "(" act as pattern syntax, an invalid pattern makes Regex.IsMatch throw
-                    // ArgumentException, and a null field value also throws. AllFields tries name,
+                    // filterText is escaped above, so characters such as "." or "(" match
+                    // themselves. A null field value makes Regex.IsMatch throw. AllFields tries name,
                     // article number, barcode and group in that order and stops at the first
                     // match. Product model and attributes are searched only by their own options.
                     switch (filterOption)
@@ -413,6 +413,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                         // strings, so "1000" sorts before "999". The other options keep datastore
                         // order.
                         filteredList = (from x in filteredList orderby x.ArticleNumber ascending select x).ToList();
+                        rowIndex = Math.Max(0, filteredList.FindIndex(x => x.DatastoreId == datastoreId));
                         break;
                 }
             }
@@ -424,7 +425,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             {
                 articleList.Rows[rowIndex].Selected = true;
                 articleList.FirstDisplayedScrollingRowIndex = rowIndex;
-                ShowSelectedEntry(datastoreId);
+                ShowSelectedEntry(filteredList[rowIndex].DatastoreId);
             }
             articleList.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.DisplayedCells;
             articleList.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.DisplayedCellsExceptHeader;
