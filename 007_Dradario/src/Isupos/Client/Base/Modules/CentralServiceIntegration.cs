@@ -732,42 +732,9 @@ namespace Dradario.Isupos.Client.Base.Modules
 
         protected static object DeserializeFromStream(MemoryStream stream)
         {
-            BinaryFormatter binaryFormatter = new BinaryFormatter() { Binder = new WarehouseDataBinder() };
+            BinaryFormatter binaryFormatter = new BinaryFormatter() { Binder = new DataBackup.BackupManager.ExportDataBinder() };
             stream.Seek(0L, SeekOrigin.Begin);
             return binaryFormatter.Deserialize((Stream)stream);
-        }
-
-        /// <summary>
-        /// Admits only the types warehouse data holds: the parked receipt with its rows (the till's data
-        /// types and the enums they use), their lists and VAT table, and the stored time. Any other type
-        /// stops the read with a SerializationException.
-        /// </summary>
-        private class WarehouseDataBinder : System.Runtime.Serialization.SerializationBinder
-        {
-            private static readonly string[] systemTypes = { "System.String", "System.Decimal", "System.DateTime", "System.Guid", "System.Nullable`1",
-                "System.Collections.Generic.List`1", "System.Collections.Generic.KeyValuePair`2", "System.Collections.Generic.GenericComparer`1",
-                "System.Collections.Generic.SortedDictionary`2", "System.Collections.Generic.SortedDictionary`2+KeyValuePairComparer", "System.Collections.Generic.TreeSet`1" };
-
-            public override Type BindToType(string assemblyName, string typeName)
-            {
-                Type type = Type.GetType(typeName + ", " + assemblyName, true);
-                if (!Admitted(type))
-                    throw new System.Runtime.Serialization.SerializationException("Not a warehouse data type: " + type.FullName);
-                return type;
-            }
-
-            private static bool Admitted(Type type)
-            {
-                if (type.IsArray)
-                    return Admitted(type.GetElementType());
-                if (type.IsGenericType && !type.GetGenericArguments().All(Admitted))
-                    return false;
-                Type definition = type.IsGenericType ? type.GetGenericTypeDefinition() : type;
-                if (definition.Assembly == typeof(object).Assembly || definition.Assembly == typeof(System.Collections.Generic.SortedDictionary<,>).Assembly)
-                    return type.IsPrimitive || systemTypes.Contains(definition.FullName);
-                return type.IsEnum || type.Assembly.GetName().Name == "Dradario.Isupos.Client.Base.Data"
-                    || type.FullName == "Dradario.Isupos.Client.CashierUI.ParkedReceiptWarehouseEntry";
-            }
         }
     }
 }

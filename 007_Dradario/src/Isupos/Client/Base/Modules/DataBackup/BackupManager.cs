@@ -706,7 +706,7 @@ namespace Dradario.Isupos.Client.Base.Modules.DataBackup
             }
         }
 
-        private sealed class ExportDataBinder : SerializationBinder
+        internal sealed class ExportDataBinder : SerializationBinder
         {
             private const string ProgramNamespace = "Dradario.Isupos.";
             private const string BriberaNamespace = "Dradario.Bribera.";
