@@ -185,6 +185,13 @@ namespace Tests
         }
 
         [Fact]
+        public void AWarehouseEntryTheCentralNoLongerHasReadsAsNothing()
+        {
+            // Another till picked up the parked receipt after the list was loaded: the central answers an error.
+            Assert.Null(Cashier.CentralWcf.GetWarehouseDataEntry(99));
+        }
+
+        [Fact]
         public void AFullCustomerSyncThatTheCentralRefusesKeepsTheTillsCustomers()
         {
             Cashier.SetSetting("CustomerDatasource", CustomerDatasourceEnum.OfflineWithCentral.ToString());

@@ -585,6 +585,8 @@ namespace Dradario.Isupos.Client.Base.Modules
                 return null;
             }
             this.PrivateClose(service);
+            if (warehouseDataEntryResult.Status != ResultStatusEnum.Ok)
+                return null;
             MemoryStream memoryStream = new MemoryStream(warehouseDataEntryResult.Data);
             object objectType = CentralServiceIntegration.DeserializeFromStream(memoryStream);
             memoryStream.Dispose();
