@@ -676,5 +676,19 @@ namespace Tests
             settings.UpdateArticleList("(röd", ArticleFilterField.ArticleName, true);
             Assert.Equal(new[] { "1003" }, Find<DataGridView>(settings, "articleList").Rows.Cast<DataGridViewRow>().Select(r => ((ArticleEntry)r.DataBoundItem).ArticleNumber));
         }
+
+        [Fact]
+        public void ArticleSettings_CompanyNoLongerListed_SavesAndKeepsTheCompany()
+        {
+            ArticleEntry article = Cashier.DS.ArticleDatastore.GetArticleEntryList().Single(a => a.ArticleNumber == "1001");
+            article.ForLegal = "5561234567";
+            Cashier.DS.ArticleDatastore.Store(article);
+            var settings = new ISUArticleSettingsControl();
+            settings.ShowSelectedEntry(article.DatastoreId);
+
+            foreach (string handler in new[] { "btnEdit_Click", "btnSave_Click" })
+                typeof(ISUArticleSettingsControl).GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(settings, new object[] { null, null });
+            Assert.Equal("5561234567", Cashier.DS.ArticleDatastore.GetArticleEntry(article.DatastoreId).ForLegal);
+        }
     }
 }

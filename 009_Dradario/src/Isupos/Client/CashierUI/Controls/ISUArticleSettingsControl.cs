@@ -841,9 +841,13 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                     Cashier.WriteJournal("PRISÄNDRING", string.Format("Artikel={0} Gammalt pris={1} Nytt pris={2}", _article.ArticleNumber, oldPrice, _article.NetPrice));
                 }
                 // SelectedValue is the OrgNr of the chosen company, empty for the main company. It
-                // is also remembered as the default for the next new article.
-                _article.ForLegal = listSubLegal.SelectedValue.ToString();
-                lastSelectedForLegal = listSubLegal.SelectedValue.ToString();
+                // is also remembered as the default for the next new article. With no selection
+                // (the article's company is no longer listed) the article keeps its company.
+                if (listSubLegal.SelectedValue != null)
+                {
+                    _article.ForLegal = listSubLegal.SelectedValue.ToString();
+                    lastSelectedForLegal = listSubLegal.SelectedValue.ToString();
+                }
                 //
                 // End update
                 //
