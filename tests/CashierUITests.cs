@@ -690,5 +690,22 @@ namespace Tests
                 typeof(ISUArticleSettingsControl).GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(settings, new object[] { null, null });
             Assert.Equal("5561234567", Cashier.DS.ArticleDatastore.GetArticleEntry(article.DatastoreId).ForLegal);
         }
+
+        [Fact]
+        public void ArticleSettings_PriceEditedWithNoRateOffered_WorksOutThePriceWithTheDefaultRate()
+        {
+            // Gift cards are offered 0% only, so the article's 25% leaves no rate selected.
+            ArticleEntry article = Cashier.DS.ArticleDatastore.GetArticleEntryList().Single(a => a.ArticleNumber == "1001");
+            article.ArticleType = ArticleTypeEnum.GiftCard;
+            article.VatType = ArticleVatType.Vat3;
+            Cashier.DS.ArticleDatastore.Store(article);
+            var settings = new ISUArticleSettingsControl();
+            settings.ShowSelectedEntry(article.DatastoreId);
+            Assert.Null(Find<ComboBox>(settings, "listVat").SelectedItem);
+
+            Find<TextBox>(settings, "txtNetPrice").Text = "50";
+            typeof(ISUArticleSettingsControl).GetMethod("txtNetPrice_Leave", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(settings, new object[] { null, null });
+            Assert.Equal(String.Format("{0:0.00}", 40m), Find<TextBox>(settings, "txtGrossPrice").Text);
+        }
     }
 }

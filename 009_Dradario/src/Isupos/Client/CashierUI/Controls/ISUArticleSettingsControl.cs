@@ -1003,7 +1003,8 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
 
         private void txtGrossPrice_Leave(object sender, EventArgs e)
         {
-            DropDownVatEntry dve = (DropDownVatEntry)listVat.SelectedItem;
+            // With no rate selected, the default rate that StoreEntry stores is used.
+            DropDownVatEntry dve = (DropDownVatEntry)listVat.SelectedItem ?? new DropDownVatEntry("", ArticleEntry.DefaultVatType);
             decimal grossPrice = 0;
 
             try
@@ -1015,8 +1016,8 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                 return;
             }
 
-            // Price including VAT = price excluding VAT × (1 + rate / 100). listVat must have a
-            // selection here. Text that does not parse leaves both fields untouched.
+            // Price including VAT = price excluding VAT × (1 + rate / 100). Text that does not
+            // parse leaves both fields untouched.
             txtNetPrice.Text = String.Format("{0:0.00}", grossPrice * (1 + (dve.Vat / 100)));
             txtGrossPrice.Text = String.Format("{0:0.00}", grossPrice);
         }
@@ -1024,8 +1025,8 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
         private void txtNetPrice_Leave(object sender, EventArgs e)
         {
             // Also called directly, with null arguments, after the VAT rate or the article type
-            // changes.
-            DropDownVatEntry dve = (DropDownVatEntry)listVat.SelectedItem;
+            // changes. With no rate selected, the default rate that StoreEntry stores is used.
+            DropDownVatEntry dve = (DropDownVatEntry)listVat.SelectedItem ?? new DropDownVatEntry("", ArticleEntry.DefaultVatType);
             decimal netPrice = 0;
 
             try
@@ -1096,7 +1097,8 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             if (txtGrossPrice.Text.Trim() != "")
                 txtNetPrice_Leave(null, null);
             // Remembered as the default rate for the next new article.
-            lastSelectedVatType = ((DropDownVatEntry)listVat.SelectedItem).VatType;
+            if (listVat.SelectedIndex != -1)
+                lastSelectedVatType = ((DropDownVatEntry)listVat.SelectedItem).VatType;
         }
 
         private void btnVisma_Click(object sender, EventArgs e)
