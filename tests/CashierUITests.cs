@@ -677,17 +677,51 @@ namespace Tests
             Assert.Equal(new[] { "1003" }, Find<DataGridView>(settings, "articleList").Rows.Cast<DataGridViewRow>().Select(r => ((ArticleEntry)r.DataBoundItem).ArticleNumber));
         }
 
+        /// <summary>The article settings in the settings view's article tab, showing the article numbered articleNumber.</summary>
+        private ISUArticleSettingsControl ArticleTab(string articleNumber)
+        {
+            ISUSettingsViewControl settings = _window.ShowSettingsView();
+            TabControl tabs = Find<TabControl>(settings, "tabPane");
+            tabs.SelectedTab = tabs.TabPages["tabArticle"];
+            Application.DoEvents();
+            var articles = Find<ISUArticleSettingsControl>(settings, "isuArticleSettingsControl1");
+            articles.ShowSelectedEntry(Cashier.DS.ArticleDatastore.GetArticleEntry(articleNumber).DatastoreId);
+            return articles;
+        }
+
+        [Fact]
+        public void ArticleSettings_NewAfterAWeighedOpenNonAccumulativeArticle_StoresTheNewArticleWithoutTheseFlags()
+        {
+            ArticleEntry article = Cashier.DS.ArticleDatastore.NewArticle();
+            article.ArticleNumber = "1003";
+            article.Name = "Lösgodis";
+            article.GroupName = "";
+            article.Active = true;
+            article.UseScale = true;
+            article.OpenArticle = true;
+            article.NonAccumulative = true;
+            article.AskForSerialNumber = true;
+            Cashier.DS.ArticleDatastore.Store(article);
+            ISUArticleSettingsControl articles = ArticleTab("1003");
+
+            Find<Button>(articles, "btnNew").PerformClick();
+            Find<TextBox>(articles, "txtName").Text = "Te";
+            Find<Button>(articles, "btnSave").PerformClick();
+            ArticleEntry saved = Cashier.DS.ArticleDatastore.GetArticleEntry("1004");
+            Assert.Equal(new[] { false, false, false, false }, new[] { saved.UseScale, saved.OpenArticle, saved.NonAccumulative, saved.AskForSerialNumber });
+            Assert.Empty(_messages);
+        }
+
         [Fact]
         public void ArticleSettings_CompanyNoLongerListed_SavesAndKeepsTheCompany()
         {
             ArticleEntry article = Cashier.DS.ArticleDatastore.GetArticleEntryList().Single(a => a.ArticleNumber == "1001");
             article.ForLegal = "5561234567";
             Cashier.DS.ArticleDatastore.Store(article);
-            var settings = new ISUArticleSettingsControl();
-            settings.ShowSelectedEntry(article.DatastoreId);
+            ISUArticleSettingsControl settings = ArticleTab("1001");
 
-            foreach (string handler in new[] { "btnEdit_Click", "btnSave_Click" })
-                typeof(ISUArticleSettingsControl).GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(settings, new object[] { null, null });
+            Find<Button>(settings, "btnEdit").PerformClick();
+            Find<Button>(settings, "btnSave").PerformClick();
             Assert.Equal("5561234567", Cashier.DS.ArticleDatastore.GetArticleEntry(article.DatastoreId).ForLegal);
         }
 
@@ -699,12 +733,13 @@ namespace Tests
             article.ArticleType = ArticleTypeEnum.GiftCard;
             article.VatType = ArticleVatType.Vat3;
             Cashier.DS.ArticleDatastore.Store(article);
-            var settings = new ISUArticleSettingsControl();
-            settings.ShowSelectedEntry(article.DatastoreId);
+            ISUArticleSettingsControl settings = ArticleTab("1001");
             Assert.Null(Find<ComboBox>(settings, "listVat").SelectedItem);
 
-            Find<TextBox>(settings, "txtNetPrice").Text = "50";
-            typeof(ISUArticleSettingsControl).GetMethod("txtNetPrice_Leave", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(settings, new object[] { null, null });
+            TextBox netPrice = Find<TextBox>(settings, "txtNetPrice");
+            netPrice.Text = "50";
+            // Leaving the field raises its Leave event.
+            typeof(Control).GetMethod("OnLeave", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(netPrice, new object[] { EventArgs.Empty });
             Assert.Equal(String.Format("{0:0.00}", 40m), Find<TextBox>(settings, "txtGrossPrice").Text);
         }
     }

@@ -513,6 +513,12 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                 listUnit.Text = "";
                 txtGroup.Text = "";
                 chkActive.Checked = true;
+                // The flags of a new entry, not those of the article shown before.
+                chkSyncWithCentral.Checked = false;
+                chkScale.Checked = false;
+                chkAskForSerialNo.Checked = false;
+                chkAccumulative.Checked = true;
+                chkOpenArticle.Checked = false;
 
                 txtConnectedArticles.Text = "";
                 ShowVoucherDialog.Checked = false;
