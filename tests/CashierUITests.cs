@@ -742,5 +742,27 @@ namespace Tests
             typeof(Control).GetMethod("OnLeave", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(netPrice, new object[] { EventArgs.Empty });
             Assert.Equal(String.Format("{0:0.00}", 40m), Find<TextBox>(settings, "txtGrossPrice").Text);
         }
+
+        [Fact]
+        public void ArticleSettings_EditCancelled_ShowsTheStoredArticleAndALaterSaveKeepsIt()
+        {
+            ISUArticleSettingsControl articles = ArticleTab("1001");
+
+            Find<Button>(articles, "btnEdit").PerformClick();
+            Find<TextBox>(articles, "txtName").Text = "Te";
+            InDialog<EditConnectedArticlesDialog>(d =>
+            {
+                Find<TextBox>(d, "Articles").Text = "1002";
+                Find<Button>(d, "btnOk").PerformClick();
+            });
+            Find<Button>(articles, "btnConnectedArticles").PerformClick();
+            Find<Button>(articles, "btnCancel").PerformClick();
+            Assert.Equal(new[] { "Kaffe", "" }, new[] { Find<TextBox>(articles, "txtName").Text, Find<TextBox>(articles, "txtConnectedArticles").Text });
+
+            Find<Button>(articles, "btnEdit").PerformClick();
+            Find<Button>(articles, "btnSave").PerformClick();
+            Assert.Equal("Kaffe", Cashier.DS.ArticleDatastore.GetArticleEntry("1001").Name);
+            Assert.Empty(_messages);
+        }
     }
 }

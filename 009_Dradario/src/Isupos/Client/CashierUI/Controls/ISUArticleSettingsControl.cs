@@ -660,6 +660,10 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             btnShowAll.Enabled = true;
             btnVisma.Enabled = true;
 
+            // The edits are dropped: the stored article is read again and shown (an entry that is
+            // not stored yet is shown cleared).
+            ShowSelectedEntry(_article.DatastoreId);
+
             // An entry that is not stored yet keeps Edit disabled, matching what ShowSelectedEntry
             // does for unstored entries.
             if (_article.DatastoreId < 1)
@@ -1299,7 +1303,7 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             dialog.MainArticleName = string.Format("{0} ({1})", _article.Name, _article.ArticleNumber);
             DialogResult dr = dialog.ShowDialog();
             // The dialog's list is copied back whatever the dialog result. It goes straight into
-            // _article and is stored with the next save.
+            // _article and is stored with the next save, unless the edit is cancelled.
             _article.ConnectedArticles = dialog.ConnectedArticles;
             txtConnectedArticles.Text = _article.ConnectedArticlesString;
             dialog.Dispose();
