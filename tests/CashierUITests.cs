@@ -764,5 +764,20 @@ namespace Tests
             Assert.Equal("Kaffe", Cashier.DS.ArticleDatastore.GetArticleEntry("1001").Name);
             Assert.Empty(_messages);
         }
+
+        [Fact]
+        public void ArticleSettings_ConnectedArticlesDialogCancelled_KeepsTheConnectedArticles()
+        {
+            ISUArticleSettingsControl articles = ArticleTab("1001");
+
+            Find<Button>(articles, "btnEdit").PerformClick();
+            InDialog<EditConnectedArticlesDialog>(d =>
+            {
+                Find<TextBox>(d, "Articles").Text = "1002";
+                Find<Button>(d, "btnCancel").PerformClick();
+            });
+            Find<Button>(articles, "btnConnectedArticles").PerformClick();
+            Assert.Equal("", Find<TextBox>(articles, "txtConnectedArticles").Text);
+        }
     }
 }

@@ -1302,10 +1302,13 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             dialog.ConnectedArticles = _article.ConnectedArticles;
             dialog.MainArticleName = string.Format("{0} ({1})", _article.Name, _article.ArticleNumber);
             DialogResult dr = dialog.ShowDialog();
-            // The dialog's list is copied back whatever the dialog result. It goes straight into
-            // _article and is stored with the next save, unless the edit is cancelled.
-            _article.ConnectedArticles = dialog.ConnectedArticles;
-            txtConnectedArticles.Text = _article.ConnectedArticlesString;
+            // The dialog's list is copied back when the dialog is closed with OK. It goes straight
+            // into _article and is stored with the next save, unless the edit is cancelled.
+            if (dr == DialogResult.OK)
+            {
+                _article.ConnectedArticles = dialog.ConnectedArticles;
+                txtConnectedArticles.Text = _article.ConnectedArticlesString;
+            }
             dialog.Dispose();
         }
 
