@@ -1,9 +1,11 @@
 using System;
 using System.Data.SQLite;
 using System.IO;
+using System.Reflection;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using Dradario.Isupos.Client.Base;
+using Dradario.Isupos.Client.Base.Data.Article;
 using Dradario.Isupos.Client.Base.Data.CashExchange;
 using Dradario.Isupos.Client.Base.Data.Common;
 using Dradario.Isupos.Client.Base.Data.User;
@@ -93,6 +95,27 @@ namespace Tests
             Open(path);
             Assert.Equal("Butik AB", Cashier.GetSettingString("CompanyName"));
             Cashier.DS.Disconnect();
+        }
+
+        [Fact]
+        public void ADeletedArticleIsGoneFromTheArticleList()
+        {
+            // The article datastore is one per process; it is made anew on this test's folder.
+            typeof(Dradario.Isupos.Client.EsentDatastore.Article.ArticleDatastore)
+                .GetField("singeltonArticleDatastore", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            var ds = Open(NewDataPath());
+            ArticleEntry article = ds.ArticleDatastore.NewArticle();
+            article.ArticleNumber = "2001";
+            article.Name = "Te";
+            article.GroupName = "";
+            article.NetPrice = 20m;
+            article.Active = true;
+            ds.ArticleDatastore.Store(article);
+            Assert.Equal("Te", ds.ArticleDatastore.GetCachedArticleEntry("2001")?.Name);
+
+            ds.ArticleDatastore.Delete(article);
+            Assert.Null(ds.ArticleDatastore.GetCachedArticleEntry("2001"));
+            ds.Disconnect();
         }
     }
 

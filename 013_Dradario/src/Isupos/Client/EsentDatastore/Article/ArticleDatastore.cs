@@ -853,7 +853,8 @@ namespace Dradario.Isupos.Client.EsentDatastore.Article
         }
 
         /// <summary>
-        /// Removes the row with the entry's DatastoreId. If no row has that id, nothing happens.
+        /// Removes the row with the entry's DatastoreId, and the article from the list cache. If no
+        /// row has that id, nothing happens.
         /// Errors are logged, not thrown.
         /// </summary>
         public void Delete(ArticleEntry entry)
@@ -877,6 +878,7 @@ namespace Dradario.Isupos.Client.EsentDatastore.Article
                         if (seekWasSuccesful)
                         {
                             Api.JetDelete(session, table);
+                            cacheDb.DeleteCache(entry.ArticleNumber);
                         }
                     }
                 }

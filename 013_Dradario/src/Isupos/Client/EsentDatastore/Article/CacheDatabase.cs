@@ -545,6 +545,42 @@ namespace Dradario.Isupos.Client.EsentDatastore.Article
         }
 
         /// <summary>
+        /// Removes one article and its alternative barcodes from ListCache, inside a transaction.
+        /// </summary>
+        public void DeleteCache(string articleNumber)
+        {
+            try
+            {
+                using (var connection = new SQLiteConnection(DbPath))
+                {
+                    connection.Open(true);
+                    using (var transaction = connection.BeginTransaction())
+                    {
+                        using (var cmd = new SQLiteCommand(connection))
+                        using (var delCmd = new SQLiteCommand(connection))
+                        {
+                            cmd.CommandText = Delete.ListCache + new QueryBuilder(
+                                new QueryPart().And("ArticleNumber = @value", articleNumber, true)).Build(cmd.Parameters);
+                            cmd.Prepare();
+                            cmd.ExecuteNonQuery();
+
+                            delCmd.CommandText = Delete.ListCacheBarcodes + new QueryBuilder(
+                                new QueryPart().And("ArticleNumber = @value", articleNumber, true)).Build(delCmd.Parameters);
+                            delCmd.Prepare();
+                            delCmd.ExecuteNonQuery();
+                        }
+
+                        transaction.Commit();
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                log.Fatal(e);
+            }
+        }
+
+        /// <summary>
         /// Suggests the next free article number: one above the highest numeric ArticleNumber in
         /// CacheView, but never below minValue. For example, a highest number of 1041 gives 1042.
         /// With minValue 2000, the same data gives "2000". If the read or conversion fails, the
