@@ -192,6 +192,13 @@ namespace Tests
         }
 
         [Fact]
+        public void ACommentInTheArticleListIsSkipped()
+        {
+            string template = Template.Replace(@"<articles type=""articlelist"">", @"<articles type=""articlelist""><!-- en rad per artikel -->");
+            Assert.Equal(LaidOutHeight(NewReceipt()), LaidOutHeight(NewReceipt(template: template)));
+        }
+
+        [Fact]
         public void ANoteAfterAnArticleWithPreTextIsPrinted()
         {
             string template = Template.Replace("</articles>", @"<note type=""articlenote""><text field=""Note""/></note></articles>");

@@ -304,12 +304,13 @@ namespace Dradario.Isupos.Client.ReceiptPrinting
                 foreach (XmlNode childNode in parentNode)
                 {
                     string nodeType = "";
-                    foreach (XmlAttribute item in childNode.Attributes)
-                        if (item.Name.ToLower() == "type")
-                        {
-                            nodeType = item.Value;
-                            break;
-                        }
+                    if (childNode.Attributes != null)
+                        foreach (XmlAttribute item in childNode.Attributes)
+                            if (item.Name.ToLower() == "type")
+                            {
+                                nodeType = item.Value;
+                                break;
+                            }
 
                     if (nodeType == "articlenote")
                     {
