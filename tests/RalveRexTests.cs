@@ -154,6 +154,22 @@ namespace Tests
         }
 
         [Fact]
+        public void MonetPlusReversalWithNoEarlierTransactionEndsAsNotDone()
+        {
+            using (var terminal = new MonetPlusTerminal())
+            {
+                // The till has just started: no Connector was made before this one.
+                ((System.Collections.IList)typeof(MonetPlus.Connector).GetField("transactionBucket", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
+                var connector = new MonetPlus.Connector(new MonetPlus.Settings { Enabled = true, TerminalAddress = terminal.Address, SecureString = terminal.SecureString, CurrencyCode = 752 });
+                var ended = new TaskCompletionSource<bool>();
+                connector.TransactionEnded = (ok, response) => ended.TrySetResult(ok);
+                connector.MalfunctionReversal();
+                Assert.True(ended.Task.Wait(10000));
+                Assert.False(ended.Task.Result);
+            }
+        }
+
+        [Fact]
         public void PaxTerminalIsPairedAndASaleIsApprovedAndADeclineIsReported()
         {
             using (var terminal = new PaxTerminal())

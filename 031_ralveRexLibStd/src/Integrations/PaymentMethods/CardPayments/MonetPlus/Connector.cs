@@ -68,7 +68,7 @@ namespace ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.MonetPlus
         {
             this.Settings = settings;
             // Read before the new entry is added, so this is the transaction of the previously
-            // built Connector, not this one. MalfunctionReversal depends on it being non-null.
+            // built Connector, not this one, and null for the first Connector in the process.
             previousTransHist = transactionBucket.LastOrDefault();
             TransactionId = Guid.NewGuid().ToString();
             currentTransHist = new TransactionHistoryEntry(TransactionId);
@@ -88,8 +88,13 @@ namespace ralveRex.Lib.Std.Integrations.PaymentMethods.CardPayments.MonetPlus
         {
             Thread t = new Thread(new ThreadStart(delegate
             {
-                // previousTransHist comes from transactionBucket in the constructor, so at least
-                // one Connector must have been created before this one.
+                // previousTransHist comes from transactionBucket in the constructor. When no
+                // Connector was created before this one, there is nothing to reverse.
+                if (previousTransHist == null)
+                {
+                    TransactionEnded?.Invoke(false, null);
+                    return;
+                }
                 ReversalRequest request = new ReversalRequest(new ReversalRequestDetails(TransactionId, previousTransHist.TransactionId, ""), this.Settings.SecureString);
                
                 new WorkFlowTask<ResultResponse>()
