@@ -513,6 +513,12 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                 listUnit.Text = "";
                 txtGroup.Text = "";
                 chkActive.Checked = true;
+                // The flags of a new entry, not those of the article shown before.
+                chkSyncWithCentral.Checked = false;
+                chkScale.Checked = false;
+                chkAskForSerialNo.Checked = false;
+                chkAccumulative.Checked = true;
+                chkOpenArticle.Checked = false;
 
                 txtConnectedArticles.Text = "";
                 ShowVoucherDialog.Checked = false;
@@ -653,6 +659,10 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             btnFilter.Enabled = true;
             btnShowAll.Enabled = true;
             btnVisma.Enabled = true;
+
+            // The edits are dropped: the stored article is read again and shown (an entry that is
+            // not stored yet is shown cleared).
+            ShowSelectedEntry(_article.DatastoreId);
 
             // An entry that is not stored yet keeps Edit disabled, matching what ShowSelectedEntry
             // does for unstored entries.
@@ -841,9 +851,13 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                     Cashier.WriteJournal("PRISÄNDRING", string.Format("Artikel={0} Gammalt pris={1} Nytt pris={2}", _article.ArticleNumber, oldPrice, _article.NetPrice));
                 }
                 // SelectedValue is the OrgNr of the chosen company, empty for the main company. It
-                // is also remembered as the default for the next new article.
-                _article.ForLegal = listSubLegal.SelectedValue.ToString();
-                lastSelectedForLegal = listSubLegal.SelectedValue.ToString();
+                // is also remembered as the default for the next new article. With no selection
+                // (the article's company is no longer listed) the article keeps its company.
+                if (listSubLegal.SelectedValue != null)
+                {
+                    _article.ForLegal = listSubLegal.SelectedValue.ToString();
+                    lastSelectedForLegal = listSubLegal.SelectedValue.ToString();
+                }
                 //
                 // End update
                 //
@@ -999,7 +1013,8 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
 
         private void txtGrossPrice_Leave(object sender, EventArgs e)
         {
-            DropDownVatEntry dve = (DropDownVatEntry)listVat.SelectedItem;
+            // With no rate selected, the default rate that StoreEntry stores is used.
+            DropDownVatEntry dve = (DropDownVatEntry)listVat.SelectedItem ?? new DropDownVatEntry("", ArticleEntry.DefaultVatType);
             decimal grossPrice = 0;
 
             try
@@ -1011,8 +1026,8 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
                 return;
             }
 
-            // Price including VAT = price excluding VAT × (1 + rate / 100). listVat must have a
-            // selection here. Text that does not parse leaves both fields untouched.
+            // Price including VAT = price excluding VAT × (1 + rate / 100). Text that does not
+            // parse leaves both fields untouched.
             txtNetPrice.Text = String.Format("{0:0.00}", grossPrice * (1 + (dve.Vat / 100)));
             txtGrossPrice.Text = String.Format("{0:0.00}", grossPrice);
         }
@@ -1020,8 +1035,8 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
         private void txtNetPrice_Leave(object sender, EventArgs e)
         {
             // Also called directly, with null arguments, after the VAT rate or the article type
-            // changes.
-            DropDownVatEntry dve = (DropDownVatEntry)listVat.SelectedItem;
+            // changes. With no rate selected, the default rate that StoreEntry stores is used.
+            DropDownVatEntry dve = (DropDownVatEntry)listVat.SelectedItem ?? new DropDownVatEntry("", ArticleEntry.DefaultVatType);
             decimal netPrice = 0;
 
             try
@@ -1092,7 +1107,8 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             if (txtGrossPrice.Text.Trim() != "")
                 txtNetPrice_Leave(null, null);
             // Remembered as the default rate for the next new article.
-            lastSelectedVatType = ((DropDownVatEntry)listVat.SelectedItem).VatType;
+            if (listVat.SelectedIndex != -1)
+                lastSelectedVatType = ((DropDownVatEntry)listVat.SelectedItem).VatType;
         }
 
         private void btnVisma_Click(object sender, EventArgs e)
@@ -1286,10 +1302,13 @@ namespace Dradario.Isupos.Client.CashierUI.Controls
             dialog.ConnectedArticles = _article.ConnectedArticles;
             dialog.MainArticleName = string.Format("{0} ({1})", _article.Name, _article.ArticleNumber);
             DialogResult dr = dialog.ShowDialog();
-            // The dialog's list is copied back whatever the dialog result. It goes straight into
-            // _article and is stored with the next save.
-            _article.ConnectedArticles = dialog.ConnectedArticles;
-            txtConnectedArticles.Text = _article.ConnectedArticlesString;
+            // The dialog's list is copied back when the dialog is closed with OK. It goes straight
+            // into _article and is stored with the next save, unless the edit is cancelled.
+            if (dr == DialogResult.OK)
+            {
+                _article.ConnectedArticles = dialog.ConnectedArticles;
+                txtConnectedArticles.Text = _article.ConnectedArticlesString;
+            }
             dialog.Dispose();
         }
 
